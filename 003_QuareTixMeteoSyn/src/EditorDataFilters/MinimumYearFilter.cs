@@ -1,0 +1,20 @@
+using System;
+
+using Infragistics.Win;
+
+namespace EditorDataFilters {
+	internal class MinimumYearFilter : IEditorDataFilter {
+		/// <inheritdoc />
+		public object Convert(EditorDataFilterConvertArgs a) {
+			try {
+				if ((int)a.Value < 1950) {
+					return string.Empty;
+				}
+			} catch (Exception) {
+				return string.Empty;
+			}
+
+			return a.Value.ToString();
+		}
+	}
+}

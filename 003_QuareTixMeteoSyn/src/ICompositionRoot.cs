@@ -1,0 +1,12 @@
+namespace QuareTix.MeteoSyn
+{
+    /// <summary>
+    /// Setup happens once, then instances are fetched by type.
+    /// </summary>
+    public interface ICompositionRoot
+    {
+        void Initialize();
+
+        T Resolve<T>();
+    }
+}

@@ -1,0 +1,11 @@
+namespace QuareTix.MeteoSyn
+{
+  using ReactiveUI;
+
+  public class ImportViewModel : ReactiveObject
+  {
+    public ImportViewModel()
+    {
+    }
+  }
+}

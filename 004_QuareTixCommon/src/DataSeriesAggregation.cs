@@ -1,0 +1,11 @@
+namespace QuareTix.Common
+{
+    public enum DataSeriesAggregation
+    {
+        None,
+        Min,
+        Max,
+        Sum,
+        Average
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace MinuteSplitter
+{
+public class ProgressEventArgs : EventArgs
+{
+    public double Progress {
+        get;
+        private set;
+    }
+
+    public ProgressEventArgs(double progress)
+    {
+        this.Progress = progress;
+    }
+}
+}

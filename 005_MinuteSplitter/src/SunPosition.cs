@@ -1,0 +1,9 @@
+namespace MinuteSplitter
+{
+public class SunPosition
+{
+    public double Elevation;
+    public double Azimut;
+    public double ExtraTerrestric;
+}
+}

@@ -1,0 +1,9 @@
+/*
+ * Declares an empty control that inherits LicensedControlBase without adding members.
+ */
+namespace App.Core
+{
+    internal class BlankControl : tnBvSkftbg0CTS1LTT.LicensedControlBase
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace Bootstrap {
+    internal class StartupBootstrapper {
+
+    }
+}

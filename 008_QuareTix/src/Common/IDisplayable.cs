@@ -1,0 +1,7 @@
+namespace Common
+{
+	internal interface IDisplayable
+	{
+		void Show();
+	}
+}

@@ -1,0 +1,13 @@
+namespace Machine
+{
+	internal interface IMachineIdentity
+	{
+		string GetCpuId();
+
+		string GetDiskId();
+
+		string MachineGuid();
+
+		string GetBiosId();
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Windows.Forms;
+using NwbqDLYCsRhOH9WR9Xh;
+
+namespace Progress
+{
+	internal interface IProgressView : Common.IDisplayable
+	{
+		void Progress(int value);
+
+		void SetMessage(string message);
+
+		void SetDetail(string detail);
+
+		void SetCursor(Cursor cursor);
+
+		event EventHandler OkEvent;
+
+		event EventHandler CancelEvent;
+	}
+}

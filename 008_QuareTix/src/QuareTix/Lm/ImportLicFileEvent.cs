@@ -1,0 +1,8 @@
+// ReSharper disable once CheckNamespace
+namespace QuareTix.Lm
+{
+    internal class ImportLicFileEvent : IApplicationEvent
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace QuareTix.Lm
+{
+    class Quality
+    {
+
+    }
+}

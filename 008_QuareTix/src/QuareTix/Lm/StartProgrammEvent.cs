@@ -1,0 +1,7 @@
+// ReSharper disable once CheckNamespace
+namespace QuareTix.Lm
+{
+    internal class StartProgrammEvent : IApplicationEvent
+    {
+    }
+}

@@ -1,0 +1,70 @@
+using Models.Options;
+using QuareTix.Lm;
+using QuareTix.Lm.Commands;
+using QuareTix.Lm.Properties;
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Threading;
+
+namespace Toolbar
+{
+	internal class TrialFaqCommand : Menus.ToolbarCommandBase
+	{
+		private readonly string faqLink;
+
+		private PropertyChangedEventHandler propertyChanged;
+
+		public TrialFaqCommand(string link)
+		{
+			faqLink = link;
+			ToolTip = Resources.TrialTimeFaq;
+			Text = Resources.TrialTimeFaq;
+			Messaging.Bus.EventBus.Instance().Configure<Models.Options.BoolHolderFour>(OnVisibilityChanged);
+		}
+
+		public event PropertyChangedEventHandler PropertyChanged
+		{
+			add
+			{
+				PropertyChangedEventHandler propertyChangedEventHandler = propertyChanged;
+				PropertyChangedEventHandler propertyChangedEventHandler2;
+				do
+				{
+					propertyChangedEventHandler2 = propertyChangedEventHandler;
+					PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(propertyChangedEventHandler2, value);
+					propertyChangedEventHandler = Interlocked.CompareExchange(ref propertyChanged, value2, propertyChangedEventHandler2);
+				}
+				while ((object)propertyChangedEventHandler != propertyChangedEventHandler2);
+			}
+			remove
+			{
+				PropertyChangedEventHandler propertyChangedEventHandler = propertyChanged;
+				PropertyChangedEventHandler propertyChangedEventHandler2;
+				do
+				{
+					propertyChangedEventHandler2 = propertyChangedEventHandler;
+					PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(propertyChangedEventHandler2, value);
+					propertyChangedEventHandler = Interlocked.CompareExchange(ref propertyChanged, value2, propertyChangedEventHandler2);
+				}
+				while ((object)propertyChangedEventHandler != propertyChangedEventHandler2);
+			}
+		}
+
+		public override void Execute()
+		{
+			try
+			{
+				Process.Start(faqLink);
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		private void OnVisibilityChanged(Models.Options.BoolHolderFour message)
+		{
+			IsEnabled = message.GetVisible();
+		}
+	}
+}

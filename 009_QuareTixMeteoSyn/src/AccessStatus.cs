@@ -1,0 +1,10 @@
+public enum AccessStatus
+{
+    Ok,
+    DirNotWritable,
+    FileLocked,
+    FileReadOnlyAttribute,
+    FileMissingWriteAcl,
+    FileDenyRule,
+    Unknown
+}

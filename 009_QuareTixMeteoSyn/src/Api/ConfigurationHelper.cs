@@ -1,0 +1,145 @@
+using QuareTix.MeteoSyn.Api.Core.DataAccess;
+using QuareTix.MeteoSyn.Api.Properties;
+using MN9.BravoMex;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using QuareTix.MeteoSyn.Api.Core.Models;
+
+namespace QuareTix.MeteoSyn.Api
+{
+    public class ConfigurationHelper
+    {
+        private const int ATTACH_PARENT_PROCESS = -1;
+
+        public ConfigurationHelper()
+        {
+            // Attaches to the console of the parent process, so console output shows when the
+            // program is started from a command prompt.
+            AttachConsole(ATTACH_PARENT_PROCESS);
+        }
+
+        [DllImport("kernel32.dll")]
+        static extern bool AttachConsole(int dwProcessId);
+
+        private const string RegPath = @"Software\GardazoEnergieSoftware\MeteoSynModul";
+        /// <summary>
+        /// Reads dbPath from the MeteoSyn section. The whole path is lowercased, then
+        /// "meteosyn.sdf" becomes "meteosyn5.sdf", so an older file name maps to the current one.
+        /// </summary>
+        public static string GetDbPath()
+        {
+            var configFile = ConfigObj.AlsavexConfigFile;
+            var config = new IniFileHelper(configFile);
+            var path =  config.ReadValue("MeteoSyn", "dbPath", "MeteoSyn");
+            return path.ToLower().Replace("meteosyn.sdf", "meteosyn5.sdf"); ;
+        }
+
+        public static string GetFallBackDbPath()
+        {
+            var currentDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            return Path.Combine(currentDir, @"config\meteosyn5.sdf");
+        }
+
+        public static string GetLang()
+        {
+            var configFile = ConfigObj.AlsavexConfigFile;
+            var config = new IniFileHelper(configFile);
+            var lang = config.ReadValue("MeteoSyn", "lang", "en");
+            return lang;
+        }
+
+        public static string GetLanguageOption()
+        {
+            var lang = GetLang();
+            if (FeatureToggle.IsOn("lang"))
+            {
+                // Takes 7 characters starting at "lang" on the command line, e.g. "lang=de" gives
+                // "de". It throws if "lang" is absent or fewer than 7 characters follow it.
+                var parts = Environment.CommandLine.Substring(Environment.CommandLine.IndexOf("lang"), "lang".Length + 3).Split('=');
+                if (parts.Length == 2)
+                {
+                    lang = parts[1];
+                    return lang;
+                }
+            }
+            lang = lang.Trim();
+            // Three-letter codes are mapped to two-letter ones. An unknown three-letter code gives
+            // null, and the CultureInfo constructor in GetGuiLanguage then throws, falling back to
+            // "en".
+            if (lang.Length == 3)
+            {
+                var dll = new Dictionary<string, string>
+                {
+                    { "ita", "it" },
+                    { "deu", "de" },
+                    { "fra", "fr" },
+                    { "spa", "es" },
+                    { "esp", "es" },
+                    { "eng", "en" },
+                    { "pol", "pl" },
+                    { "ces", "cs" },
+                    { "tur", "tr" }
+                };
+                dll.TryGetValue(lang, out var result);
+                lang = result;
+            }
+            return lang;
+        }
+
+        public static CultureInfo CurrentUILanguage { get; set; }
+
+        /// <summary>
+        /// Any culture name that cannot be built falls back to English, and the result is stored in
+        /// CurrentUILanguage.
+        /// </summary>
+        public static CultureInfo GetGuiLanguage()
+        {
+            try
+            {
+                var cultureString = GetLanguageOption();
+                CurrentUILanguage = new CultureInfo(cultureString);
+            }
+            catch
+            {
+                CurrentUILanguage = new CultureInfo("en");
+            }
+
+            return CurrentUILanguage;
+        }
+
+        /// <summary>
+        /// The "_new" indicator sits in the same directory as the configured database.
+        /// </summary>
+        public static string GetNewIndicatorFilePath()
+        {
+            var path = ConfigurationHelper.GetDbPath();
+            var dir = Path.GetDirectoryName(path);
+            var newInd = Path.Combine(dir, "_new");
+            return newInd;
+        }
+
+        /// <summary>
+        /// Writes the Path key in the Meteo section. Returns false, without details, if the write
+        /// throws.
+        /// </summary>
+        public static bool WriteMeteoPath(string guess)
+        {
+            var configFile = ConfigObj.AlsavexConfigFile;
+            var config = new IniFileHelper(configFile);
+            try
+            {
+                config.IniWriteValue("Meteo", "Path", guess);
+                return true;
+            }
+            catch (Exception)
+            {
+            }
+            return false;
+        }
+
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using PetaPoco;
+
+
+namespace QuareTix.MeteoSyn.Api
+{
+    internal class EntriesForCountryQuery
+    {
+        private readonly Database _db;
+
+        public EntriesForCountryQuery(Database db)
+        {
+            _db = db;
+        }
+
+
+        public string Country { get; set; }
+
+        /// <summary>
+        /// Returns only ID and Name of the country's locations, sorted by name.
+        /// </summary>
+        public List<LocationName> Execute()
+        {
+            return _db.Fetch<LocationName>("select ID,Name from Locations WHERE Country =@0 ORDER BY name", new object[] { Country });
+        }
+    }
+}

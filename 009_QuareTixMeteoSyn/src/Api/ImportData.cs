@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace QuareTix.MeteoSyn.Api
+{
+    /// <summary>
+    /// Arrays sized for one non-leap year of hourly values: 365 × 24 = 8760.
+    /// </summary>
+    public class ImportData
+    {
+        public double[] F = new double[8760];
+        public double[] G = new double[8760];
+        public double[] H = new double[8760];
+        public List<ClimateDataRow> Hours = new List<ClimateDataRow>(8760);
+        public double[] T = new double[8760];
+    }
+}

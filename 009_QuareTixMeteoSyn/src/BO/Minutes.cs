@@ -1,0 +1,16 @@
+using System;
+
+namespace QuareTix.MeteoSyn.BO
+{
+    public class Minutes
+    {
+        /// <summary>
+        /// Plain data record with an integer ID, a hash string and a values string.
+        /// </summary>
+        public int ID { get; set; }
+
+        public String Hash { get; set; }
+
+        public String Values { get; set; }
+    }
+}

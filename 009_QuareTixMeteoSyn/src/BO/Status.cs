@@ -1,0 +1,10 @@
+namespace QuareTix.MeteoSyn.BO
+{
+    public class Status
+    {
+        /// <summary>
+        /// Set from the "status" object of the JSON response.
+        /// </summary>
+        public string Message;
+    }
+}

@@ -1,0 +1,8 @@
+namespace BravoMex.Common
+{
+    public interface IWbvContent
+    {
+        double GMean { get; }
+        double TMean { get; }
+    }
+}
