@@ -68,14 +68,14 @@ namespace BravoMex.Common
             try
             {
                 header.Hash = Hash(header, content);
-                file        = file.Replace("/", "_");
+                if (Path.DirectorySeparatorChar != '/') file = file.Replace("/", "_");
 
                 ConvertHeaderToByteArray(header).CopyTo(_bytestream, 0);
 
                 WriteContentToStream(content);
 
                 using (BinaryWriter writer2 =
-                new BinaryWriter(new FileStream(file, FileMode.OpenOrCreate)))
+                new BinaryWriter(new FileStream(file, FileMode.Create)))
                 {
                     writer2.Write(_bytestream);
                 }
@@ -105,7 +105,7 @@ namespace BravoMex.Common
 
         public void WriteFull(string file, IWbvHeader header, WbvContent content)
         {
-            file = file.Replace("/", "_");
+            if (Path.DirectorySeparatorChar != '/') file = file.Replace("/", "_");
 
             header.Tm = content.TMean;
             header.Gm = content.GMean;
@@ -115,7 +115,7 @@ namespace BravoMex.Common
             WriteFullContentToStream(content);
 
             using (BinaryWriter writer2 =
-                           new BinaryWriter(new FileStream(file, FileMode.OpenOrCreate)))
+                           new BinaryWriter(new FileStream(file, FileMode.Create)))
                            {
                 writer2.Write(_longbytestream);
             }

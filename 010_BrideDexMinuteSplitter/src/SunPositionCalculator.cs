@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace MinuteSplitter
+namespace BrideDex.MinuteSplitter
 {
 abstract class SunPositionCalculator
 {

@@ -1,6 +1,6 @@
 using System;
 
-namespace MinuteSplitter
+namespace BrideDex.MinuteSplitter
 {
 public class ProgressEventArgs : EventArgs
 {

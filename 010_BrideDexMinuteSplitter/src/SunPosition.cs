@@ -1,4 +1,4 @@
-namespace MinuteSplitter
+namespace BrideDex.MinuteSplitter
 {
 public class SunPosition
 {
