@@ -20,7 +20,7 @@ namespace QuareTix.MeteoSyn
 
             var cfg = new MeteoSynConfig {
                                              Interpolation = true,
-                                            DataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Sunfield Toolworks\MeteoSyn\")
+                                            DataDir = ConfigObj.MeteoSynPath
             };
 
             // Display the shell's main form

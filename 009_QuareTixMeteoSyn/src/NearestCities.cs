@@ -170,8 +170,7 @@ namespace QuareTix.MeteoSyn
                     {
                         MeteoSynConfig conf = new MeteoSynConfig();
                         conf.Interpolation = true;
-                        conf.DataDir = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData),
-                             @"Gardazo DalreRel\MeteoSyn\");
+                        conf.DataDir = ConfigObj.MeteoSynPath;
 
                         var db = "Data Source=" + conf.Database + ";File Mode = 'Read Write';";
 

@@ -7,11 +7,11 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class AllCountriesQuery
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
         public virtual string SortLang { get; set; }
 
 
-        public AllCountriesQuery(Database db)
+        public AllCountriesQuery(PetaPoco.Database db)
         {
             _db = db;
         }

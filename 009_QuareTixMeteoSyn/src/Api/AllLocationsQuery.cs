@@ -10,10 +10,10 @@ namespace QuareTix.MeteoSyn.Api
     {
 
 
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
         public string Lang { get; set; }
 
-        public AllLocationsQuery(Database db)
+        public AllLocationsQuery(PetaPoco.Database db)
         {
             _db = db;
         }

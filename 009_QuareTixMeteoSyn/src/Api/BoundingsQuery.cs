@@ -5,10 +5,10 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class BoundingsQuery
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
 
 
-        public BoundingsQuery(Database db)
+        public BoundingsQuery(PetaPoco.Database db)
         {
             _db = db;
         }

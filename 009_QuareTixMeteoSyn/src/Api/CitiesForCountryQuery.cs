@@ -7,9 +7,9 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class CitiesForCountryQuery
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
 
-        public CitiesForCountryQuery(Database db)
+        public CitiesForCountryQuery(PetaPoco.Database db)
         {
             _db = db;
         }

@@ -1,5 +1,5 @@
 using System;
-using MN9.SelraTor.OriginalMethodsAndClasses;
+using static MN9.SelraTor.OriginalMethodsAndClasses;
 
 namespace QuareTix.MeteoSyn.Api
 {

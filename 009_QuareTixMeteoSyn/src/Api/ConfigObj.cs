@@ -9,18 +9,22 @@ namespace QuareTix.MeteoSyn.Api
         public static string UserCreatedFilesSymbol = "(i)";
 
         /// <summary>
-        /// A static initializer that uses GardazoPath, a property, so the order of declarations
-        /// does not matter here.
+        /// Follows GardazoPath, the one data folder.
         /// </summary>
-        public static string AlsavexConfigFile = Path.Combine(GardazoPath, "alsavex_config.ini");
+        public static string AlsavexConfigFile => Path.Combine(GardazoPath, "alsavex_config.ini");
 
         public static string BingKey => "YOUR_BING_MAPS_KEY";
 
         public static string IniKey { get { return "MeteoSyn"; } }
 
-        public static string WbvPath { get { return @"C:\ProgramData\Gardazo DalreRel\MeteoSyn\WBV"; } }
+        /// <summary>
+        /// The program's data folder (MeteoSynConfig.DataDir), inside GardazoPath.
+        /// </summary>
+        public static string MeteoSynPath => Path.Combine(GardazoPath, "MeteoSyn") + Path.DirectorySeparatorChar;
 
-        public static string DefaultUserDataBasePath { get { return @"C:\ProgramData\Gardazo DalreRel\MeteoSyn\Meteosyn5.sdf"; } }
+        public static string WbvPath { get { return Path.Combine(MeteoSynPath, "wbv"); } }
+
+        public static string DefaultUserDataBasePath { get { return Path.Combine(MeteoSynPath, "meteosyn5.sdf"); } }
 
         public static string WbvUserPath { get { return Path.Combine(WbvPath, "_userfiles"); } }
 
@@ -40,7 +44,7 @@ namespace QuareTix.MeteoSyn.Api
         }
 
 
-        public static string GardazoPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Gardazo DalreRel");
+        public static string GardazoPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Gardazo DalreRel");
 
         public static string MeteosynHelpHostUrl { get; set; } = "https://help.meteosyn.example/torriza/2025/";
         public static HelpUrl MeteoSynLandingPage { get; set; } = new HelpUrl { ID = 550, DE_URL = "de/navigationsseiten/anlagenart-klima-und-netz/meteosyn",                  ES_URL = "es/paginas/tipo-de-instalacion-clima-y-red/meteosyn",                  EN_URL = "en/pages/system-type-climate-and-grid/meteosyn/" };

@@ -1,4 +1,3 @@
-using QuareTix.MeteoSyn.Api.Core.DataAccess;
 using QuareTix.MeteoSyn.Api.Properties;
 using MN9.BravoMex;
 using System;
@@ -7,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using QuareTix.MeteoSyn.Api.Core.Models;
 
 namespace QuareTix.MeteoSyn.Api
 {

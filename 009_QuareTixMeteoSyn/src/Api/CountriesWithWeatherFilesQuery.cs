@@ -9,12 +9,12 @@ namespace QuareTix.MeteoSyn.Api
     {
 
 
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
         
         public string SortLang { get; set; }
        
 
-        public CountriesWithWeatherFilesQuery(Database db)
+        public CountriesWithWeatherFilesQuery(PetaPoco.Database db)
         {
             _db = db;
         }

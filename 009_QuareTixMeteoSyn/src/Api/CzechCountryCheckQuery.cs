@@ -6,9 +6,9 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class CzechCountryCheckQuery
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
 
-        public CzechCountryCheckQuery(Database db)
+        public CzechCountryCheckQuery(PetaPoco.Database db)
         {
             _db = db;
         }

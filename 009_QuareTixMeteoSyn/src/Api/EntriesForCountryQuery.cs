@@ -6,9 +6,9 @@ namespace QuareTix.MeteoSyn.Api
 {
     internal class EntriesForCountryQuery
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
 
-        public EntriesForCountryQuery(Database db)
+        public EntriesForCountryQuery(PetaPoco.Database db)
         {
             _db = db;
         }

@@ -6,9 +6,9 @@ namespace QuareTix.MeteoSyn.Api
 {
     internal class EntriesWithTimeRangeForCountryQuery
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
 
-        public EntriesWithTimeRangeForCountryQuery(Database db)
+        public EntriesWithTimeRangeForCountryQuery(PetaPoco.Database db)
         {
             _db = db;
         }

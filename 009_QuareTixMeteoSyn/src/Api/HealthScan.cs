@@ -14,7 +14,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using BravoMex;
-using static MN9.BravoMex.General;
 using static MN9.BravoMex.MN9Wrapper;
 using static QuareTix.MeteoSyn.Api.HealthStatus;
 #endregion
@@ -24,7 +23,7 @@ namespace QuareTix.MeteoSyn.Api
     {
         #region privateFields
         private readonly ILog log;
-        private Database db;
+        private PetaPoco.Database db;
         private MeteoSynApi api;
         private string repairEngineConnectionString;
         private string provider;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using log4net;
-using QuareTix.MeteoSyn.Api.Core.DataAccess;
-using QuareTix.MeteoSyn.Api.Core.Models;
 using MN9.BravoMex;
 using QuareTix.MeteoSyn.Api.Properties;
 

@@ -1,4 +1,4 @@
-using MN9.SelraTor.OriginalMethodsAndClasses;
+using static MN9.SelraTor.OriginalMethodsAndClasses;
 
 namespace QuareTix.MeteoSyn.Api
 {

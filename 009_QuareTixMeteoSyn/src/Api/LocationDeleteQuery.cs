@@ -6,9 +6,9 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class LocationDeleteQuery
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
 
-        public LocationDeleteQuery(Database db)
+        public LocationDeleteQuery(PetaPoco.Database db)
         {
             _db = db;
         }

@@ -4,10 +4,10 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class LocationGetQuery
     {
-        private  readonly Database _db;
+        private  readonly PetaPoco.Database _db;
 
 
-        public LocationGetQuery(Database db)
+        public LocationGetQuery(PetaPoco.Database db)
         {
             _db = db;
         }

@@ -3,10 +3,10 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class LocationGetViaFileQuery
     {
-        private  readonly Database _db;
+        private  readonly PetaPoco.Database _db;
 
 
-        public LocationGetViaFileQuery(Database db)
+        public LocationGetViaFileQuery(PetaPoco.Database db)
         {
             _db = db;
         }

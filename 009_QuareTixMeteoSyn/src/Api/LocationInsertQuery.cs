@@ -8,9 +8,9 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class LocationInsertQuery
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
 
-        public LocationInsertQuery(Database db)
+        public LocationInsertQuery(PetaPoco.Database db)
         {
             _db = db;
         }

@@ -6,10 +6,10 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class LocationIsInDb
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
 
        
-        public LocationIsInDb(Database db)
+        public LocationIsInDb(PetaPoco.Database db)
         {
             _db = db;
         }

@@ -7,9 +7,9 @@ namespace QuareTix.MeteoSyn.Api
 
     public class LocationUpateQuery
     {
-        private  readonly Database _db;
+        private  readonly PetaPoco.Database _db;
 
-        public LocationUpateQuery(Database db)
+        public LocationUpateQuery(PetaPoco.Database db)
         {
             _db = db;
         }

@@ -3,10 +3,10 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class LocationWmoQuery
     {
-        private  readonly Database _db;
+        private  readonly PetaPoco.Database _db;
 
 
-        public LocationWmoQuery(Database db)
+        public LocationWmoQuery(PetaPoco.Database db)
         {
             _db = db;
         }

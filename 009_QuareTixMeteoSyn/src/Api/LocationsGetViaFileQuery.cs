@@ -5,9 +5,9 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class LocationsGetViaFileQuery
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
        
-        public LocationsGetViaFileQuery(Database db)
+        public LocationsGetViaFileQuery(PetaPoco.Database db)
         {
             _db = db;
         }

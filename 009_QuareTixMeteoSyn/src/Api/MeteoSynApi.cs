@@ -7,14 +7,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using QuareTix.MeteoSyn.Api.Database.ExpressUpdate;
 using QuareTix.MeteoSyn.Api.Infrastructure;
-using QuareTix.MeteoSyn.Api.NativeMethods;
-using QuareTix.MeteoSyn.BO;
 using QuareTix.MeteoSyn.Infrastructure;
 using GeoTimeZone;
 using log4net;
 using MN9;
 using BravoMex.Common;
-using BravoMex.GeoLocation;
 
 namespace QuareTix.MeteoSyn.Api
 {

@@ -1,5 +1,4 @@
 using System.IO;
-using QuareTix.MeteoSyn.BO;
 
 namespace QuareTix.MeteoSyn.Api
 {
@@ -30,7 +29,7 @@ namespace QuareTix.MeteoSyn.Api
             {
                 // Paths are derived from DataDir on every read, so DataDir must be set before they
                 // are used.
-                return Path.Combine(DataDir, @"meteonorm\9.0");
+                return Path.Combine(DataDir, "meteonorm", "9.0");
             }
         }
 

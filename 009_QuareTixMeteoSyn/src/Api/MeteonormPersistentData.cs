@@ -1,4 +1,4 @@
-using MN9.SelraTor.OriginalMethodsAndClasses;
+using static MN9.SelraTor.OriginalMethodsAndClasses;
 using System.Linq;
 
 namespace QuareTix.MeteoSyn.Api

@@ -7,9 +7,9 @@ namespace QuareTix.MeteoSyn.Api
 
     public class StatesForCountryQuery
     {
-        private readonly Database _db;
+        private readonly PetaPoco.Database _db;
 
-        public StatesForCountryQuery(Database db)
+        public StatesForCountryQuery(PetaPoco.Database db)
         {
             _db = db;
         }

@@ -7,12 +7,12 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class WbvImporter
     {
-        private readonly Database db;
+        private readonly PetaPoco.Database db;
         private readonly string destinationPath;
         private Location location;
         private string wbv;
 
-        public WbvImporter(string meteoSynDir, Database db)
+        public WbvImporter(string meteoSynDir, PetaPoco.Database db)
         {
             // Files go into wbv\_userfiles next to the folder of meteoSynDir, e.g. C:\App\MeteoSyn
             // yields C:\App\wbv\_userfiles.

@@ -1,7 +1,7 @@
 using System.Globalization;
 using QuareTix.MeteoSyn.Infrastructure;
 
-namespace QuareTix.MeteoSyn.BO
+namespace QuareTix.MeteoSyn.Api
 {
     public class GeoPoint
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-namespace QuareTix.MeteoSyn.BO
+namespace QuareTix.MeteoSyn.Api
 {
     /// <summary>
     /// All members are virtual so that subclasses can override them.

@@ -1,6 +1,6 @@
 using System;
 
-namespace QuareTix.MeteoSyn.BO
+namespace QuareTix.MeteoSyn.Api
 {
     public class Minutes
     {

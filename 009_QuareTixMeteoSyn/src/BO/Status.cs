@@ -1,4 +1,4 @@
-namespace QuareTix.MeteoSyn.BO
+namespace QuareTix.MeteoSyn.Api
 {
     public class Status
     {

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace QuareTix.MeteoSyn.BO
+namespace QuareTix.MeteoSyn.Api
 {
     /// <summary>
     /// Maps an elevation JSON response: gtopo30 goes to Alt and lng goes to Lon.

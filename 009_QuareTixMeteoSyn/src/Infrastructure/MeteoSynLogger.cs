@@ -48,7 +48,7 @@ namespace QuareTix.MeteoSyn.Infrastructure
 
             // The log goes to a "log" folder beside the directory that holds path, for example
             // C:\app\bin\x.exe gives C:\app\log\meteosyn5.log.
-            string logPath = Path.Combine(Path.Combine(Path.GetDirectoryName(path), @"..\log"), "meteosyn5.log");
+            string logPath = Path.Combine(Path.Combine(Path.GetDirectoryName(path), "..", "log"), "meteosyn5.log");
 
             string logLevel = "ERROR";
 

@@ -1,9 +1,8 @@
 using System;
 using System.Globalization;
-using QuareTix.MeteoSyn.BO;
 using BravoMex.Common;
 
-namespace QuareTix.MeteoSyn.Infrastructure
+namespace QuareTix.MeteoSyn.Api
 {
     public class WbvLocationMapper
     {

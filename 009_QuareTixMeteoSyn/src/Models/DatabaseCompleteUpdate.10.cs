@@ -3,8 +3,6 @@ using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Helper;
 using QuareTix.MeteoSyn.Api.Models;
 using QuareTix.MeteoSyn.Api.Models.Timezone;
-using QuareTix.MeteoSyn.Api.Repositories;
-using QuareTix.MeteoSyn.Api.SqliteRepository;
 using log4net;
 using Newtonsoft.Json;
 using BrideDex;

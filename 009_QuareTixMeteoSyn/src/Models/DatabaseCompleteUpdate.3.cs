@@ -1,7 +1,6 @@
 using Dapper;
 using QuareTix.MeteoSyn.Api.Database;
 using Infragistics.Win;
-using Microsoft.WindowsAPICodePack.Shell;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,9 +1,6 @@
 using Dapper;
-using QuareTix.Compressions.Wbv;
 using QuareTix.MeteoSyn.Api;
-using QuareTix.MeteoSyn.Api.Entities;
 using QuareTix.MeteoSyn.Api.Models;
-using QuareTix.MeteoSyn.Api.Models.cs;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -7,11 +7,7 @@ using Infragistics.Win;
 using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Models;
 using QuareTix.MeteoSyn.Api.Models.DatabaseRepair;
-using QuareTix.MeteoSyn.Api.Models.Repair;
 using QuareTix.MeteoSyn.Api.Models.Timezone;
-using QuareTix.MeteoSyn.Api.Utils;
-using QuareTix.MeteoSynAPI;
-using QuareTix.MeteoSynAPI.Models.DatabaseRepair;
 
 namespace QuareTix.MeteoSyn.Models
 {

@@ -9,15 +9,8 @@ using System.Linq;
 using System.Windows.Forms;
 using CircularProgressBar;
 using Dapper;
-using DatabaseCheckAssist;
-using QuareTix.DataAccess.Infrastructure.BinFiles;
 using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Helper;
-using QuareTix.MeteoSyn.Api.P3;
-using QuareTix.MeteoSyn.Api.Settings;
-using QuareTix.MeteoSyn.Kernel;
-using QuareTix.MeteoSyn.WbvFiles;
-using QuareTix.MeteoSyn.WbvFiles.WbvClasses;
 using Infragistics.Win;
 using log4net;
 using Microsoft.WindowsAPICodePack.Taskbar;
@@ -25,10 +18,7 @@ using Newtonsoft.Json.Bson;
 
 using QuareTix.MeteoSyn.Api.Database;
 using QuareTix.MeteoSyn.Api.Infrastructure;
-using QuareTix.MeteoSyn.Views.Components.ImprovedRepAssist;
-using QuareTix.MeteoSyn.WbvFiles.WbvClasses.MSI;
 using Location = QuareTix.MeteoSyn.Api.Location;
-using BrideDex.MinuteSplitter.MetmaticCSharp.Classes;
 
 namespace QuareTix.MeteoSyn.Models
 {
@@ -573,7 +563,7 @@ namespace QuareTix.MeteoSyn.Models
                     MeteoSynApi mapi = new MeteoSynApi(new MeteoSynConfig
                     {
                         Interpolation = true,
-                        DataDir = $@"{Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Gardazo DalreRel\MeteoSyn\")}"
+                        DataDir = ConfigObj.MeteoSynPath
                     });
                     // Blocks on the task result. The database reset itself happens inside this
                     // initialization, as part of its quick check.

@@ -1,5 +1,4 @@
 using Dapper;
-using BrideDex.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
