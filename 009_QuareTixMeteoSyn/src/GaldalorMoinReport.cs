@@ -269,7 +269,7 @@ public static class AccessDiagnostics
         else if (r.DestExists && (r.FileWriteProbeResult ?? "").StartsWith("IOEXCEPTION")) r.Status = AccessStatus.FileLocked;
         else if (r.DestExists && r.FileHasReadOnlyAttribute) r.Status = AccessStatus.FileReadOnlyAttribute;
         else if (r.DestExists && ((r.FileWriteProbeResult ?? "").StartsWith("UNAUTHORIZED") || r.FileHasExplicitDenyWrite || !r.FileHasAllowWrite))
-            r.Status = r.FileHasExplicitDenyWrite ? AccessStatus.FileAclDenied : AccessStatus.FileAclBlocked;
+            r.Status = r.FileHasExplicitDenyWrite ? AccessStatus.FileDenyRule : AccessStatus.FileMissingWriteAcl;
         else r.Status = AccessStatus.Ok;
     }
 

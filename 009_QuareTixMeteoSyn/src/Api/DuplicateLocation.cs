@@ -203,7 +203,7 @@ namespace QuareTix.MeteoSyn.Api
         /// that differs from the target type, such as a boxed int for a double field. The Location
         /// returned then holds only the fields copied before the failure.
         /// </summary>
-        public (Location, bool) CopyToLocation()
+        public (Location location, bool success) CopyToLocation()
         {
             Location l = new Location();
             try

@@ -156,7 +156,7 @@ namespace QuareTix.MeteoSyn.Api
                 MeteoSynApi.HealthStatus.MainDiagnostics.CanGetUserDbMetaInfos = (result.HasNoErrors == false) ? HealthStatus.StatusEvaluation.HasError : HealthStatus.StatusEvaluation.Healthy;
                 if (result.HasNoErrors == false)
                     MeteoSynApi.HealthStatus.AddLog("Errors while reading versioninfo of userdatabase", HealthStatus.LogCategory.Error);
-                MeteoSynApi.HealthStatus.MainDiagnostics.UserDatabaseWasUpdatedAtLeastOneTime = (result.UpdatedInCurrentVersionAtLeastOneTime == false) ? HealthStatus.StatusEvaluation.Warning : HealthStatus.StatusEvaluation.Healthy;
+                MeteoSynApi.HealthStatus.MainDiagnostics.UserDatabaseWasUpdatedAtLeastOneTime = (result.UpdatedInCurrentVersionAtLeastOneTime == false) ? HealthStatus.StatusEvaluation.Pending : HealthStatus.StatusEvaluation.Healthy;
                 if (result.UpdatedInCurrentVersionAtLeastOneTime == false)
                     MeteoSynApi.HealthStatus.AddLog("User database not yet updated", HealthStatus.LogCategory.Warning);
                 return result;

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using BravoMex.Common;
+using Double = QuareTix.MeteoSyn.Api.Helper.Double;
 
 namespace QuareTix.MeteoSyn.Api
 {
@@ -29,7 +30,7 @@ namespace QuareTix.MeteoSyn.Api
             l.GEnd = wbvHeader.ZeitraumBis.Year;
             l.State = wbvHeader.Bundesland;
 
-            // Double.Parse throws on null or malformed P10/P90 text.
+            // Missing or malformed P10/P90 text (older files) gives 0.
             l.P10 = Double.Parse(wbvHeader.P10, CultureInfo.InvariantCulture).ValueOrDefault(0);
             l.P90 = Double.Parse(wbvHeader.P90, CultureInfo.InvariantCulture).ValueOrDefault(0);
 

@@ -547,7 +547,7 @@ namespace QuareTix.MeteoSyn.Models
             /// Each entry is (text, weight). The weight is +1 for B, -1 for A and 0 for neutral.
             /// Informational lines use weight 0.
             /// </summary>
-            public List<(string, int)> differences;
+            public List<(string desc, int diff)> differences;
             /// <summary>
             /// This counts every entry without InsignificantMarker, including summary and mapping
             /// lines added after the comparison.

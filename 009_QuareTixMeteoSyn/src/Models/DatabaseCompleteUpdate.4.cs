@@ -88,7 +88,7 @@ namespace QuareTix.MeteoSyn.Models
                             cc.HasWbvFile = true;
                         }
                         var exists = IsThisFileInDatabase(fileName);
-                        cc.IsInDatabase = exists.isIn;
+                        cc.IsInDatabase = exists.hasEntry;
                     }
                     // A candidate with a non-empty ID counts as present in the database even when
                     // no file lookup confirmed it.

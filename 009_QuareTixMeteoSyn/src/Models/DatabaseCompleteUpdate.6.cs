@@ -52,7 +52,7 @@ namespace QuareTix.MeteoSyn.Models
             return (false, null);
         }
 
-        private (bool, Location) IsThisFileInDatabase(string FileName)
+        private (bool hasEntry, Location location) IsThisFileInDatabase(string FileName)
         {
             if (AllLocationsInCurrentDb != null)
             {
@@ -346,7 +346,7 @@ namespace QuareTix.MeteoSyn.Models
         /// penalty per failure, then is clamped to the range -10 to 10. A missing GEnd-GStart span
         /// or missing P10/P90 lowers the score without making the result implausible.
         /// </summary>
-        public (bool, List<string>, int) CheckForValidMetadata(Location loc)
+        public (bool isValid, List<string> whatsWrong, int invalidityDegree) CheckForValidMetadata(Location loc)
         {
             bool success = true;
             List<string> log = new List<string>();

@@ -417,7 +417,7 @@ namespace QuareTix.MeteoSyn.Models
         /// Replace the DB with the empty masterfile. At none finding, this should be the state of delivery.
         /// </summary>
         /// <returns></returns>
-        public static (bool, string) ReplaceUserDbWithMasterDb(bool onlyCheckIfPossible = false, bool askToProceed = true)
+        public static (bool dbResetSuccessfull, string resultMessage) ReplaceUserDbWithMasterDb(bool onlyCheckIfPossible = false, bool askToProceed = true)
         {
             String LogString = String.Empty;
             try

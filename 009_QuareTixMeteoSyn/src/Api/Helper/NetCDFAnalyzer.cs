@@ -31,7 +31,7 @@ namespace QuareTix.MeteoSyn.Api.Helper
                 }
 
                 var report = AccessDiagnostics.AccessDiagnostic(datafile);
-                if (report.Status != AccessStatus.AccessAllowed)
+                if (report.Status != AccessStatus.Ok)
                 {
                     // print/log the verdict when a problem exists
                     return report.ToLogString();

@@ -74,7 +74,7 @@ namespace QuareTix.MeteoSyn.Api.Infrastructure
         ///     no dbinfo entries are found (indicating no shipped climate data are listed)
         /// </summary>
         /// <returns></returns>
-        public (bool, decimal) GetDatabaseInfoOfMasterDb()
+        public (bool success, decimal version) GetDatabaseInfoOfMasterDb()
         {
             // Returns (true, highest version) or (false, -1). Versions are parsed as
             // invariant-culture decimals and compared by value: entries "2.1", null, "abc" and

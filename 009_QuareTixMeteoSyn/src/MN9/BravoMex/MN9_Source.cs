@@ -164,7 +164,7 @@ namespace MN9.BravoMex
             // If the import is rejected, ResultPtr keeps its earlier state and no computation
             // runs. LoadResultFromPointer and Validate then report the missing result.
             var opStatus = mn_input_set_imported_monthly_global_horizontal_irradiance(InputPtr.Value, mnValuesPtr);
-            if (opStatus == OperationStatus.MN_OP_OK)
+            if (opStatus == MnStatus.OK)
                 ResultPtr = mn_compute(InputPtr.Value);
             else
                 LogMessage(LogLevel.Error, "The monthly global radiation values could not be transferred to Meteonorm. Transmitted values :  " + string.Join(";", data_localArray.Select(g => g.ToString())));
@@ -628,7 +628,7 @@ namespace MN9.BravoMex
             // process cannot load a 64-bit native DLL, and a 64-bit process cannot load a 32-bit
             // one.
             string[] MN9DLLPathRegions = System.Environment.Is64BitProcess ? new[] { "win-x64" } : new[] { "win-x86" };
-            string pathToMeteonorm9DLL = FileHelper.FindFileInProgramDirs("meteonorm.dll", subdirNames: MN9DLLPathRegions, rootsToCheck: null, checkParentsOfRootToo: false);
+            string pathToMeteonorm9DLL = FileHelper.FindFileInProgramDirs("meteonorm.dll", pathMustContain: MN9DLLPathRegions);
 
             if (string.IsNullOrWhiteSpace(pathToMeteonorm9DLL))
                 throw new ArgumentNullException(nameof(pathToMeteonorm9DLL), "Pfad zur MN9DLL darf nicht leer sein.");
@@ -680,10 +680,10 @@ namespace MN9.BravoMex
                 // Major and minor are fixed at 9 and 0. Only the commit and the build date come
                 // from the native library.
                 MnVersion version = mn_get_version();
-                Version = new MN9Version(major: string.Format("{0}", 9),
-                                minor: string.Format("{0}", 0),
+                Version = new MN9Version(MajorVersion: string.Format("{0}", 9),
+                                MinorVersion: string.Format("{0}", 0),
                                 commit: version.GetCommit(),
-                                buildDate: version.GetBuildDate());
+                                builtTime: version.GetBuildDate());
             }
         }
 

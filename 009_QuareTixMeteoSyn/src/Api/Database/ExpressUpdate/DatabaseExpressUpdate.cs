@@ -76,7 +76,7 @@ namespace QuareTix.MeteoSyn.Api.Database.ExpressUpdate
             List<Location> updateLocations = new List<Location>();
             List<Location> newLocations = new List<Location>();
 
-            if (locationGroups.isOk)
+            if (locationGroups.inordnung)
             {
                 return (true, updateLocations);
             }
@@ -100,17 +100,17 @@ namespace QuareTix.MeteoSyn.Api.Database.ExpressUpdate
                     // A file is tried against records to update first and only falls back to
                     // missing records when no update record matched, so one file fills at most one
                     // record.
-                    if (!MatchFileToLocation(locationGroups.toUpdate, file, updateLocations))
+                    if (!MatchFileToLocation(locationGroups.filePathMissingLocations, file, updateLocations))
                     {
-                         MatchFileToLocation(locationGroups.missing, file, newLocations);
+                         MatchFileToLocation(locationGroups.missingLocations, file, newLocations);
                     }
                 }
             }
 
             // Except compares by reference here unless Location overrides equality; matched
             // records are the same instances, so they drop out.
-            var missingForUpdate = locationGroups.toUpdate.Except(updateLocations);
-            var missingForInsert = locationGroups.missing.Except(newLocations);
+            var missingForUpdate = locationGroups.filePathMissingLocations.Except(updateLocations);
+            var missingForInsert = locationGroups.missingLocations.Except(newLocations);
 
             var missingCount = missingForUpdate.Count() + missingForInsert.Count();
 
