@@ -123,6 +123,9 @@ namespace QuareTix.MeteoSyn.Api
       {
         var currentCulture = Thread.CurrentThread.CurrentUICulture.ThreeLetterISOLanguageName;
         if (currentCulture.Equals("spa")) currentCulture = "esp";
+        // A language without a name column (e.g. the invariant culture's "IVL") sorts by the
+        // German names, as the queries do for an unusable name.
+        if (typeof(Country).GetProperty(currentCulture) == null) currentCulture = "deu";
         Boundings = _boundingsQuery.Execute();
         _allCountriesQuery.SortLang = currentCulture;
         AllCountries = _allCountriesQuery.Execute();

@@ -87,7 +87,7 @@ namespace QuareTix.MeteoSyn.Api
 
         private void UpdateLocationInDb()
         {
-            if (string.IsNullOrEmpty(location.FileName))
+            if (!string.IsNullOrEmpty(location.FileName))
             {
                 new LocationUpateQuery(db) { Location = location }.Execute();
             }

@@ -54,10 +54,41 @@ namespace QuareTix.MeteoSyn.Api.Helper
         [DllImport("kernel32.dll", SetLastError = true)]
         private static extern bool GetFileInformationByHandle(SafeFileHandle hFile, out BY_HANDLE_FILE_INFORMATION lpFileInformation);
 
+        // Outside Windows (Mono on Linux) there is no kernel32/psapi: the loader opens the file with
+        // the C library's dlopen, which itself maps one file only once.
+        private static readonly bool IsUnix = Environment.OSVersion.Platform == PlatformID.Unix;
+
+        private const int RTLD_NOW = 2;
+
+        [DllImport("libdl.so.2")]
+        private static extern IntPtr dlopen(string fileName, int flags);
+
+        [DllImport("libdl.so.2")]
+        private static extern IntPtr dlerror();
+
+        [DllImport("libdl.so.2")]
+        private static extern int dlclose(IntPtr handle);
+
         public IntPtr LoadOnce(string path, out bool loadedNow)
         {
             if (string.IsNullOrWhiteSpace(path)) throw new ArgumentNullException(nameof(path));
             string full = Path.GetFullPath(path);
+
+            if (IsUnix)
+            {
+                lock (_gate)
+                {
+                    var handle = dlopen(full, RTLD_NOW);
+                    if (handle == IntPtr.Zero)
+                        throw new DllNotFoundException($"dlopen failed for '{full}': {Marshal.PtrToStringAnsi(dlerror())}");
+                    loadedNow = !_owned.ContainsKey(full);
+                    if (loadedNow)
+                        _owned[full] = handle;
+                    else
+                        dlclose(handle);
+                    return handle;
+                }
+            }
 
             // All checks and the load run under one lock, so two threads cannot both see "not
             // loaded" and load the same file twice.
@@ -196,7 +227,10 @@ namespace QuareTix.MeteoSyn.Api.Helper
                 {
                     if (kv.Value != IntPtr.Zero)
                     {
-                        FreeLibrary(kv.Value);
+                        if (IsUnix)
+                            dlclose(kv.Value);
+                        else
+                            FreeLibrary(kv.Value);
                     }
                 }
                 _owned.Clear();
