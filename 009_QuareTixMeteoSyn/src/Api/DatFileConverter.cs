@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using QuareTix.MeteoSyn.Api.Helper;
-using QuareTix.MeteoSyn.Api.Meteonorm;
 using QuareTix.MeteoSyn.Api.Properties;
 using log4net;
 
@@ -28,6 +27,11 @@ namespace QuareTix.MeteoSyn.Api
         public ClimateDataSet ClimateDataSet { get; private set; }
 
         public List<ClimateDataRow> Hours { get; private set; }
+
+        public override List<LocationWithMonthlyValues> ConvertString(string content)
+        {
+            throw new NotSupportedException();
+        }
 
         public override bool ConvertFile(string file)
         {

@@ -1,7 +1,6 @@
 using System;
 using log4net;
 using QuareTix.MeteoSyn.Api.Properties;
-using QuareTix.MeteoSyn.Api.Unity;
 
 namespace QuareTix.MeteoSyn.Api
 {

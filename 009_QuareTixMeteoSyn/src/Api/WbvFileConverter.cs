@@ -51,6 +51,11 @@ namespace QuareTix.MeteoSyn.Api
         /// On success ConvertedLocations holds exactly one location. On any exception the message
         /// is set to FormatFehler and false is returned.
         /// </summary>
+        public override List<LocationWithMonthlyValues> ConvertString(string content)
+        {
+            throw new NotSupportedException();
+        }
+
         public override bool ConvertFile(string file)
         {
             if (!Guard(file)) return false;
