@@ -1,0 +1,179 @@
+// Stand-in for SQL Server Compact 4.0 (System.Data.SqlServerCe), which cannot be had here: the
+// members the project's code calls, handing on to SQLite (Microsoft.Data.Sqlite). The database
+// file (.sdf) is an SQLite file. Where SQL Server Compact and SQLite differ for the code's SQL,
+// the stand-in does as SQL Server Compact does: "SELECT TOP n" becomes "LIMIT n", a Guid is
+// stored in its text form, and text columns declared COLLATE NOCASE compare ignoring case and
+// trailing blanks.
+using System.Data.Common;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+
+namespace System.Data.SqlServerCe
+{
+    public sealed class SqlCeProviderFactory : DbProviderFactory
+    {
+        public static readonly SqlCeProviderFactory Instance = new SqlCeProviderFactory();
+
+        public override DbConnection CreateConnection() => new SqlCeConnection();
+        public override DbCommand CreateCommand() => new SqlCeCommand();
+        public override DbParameter CreateParameter() => new SqlCeParameter();
+        public override DbConnectionStringBuilder CreateConnectionStringBuilder() => new SqlCeConnectionStringBuilder();
+    }
+
+    public sealed class SqlCeConnectionStringBuilder : DbConnectionStringBuilder
+    {
+        public SqlCeConnectionStringBuilder() { }
+        public SqlCeConnectionStringBuilder(string connectionString) { ConnectionString = connectionString; }
+
+        public string DataSource { get => Get("Data Source"); set => this["Data Source"] = value; }
+        public string FileMode { get => Get("File Mode"); set => this["File Mode"] = value; }
+        public string TempFilePath { get => Get("Temp File Directory"); set => this["Temp File Directory"] = value; }
+
+        private string Get(string key) => TryGetValue(key, out var v) ? v as string : null;
+    }
+
+    public class SqlCeConnection : SqliteConnection
+    {
+        public SqlCeConnection() { }
+        public SqlCeConnection(string connectionString) { ConnectionString = connectionString; }
+
+        /// <summary>Takes the SQL Server Compact form and keeps the SQLite form of it.</summary>
+        public override string ConnectionString
+        {
+            get => base.ConnectionString;
+            set => base.ConnectionString = ToSqlite(value);
+        }
+
+        private static string ToSqlite(string connectionString)
+        {
+            if (string.IsNullOrEmpty(connectionString)) return connectionString;
+            var ce = new DbConnectionStringBuilder { ConnectionString = connectionString };
+            // SQLite's own form, given back by this class, passes through.
+            if (ce.ContainsKey("Mode") || ce.ContainsKey("Pooling")) return connectionString;
+            string dataSource = ce.TryGetValue("Data Source", out var d) ? d as string
+                : ce.TryGetValue("DataSource", out d) ? d as string : null;
+            string fileMode = ce.TryGetValue("File Mode", out var m) ? m as string : null;
+            // SQL Server Compact does not create a missing file on Open, so neither does this.
+            // Pooling is off: callers copy, open and delete .sdf files and expect no handle left.
+            var sqlite = new SqliteConnectionStringBuilder
+            {
+                DataSource = dataSource ?? "",
+                Mode = string.Equals(fileMode?.Trim(), "Read Only", StringComparison.OrdinalIgnoreCase)
+                    ? SqliteOpenMode.ReadOnly : SqliteOpenMode.ReadWrite,
+                Pooling = false
+            };
+            return sqlite.ToString();
+        }
+
+        public override void Open()
+        {
+            try
+            {
+                base.Open();
+            }
+            catch (SqliteException e)
+            {
+                throw new SqlCeException(e);
+            }
+            // SQL Server Compact compares nvarchar ignoring case and trailing blanks.
+            CreateCollation("NOCASE", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '),
+                Globalization.CultureInfo.InvariantCulture, Globalization.CompareOptions.IgnoreCase));
+        }
+
+        public override SqliteCommand CreateCommand()
+        {
+            var made = base.CreateCommand();
+            return new SqlCeCommand { Connection = this, Transaction = made.Transaction, CommandTimeout = made.CommandTimeout };
+        }
+    }
+
+    public class SqlCeCommand : SqliteCommand
+    {
+        private static readonly Regex Top = new Regex(@"^(\s*select\s+(?:distinct\s+)?)top\s*\(?\s*(\d+)\s*\)?\s+(.*?)[\s;]*$",
+            RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        public override string CommandText
+        {
+            get => base.CommandText;
+            set => base.CommandText = value == null ? null : Top.Replace(value, "$1$3 LIMIT $2");
+        }
+
+        public override SqliteParameter CreateParameter() => new SqlCeParameter();
+    }
+
+    public class SqlCeParameter : SqliteParameter
+    {
+        /// <summary>A uniqueidentifier is kept as its text form, as the code's SQL compares it with Guid.ToString().</summary>
+        public override object Value
+        {
+            get => base.Value;
+            set => base.Value = value is Guid g ? g.ToString() : value;
+        }
+    }
+
+    public enum RepairOption
+    {
+        DeleteCorruptedRows,
+        RecoverAllPossibleRows
+    }
+
+    public class SqlCeEngine : IDisposable
+    {
+        public SqlCeEngine(string connectionString) { LocalConnectionString = connectionString; }
+
+        public string LocalConnectionString { get; set; }
+
+        public bool Verify()
+        {
+            using (var c = Open())
+            using (var cmd = c.CreateCommand())
+            {
+                cmd.CommandText = "PRAGMA integrity_check";
+                return "ok".Equals(cmd.ExecuteScalar() as string, StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        /// <summary>SQLite rebuilds the file from what it can read (VACUUM).</summary>
+        public void Repair(string connectionString, RepairOption options)
+        {
+            using (var c = Open(connectionString))
+            using (var cmd = c.CreateCommand())
+            {
+                cmd.CommandText = "VACUUM";
+                try { cmd.ExecuteNonQuery(); }
+                catch (SqliteException e) { throw new SqlCeException(e); }
+            }
+        }
+
+        private SqlCeConnection Open(string connectionString = null)
+        {
+            var cs = connectionString ?? LocalConnectionString;
+            if (string.IsNullOrEmpty(cs))
+                throw new InvalidOperationException("The LocalConnectionString property of SqlCeEngine has not been set.");
+            var c = new SqlCeConnection(cs);
+            c.Open();
+            return c;
+        }
+
+        public void Dispose() { }
+    }
+
+    public class SqlCeException : DbException
+    {
+        public SqlCeException(SqliteException inner) : base(MessageOf(inner), inner) { }
+
+        private static string MessageOf(SqliteException e)
+        {
+            switch (e.SqliteErrorCode)
+            {
+                case 5: // SQLITE_BUSY
+                case 6: // SQLITE_LOCKED
+                    return "There is a file sharing violation. A different process might be using the file. " + e.Message;
+                case 14: // SQLITE_CANTOPEN
+                    return "The database file cannot be found. Check the path to the database. " + e.Message;
+                default:
+                    return e.Message;
+            }
+        }
+    }
+}
