@@ -50,11 +50,11 @@ namespace MeteoSyn.Tests
             var countries = api.GetAllCountries(Sortlanguage.Deu);
 
             Assert.Contains(countries, c => c.wmo3 == "DEU" && c.deu == "Deutschland");
-            Assert.Equal(countries.Select(c => c.deu).OrderBy(n => n, StringComparer.Ordinal), countries.Select(c => c.deu));
+            Assert.Equal(countries.Select(c => c.deu).OrderBy(n => n, StringComparer.InvariantCultureIgnoreCase), countries.Select(c => c.deu));
 
             var english = ModelFor(api, "en-US");
             Assert.NotEmpty(english.AllCountries);
-            Assert.Equal(english.AllCountries.Select(c => c.eng).OrderBy(n => n, StringComparer.Ordinal), english.AllCountries.Select(c => c.eng));
+            Assert.Equal(english.AllCountries.Select(c => c.eng).OrderBy(n => n, StringComparer.InvariantCultureIgnoreCase), english.AllCountries.Select(c => c.eng));
             Assert.True(english.CountriesWithWeatherFiles.Count < english.AllCountries.Count);
             Assert.Equal("DEU", english.Iso2ToIso3("de"));
         }

@@ -119,6 +119,8 @@ namespace QuareTix.MeteoSyn.Api
         private void InitMeteonorm()
         {
             var mndPath = Config.MndPath;
+            // Like the user database, Meteonorm's folder is set up in a new data folder.
+            Directory.CreateDirectory(mndPath);
             if (!MN9.BravoMex.MN9Wrapper.SingletonInstance.Init(mndPath))
             {
                 throw new Exception("Could not initialize MN9 Instance.");
