@@ -12,7 +12,11 @@ namespace QuareTix.Tracking
     public static class StatisticsTracker
     {
         private const string AzureConnectionString = "Server=tcp:tracking-db.example,1433;Initial Catalog=TORRIZATracking;Persist Security Info=False;User ID=<db-user>;Password=<db-password>;MultipleActiveResultSets=False;Encrypt=True;TrustServerCertificate=False;Connection Timeout=30;";
-        
+
+        /// <summary>
+        /// The tracking database's connection string; the cloud database unless a host points it elsewhere.
+        /// </summary>
+        public static string ConnectionString { get; set; } = AzureConnectionString;
 
         public static void TrackData(TrackingControl data, string trackingTableName)
         {
@@ -35,7 +39,7 @@ namespace QuareTix.Tracking
 
         private static void DataToSQL(TrackingControl data, string trackingTableName)
         {
-            var cnn = new SqlConnection(AzureConnectionString);
+            var cnn = new SqlConnection(ConnectionString);
 
             // A failed Open is swallowed, so execution continues and the insert below then fails
             // and is also ignored.

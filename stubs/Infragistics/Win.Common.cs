@@ -1,0 +1,200 @@
+// Stand-in for the Infragistics WinForms controls (Infragistics.Win and its control namespaces):
+// the types and members that 004_QuareTixCommon (GuiConfigurator, UrlHelper) uses, on plain WinForms.
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Infragistics.Win
+{
+    public enum DefaultableBoolean { Default, False, True }
+
+    public enum UIElementBorderStyle { Default, None, Solid, Rounded4, Rounded4Thick }
+
+    public enum UIElementButtonStyle { Default, Office2010Button, FlatBorderless }
+
+    public enum HAlign { Default, Left, Center, Right }
+
+    /// <summary>Font settings of an appearance.</summary>
+    public class FontData
+    {
+        public DefaultableBoolean Bold { get; set; }
+    }
+
+    /// <summary>Colours and alignment that an Infragistics control draws with.</summary>
+    public class Appearance
+    {
+        public Color BackColor { get; set; }
+        public Color BackColor2 { get; set; }
+        public Color BorderColor { get; set; }
+        public Color BorderColor2 { get; set; }
+        public Color ForeColor { get; set; }
+        public Color ForeColorDisabled { get; set; }
+        public HAlign TextHAlign { get; set; }
+        public FontData FontData { get; } = new FontData();
+    }
+}
+
+namespace Infragistics.Win.UltraWinMaskedEdit
+{
+    public enum MaskMode { Raw, IncludeLiterals }
+}
+
+namespace Infragistics.Win.Misc
+{
+    public class UltraButton : Control
+    {
+        public UIElementButtonStyle ButtonStyle { get; set; }
+        public Appearance Appearance { get; } = new Appearance();
+        public Appearance HotTrackAppearance { get; } = new Appearance();
+        public Appearance PressedAppearance { get; } = new Appearance();
+    }
+
+    public class UltraLabel : Control
+    {
+        public Appearance Appearance { get; } = new Appearance();
+    }
+
+    public class UltraGroupBox : Control
+    {
+        public Appearance Appearance { get; } = new Appearance();
+    }
+
+    public class UltraPanelClientArea : Panel
+    {
+    }
+}
+
+namespace Infragistics.Win.UltraWinEditors
+{
+    public class UltraTextEditor : Control
+    {
+        public UIElementBorderStyle BorderStyle { get; set; }
+        public Appearance Appearance { get; } = new Appearance();
+        public DefaultableBoolean UseOsThemes { get; set; }
+    }
+
+    public class UltraNumericEditor : Control
+    {
+        public UIElementBorderStyle BorderStyle { get; set; }
+        public Appearance Appearance { get; } = new Appearance();
+        public DefaultableBoolean UseOsThemes { get; set; }
+        public UltraWinMaskedEdit.MaskMode MaskDisplayMode { get; set; }
+    }
+
+    public class UltraComboEditor : Control
+    {
+        public UIElementBorderStyle BorderStyle { get; set; }
+        public Appearance Appearance { get; } = new Appearance();
+        public DefaultableBoolean UseOsThemes { get; set; }
+        public UIElementButtonStyle ButtonStyle { get; set; }
+    }
+
+    public class UltraCheckEditor : Control
+    {
+        public Appearance Appearance { get; } = new Appearance();
+    }
+
+    public class UltraPictureBox : Control
+    {
+        public UIElementBorderStyle BorderStyle { get; set; }
+        public Appearance Appearance { get; } = new Appearance();
+    }
+}
+
+namespace Infragistics.Win.UltraWinTabControl
+{
+    public enum ViewStyle { Default, Standard, Office2007 }
+
+    public class UltraTabControl : Control
+    {
+        public ViewStyle ViewStyle { get; set; }
+        public UIElementButtonStyle TabButtonStyle { get; set; }
+        public Appearance Appearance { get; } = new Appearance();
+        public Appearance TabHeaderAreaAppearance { get; } = new Appearance();
+        public Appearance HotTrackAppearance { get; } = new Appearance();
+        public Appearance SelectedTabAppearance { get; } = new Appearance();
+        public Appearance ClientAreaAppearance { get; } = new Appearance();
+    }
+
+    public class UltraTabPageControl : Control
+    {
+    }
+}
+
+namespace Infragistics.Win.UltraWinGrid
+{
+    public class UltraGridOverride
+    {
+        public Appearance ActiveRowAppearance { get; set; } = new Appearance();
+    }
+
+    public class UltraGridLayout
+    {
+        public UIElementBorderStyle BorderStyle { get; set; }
+        public UltraGridOverride Override { get; } = new UltraGridOverride();
+    }
+
+    public class UltraGrid : Control
+    {
+        public UltraGridLayout DisplayLayout { get; } = new UltraGridLayout();
+    }
+}
+
+namespace Infragistics.Win.UltraWinChart
+{
+    public class ChartTitle
+    {
+        public Font Font { get; set; }
+        public Color FontColor { get; set; }
+    }
+
+    public class ColorModel
+    {
+        public Color ColorBegin { get; set; }
+        public Color ColorEnd { get; set; }
+    }
+
+    public class AxisLabels
+    {
+        public Font Font { get; set; }
+        public Color FontColor { get; set; }
+    }
+
+    public class AxisItem
+    {
+        public AxisLabels Labels { get; } = new AxisLabels();
+        public Color LineColor { get; set; }
+    }
+
+    public class AxisCollection
+    {
+        public AxisItem X { get; } = new AxisItem();
+        public AxisItem Y { get; } = new AxisItem();
+    }
+
+    public class UltraChart : Control
+    {
+        public BorderStyle BorderStyle { get; set; }
+        public ChartTitle TitleTop { get; } = new ChartTitle();
+        public ChartTitle TitleLeft { get; } = new ChartTitle();
+        public ChartTitle TitleBottom { get; } = new ChartTitle();
+        public ColorModel ColorModel { get; } = new ColorModel();
+        public AxisCollection Axis { get; } = new AxisCollection();
+    }
+}
+
+namespace Infragistics.Win.UltraWinTree
+{
+    public enum UltraTreeDisplayStyle { Standard, Windows7 }
+
+    public class TreeOverride
+    {
+        public Appearance SelectedNodeAppearance { get; } = new Appearance();
+    }
+
+    public class UltraTree : Control
+    {
+        public UIElementBorderStyle BorderStyle { get; set; }
+        public TreeOverride Override { get; } = new TreeOverride();
+        public UltraTreeDisplayStyle DisplayStyle { get; set; }
+    }
+}
