@@ -86,10 +86,10 @@ namespace QuareTix.Common
                     {
                         minPlottingValue = PlottingValues[i];
                     }
-
-                    fromIndex = fromIndex + logCountPerWriteInterval;
-                    toIndex = toIndex + logCountPerWriteInterval;
                 }
+
+                fromIndex = fromIndex + logCountPerWriteInterval;
+                toIndex = toIndex + logCountPerWriteInterval;
             }
 
             if (Aggregation == DataSeriesAggregation.Sum ) 

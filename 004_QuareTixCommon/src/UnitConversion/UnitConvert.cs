@@ -201,7 +201,7 @@ namespace QuareTix.Common.UnitConversion
         public static string ToUserValueWithDecimalPlaces(double SIvalue, Unit userUnit, int places, IFormatProvider provider = null)
         {
             if (provider == null) provider = CultureInfo.CurrentCulture;
-            string result = ToUserValue(SIvalue, userUnit).ToString("N" + places, provider);
+            string result = ToUserValue(SIvalue, userUnit).ToString("F" + places, provider);
             return WithGroupSeparator ? TausenderGruppenEinfuegen(result, provider) : result;
         }
 
@@ -233,7 +233,7 @@ namespace QuareTix.Common.UnitConversion
         public static string ToUserValueWithDecimalPlaces(double SIvalue, Quantity quantity, int places, IFormatProvider provider = null)
         {
             if (provider == null) provider = CultureInfo.CurrentCulture;
-            string result = ToUserValue(SIvalue, quantity).ToString("N" + places, provider);
+            string result = ToUserValue(SIvalue, quantity).ToString("F" + places, provider);
             return WithGroupSeparator ? TausenderGruppenEinfuegen(result, provider) : result;
         }
 
@@ -337,7 +337,7 @@ namespace QuareTix.Common.UnitConversion
         public static void ToUserValueAndUnitWithDecimalPlaces(double SIvalue, Quantity quantity, int stellen, out string userValue, out string userUnit, IFormatProvider provider = null)
         {
             if (provider == null) provider = CultureInfo.CurrentCulture;
-            userValue = ToUserValue(SIvalue, quantity).ToString("N" + stellen, provider);
+            userValue = ToUserValue(SIvalue, quantity).ToString("F" + stellen, provider);
             userUnit = GetStandardUnit(quantity).Symbol;
             userValue = WithGroupSeparator ? TausenderGruppenEinfuegen(userValue, provider) : userValue;
         }
@@ -377,7 +377,7 @@ namespace QuareTix.Common.UnitConversion
         public static string ToUserValueAndUnitWithDecimalPlaces(double SIvalue, Unit userUnit, int stellen, IFormatProvider provider = null)
         {
             if (provider == null) provider = CultureInfo.CurrentCulture;
-            string userValue = ToUserValue(SIvalue, userUnit).ToString("N" + stellen, provider);
+            string userValue = ToUserValue(SIvalue, userUnit).ToString("F" + stellen, provider);
             userValue = WithGroupSeparator ? TausenderGruppenEinfuegen(userValue, provider) : userValue;
             return userValue + " " + userUnit.Symbol;
         }
@@ -393,7 +393,7 @@ namespace QuareTix.Common.UnitConversion
         public static string ToUserValueAndUnitWithDecimalPlaces(double SIvalue, Quantity quantity, int stellen, IFormatProvider provider = null)
         {
             if (provider == null) provider = CultureInfo.CurrentCulture;
-            string userValue = ToUserValue(SIvalue, quantity).ToString("N" + stellen, provider);
+            string userValue = ToUserValue(SIvalue, quantity).ToString("F" + stellen, provider);
             string userUnit = GetStandardUnit(quantity).Symbol;
             userValue = WithGroupSeparator ? TausenderGruppenEinfuegen(userValue, provider) : userValue;
             return userValue + " " + userUnit;
