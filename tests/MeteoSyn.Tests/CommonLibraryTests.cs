@@ -177,6 +177,29 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
+        public void GuiConfiguratorStylesAFormAndItsControls()
+        {
+            using (var form = new Form())
+            {
+                var header = new Label { Name = "lblHeader1" };
+                var panel = new Panel { Name = "pnlCurrent" };
+                var editor = new Infragistics.Win.UltraWinEditors.UltraTextEditor();
+                panel.Controls.Add(editor);
+                form.Controls.Add(header);
+                form.Controls.Add(panel);
+
+                GuiConfigurator.ConfigureParentWithChildren(form);
+
+                Assert.Equal(Color.FromArgb(255, 255, 255).ToArgb(), form.BackColor.ToArgb());
+                Assert.Equal(Color.FromArgb(10, 71, 129).ToArgb(), header.ForeColor.ToArgb());
+                Assert.True(header.Font.Bold);
+                Assert.Equal(Color.FromArgb(236, 241, 242).ToArgb(), panel.BackColor.ToArgb());
+                Assert.Equal(Infragistics.Win.UIElementBorderStyle.Rounded4, editor.BorderStyle);
+                Assert.False(form.ShowInTaskbar);
+            }
+        }
+
+        [Fact]
         public void SplashRefusesABitmapWithoutAlpha()
         {
             using (var splash = new FormSplash())
