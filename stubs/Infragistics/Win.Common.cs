@@ -5,13 +5,13 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win
 {
-    public enum DefaultableBoolean { Default, False, True }
+    public enum DefaultableBoolean { False, True }
 
-    public enum UIElementBorderStyle { Default, None, Solid, Rounded4, Rounded4Thick }
+    public enum UIElementBorderStyle { None, Rounded4, Rounded4Thick }
 
-    public enum UIElementButtonStyle { Default, Office2010Button, FlatBorderless }
+    public enum UIElementButtonStyle { Office2010Button, FlatBorderless }
 
-    public enum HAlign { Default, Left, Center, Right }
+    public enum HAlign { Right }
 
     /// <summary>Font settings of an appearance.</summary>
     public class FontData
@@ -35,7 +35,7 @@ namespace Infragistics.Win
 
 namespace Infragistics.Win.UltraWinMaskedEdit
 {
-    public enum MaskMode { Raw, IncludeLiterals }
+    public enum MaskMode { Raw }
 }
 
 namespace Infragistics.Win.Misc
@@ -102,7 +102,7 @@ namespace Infragistics.Win.UltraWinEditors
 
 namespace Infragistics.Win.UltraWinTabControl
 {
-    public enum ViewStyle { Default, Standard, Office2007 }
+    public enum ViewStyle { Office2007 }
 
     public class UltraTabControl : Control
     {
@@ -184,7 +184,7 @@ namespace Infragistics.Win.UltraWinChart
 
 namespace Infragistics.Win.UltraWinTree
 {
-    public enum UltraTreeDisplayStyle { Standard, Windows7 }
+    public enum UltraTreeDisplayStyle { Windows7 }
 
     public class TreeOverride
     {
