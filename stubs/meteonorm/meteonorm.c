@@ -87,19 +87,26 @@ static MnError make_error(int status, const char *message)
     return e;
 }
 
-/* The wrapper hands on Windows paths: backslashes are folder separators there. */
+static int is_folder(const char *path)
+{
+    struct stat st;
+    return stat(path, &st) == 0 && S_ISDIR(st.st_mode);
+}
+
+/* The wrapper hands on Windows paths, where backslashes are folder separators: a path that is no
+   folder as it stands is tried with them as slashes. */
 static void to_local_path(const char *in, char *out, size_t size)
 {
     size_t i;
-    for (i = 0; in[i] != 0 && i + 1 < size; i++)
-        out[i] = in[i] == '\\' ? '/' : in[i];
-    out[i] = 0;
+    snprintf(out, size, "%s", in);
+    if (is_folder(out)) return;
+    for (i = 0; out[i] != 0; i++)
+        if (out[i] == '\\') out[i] = '/';
 }
 
 MnError mn_init(const char *key, const char *path)
 {
     char local[sizeof data_path];
-    struct stat st;
     (void)key;
 
     if (path == NULL || path[0] == 0)
@@ -109,7 +116,7 @@ MnError mn_init(const char *key, const char *path)
         return strcmp(local, data_path) == 0
             ? make_error(MN_OK, "")
             : make_error(MN_INITIALIZATION_FAILED, "already initialized with different data path");
-    if (stat(local, &st) != 0 || !S_ISDIR(st.st_mode))
+    if (!is_folder(local))
         return make_error(MN_INITIALIZATION_FAILED, "data path is not a folder");
 
     snprintf(data_path, sizeof data_path, "%s", local);
@@ -221,22 +228,20 @@ int mn_input_set_imported_monthly_global_horizontal_irradiance(void *input, MnVa
 }
 
 /* Pseudo-random numbers (xorshift64*), seeded from the position. */
-static uint64_t rng_state;
-
-static double rng_uniform(void)
+static double rng_uniform(uint64_t *state)
 {
-    rng_state ^= rng_state >> 12;
-    rng_state ^= rng_state << 25;
-    rng_state ^= rng_state >> 27;
-    return (double)((rng_state * 2685821657736338717ULL) >> 11) / 9007199254740992.0;
+    *state ^= *state >> 12;
+    *state ^= *state << 25;
+    *state ^= *state >> 27;
+    return (double)((*state * 2685821657736338717ULL) >> 11) / 9007199254740992.0;
 }
 
 /* Near-normal, mean 0, deviation 1 (sum of twelve uniforms). */
-static double rng_normal(void)
+static double rng_normal(uint64_t *state)
 {
     double s = 0;
     int i;
-    for (i = 0; i < 12; i++) s += rng_uniform();
+    for (i = 0; i < 12; i++) s += rng_uniform(state);
     return s - 6;
 }
 
@@ -274,7 +279,7 @@ static double cos_zenith(double lat, double lon, double tz, int day, int hour)
 static double clear_sky_index(double lat, int month)
 {
     double a = fabs(lat);
-    double k = 0.58 + 0.22 * exp(-pow((a - 25) / 14, 2)) - 0.08 * exp(-pow(a / 8, 2));
+    double k = 0.58 + 0.25 * exp(-pow((a - 28) / 16, 2)) - 0.08 * exp(-pow(a / 8, 2));
     double summer = cos(2 * PI * (month - (lat >= 0 ? 6 : 0)) / 12.0);
     k += 0.08 * summer * fmin(a, 60) / 60;
     if (a > 65) k -= 0.004 * (a - 65);
@@ -285,7 +290,8 @@ MnResult *mn_compute(void *input)
 {
     MnInput *in = input;
     MnResult *r = calloc(1, sizeof *r);
-    static double cs[HOURS], top[HOURS], kday[365], tmin[365];
+    double cs[HOURS], top[HOURS], kday[365], tmin[365];
+    uint64_t rng;
     double lat, lon, tz, x = 0, t_mean, t_swing, wind_mean, ghi_sum = 0, month_sum[12] = { 0 };
     float *ghi, *temp, *rh, *wind;
     int d, h, i, m;
@@ -305,7 +311,7 @@ MnResult *mn_compute(void *input)
     lat = in->latitude;
     lon = in->longitude;
     tz = time_zone_of(lon);
-    rng_state = 0x9E3779B97F4A7C15ULL ^ ((uint64_t)llround((lat + 90) * 1e4) << 24)
+    rng = 0x9E3779B97F4A7C15ULL ^ ((uint64_t)llround((lat + 90) * 1e4) << 24)
         ^ (uint64_t)llround((lon + 180) * 1e4);
 
     r->global_horizontal_irradiance = values_alloc(HOURS);
@@ -328,7 +334,7 @@ MnResult *mn_compute(void *input)
     {
         double k = clear_sky_index(lat, month_of_day(d));
         double spread = 1.4 * k * (1 - k);
-        x = 0.6 * x + 0.8 * rng_normal();
+        x = 0.6 * x + 0.8 * rng_normal(&rng);
         kday[d] = fmin(fmax(k + spread * x, 0.08), 1.0);
         for (h = 0; h < 24; h++)
         {
@@ -336,7 +342,7 @@ MnResult *mn_compute(void *input)
             i = d * 24 + h;
             top[i] = cz > 0 ? 1367 * (1 + 0.033 * cos(2 * PI * (d + 1) / 365.0)) * cz : 0;
             cs[i] = cz > 0.01 ? 1098 * cz * exp(-0.057 / cz) : 0;
-            ghi[i] = (float)(cs[i] * kday[d] * fmin(fmax(1 + 0.08 * rng_normal(), 0.7), 1.2));
+            ghi[i] = (float)fmin(cs[i] * kday[d] * (1 + 0.08 * rng_normal(&rng)), 1.05 * cs[i]);
             month_sum[month_of_day(d)] += ghi[i];
         }
     }
@@ -355,15 +361,15 @@ MnResult *mn_compute(void *input)
 
     /* Temperature: yearly mean and half the summer-winter difference from the latitude; the warmest
        day falls a month after the solstice. Sunny days have a wider daily range. */
-    t_mean = 27 - 0.0083 * lat * lat;
-    t_swing = 1 + 0.2 * fabs(lat);
+    t_mean = 27 - 0.0065 * lat * lat;
+    t_swing = 1 + 0.16 * fabs(lat);
     x = 0;
     for (d = 0; d < 365; d++)
     {
         double warmest = lat >= 0 ? 200 : 17;
         double day_mean = t_mean + t_swing * cos(2 * PI * (d - warmest) / 365.0);
         double range = 3 + 9 * kday[d];
-        x = 0.7 * x + 1.5 * rng_normal();
+        x = 0.7 * x + 1.0 * rng_normal(&rng);
         day_mean += x;
         tmin[d] = day_mean - range / 2;
         for (h = 0; h < 24; h++)
@@ -389,11 +395,11 @@ MnResult *mn_compute(void *input)
     wind_mean = 2.5 + 2.0 * fmin(fabs(lat), 60) / 60;
     for (d = 0; d < 365; d++)
     {
-        double day_factor = fmax(0.2, 1 + 0.45 * rng_normal());
+        double day_factor = fmax(0.2, 1 + 0.45 * rng_normal(&rng));
         for (h = 0; h < 24; h++)
         {
             double v = wind_mean * day_factor * (1 + 0.3 * cos(2 * PI * (h + 0.5 - 15) / 24))
-                + 0.3 * rng_normal();
+                + 0.3 * rng_normal(&rng);
             wind[d * 24 + h] = (float)fmax(v, 0);
         }
     }
