@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using NwbqDLYCsRhOH9WR9Xh;
 
 namespace Help
 {

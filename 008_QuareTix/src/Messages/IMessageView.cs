@@ -1,5 +1,4 @@
 using QuareTix.Lm.Views;
-using NwbqDLYCsRhOH9WR9Xh;
 
 namespace Messages
 {

@@ -11,9 +11,8 @@ using Dialogs;
 using QuareTix.Lm;
 using QuareTix.Lm.Commands;
 using QuareTix.Lm.Properties;
-using Messaging.Bus;
 using Theming2;
-using Models.Shells;
+using QuareTix.Lm.UserDataView;
 
 namespace SetupDialogs
 {
@@ -54,7 +53,7 @@ namespace SetupDialogs
 			catch (Exception)
 			{
 			}
-			EventBus.Instance().Configure<EmptyModelFour>(new Action<EmptyModelFour>(this.OnCloseRequested));
+			EventAggregator.Instance.Subscribe<StartProgrammEvent>(new Action<StartProgrammEvent>(this.OnCloseRequested));
 		}
 
 		private void ApplyTheme(Control control)
@@ -198,7 +197,6 @@ namespace SetupDialogs
 
 		private void OnHelpRequested(object sender, HelpEventArgs e)
 		{
-			new HelpController().ShowHelp(HelpIDs.Access_Register);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -299,7 +297,7 @@ namespace SetupDialogs
 			return this.ShowDialog();
 		}
 
-		private void OnCloseRequested(EmptyModelFour message)
+		private void OnCloseRequested(StartProgrammEvent message)
 		{
 			base.Close();
 		}

@@ -4,26 +4,26 @@ namespace Theming
 {
 	internal interface IThemeColors
 	{
-		Color BackColor { get; }
+		Color BackColor();
 
-		Color ForeColor { get; }
+		Color ForeColor();
 
-		Color BorderColor { get; }
+		Color BorderColor();
 
-		Color HeaderColor { get; }
+		Color HeaderColor();
 
-		Color ButtonColor { get; }
+		Color ButtonColor();
 
-		Color HoverColor { get; }
+		Color HoverColor();
 
-		Color PressedColor { get; }
+		Color PressedColor();
 
-		Color DisabledColor { get; }
+		Color DisabledColor();
 
-		Color AccentColor { get; }
+		Color AccentColor();
 
-		Color LinkColor { get; }
+		Color LinkColor();
 
-		Color ShadowColor { get; }
+		Color ShadowColor();
 	}
 }

@@ -273,7 +273,6 @@ namespace Theming2
             }
             if (c is GroupBox)
             {
-                MessageBox.Show("Algo");
             }
             if (c is Label && !(c is LinkLabel))
             {
@@ -336,7 +335,6 @@ namespace Theming2
             }
             if (c is NumericUpDown)
             {
-                MessageBox.Show("Algo");
             }
             if (c is Panel)
             {

@@ -6,9 +6,9 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
 
-namespace Toolbar
+namespace QuareTix.Lm.Utilities
 {
-	internal class BuyCommand : Menus.ToolbarCommandBase
+	internal class BuyCommand : CommandBase
 	{
 		private readonly string webshopLink;
 
@@ -19,7 +19,7 @@ namespace Toolbar
 			webshopLink = link;
 			ToolTip = Resources.BuyCommand_BuyCommand_Kaufen;
 			Text = Resources.BuyCommand_BuyCommand_Kaufen;
-			Messaging.Bus.EventBus.Instance().Configure<Models.Options.BoolHolderFour>(OnVisibilityChanged);
+			EventAggregator.Instance.Subscribe<ButtonEnabledEvent>(OnVisibilityChanged);
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged
@@ -61,9 +61,9 @@ namespace Toolbar
 			}
 		}
 
-		private void OnVisibilityChanged(Models.Options.BoolHolderFour message)
+		private void OnVisibilityChanged(ButtonEnabledEvent message)
 		{
-			IsEnabled = message.GetVisible();
+			IsEnabled = message.Valid;
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using Models.Options;
 using QuareTix.Lm;
 using QuareTix.Lm.Commands;
 using QuareTix.Lm.Properties;
@@ -7,9 +6,9 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
 
-namespace Toolbar
+namespace QuareTix.Lm.Utilities
 {
-	internal class TrialFaqCommand : Menus.ToolbarCommandBase
+	internal class TrialFaqCommand : CommandBase
 	{
 		private readonly string faqLink;
 
@@ -20,7 +19,7 @@ namespace Toolbar
 			faqLink = link;
 			ToolTip = Resources.TrialTimeFaq;
 			Text = Resources.TrialTimeFaq;
-			Messaging.Bus.EventBus.Instance().Configure<Models.Options.BoolHolderFour>(OnVisibilityChanged);
+			EventAggregator.Instance.Subscribe<ButtonEnabledEvent>(OnVisibilityChanged);
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged
@@ -62,9 +61,9 @@ namespace Toolbar
 			}
 		}
 
-		private void OnVisibilityChanged(Models.Options.BoolHolderFour message)
+		private void OnVisibilityChanged(ButtonEnabledEvent message)
 		{
-			IsEnabled = message.GetVisible();
+			IsEnabled = message.Valid;
 		}
 	}
 }

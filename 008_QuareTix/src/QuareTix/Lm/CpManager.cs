@@ -11,6 +11,11 @@ using QuareTix.Lm.Forms;
 using QuareTix.Lm.Helpers;
 using QuareTix.Lm.Properties;
 using QuareTix.Lm.Views;
+using Theming2;
+using IMessageView = Messages.IMessageView;
+using IProgressView = Progress.IProgressView;
+using IShell = Dialogs.IDialogView;
+using IWebView = Help.IUrlDialogView;
 
 namespace QuareTix.Lm
 {
@@ -49,9 +54,9 @@ namespace QuareTix.Lm
             _cpConfiguration = config;
             _licfile = licFile;
             _userDataview = userDataView;
-            GuiConfig.Instance.ConfigureControls(_progressView as Control);
-            GuiConfig.Instance.ConfigureControls(_userDataview as Control);
-            GuiConfig.Instance.ConfigureControls(_messageView as Control);
+            ThemeManager.Instance.ApplyThemeToTree(_progressView as Control);
+            ThemeManager.Instance.ApplyThemeToTree(_userDataview as Control);
+            ThemeManager.Instance.ApplyThemeToTree(_messageView as Control);
             SubscribeToEvents();
             var s = Resources.CpManager_CpManager_Bitte_importieren_Sie_die_erhaltene_Datei_im_Registrierungsdialog;
             ImportLicFile();
@@ -88,7 +93,7 @@ namespace QuareTix.Lm
                 {
                     if (FullVersion.ComputeHashCode(c, l) == l.Hash)
                     {
-                        var ch = FullVersion.ComputeHashCodeWithCulture(c); 
+                        _cpConfiguration.Culture = c;
                         return;
                     }
                 }
@@ -351,6 +356,10 @@ namespace QuareTix.Lm
             if (_licenseValue.Registered)
             {
                 _licenseValue = UpdateLicense(_licenseValue);
+            }
+            if (!_licenseValue.IsTimeVersion())
+            {
+                return _licenseValue;
             }
             var x = (_licenseValue.Maintenance.Date - _timeService.GetTime().Date).Days;
             _licenseValue.RemainingDays = x;
@@ -691,7 +700,7 @@ namespace QuareTix.Lm
                 Detail = string.Format(Resources.Die_Seriennummer_ist_freigegeben_detail, e.Snr)
             };
             _messageView.SetMessage(message);
-            _shell.SetCommands(new IToolbarCommand[] { new CopySerialNumberCommand(e.Snr), new CancelCommand() });
+            _shell.SetCommands(new IToolbarCommand[] { new CopySerialCommand(e.Snr), new CancelCommand() });
             _shell.SetView(_messageView);
         }
 

@@ -99,12 +99,12 @@ namespace QuareTix.Lm
         {
             using (var rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
             {
-                using (var softwareMicrosoft = rk.OpenSubKey(@"SOFTWARE\Microsoft"))
+                using (var softwareMicrosoft = rk.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography"))
                 {
-                    if (softwareMicrosoft == null) throw new KeyNotFoundException(string.Format("Registry key {0} not found", @"SOFTWARE\Microsoft"));
+                    if (softwareMicrosoft == null) throw new KeyNotFoundException(string.Format("Registry key {0} not found", @"SOFTWARE\Microsoft\Cryptography"));
                     var machineGuid = softwareMicrosoft.GetValue("MachineGuid");
 
-                    if (machineGuid == null) throw new IndexOutOfRangeException(string.Format("Registry key MachineGuid in {0} not found", @"SOFTWARE\Microsoft"));
+                    if (machineGuid == null) throw new IndexOutOfRangeException(string.Format("Registry key MachineGuid in {0} not found", @"SOFTWARE\Microsoft\Cryptography"));
                     return machineGuid.ToString();
                 }
             }

@@ -1,16 +1,11 @@
 using System;
 using System.Runtime.InteropServices;
-using Messaging.Bus;
-using Models.Items;
-using Models.Messages;
-using Models.Records;
-using Validation;
 
 namespace QuareTix.Lm {
     [ComVisible(true)]
     public class LicenseManager : ILicenseProvider, IDisposable {
         private readonly IocContainer _ioc;
-        private ILicenseValidator _facade;
+        private ICpManager _facade;
         readonly System.Threading.ManualResetEvent _registerEvent;
 
         public LicenseManager(CpConfiguration configuration) {
@@ -34,13 +29,13 @@ namespace QuareTix.Lm {
             _registerEvent = new System.Threading.ManualResetEvent(false);
             _ioc = ioc;
             _ioc.Initialize();
-            _facade = _ioc.Resolve<ILicenseValidator>();
+            _facade = _ioc.Resolve<ICpManager>();
         }
 
         private void Init(CpConfiguration c) {
             try {
                 _ioc.Initialize(c);
-                _facade = _ioc.Resolve<ILicenseValidator>();
+                _facade = _ioc.Resolve<ICpManager>();
             } catch (Exception ex) {
                 LogEx(ex);
             }
@@ -93,7 +88,8 @@ namespace QuareTix.Lm {
 
         internal bool IsLicensed() {
             try {
-                return _facade.HasValidLicense();
+                var licenseValues = _facade.ValidateSilent();
+                return licenseValues.Registered || licenseValues.IsInTrialTime;
             } catch (Exception ex) {
                 LogEx(ex);
                 return false;
@@ -102,31 +98,32 @@ namespace QuareTix.Lm {
 
         /// <inheritdoc />
         public LicenseValues Register(UserData userData) {
-            EventBus.Instance().Configure<LabeledItem>(OnSuccessRegistrationEvent);
-            EventBus.Instance().Configure<LicenseRecord>(OnDemoModeSuccessEvent);
-            EventBus.Instance().Configure<MessageFlag>(OnFailRegistrationEvent);
+            _registerEvent.Reset();
+            EventAggregator.Instance.Subscribe<ErrorEvent>(OnSuccessRegistrationEvent);
+            EventAggregator.Instance.Subscribe<RegisteredEvent>(OnDemoModeSuccessEvent);
+            EventAggregator.Instance.Subscribe<NotOnlineEvent>(OnFailRegistrationEvent);
             _facade.Register(userData);
             _registerEvent.WaitOne(5000);
             return _facade.ValidateSilent();
         }
 
         public void Dispose() {
-            EventBus.Instance().Subscribe<LabeledItem>(OnSuccessRegistrationEventReleased);
-            EventBus.Instance().Subscribe<LicenseRecord>(OnDemoModeSuccessEventReleased);
-            EventBus.Instance().Subscribe<MessageFlag>(OnFailRegistrationEventReleased);
+            EventAggregator.Instance.Unsubscribe<ErrorEvent>(OnSuccessRegistrationEventReleased);
+            EventAggregator.Instance.Unsubscribe<RegisteredEvent>(OnDemoModeSuccessEventReleased);
+            EventAggregator.Instance.Unsubscribe<NotOnlineEvent>(OnFailRegistrationEventReleased);
             _facade.Dispose();
         }
 
-        private void OnSuccessRegistrationEvent(LabeledItem c) => _registerEvent.Set();
+        private void OnSuccessRegistrationEvent(ErrorEvent c) => _registerEvent.Set();
 
-        private void OnDemoModeSuccessEvent(LicenseRecord c) => _registerEvent.Set();
+        private void OnDemoModeSuccessEvent(RegisteredEvent c) => _registerEvent.Set();
 
-        private void OnFailRegistrationEvent(MessageFlag c) => _registerEvent.Set();
+        private void OnFailRegistrationEvent(NotOnlineEvent c) => _registerEvent.Set();
 
-        private void OnSuccessRegistrationEventReleased(LabeledItem c) => _registerEvent.Set();
+        private void OnSuccessRegistrationEventReleased(ErrorEvent c) => _registerEvent.Set();
 
-        private void OnDemoModeSuccessEventReleased(LicenseRecord c) => _registerEvent.Set();
+        private void OnDemoModeSuccessEventReleased(RegisteredEvent c) => _registerEvent.Set();
 
-        private void OnFailRegistrationEventReleased(MessageFlag c) => _registerEvent.Set();
+        private void OnFailRegistrationEventReleased(NotOnlineEvent c) => _registerEvent.Set();
     }
 }

@@ -14,11 +14,19 @@ namespace QuareTix.Lm
     {
         internal static bool HasStrongName()
         {
-            IClrStrongName iClrSn = (IClrStrongName)RuntimeEnvironment.GetRuntimeInterfaceAsObject(new Guid("B79B0ACD-F5CD-409b-B5A5-A16244610B92"), new Guid(Cp.Tb));
-            bool strongNameUsed;
-            string fileName = Assembly.GetAssembly(typeof(SecretStore)).Location;
-            int result = iClrSn.StrongNameSignatureVerificationEx(fileName, true, out strongNameUsed);
-            return result == 0;
+            try
+            {
+                IClrStrongName iClrSn = (IClrStrongName)RuntimeEnvironment.GetRuntimeInterfaceAsObject(new Guid("B79B0ACD-F5CD-409b-B5A5-A16244610B92"), new Guid(Cp.Tb));
+                bool strongNameUsed;
+                string fileName = Assembly.GetAssembly(typeof(SecretStore)).Location;
+                int result = iClrSn.StrongNameSignatureVerificationEx(fileName, true, out strongNameUsed);
+                return result == 0;
+            }
+            catch (NotSupportedException)
+            {
+                // Mono has no CLR strong-name interface: the store of a program without strong name
+                return false;
+            }
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace QuareTix.Lm.Commands
             get
             {
                 return new IToolbarCommand[] { 
-                    new WhyTrialCommand(CpConfiguration.WhyTrial),(new BuyCommand(CpConfiguration.WebShop)),  new RegisterCommand() , new EmptyCommand() , new CancelCommand() };
+                    new TrialFaqCommand(CpConfiguration.WhyTrial),(new BuyCommand(CpConfiguration.WebShop)),  new RegisterCommand() , new EmptyCommand() , new CancelCommand() };
             }
         }
 
@@ -184,7 +184,7 @@ namespace QuareTix.Lm.Commands
         }
         public override void Execute()
         {
-            EventAggregator.Instance.Publish<StartEvent>(new StartEvent(123456));
+            EventAggregator.Instance.Publish<StartEvent>(new StartEvent("123456"));
         }
     }
 

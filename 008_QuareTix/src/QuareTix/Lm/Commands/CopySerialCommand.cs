@@ -5,7 +5,7 @@ namespace QuareTix.Lm.Commands
     /// <summary>
     /// This Command copies the serialnumber to the clipboard
     /// </summary>
-    internal class CopySerialCommand : Menus.UltraToolbarsDialogToolBase
+    internal class CopySerialCommand : CommandBase
     {
         private readonly string _Value;
         public CopySerialCommand(string Value):

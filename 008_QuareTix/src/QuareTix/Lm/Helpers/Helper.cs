@@ -8,7 +8,7 @@ namespace QuareTix.Lm.Helpers
     /// </summary>
     public class Helper
     {
-        internal static string ComputeMd5Base64(string input)
+        internal static string ComputeHashCode(string input)
         {
             byte[] data = System.Text.Encoding.UTF8.GetBytes(input);
             return System.Convert.ToBase64String(System.Security.Cryptography.MD5.Create().ComputeHash(data));
@@ -18,7 +18,7 @@ namespace QuareTix.Lm.Helpers
         /// </summary>
         /// <param name="text"></param>
         /// <returns></returns>
-        internal static string ComputeCharSum(string text)
+        internal static string SimpleChecSum(string text)
         {
             int code = 0;
             foreach (var item in text)

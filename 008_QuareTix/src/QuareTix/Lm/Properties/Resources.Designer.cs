@@ -321,5 +321,23 @@ namespace QuareTix.Lm.Properties {
                 return ResourceManager.GetString("webshop", resourceCulture);
             }
         }
+        
+        internal static string FilePoerator_Licence_files {
+            get {
+                return ResourceManager.GetString("FilePoerator_Licence_files", resourceCulture);
+            }
+        }
+        
+        internal static string RS_BitteGebenSieDieseIDAn {
+            get {
+                return ResourceManager.GetString("RS_BitteGebenSieDieseIDAn", resourceCulture);
+            }
+        }
+        
+        internal static string RS_UmHilfeZuBekommen {
+            get {
+                return ResourceManager.GetString("RS_UmHilfeZuBekommen", resourceCulture);
+            }
+        }
     }
 }
