@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using QuareTix.Common.Helper;
+using QuareTix.Lm;
 
 namespace QuareTix.Common.Delphi
 {

@@ -4,7 +4,7 @@ using System.Net;
 // ReSharper disable once CheckNamespace
 namespace QuareTix.Lm
 {
-    internal class ProxyfiedWebClient : WebClient
+    public class ProxyfiedWebClient : WebClient
     {
         #region Constructors and Destructors
 
