@@ -63,17 +63,21 @@ namespace MeteoSyn.Tests
                     Assert.False(licence.Registered);
                     Assert.False(licence.IsInTrialTime);
 
-                    // the user moves the start of his trial 20 days on
+                    // the start of the trial edited by hand: moved on (beyond the trial time) or moved back
                     var record = area.TrialRecord();
-                    var json = JObject.Parse(File.ReadAllLines(record)[0]);
-                    json["TimeVersionStart"] = first.TimeVersionStart.AddDays(20);
-                    File.WriteAllText(record, json.ToString(Newtonsoft.Json.Formatting.None) + Environment.NewLine);
+                    var original = File.ReadAllLines(record)[0];
+                    foreach (var days in new[] { 20, -5 })
+                    {
+                        var json = JObject.Parse(original);
+                        json["TimeVersionStart"] = first.TimeVersionStart.AddDays(days);
+                        File.WriteAllText(record, json.ToString(Newtonsoft.Json.Formatting.None) + Environment.NewLine);
 
-                    var tampered = lm.ValidateSilent();
-                    Assert.True(tampered.IsTampered);
-                    Assert.False(tampered.IsInTrialTime);
-                    Assert.Equal(0, tampered.RemainingDays);
-                    return tampered;
+                        var tampered = lm.ValidateSilent();
+                        Assert.True(tampered.IsTampered);
+                        Assert.False(tampered.IsInTrialTime);
+                        Assert.Equal(0, tampered.RemainingDays);
+                    }
+                    return first;
                 });
             }
         }
