@@ -16,6 +16,9 @@ namespace QuareTix.Lm
         private readonly CpConfiguration _conf;
         private readonly ITimeService _timeService;
 
+        /// <summary>more days left than any trial has: a start in the future or a trial time out of range</summary>
+        private const int MaxTrialDays = 32;
+
         public TestVersion(ISecretStore store, CpConfiguration conf, ITimeService timeService)
         {
             _store = store;
@@ -52,7 +55,7 @@ namespace QuareTix.Lm
             lic.IsTampered = lic.Programm != _conf.Programm || lic.Hash != ComputeHashCode(lic) || !lastSeenOk
                              || lastSeen > now.AddDays(1);
             lic.RemainingDays = (int)(lic.TimeVersionStart.AddDays(_conf.TrialTime) - now).TotalDays;
-            if (lic.RemainingDays > _conf.TrialTime)
+            if (lic.RemainingDays > MaxTrialDays)
             {
                 lic.IsTampered = true;
             }
