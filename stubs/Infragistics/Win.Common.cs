@@ -5,9 +5,9 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win
 {
-    public enum DefaultableBoolean { False, True }
+    public enum DefaultableBoolean { Default, True, False }
 
-    public enum UIElementBorderStyle { None, Rounded4, Rounded4Thick }
+    public enum UIElementBorderStyle { Default, None, Solid, Rounded4, Rounded4Thick }
 
     public enum UIElementButtonStyle { Office2010Button, FlatBorderless }
 
@@ -30,6 +30,7 @@ namespace Infragistics.Win
         public Color ForeColorDisabled { get; set; }
         public HAlign TextHAlign { get; set; }
         public FontData FontData { get; } = new FontData();
+        public GradientStyle BackGradientStyle { get; set; }
     }
 }
 
@@ -65,13 +66,6 @@ namespace Infragistics.Win.Misc
 
 namespace Infragistics.Win.UltraWinEditors
 {
-    public class UltraTextEditor : Control
-    {
-        public UIElementBorderStyle BorderStyle { get; set; }
-        public Appearance Appearance { get; } = new Appearance();
-        public DefaultableBoolean UseOsThemes { get; set; }
-    }
-
     public class UltraNumericEditor : Control
     {
         public UIElementBorderStyle BorderStyle { get; set; }
