@@ -281,6 +281,7 @@ namespace MeteoSyn.Tests
             {
                 var root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), ".isolated-storage");
                 var mark = "\"Programm\":\"" + Configuration.Programm + "\"";
+                if (!Directory.Exists(root)) return null;
                 return Directory.GetFiles(root, "*", SearchOption.AllDirectories)
                     .FirstOrDefault(f => !f.EndsWith(".storage") && File.ReadAllText(f).Contains(mark));
             }
