@@ -121,6 +121,22 @@ namespace QuareTix.MeteoSyn.Api
         }
 
         /// <summary>
+        /// The folder for the user's own climate files: "_userfiles" in the WBV folder that the
+        /// WBV key of the given ini section names, else in the program's WBV folder. Gives "" when
+        /// that WBV folder does not exist (no climate data installed).
+        /// </summary>
+        public static string GetMeteoUserPath(string iniKey)
+        {
+            var config = new IniFileHelper(ConfigObj.AlsavexConfigFile);
+            var wbvPath = config.ReadValue(iniKey, "WBV");
+            if (string.IsNullOrEmpty(wbvPath))
+            {
+                wbvPath = ConfigObj.WbvPath;
+            }
+            return Directory.Exists(wbvPath) ? Path.Combine(wbvPath, "_userfiles") : string.Empty;
+        }
+
+        /// <summary>
         /// Writes the Path key in the Meteo section. Returns false, without details, if the write
         /// throws.
         /// </summary>
