@@ -8,7 +8,7 @@ namespace QuareTix.MeteoSyn.Infrastructure
     /// Composition root: builds one StructureMap container and hands out instances from it; Resolve
     /// works only after Initialize has run.
     /// </summary>
-    public class MeteoSynIocContainer
+    public class MeteoSynIocContainer : ICompositionRoot
     {
         private readonly MeteoSynConfig _meteoSynConfig;
         private Container container;
@@ -29,29 +29,29 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 // presenter
                 reg.For<ICitiesModel>().Use<CitiesModel>().Singleton();
                 reg.For<ICountryModel>().Use<CountryModel>().Singleton();
-                reg.For<GMapInterpolationPresenter>().Use<GMapInterpolationPresenter>().Singleton();
-                reg.For<GMapInterpolationView>().Use<GMapInterpolationView>().Singleton();
-                reg.For<ListPresenter>().Use<ListPresenter>().Singleton();
-                reg.For<ListView>().Use<ListView>().Singleton();
-                reg.For<LocationPresenterBase>().Use<LocationPresenterBase>().Singleton();
-                reg.For<GMapPresenter>().Use<GMapPresenter>().Singleton();
-                reg.For<GMapView>().Use<GMapView>().Singleton();
-                reg.For<WbvImportPresenter>().Use<WbvImportPresenter>().Singleton();
-                reg.For<WbvImportView>().Use<WbvImportView>().Singleton();
+                //PENDING(issue 12) reg.For<GMapInterpolationPresenter>().Use<GMapInterpolationPresenter>().Singleton();
+                //PENDING(issue 12) reg.For<GMapInterpolationView>().Use<GMapInterpolationView>().Singleton();
+                //PENDING(h9) reg.For<ListPresenter>().Use<ListPresenter>().Singleton();
+                //PENDING(h9) reg.For<ListView>().Use<ListView>().Singleton();
+                //PENDING(h9) reg.For<LocationPresenterBase>().Use<LocationPresenterBase>().Singleton();
+                //PENDING(h9) reg.For<GMapPresenter>().Use<GMapPresenter>().Singleton();
+                //PENDING(h9) reg.For<GMapView>().Use<GMapView>().Singleton();
+                //PENDING(h9) reg.For<WbvImportPresenter>().Use<WbvImportPresenter>().Singleton();
+                //PENDING(h9) reg.For<WbvImportView>().Use<WbvImportView>().Singleton();
                 reg.For<WbvLocationModel>().Use<WbvLocationModel>().Singleton();
                 // MeteoSyn Api
                 reg.For<Bounding>().Use<Bounding>().Singleton();
                 reg.For<ConfigObj>().Use<ConfigObj>().Singleton();
                 // Maintenance gets its directory from the config, not from the container, since a
                 // plain string is not something the container can resolve.
-                reg.For<Maintenance>().Use<Maintenance>().Singleton().Ctor<string>().Is(_meteoSynConfig.DataDir);
+                //PENDING(issue 13) reg.For<Maintenance>().Use<Maintenance>().Singleton().Ctor<string>().Is(_meteoSynConfig.DataDir);
                 reg.For<Country>().Use<Country>().Singleton();
-                reg.For<CreateView>().Use<CreateView>().Singleton();
+                //PENDING(h9) reg.For<CreateView>().Use<CreateView>().Singleton();
                 reg.For<DbVersion>().Use<DbVersion>().Singleton();
-                reg.For<DWDImporter>().Use<DWDImporter>().Singleton();
+                //PENDING(issue 10) reg.For<DWDImporter>().Use<DWDImporter>().Singleton();
                 reg.For<IniFileHelper>().Use<IniFileHelper>().Singleton();
                 // Not a singleton, so each resolve gets a new GeoWebServices.
-                reg.For<IGeoWebServices>().Use<GeoWebServices>();
+                //PENDING(issue 11) reg.For<IGeoWebServices>().Use<GeoWebServices>();
                 reg.For<MeteonormPersistentData>().Use<MeteonormPersistentData>().Singleton();
 
                 reg.For<IMeteoSynApi>().Use<MeteoSynApi>().Singleton();
@@ -66,7 +66,7 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 reg.For<WbvImportManager>().Use<WbvImportManager>();
                 reg.For<TemperatureConverter>().Use<TemperatureConverter>();
                 reg.For<IrradiationConverter>().Use<IrradiationConverter>();
-                reg.For<WebHelper>().Use<WebHelper>().Singleton();
+                //PENDING(h9) reg.For<WebHelper>().Use<WebHelper>().Singleton();
 
                 string dbType = "System.Data.SqlServerCe.4.0";
                 string database = _meteoSynConfig.Database;
@@ -99,19 +99,19 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 // without it none of these types are registered.
                 if (FeatureToggle.IsOn("solargis"))
                 {
-                    reg.For<IImportManager>().Use<SolarGisHourlyImportManager>();
+                    //PENDING(issue 10) reg.For<IImportManager>().Use<SolarGisHourlyImportManager>();
                     // This converter takes an import manager, so it is pinned to the SolarGIS one
                     // rather than whatever manager was registered last.
-                    reg.For<IClimaConverter>().Use<SolarGisHourlyFileConverter>().Ctor<IImportManager>().Is<SolarGisHourlyImportManager>();
-                    reg.For<IClimaConverter>().Use<SolarGisConverter>();
-                    reg.For<IClimaConverter>().Use<SolarGisHourlyFileConverter>();
+                    //PENDING(issue 10) reg.For<IClimaConverter>().Use<SolarGisHourlyFileConverter>().Ctor<IImportManager>().Is<SolarGisHourlyImportManager>();
+                    //PENDING(issue 10) reg.For<IClimaConverter>().Use<SolarGisConverter>();
+                    //PENDING(issue 10) reg.For<IClimaConverter>().Use<SolarGisHourlyFileConverter>();
                 }
 
                 // TRY import is added only under the "try" toggle.
                 if (FeatureToggle.IsOn("try"))
                 {
-                    reg.For<IImportManager>().Use<TryImportManager>();
-                    reg.For<IClimaConverter>().Use<TryFileConverter>().Ctor<IImportManager>().Is<TryImportManager>();
+                    //PENDING(issue 10) reg.For<IImportManager>().Use<TryImportManager>();
+                    //PENDING(issue 10) reg.For<IClimaConverter>().Use<TryFileConverter>().Ctor<IImportManager>().Is<TryImportManager>();
                 }
 
                 reg.For<IClimaConverter>().Use<WbvFileConverter>();
@@ -128,8 +128,8 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 if (!_meteoSynConfig.Interpolation) return;
 
                 reg.For<IClimaConverter>().Use<BezugsJahrFormat>();
-                reg.For<IClimaConverter>().Use<DwdConverter>();
-                reg.For<IImportManager>().Use<DwdImportManager>().Ctor<IClimaConverter>().Is<DwdConverter>();
+                //PENDING(issue 10) reg.For<IClimaConverter>().Use<DwdConverter>();
+                //PENDING(issue 10) reg.For<IImportManager>().Use<DwdImportManager>().Ctor<IClimaConverter>().Is<DwdConverter>();
             });
         }
 
