@@ -10,7 +10,7 @@ using log4net;
 
 using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Infrastructure;
-using QuareTix.MeteoSyn.Api.MeteoSynApi;
+using ProjektStandort = QuareTix.MeteoSyn.Api.TORRIZA3000Wrapper.ProjektStandort;
 using QuareTix.MeteoSyn.Api.Properties;
 using BravoMex.Api.Geolocation.Shared;
 using BravoMex.Api.Geolocation.Shared.Models;
@@ -36,13 +36,13 @@ namespace QuareTix.MeteoSyn
         /// </summary>
         public List<ProjektStandort> SearchLocationFor(string country, string q)
         {
-            var client = GeoWebServices2.MakeAlsavexGeoApiClient();
-            string url = string.Format(CultureInfo.InvariantCulture, GeoWebServices2.ALSAVEX_GEO_SEARCH_TPL, HttpUtility.UrlEncode(q, Encoding.UTF8));
+            var client = GeoWebServices.MakeAlsavexGeoApiClient();
+            string url = string.Format(CultureInfo.InvariantCulture, GeoWebServices.ALSAVEX_GEO_SEARCH_TPL, HttpUtility.UrlEncode(q, Encoding.UTF8));
             // A null country leaves the worldwide search URL. Otherwise the in-country template
             // replaces it.
             if (country != null)
             {
-                url = string.Format(CultureInfo.InvariantCulture, GeoWebServices2.ALSAVEX_GEO_SEARCH_IN_COUNTRY_TPL, HttpUtility.UrlEncode(q, Encoding.UTF8), country);
+                url = string.Format(CultureInfo.InvariantCulture, GeoWebServices.ALSAVEX_GEO_SEARCH_IN_COUNTRY_TPL, HttpUtility.UrlEncode(q, Encoding.UTF8), country);
                 string cCode = country.ToUpperInvariant();
                 string lanCode = Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName.ToUpperInvariant();
                 // In the result / filter display some stuff should be displayed in another language!

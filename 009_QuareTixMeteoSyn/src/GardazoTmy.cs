@@ -3,6 +3,7 @@ namespace QuareTix.MeteoSyn
     using QuareTix.MeteoSyn.Api;
     using log4net;
     using System;
+    using System.Configuration;
     using System.Globalization;
     using System.IO;
     using System.Net;
@@ -21,7 +22,11 @@ namespace QuareTix.MeteoSyn
         /// Token needed by the GardazoTmy API
         /// </summary>
         private const string Token = "YOUR_TMY_API_KEY";
-        private const string UrlExtent = "https://tmy-api.example/api/Tmy?Product=tmy3&lat={0}&Lon={1}&Format=WBV&CustomFilename={2}";
+        /// <summary>
+        /// The API's host, a setting (appSettings key "TmyApiHost").
+        /// </summary>
+        public static string Host { get; set; } = ConfigurationManager.AppSettings["TmyApiHost"] ?? "https://tmy-api.example";
+        private static string UrlExtent => Host + "/api/Tmy?Product=tmy3&lat={0}&Lon={1}&Format=WBV&CustomFilename={2}";
 
         public double Lat;
         public double Lon;

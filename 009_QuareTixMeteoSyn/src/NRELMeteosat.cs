@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.Globalization;
 using System.Linq;
@@ -21,7 +22,12 @@ namespace QuareTix.MeteoSyn {
     /// Format call must follow this numbering.
     /// </summary>
     private const string DeepUrl = "/api/nsrdb/v2/solar/{7}-download.csv?api_key={0}&wkt=POINT({5} {6})&attributes={1}&names={2}&utc=false&leap_day=false&interval={3}&email={4}";
-    private const string BaseUrl = "https://developer.nrel.gov";
+    /// <summary>
+    /// The hosts of the data and of the site counts, settings (appSettings keys "NrelHost",
+    /// "NrelMapsHost").
+    /// </summary>
+    public static string BaseUrl { get; set; } = ConfigurationManager.AppSettings["NrelHost"] ?? "https://developer.nrel.gov";
+    public static string MapsHost { get; set; } = ConfigurationManager.AppSettings["NrelMapsHost"] ?? "https://maps-api.nrel.gov";
     private readonly ILog log;
     private List<DatasetType> DefaultPreferredDataset = new List<DatasetType>() { DatasetType.tgy, DatasetType.tmy, DatasetType.tdy, DatasetType.psm3tmy };
     private string DefaultRequestedParameters = "ghi,air_temperature,wind_speed";
@@ -48,7 +54,7 @@ namespace QuareTix.MeteoSyn {
       // e.g. 48,5 becomes 48.5.
       var lat = loc.Lat.ToString().Replace(",", ".");
       var lon = loc.Lon.ToString().Replace(",", ".");
-      requestUri = $"https://maps-api.nrel.gov/bigdata/v2/site-count?wkt=POINT({lon} {lat})";
+      requestUri = $"{MapsHost}/bigdata/v2/site-count?wkt=POINT({lon} {lat})";
       string responseData = string.Empty;
       try {
         using (System.Net.WebClient wc = new System.Net.WebClient()) {
@@ -80,7 +86,7 @@ namespace QuareTix.MeteoSyn {
       string requestUri = string.Empty;
       var lat = loc.Lat.ToString().Replace(",", ".");
       var lon = loc.Lon.ToString().Replace(",", ".");
-      requestUri = "https://developer.nrel.gov/api/solar/nsrdb_data_query.json?api_key=" + user.ApiKey + "&lat=" + lat + "&lon=" + lon;
+      requestUri = BaseUrl + "/api/solar/nsrdb_data_query.json?api_key=" + user.ApiKey + "&lat=" + lat + "&lon=" + lon;
       string responseData = string.Empty;
       try {
         using (System.Net.WebClient wc = new System.Net.WebClient()) {

@@ -12,7 +12,7 @@ using log4net;
 
 using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Infrastructure;
-using QuareTix.MeteoSyn.Api.MeteoSynApi;
+using ProjektStandort = QuareTix.MeteoSyn.Api.TORRIZA3000Wrapper.ProjektStandort;
 using QuareTix.MeteoSyn.Api.Properties;
 using QuareTix.MeteoSyn.Api.Services;
 
@@ -39,11 +39,11 @@ namespace QuareTix.MeteoSyn
         /// </summary>
         public Location SearchLocationFor(string countryCode, string postcode)
         {
-            var client = GeoWebServices2.MakeAlsavexGeoApiClient();
+            var client = GeoWebServices.MakeAlsavexGeoApiClient();
 
             // The postal code is URL-encoded as UTF-8 so spaces and non-ASCII characters survive
             // in the query. The country code is inserted as given.
-            string url = String.Format(CultureInfo.InvariantCulture, GeoWebServices2.ALSAVEX_GEO_SEARCH_POSTCODE_TPL, HttpUtility.UrlEncode(postcode, Encoding.UTF8), countryCode);
+            string url = String.Format(CultureInfo.InvariantCulture, GeoWebServices.ALSAVEX_GEO_SEARCH_POSTCODE_TPL, HttpUtility.UrlEncode(postcode, Encoding.UTF8), countryCode);
 
             string cCode = countryCode.ToUpperInvariant();
             // The header rule below also turns on German for a German UI language, even when the

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Globalization;
 using System.Linq;
 using System.Net;
@@ -15,10 +16,14 @@ namespace QuareTix.MeteoSyn
         private readonly log4net.ILog log;
 
         private readonly string DataSource = "PVGIS-SARAH3";
-        private const string UrlHourly = "https://re.jrc.ec.europa.eu/api/v5_3/seriescalc?lat={0}&lon={1}&startyear=2005&endyear=2005&outputformat=json";
-        private const string UrlTmy = "https://re.jrc.ec.europa.eu/api/v5_3/tmy?lat={0}&lon={1}&outputformat=json";
-        private const string UrlExtent = "https://re.jrc.ec.europa.eu/api/v5_3/extent?lat={0}&lon={1}&js=1&database=PVGIS-SARAH3,PVGIS-ERA5";
-        private const string UrlPreExtent = "https://re.jrc.ec.europa.eu/api/v5_3/getelevation?lat={0}&lon={1}&js=1";
+        /// <summary>
+        /// The service's host, a setting (appSettings key "PvgisHost").
+        /// </summary>
+        public static string Host { get; set; } = ConfigurationManager.AppSettings["PvgisHost"] ?? "https://re.jrc.ec.europa.eu";
+        private static string UrlHourly => Host + "/api/v5_3/seriescalc?lat={0}&lon={1}&startyear=2005&endyear=2005&outputformat=json";
+        private static string UrlTmy => Host + "/api/v5_3/tmy?lat={0}&lon={1}&outputformat=json";
+        private static string UrlExtent => Host + "/api/v5_3/extent?lat={0}&lon={1}&js=1&database=PVGIS-SARAH3,PVGIS-ERA5";
+        private static string UrlPreExtent => Host + "/api/v5_3/getelevation?lat={0}&lon={1}&js=1";
 
         public Pvgis2()
         {

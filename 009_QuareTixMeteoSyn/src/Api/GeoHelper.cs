@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 
 namespace QuareTix.MeteoSyn.Api
 {
@@ -33,6 +35,37 @@ namespace QuareTix.MeteoSyn.Api
             {
                 return "";
             }
+        }
+
+        private static readonly Dictionary<string, string> GermanFederalStates = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "BW", "Baden-Württemberg" }, { "BY", "Bayern" }, { "BE", "Berlin" }, { "BB", "Brandenburg" },
+            { "HB", "Bremen" }, { "HH", "Hamburg" }, { "HE", "Hessen" }, { "MV", "Mecklenburg-Vorpommern" },
+            { "NI", "Niedersachsen" }, { "NW", "Nordrhein-Westfalen" }, { "RP", "Rheinland-Pfalz" }, { "SL", "Saarland" },
+            { "SN", "Sachsen" }, { "ST", "Sachsen-Anhalt" }, { "SH", "Schleswig-Holstein" }, { "TH", "Thüringen" },
+        };
+
+        /// <summary>
+        /// A German federal state as its plain name: an ISO 3166-2 code ("DE-BY" or "BY") gives the
+        /// name ("Bayern"), a name with a prefix ("Freistaat Bayern") the name; other text stays.
+        /// </summary>
+        public static string FilterGermanFederalStateCodes(string state)
+        {
+            if (string.IsNullOrEmpty(state))
+            {
+                return state;
+            }
+            var code = state.Trim();
+            if (code.StartsWith("DE-", StringComparison.OrdinalIgnoreCase))
+            {
+                code = code.Substring(3);
+            }
+            if (GermanFederalStates.TryGetValue(code, out var name))
+            {
+                return name;
+            }
+            // The longest name that ends the text, so "Niedersachsen" is not taken for "Sachsen".
+            return GermanFederalStates.Values.Where(n => state.EndsWith(n, StringComparison.OrdinalIgnoreCase)).OrderByDescending(n => n.Length).FirstOrDefault() ?? state;
         }
     }
 }

@@ -374,7 +374,7 @@ namespace QuareTix.MeteoSyn.Api
 
         private void CheckIfFilenameAlreadyExists(ref Location loc)
         {
-            string new_path = $"{this.ConfigObj.WbvUserPath}\\{loc.Country}\\{loc.FileName.Replace(@"\", "-").Replace(@"/", "-")}";
+            string new_path = $"{ConfigObj.WbvUserPath}\\{loc.Country}\\{loc.FileName.Replace(@"\", "-").Replace(@"/", "-")}";
             int count = 0;
             bool b = false;
             string[] split = new string[] { loc.FileName.Replace(@"\", "-").Replace(@"/", "-") ?? "" };
@@ -387,7 +387,7 @@ namespace QuareTix.MeteoSyn.Api
                     split[0] = $"{split[0]} {count}_";
                     split[0] = ReplaceUmlaute(split[0]);
                     split[0] = Regex.Replace(split[0], @"[^0-9a-zA-Z .;.,_-]", string.Empty);
-                    new_path = this.ConfigObj.WbvUserPath + @"\DEU\" + string.Concat(split);
+                    new_path = ConfigObj.WbvUserPath + @"\DEU\" + string.Concat(split);
                 }
                 else
                 {
