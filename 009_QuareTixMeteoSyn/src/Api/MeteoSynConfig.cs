@@ -23,6 +23,14 @@ namespace QuareTix.MeteoSyn.Api
             }
         }
 
+        public string OldDatabase
+        {
+            get
+            {
+                return Path.Combine(DataDir, OldSdf);
+            }
+        }
+
         public string MndPath
         {
             get
