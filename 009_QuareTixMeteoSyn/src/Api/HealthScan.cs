@@ -35,6 +35,7 @@ namespace QuareTix.MeteoSyn.Api
             this.api = api;
             db = api.db;
             provider = "System.Data.SqlServerCe.4.0";
+            repairEngineConnectionString = "Data Source=" + api.Config.Database;
         }
 
         #endregion

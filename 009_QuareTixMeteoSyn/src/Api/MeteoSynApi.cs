@@ -406,6 +406,7 @@ namespace QuareTix.MeteoSyn.Api
             if (_healthScan.FullHealthScan() != HealthStatus.StatusEvaluation.Healthy || force)
             {
                 var dbupdate = new DatabaseExpressUpdate(_healthScan);
+                if (importAllPreviousLocations) HealthStatus.Suggestions.ImportAllPreviousFilesOnQuickUpdate = true;
                 var selectLocation = false;
                 dbupdate.Run(this.db, this.Config.WbvPath, selectLocation);
             }

@@ -161,12 +161,12 @@ namespace QuareTix.MeteoSyn.Api
         }
 
         /// <summary>
-        /// Maps lower-cased full paths of .wbv files under the folder, subfolders included, to
-        /// their database IDs; files without a row or with an empty ID are left out.
+        /// Maps full paths of .wbv files under the folder, subfolders included, to their database
+        /// IDs, the paths compared ignoring case; files without a row or with an empty ID are left out.
         /// </summary>
         public Dictionary<string, Guid> GetListOfDbIdsOfFilesInWbvFolder()
         {
-            var allFiles = new Dictionary<string, Guid>();
+            var allFiles = new Dictionary<string, Guid>(StringComparer.OrdinalIgnoreCase);
             if (!Directory.Exists(meteoFolder))
             {
                 Directory.CreateDirectory(meteoFolder);
@@ -185,9 +185,9 @@ namespace QuareTix.MeteoSyn.Api
                 var loc = locationsInDb.FirstOrDefault(x => x.FileName.ToLower() == file.FullName.ToLower());
                 if (loc != null)
                 {
-                    if (loc.ID != Guid.Empty && !allFiles.ContainsKey(file.Name))
+                    if (loc.ID != Guid.Empty && !allFiles.ContainsKey(file.FullName))
                     {
-                        allFiles.Add(file.FullName.ToLower(), loc.ID);
+                        allFiles.Add(file.FullName, loc.ID);
                     }
                 }
             };
