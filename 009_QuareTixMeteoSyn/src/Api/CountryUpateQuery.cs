@@ -6,10 +6,10 @@ namespace QuareTix.MeteoSyn.Api
 {
     public class CountryUpateQuery
     {
-        private  readonly Database _db;
+        private  readonly PetaPoco.Database _db;
 
 
-        public CountryUpateQuery(Database db)
+        public CountryUpateQuery(PetaPoco.Database db)
         {
             _db = db;
         }
