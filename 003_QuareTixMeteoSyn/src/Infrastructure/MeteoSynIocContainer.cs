@@ -99,19 +99,19 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 // without it none of these types are registered.
                 if (FeatureToggle.IsOn("solargis"))
                 {
-                    //PENDING(issue 10) reg.For<IImportManager>().Use<SolarGisHourlyImportManager>();
+                    reg.For<IImportManager>().Use<SolarGisHourlyImportManager>();
                     // This converter takes an import manager, so it is pinned to the SolarGIS one
                     // rather than whatever manager was registered last.
-                    //PENDING(issue 10) reg.For<IClimaConverter>().Use<SolarGisHourlyFileConverter>().Ctor<IImportManager>().Is<SolarGisHourlyImportManager>();
-                    //PENDING(issue 10) reg.For<IClimaConverter>().Use<SolarGisConverter>();
-                    //PENDING(issue 10) reg.For<IClimaConverter>().Use<SolarGisHourlyFileConverter>();
+                    reg.For<IClimaConverter>().Use<SolarGisHourlyFileConverter>().Ctor<IImportManager>().Is<SolarGisHourlyImportManager>();
+                    reg.For<IClimaConverter>().Use<SolarGisConverter>();
+                    reg.For<IClimaConverter>().Use<SolarGisHourlyFileConverter>();
                 }
 
                 // TRY import is added only under the "try" toggle.
                 if (FeatureToggle.IsOn("try"))
                 {
-                    //PENDING(issue 10) reg.For<IImportManager>().Use<TryImportManager>();
-                    //PENDING(issue 10) reg.For<IClimaConverter>().Use<TryFileConverter>().Ctor<IImportManager>().Is<TryImportManager>();
+                    reg.For<IImportManager>().Use<TryImportManager>();
+                    reg.For<IClimaConverter>().Use<TryFileConverter>().Ctor<IImportManager>().Is<TryImportManager>();
                 }
 
                 reg.For<IClimaConverter>().Use<WbvFileConverter>();
