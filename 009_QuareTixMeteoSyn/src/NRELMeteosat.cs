@@ -279,7 +279,7 @@ namespace QuareTix.MeteoSyn {
             hrStr = "0" + hrStr;
           }
           // Minute and hour fields are padded to two digits before parsing, e.g. "5" becomes "05".
-          DateTime ts = DateTime.Parse(data[0] + "/" + data[1] + "/" + data[2] + "-" + minStr + ":" + hrStr);
+          DateTime ts = DateTime.Parse(data[0] + "/" + data[1] + "/" + data[2] + " " + minStr + ":" + hrStr);
           if (ts.Year < minYear) {
             minYear = ts.Year;
           }

@@ -125,5 +125,173 @@ namespace MeteoSyn.Tests
             Assert.Null(geo.GetCountrySubDivision(point).Country);
             Assert.Equal("xxx", geo.FindNearBy(point).Country);
         }
+
+        /// <summary>
+        /// The typical year through the program's WBV writer, read back by the WBV reader.
+        /// </summary>
+        private static WbvFile WriteAndReadBack(LocationWithHourlyValues values)
+        {
+            values.location.Name = "Testort";
+            values.location.Country = "DEU";
+            var file = new WbvCreator(new WbvContent(), new WBVFileWriter()).CreateWbv(values);
+            var wbv = WbvFileReader.GetFileContent(file);
+            Assert.False(wbv.Error, wbv.ErrorMessage);
+            Assert.Equal(8760, wbv.Content.TimeSteps.Length);
+            Assert.InRange(wbv.Content.TimeSteps.Sum(t => t.G), 800000, 1600000);
+            Assert.InRange(wbv.Content.TimeSteps.Average(t => t.T), 5, 15);
+            return wbv;
+        }
+
+        private static readonly GeoPoint Munich = new GeoPoint { Lat = 48.14, Lon = 11.58 };
+
+        [Fact]
+        public void PvgisTypicalYearIsShiftedToLocalTimeAndWrittenAsWbv()
+        {
+            var values = new Pvgis2().GetData(Munich).ValueOrDefault(null);
+
+            Assert.Equal("PVGIS-SARAH3/ERA5", values.location.DSource);
+            Assert.Equal(2005, values.location.GStart);
+            // UTC to UTC+1: the sun's noon hour moves one hour later.
+            int noon = Enumerable.Range(167 * 24, 24).OrderByDescending(i => values.G[i]).First() % 24;
+            Assert.InRange(noon, 12, 13);
+            Assert.Equal("PVGIS-SARAH3/ERA5", WriteAndReadBack(values).Header.DSource);
+        }
+
+        [Fact]
+        public void NrelTypicalYearWithTheUsersKey()
+        {
+            var user = new NRELMeteosat.NRELUser { ApiKey = new string('k', 40), Email = "user@example.org" };
+
+            var values = new NRELMeteosat().GetData(Munich, user).ValueOrDefault(null);
+
+            Assert.Equal("NSRDB TGY", values.location.DSource);
+            Assert.Equal(1, values.location.TZone);
+            Assert.True(values.H.Max() > 0);
+            WriteAndReadBack(values);
+            Assert.False(new NRELMeteosat().GetData(Munich, new NRELMeteosat.NRELUser { ApiKey = "YOUR_NREL_API_KEY", Email = "user@example.org" }).HasValue);
+        }
+
+        [Fact]
+        public void VendorTmyIsCheckedThenDownloadedAsWbv()
+        {
+            var vienna = new Location { Name = "Wien", FileName = "Wien_1995-2012.wbv", Country = "AUT", Lat = 48.21, Lon = 16.37 };
+            var tmy = new GardazoTmy();
+
+            Assert.True(tmy.VsTmyDataAvailable(vienna).Item1);
+            Assert.False(tmy.VsTmyDataAvailable(new GeoPoint { Lat = 40.71, Lon = -74.0 }).Item1);
+            var (ok, response, file) = tmy.GetTmyFromAPI(vienna);
+
+            Assert.True(ok);
+            var wbv = WbvFileReader.GetFileContent(file);
+            Assert.False(wbv.Error, wbv.ErrorMessage);
+            Assert.Equal("Wien", wbv.Header.Name);
+            Assert.Equal(1995, wbv.Header.ZeitraumVon.Year);
+            Assert.Contains(wbv.Content.TimeSteps, t => t.G > 0);
+        }
+
+        [Fact]
+        public void SolcastUserIsCheckedThenTheTypicalYearDownloaded()
+        {
+            var solcast = new Solcast(new SolcastUser { Email = "user@example.org", ApiKey = "0123456789abcdef", UserId = Guid.NewGuid().ToString() });
+
+            Assert.Equal("ok", solcast.ProcessUser(out bool status));
+            var values = solcast.GetData(new Location { Lat = 48.14, Lon = 11.58, TZone = 1 }).ValueOrDefault(null);
+
+            Assert.Equal("Solcast", values.location.DSource);
+            Assert.InRange(values.location.GStart, 2007, 2022);
+            WriteAndReadBack(values);
+            Assert.NotEqual("ok", new Solcast(new SolcastUser { Email = "user@example.org", ApiKey = "" }).ProcessUser(out status));
+            Assert.False(status);
+        }
+
+        [Fact]
+        public void SolarAnywhereTypicalYearWithTheKey()
+        {
+            var values = new SolarAnywhere("0123456789abcdef").GetData(new Location { Lat = 48.14, Lon = 11.58, TZone = 1 }).ValueOrDefault(null);
+
+            Assert.Equal(1998, values.location.GStart);
+            WriteAndReadBack(values);
+            Assert.False(new SolarAnywhere("").GetData(new Location { Lat = 48.14, Lon = 11.58, TZone = 1 }).HasValue);
+        }
+
+        [Fact]
+        public void DownloadsEndInNoResultWhenTheServerIsStopped()
+        {
+            StopServer();
+            var vienna = new Location { Name = "Wien", FileName = "Wien.wbv", Country = "AUT", Lat = 48.21, Lon = 16.37, TZone = 1 };
+            var user = new NRELMeteosat.NRELUser { ApiKey = new string('k', 40), Email = "user@example.org" };
+
+            Assert.False(new Pvgis2().GetData(vienna).HasValue);
+            Assert.False(new NRELMeteosat().GetData(vienna, user).HasValue);
+            Assert.False(new GardazoTmy().VsTmyDataAvailable(vienna).Item1);
+            Assert.False(new GardazoTmy().GetTmyFromAPI(vienna).Item1);
+            Assert.NotEqual("ok", new Solcast(new SolcastUser { Email = "user@example.org", ApiKey = "0123456789abcdef" }).ProcessUser(out _));
+            Assert.False(new Solcast(new SolcastUser { ApiKey = "0123456789abcdef" }).GetData(vienna).HasValue);
+            Assert.False(new SolarAnywhere("0123456789abcdef").GetData(vienna).HasValue);
+        }
+
+        [Fact]
+        public void TorrizaFindsLocationsByNameAndByCoordinate()
+        {
+            var api = new TORRIZA3000Wrapper(_cfg);
+
+            var byName = api.GetLocationDataFromGeoService("Stuttgart", "DE").ValueOrDefault(null);
+            var byCoordinate = api.GetLocationDataFromGeoService("48,14; 11,58", "DE", true).ValueOrDefault(null);
+
+            Assert.Equal("Baden-Württemberg", Assert.Single(byName).State);
+            Assert.StartsWith("UTC+1", byName[0].Timezone);
+            var munich = Assert.Single(byCoordinate).MeteoSynLocation;
+            Assert.Equal(("München", "DE", "80331", 48.14), (munich.Name, munich.Country, munich.PCode, munich.Lat));
+            Assert.False(api.GetLocationDataFromGeoService("Atlantis", "DE").HasValue);
+        }
+
+        [Fact]
+        public void TorrizaCreatesANewLocationWithItsWbvAndRow()
+        {
+            var api = new TORRIZA3000Wrapper(_cfg);
+            var site = new Location { ID = Guid.NewGuid(), Name = "Wien Test", Lat = 48.21, Lon = 16.37 };
+
+            var (created, proximity, logs) = api.CreateNewLocationForSite(site, new[] { "VSTMY" }).Result;
+
+            Assert.True(File.Exists(created.FileName), string.Join("\n", logs));
+            Assert.Equal("AUT", site.Country);
+            Assert.Equal("Wien Test", created.Name);
+            Assert.Contains(api.GetAllLocations(), l => l.Name == "Wien Test" && l.Country == "AUT");
+            Assert.InRange(proximity, 0, 1000);
+
+            var (fromPvgis, _, pvgisLogs) = api.CreateNewLocationForSite(new Location { Name = "Pvgis Test", Country = "DEU", Lat = 50.11, Lon = 8.68 }, new[] { "PVGIS" }).Result;
+            Assert.True(File.Exists(fromPvgis.FileName), string.Join("\n", pvgisLogs));
+            Assert.StartsWith("PVGIS-SARAH3", fromPvgis.DSource);
+            Assert.Equal(fromPvgis.FileName, api.GetLocation(fromPvgis.ID).FileName);
+
+            var (fromMeteonorm, _, meteonormLogs) = api.CreateNewLocationForSite(new Location { Name = "Meteonorm Test", Country = "DEU", Lat = 50.94, Lon = 6.96 }, new[] { "Meteonorm" }).Result;
+            Assert.True(File.Exists(fromMeteonorm.FileName), string.Join("\n", meteonormLogs));
+            Assert.Equal(fromMeteonorm.FileName, api.GetLocation(fromMeteonorm.ID).FileName);
+        }
+
+        [Fact]
+        public void TorrizaNearestStationsWithDistances()
+        {
+            var api = new TORRIZA3000Wrapper(_cfg);
+
+            var nearest = api.GetNearestMSLocationsFromCoordinate(48.14, 11.58).ValueOrDefault(null);
+
+            Assert.Equal("München", nearest[0].Item1.Name);
+            Assert.True(nearest.Select(n => n.Item2).SequenceEqual(nearest.Select(n => n.Item2).OrderBy(d => d)));
+            Assert.InRange(nearest.Count, 2, 10);
+        }
+
+        [Fact]
+        public void TorrizaCreateEndsInTheDefaultLocationWhenTheServerIsStopped()
+        {
+            var api = new TORRIZA3000Wrapper(_cfg);
+            StopServer();
+
+            var (created, _, logs) = api.CreateNewLocationForSite(new Location { Name = "Wien Test", Lat = 48.21, Lon = 16.37 }, new[] { "VSTMY", "PVGIS" }).Result;
+
+            Assert.Null(created.FileName);
+            Assert.Contains(logs, l => l.StartsWith("[WRN] No VSTMY available"));
+            Assert.Contains(logs, l => l.StartsWith("[WRN] Out of sourceloop"));
+        }
     }
 }

@@ -368,6 +368,8 @@ namespace QuareTix.MeteoSyn.Api
 
         private void UpdateLocation(Location loc)
         {
+            // A location read from a new file has no row yet: the file is imported, which stores it.
+            if (loc.ID == Guid.Empty) { loc.ID = ImportWbv(loc.FileName); return; }
             LocationsUpdateListQuery list = new LocationsUpdateListQuery(this.db) { Locations = new List<Location> { loc } };
             list.Execute();
         }
