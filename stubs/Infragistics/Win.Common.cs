@@ -11,12 +11,13 @@ namespace Infragistics.Win
 
     public enum UIElementButtonStyle { Office2010Button, FlatBorderless }
 
-    public enum HAlign { Right }
+    public enum HAlign { Default, Left, Center, Right }
 
     /// <summary>Font settings of an appearance.</summary>
     public class FontData
     {
         public DefaultableBoolean Bold { get; set; }
+        public float SizeInPoints { get; set; }
     }
 
     /// <summary>Colours and alignment that an Infragistics control draws with.</summary>
@@ -31,6 +32,17 @@ namespace Infragistics.Win
         public HAlign TextHAlign { get; set; }
         public FontData FontData { get; } = new FontData();
         public GradientStyle BackGradientStyle { get; set; }
+        public TextTrimming TextTrimming { get; set; }
+        public Alpha ThemedElementAlpha { get; set; }
+
+        /// <summary>names the parts the designer's resources apply to; nothing to do here</summary>
+        public string ForceApplyResources { get; set; }
+
+        public string TextHAlignAsString
+        {
+            get { return TextHAlign.ToString(); }
+            set { TextHAlign = (HAlign)System.Enum.Parse(typeof(HAlign), value, true); }
+        }
     }
 }
 
@@ -111,25 +123,6 @@ namespace Infragistics.Win.UltraWinTabControl
 
     public class UltraTabPageControl : Control
     {
-    }
-}
-
-namespace Infragistics.Win.UltraWinGrid
-{
-    public class UltraGridOverride
-    {
-        public Appearance ActiveRowAppearance { get; set; } = new Appearance();
-    }
-
-    public class UltraGridLayout
-    {
-        public UIElementBorderStyle BorderStyle { get; set; }
-        public UltraGridOverride Override { get; } = new UltraGridOverride();
-    }
-
-    public class UltraGrid : Control
-    {
-        public UltraGridLayout DisplayLayout { get; } = new UltraGridLayout();
     }
 }
 

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win
 {
-    public enum GradientStyle { Default, None, Vertical }
+    public enum GradientStyle { Default, None, Vertical, Horizontal }
 
     public enum TextRenderingMode { Default, GDI, GDIPlus }
 }

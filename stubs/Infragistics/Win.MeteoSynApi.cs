@@ -7,6 +7,8 @@ namespace Infragistics.Win
     public class ValueList
     {
         public ValueListItems ValueListItems { get; } = new ValueListItems();
+
+        public int ItemCount => ValueListItems.Count;
     }
 
     public class ValueListItems : List<ValueListItem>
