@@ -23,8 +23,10 @@ namespace MeteoSyn.Tests
         private readonly MeteoSynConfig _cfg;
         private readonly List<string> _boxes = new List<string>();
         private Location _selected;
+        private readonly List<string> _splash = new List<string>();
         private MeteoSynIocContainer _container;
         private MeteoSynApi _api;
+        private readonly WebServices.StandInServer _geo;
 
         public ImportTests()
         {
@@ -32,13 +34,21 @@ namespace MeteoSyn.Tests
             _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
             Directory.CreateDirectory(_cfg.DataDir);
             Directory.CreateDirectory(Path.Combine(_root, "in"));
+            var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            port.Start();
+            var free = ((System.Net.IPEndPoint)port.LocalEndpoint).Port;
+            port.Stop();
+            _geo = new WebServices.StandInServer(free);
+            GeoWebServices.Host = GeoWebServices.GeonamesHost = GeoWebServices.NominatimHost = GeoWebServices.BingHost = _geo.BaseUrl;
             DomainEvents.ClearCallbacks();
             DomainEvents.Register<LocationIsSelected>(e => _selected = e.Location);
+            DomainEvents.Register<SplashMessage>(e => _splash.Add(e.Message));
         }
 
         public void Dispose()
         {
             FeatureToggle.Toggles = null;
+            _geo.Dispose();
             DomainEvents.ClearCallbacks();
             try { Directory.Delete(_root, true); } catch (IOException) { }
         }
@@ -78,7 +88,7 @@ namespace MeteoSyn.Tests
         {
             var file = Write("dwd.xlm", Dwd("Dwdhausen", "80331", "48,14 / 11,58", "1981-2010", "2010"));
 
-            Assert.True(Manager("DWD").Convert(file), Manager("DWD").Message);
+            Assert.True(Manager("DWD").Convert(file), string.Join("|", _splash));
 
             var rows = _api.GetAllLocations().Where(l => l.Name == "Dwdhausen").OrderBy(l => l.GStart).ToList();
             Assert.Equal(new[] { 1981, 2010 }, rows.Select(l => l.GStart));
@@ -222,7 +232,7 @@ namespace MeteoSyn.Tests
                 {
                     foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
                     {
-                        _boxes.Add(box.Controls.Cast<Control>().Select(c => c.Text).Concat(new[] { BoxText(box) }).First(t => !string.IsNullOrEmpty(t)));
+                        _boxes.Add(BoxText(box));
                         box.Close();
                     }
                 };
@@ -245,7 +255,7 @@ namespace MeteoSyn.Tests
         private string Write(string name, string content)
         {
             var file = Path.Combine(_root, "in", name);
-            File.WriteAllText(file, content, Encoding.GetEncoding(1252));
+            File.WriteAllText(file, content, content.StartsWith("<?xml") ? Encoding.UTF8 : Encoding.GetEncoding(1252));
             return file;
         }
 

@@ -48,10 +48,11 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 reg.For<Country>().Use<Country>().Singleton();
                 //PENDING(h9) reg.For<CreateView>().Use<CreateView>().Singleton();
                 reg.For<DbVersion>().Use<DbVersion>().Singleton();
-                //PENDING(issue 10) reg.For<DWDImporter>().Use<DWDImporter>().Singleton();
+                // The DWD importer is DwdImportManager, pinned to the DWD converter.
+                reg.For<DwdImportManager>().Use<DwdImportManager>().Singleton().Ctor<IClimaConverter>().Is<DwdConverter>();
                 reg.For<IniFileHelper>().Use<IniFileHelper>().Singleton();
                 // Not a singleton, so each resolve gets a new GeoWebServices.
-                //PENDING(issue 11) reg.For<IGeoWebServices>().Use<GeoWebServices>();
+                reg.For<IGeoWebServices>().Use<GeoWebServices>();
                 reg.For<MeteonormPersistentData>().Use<MeteonormPersistentData>().Singleton();
 
                 reg.For<IMeteoSynApi>().Use<MeteoSynApi>().Singleton();
@@ -128,8 +129,8 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 if (!_meteoSynConfig.Interpolation) return;
 
                 reg.For<IClimaConverter>().Use<BezugsJahrFormat>();
-                //PENDING(issue 10) reg.For<IClimaConverter>().Use<DwdConverter>();
-                //PENDING(issue 10) reg.For<IImportManager>().Use<DwdImportManager>().Ctor<IClimaConverter>().Is<DwdConverter>();
+                reg.For<IClimaConverter>().Use<DwdConverter>();
+                reg.For<IImportManager>().Use<DwdImportManager>().Ctor<IClimaConverter>().Is<DwdConverter>();
             });
         }
 

@@ -108,9 +108,16 @@ namespace QuareTix.MeteoSyn.Api
             return filename;
         }
 
+        /// <summary>
+        /// The period and the source stay those of the imported file (Meteonorm writes its own into
+        /// the location), as WbvCreator keeps the selected source; two periods of one file stay two
+        /// locations.
+        /// </summary>
         public bool CallMeteonorm(LocationWithMonthlyValues loc)
         {
+            var (gStart, gEnd, dSource) = (loc.location.GStart, loc.location.GEnd, loc.location.DSource);
             _meteonormData = _meteonormRepository.GetHourlyClimateDataForMeasuredData(ref loc, true);
+            (loc.location.GStart, loc.location.GEnd, loc.location.DSource) = (gStart, gEnd, dSource);
             return _meteonormData.HasValidResults;
         }
 
