@@ -45,12 +45,14 @@ namespace CircularProgressBar
             }
         }
 
+        private string _text = string.Empty;
+
         public override string Text
         {
-            get { return base.Text; }
+            get { return _text; }
             set
             {
-                base.Text = value;
+                _text = value ?? string.Empty;
                 Invalidate();
             }
         }
@@ -58,6 +60,7 @@ namespace CircularProgressBar
         protected override void OnPaint(PaintEventArgs e)
         {
             var g = e.Graphics;
+            g.Clear(BackColor.A == 255 || Parent == null ? BackColor : Parent.BackColor);
             g.SmoothingMode = SmoothingMode.AntiAlias;
             var size = System.Math.Min(Width, Height) - ProgressWidth - 2;
             if (size <= 0) return;

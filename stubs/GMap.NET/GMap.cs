@@ -411,6 +411,7 @@ namespace GMap.NET.WindowsForms
             _dragStart = e.Location;
             _dragCenter = ToPixel(_center, _zoom);
             _dragging = false;
+            if (!Focused) Focus();
             base.OnMouseDown(e);
         }
 

@@ -181,7 +181,7 @@ namespace Infragistics.Win.UltraWinGrid
         {
             _grid = grid;
             Bands = new BandsCollection(this);
-            UIElement = new UIElement(p => new object[] { grid.RowAt(p) });
+            UIElement = new UIElement(grid.RowAt);
         }
 
         public UIElementBorderStyle BorderStyle { get; set; }
@@ -293,8 +293,13 @@ namespace Infragistics.Win.UltraWinGrid
         private static Type ListElementType(Type type)
         {
             if (type == typeof(string) || type.IsArray || !typeof(IList).IsAssignableFrom(type)) return null;
-            return ListBindingHelper.GetListItemType(type);
+            return GenericElementType(type) ?? type.GetProperty("Item", new[] { typeof(int) })?.PropertyType ?? typeof(object);
         }
+
+        /// <summary>T of an IEnumerable&lt;T&gt;, else null</summary>
+        internal static Type GenericElementType(Type type) =>
+            new[] { type }.Concat(type.GetInterfaces())
+                .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>))?.GetGenericArguments()[0];
 
         /// <summary>the element itself, as the one column "Value" of a list of plain values</summary>
         private class SelfDescriptor : PropertyDescriptor
@@ -616,7 +621,7 @@ namespace Infragistics.Win.UltraWinGrid
                 }
                 var list = ListBindingHelper.GetList(value) as IEnumerable ?? new object[0];
                 root.Key = ListBindingHelper.GetListName(value, null);
-                root.Bind(ListBindingHelper.GetListItemType(value));
+                root.Bind(UltraGridBand.GenericElementType(value.GetType()) ?? ListBindingHelper.GetListItemType(value));
                 _rows = new RowsCollection(list.Cast<object>().Select(o => new UltraGridRow(root, o, null)).ToList());
                 _sortColumn = null;
                 BeginUpdate();
