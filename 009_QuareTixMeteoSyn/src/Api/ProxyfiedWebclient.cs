@@ -31,7 +31,7 @@ namespace QuareTix.MeteoSyn.Api
 			{
 				ServicePointManager.Expect100Continue = false;
 				var proxy = WebRequest.GetSystemWebProxy();
-				var url = new Uri("https://geodata.example");
+				var url = new Uri(GeoWebServices.Host);
 				var proxyUrl = proxy.GetProxy(url);
 				// GetProxy returns the same Uri when the address is bypassed, so the proxy is only
 				// set when a real proxy is configured.
