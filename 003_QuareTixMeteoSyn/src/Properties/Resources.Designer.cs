@@ -549,5 +549,24 @@ namespace QuareTix.MeteoSyn.Properties {
             }
         }
 
+
+        // The checks of the monthly values typed for a new location (DataImportPresenter, issue 12)
+        internal static string RS_WertFehlt {
+            get {
+                return ResourceManager.GetString("RS_WertFehlt", resourceCulture);
+            }
+        }
+
+        internal static string RS_KeineZahl {
+            get {
+                return ResourceManager.GetString("RS_KeineZahl", resourceCulture);
+            }
+        }
+
+        internal static string RS_WertAusserhalbDesBereichs {
+            get {
+                return ResourceManager.GetString("RS_WertAusserhalbDesBereichs", resourceCulture);
+            }
+        }
     }
 }
