@@ -44,7 +44,7 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 reg.For<ConfigObj>().Use<ConfigObj>().Singleton();
                 // Maintenance gets its directory from the config, not from the container, since a
                 // plain string is not something the container can resolve.
-                //PENDING(issue 13) reg.For<Maintenance>().Use<Maintenance>().Singleton().Ctor<string>().Is(_meteoSynConfig.DataDir);
+                reg.For<Maintenance>().Use<Maintenance>().Singleton().Ctor<string>().Is(_meteoSynConfig.DataDir);
                 reg.For<Country>().Use<Country>().Singleton();
                 //PENDING(h9) reg.For<CreateView>().Use<CreateView>().Singleton();
                 reg.For<DbVersion>().Use<DbVersion>().Singleton();
