@@ -33,6 +33,7 @@ namespace QuareTix.MeteoSyn
         }
     }
 
+#if OLDER_CONFIGURATION_HELPER // the older copy of Api.ConfigurationHelper, which the callers use
     public class ConfigurationHelper
     {
         /// <summary>
@@ -219,4 +220,5 @@ namespace QuareTix.MeteoSyn
             Console.WriteLine(msg);
         }
     }
+#endif
 }

@@ -1,7 +1,7 @@
 using QuareTix.MeteoSyn.Properties;
 
 namespace QuareTix.MeteoSyn {
-    partial class ListView2 {
+    partial class ListView {
     /// <summary> 
     /// Erforderliche Designervariable.
     /// </summary>
@@ -15,7 +15,7 @@ namespace QuareTix.MeteoSyn {
     /// </summary>
     private void InitializeComponent() {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ListView2));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ListView));
             Infragistics.Win.Appearance appearance1 = new Infragistics.Win.Appearance();
             Infragistics.Win.Appearance appearance2 = new Infragistics.Win.Appearance();
             Infragistics.Win.Appearance appearance3 = new Infragistics.Win.Appearance();
@@ -212,7 +212,7 @@ namespace QuareTix.MeteoSyn {
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.Controls.Add(this.groupBox5);
             this.Controls.Add(this.groupBox1);
-            this.Name = "ListView2";
+            this.Name = "ListView";
             resources.ApplyResources(this, "$this");
             this.groupBox5.ResumeLayout(false);
             this.groupBox5.PerformLayout();
@@ -318,7 +318,7 @@ namespace QuareTix.MeteoSyn {
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.TextBox Filter;
         private System.Windows.Forms.ComboBox cbCountries;
-        private System.Windows.Forms.ComboBox StatesList;
+        internal System.Windows.Forms.ComboBox StatesList;
         private System.Windows.Forms.BindingSource CountriesBinding;
         private System.Windows.Forms.BindingSource CitiesBinding;
         private System.Windows.Forms.GroupBox groupBox1;

@@ -13,13 +13,13 @@ using Country = QuareTix.MeteoSyn.Api.Country;
 using Location = QuareTix.MeteoSyn.Api.Location;
 
 namespace QuareTix.MeteoSyn {
-    public partial class ListView2: UserControl, IViewFor<ListViewModel>, IActivatable {
+    public partial class ListView: UserControl, IViewFor<ListViewModel>, IActivatableView {
         private readonly ConfigObj _conf;
         private readonly CreateView _createView;
         private Location _last;
         private Location previewLocation;
 
-        public ListView2(ListViewModel vm, CreateView createView, ConfigObj conf) {
+        public ListView(ListViewModel vm, CreateView createView, ConfigObj conf) {
             _createView = createView;
             _conf = conf;
             InitializeComponent();
@@ -74,6 +74,7 @@ namespace QuareTix.MeteoSyn {
 
                     if(args.Button == MouseButtons.Left) {
                         ViewModel.SelectedLocation = location;
+                        _presenter?.PropagateSelectedCity(location);
 
                     }
                 } catch (Exception) {
@@ -124,6 +125,89 @@ namespace QuareTix.MeteoSyn {
         }
 
         public ListViewModel ViewModel { get; set; }
+
+        private ListPresenter _presenter;
+        private ComboBox cbSources;
+        private SourcesCheckedListBox Sources;
+
+        internal TextBox filter => Filter;
+
+        /// <summary>
+        /// The presenter gets the user's choices: country, state, text, data sources, station,
+        /// "show in folder" and the Delete key on a station created by the user.
+        /// </summary>
+        public void AttachPresenter(ListPresenter presenter) {
+            _presenter = presenter;
+            cbSources = new ComboBox { Name = "cbSources", Location = new Point(StatesList.Right + 10, StatesList.Top), Width = 200 };
+            Sources = new SourcesCheckedListBox(cbSources) { Name = "Sources", Visible = false, Width = 200, Location = new Point(groupBox5.Left + cbSources.Left, groupBox5.Top + cbSources.Bottom) };
+            groupBox5.Controls.Add(cbSources);
+            Controls.Add(Sources);
+            Sources.BringToFront();
+            cbSources.DropDown += (s, e) => Sources.DropDownOnClick();
+            Sources.ItemCheck += (s, e) => BeginInvoke(new MethodInvoker(() => { Sources.SetDropDownAccordingToSelection(); UpdateCities(); }));
+            Filter.TextChanged += (s, e) => UpdateCities();
+            StatesList.SelectionChangeCommitted += (s, e) => UpdateCities();
+            cbCountries.SelectionChangeCommitted += (s, e) => _presenter.CountrySelected((Country)cbCountries.SelectedItem);
+            showInFolder.Click += (s, e) => _presenter.ShowInFolder(previewLocation);
+            LocationsGrid.KeyDown += (s, e) => {
+                var location = LocationsGrid.ActiveRow?.ListObject as Location;
+                if (e.KeyCode != Keys.Delete || location == null || !_presenter.LocationFileExists(location)
+                    || location.DSource == null || !location.DSource.Contains(ConfigObj.UserCreatedFilesSymbol)) return;
+                if (Api.Helper.MessageBoxHelper.ShowYesNoMessageBox(location.FileName, Resources.RS_SelektierteDateiZumLoeschenVorgeschlagenTitel) != DialogResult.Yes) return;
+                _presenter.Delete(location);
+                _presenter.RefreshCitiesModel();
+                _presenter.RefreshSelectedCountryInView();
+            };
+        }
+
+        private void UpdateCities() {
+            if (_presenter == null) return;
+            SetCities(_presenter.FilterCities(Filter.Text, (string)StatesList.SelectedItem, GetSelectedSourcesArrayString()));
+        }
+
+        public void SetCountries(System.Collections.Generic.List<Country> countries) {
+            cbCountries.DataSource = countries;
+            cbCountries.ValueMember = "wmo3";
+            cbCountries.DisplayMember = _presenter.GetDisplayMember();
+        }
+
+        public void ShowInterpolationButton(bool show) {
+            btnNew.Visible = show;
+        }
+
+        public void SetSelectedCountry(Country country) {
+            if (country != null) cbCountries.SelectedValue = country.wmo3;
+        }
+
+        /// <summary>
+        /// Keeps the chosen state while it is in the new list.
+        /// </summary>
+        public void SetStates(System.Collections.Generic.List<string> states) {
+            var selected = StatesList.SelectedItem;
+            StatesList.DataSource = states;
+            if (selected != null && states.Contains((string)selected)) StatesList.SelectedItem = selected;
+            StatesList.Visible = states.Count > 1;
+        }
+
+        public void RefreshFilters(System.Collections.Generic.List<Location> locations) {
+            Sources.RefreshSources(locations);
+        }
+
+        public void SetCities(System.Collections.Generic.List<Location> cities) {
+            LocationsGrid.BeginUpdate();
+            LocationsGrid.DataSource = cities;
+            LocationsGrid.EndUpdate();
+        }
+
+        public string[] GetSelectedSourcesArrayString() {
+            return Sources.GetSelectedSourcesArrayString();
+        }
+
+        public void SetSelectedLocation(Location location) {
+            if (location == null) return;
+            var row = LocationsGrid.Rows.FirstOrDefault(r => ((Location)r.ListObject).ID == location.ID);
+            row?.Activate();
+        }
 
         private void SetColumnsFormat(InitializeLayoutEventArgs e, string column, string format) {
             e.Layout.Bands[0].Columns[column].Format = format;

@@ -6,18 +6,18 @@ namespace QuareTix.MeteoSyn
 {
 	public class ListViewModel : ViewModelBase
 	{
-		private readonly InterpolationView _interpolationView;
-		private readonly ViewParent _viewParent;
+		private readonly CreateView _viewParent;
 
-		public ListViewModel(CountryModel countryModel, CitiesModel citiesModel, ConfigObj config, MeteoSynApi meteoSynApi, InterpolationView interpolationView, ViewParent viewParent)
+		/// <summary>
+		/// The create-location view is put into the dialog by its presenter (SetParent(CreateView)).
+		/// </summary>
+		public ListViewModel(CountryModel countryModel, CitiesModel citiesModel, ConfigObj config, MeteoSynApi meteoSynApi, CreateView viewParent)
 			: base(countryModel, citiesModel, config, meteoSynApi)
 		{
-			_interpolationView = interpolationView;
 			_viewParent = viewParent;
 
 			CreateNewWbv = ReactiveCommand.Create(() =>
 				{
-					_interpolationView.Parent = _viewParent;
 					_viewParent.ShowDialog();
 					DomainEvents.Raise(new SetHelpId { Id = "4030" });
 				});

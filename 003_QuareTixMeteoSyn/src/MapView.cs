@@ -14,7 +14,7 @@ namespace QuareTix.MeteoSyn
     using GMap.NET.WindowsForms;
     using ReactiveUI;
 
-    public class MapView : GMapBase, IViewFor<MapViewModel>, IViewFor, IActivatable
+    public class GMapView : GMapBase, IViewFor<MapViewModel>, IViewFor, IActivatableView
     {
         private readonly CreateView _createView;
 
@@ -70,7 +70,7 @@ namespace QuareTix.MeteoSyn
 
         public MapViewModel ViewModel { get; set; }
 
-        public MapView(MapViewModel VM, CreateView createView, ConfigObj config)
+        public GMapView(MapViewModel VM, CreateView createView, ConfigObj config)
         {
             ViewModel = VM;
             _createView = createView;
@@ -82,14 +82,13 @@ namespace QuareTix.MeteoSyn
             this.Bind(ViewModel, x => x.StatesListVisible, x => x.cbStates.Visible);
             this.Bind(ViewModel, x => x.MapProvider, x => x.mapSelector.SelectedIndex);
 
-            Map.OnMarkerClick += MainMap_OnMarkerClick;
-            Map.MouseClick += MapOnMouseClick;
+            // InitializeMap hooks the marker and mouse clicks.
             Map.MouseDoubleClick += MapOnMouseDoubleClick;
 
             Map.MaxZoom = 22;
             GMap.NET.MapProviders.GMapProvider.UserAgent =
                 "Mozilla/5.0 (Windows NT 10.0; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/52.0.2743.116 Safari/537.36";
-            InitializeMap(config);
+            InitializeMap();
 
             btnPlzSearch.Click += (s, e) => { ViewModel.Search.Execute(Unit.Default); };
             tbPlzSearch.KeyUp += (s, e) =>
@@ -100,7 +99,8 @@ namespace QuareTix.MeteoSyn
                 }
             };
 
-            LocationList.SelectedIndexChanged += (s, e) =>
+            // Only the user's click selects: the list also changes its selection when it is filled.
+            LocationList.MouseClick += (s, e) =>
             {
                 ViewModel.SelectedLocation = LocationList.SelectedItem as Api.Location;
             };
@@ -139,6 +139,78 @@ namespace QuareTix.MeteoSyn
             this.cbCountries.DisplayMember = ViewModel.DisplayMember;
             this.cbCountries.SelectedItem = ViewModel.SelectedCountry;
 
+        }
+
+        private GMapPresenter _presenter;
+
+        /// <summary>
+        /// The presenter gets the user's choices: country, state, text, station (list or marker),
+        /// postcode search, map type and "show in folder".
+        /// </summary>
+        public void AttachPresenter(GMapPresenter presenter)
+        {
+            _presenter = presenter;
+            cbCountries.SelectionChangeCommitted += (s, e) => _presenter.CountrySelected(((Country)cbCountries.SelectedItem).wmo3);
+            cbStates.SelectionChangeCommitted += (s, e) => UpdateCities();
+            Filter.TextChanged += (s, e) => UpdateCities();
+            LocationList.MouseClick += (s, e) => SelectFromList();
+            LocationList.KeyUp += (s, e) => { if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down) SelectFromList(); };
+            btnPlzSearch.Click += (s, e) => SearchPostalCode();
+            tbPlzSearch.KeyUp += (s, e) => { if (e.KeyCode == Keys.Return) SearchPostalCode(); };
+            mapSelector.SelectionChangeCommitted += (s, e) => _presenter.SaveMapProvider(mapSelector.SelectedIndex);
+            showInFolder.Click += (s, e) => _presenter.ShowInFolder((Api.Location)LocationList.SelectedItem);
+        }
+
+        private void SelectFromList()
+        {
+            if (!(LocationList.SelectedItem is Api.Location location)) return;
+            _presenter.SetSelectedCity(location);
+            _presenter.MarkNearestCities(location);
+        }
+
+        private async void SearchPostalCode()
+        {
+            ShowBusyImage();
+            await _presenter.PostalCodeSearch((Country)cbCountries.SelectedItem, tbPlzSearch.Text);
+        }
+
+        private void UpdateCities()
+        {
+            SetCities(_presenter.FilterCities(Filter.Text, cbStates.SelectedItem as string, null));
+        }
+
+        internal override void MainMap_OnMarkerClick(GMapMarker item, MouseEventArgs e)
+        {
+            _presenter?.MarkSelectedCity(item);
+        }
+
+        protected override void MapOnMouseClick(object sender, MouseEventArgs e)
+        {
+            var position = Map.FromLocalToLatLng(e.X, e.Y);
+            lbCoordinates.Text = string.Format("{0:0.0000} / {1:0.0000}", position.Lat, position.Lng);
+        }
+
+        public void SetMapType(int provider)
+        {
+            if (provider >= 0 && provider < mapSelector.Items.Count) mapSelector.SelectedIndex = provider;
+            SetSelectedMap(provider);
+        }
+
+        public void ShowInterpolationButton(bool show)
+        {
+            btnNew.Visible = show;
+        }
+
+        public void SetCityFromGuid(Guid id)
+        {
+            var location = LocationList.Items.Cast<Api.Location>().FirstOrDefault(l => l.ID == id);
+            if (location != null) LocationList.SelectedItem = location;
+        }
+
+        public void SetStates(List<string> states)
+        {
+            cbStates.DataSource = states;
+            cbStates.Visible = states.Count > 1;
         }
 
         private void CheckMaxZoom()
@@ -254,7 +326,7 @@ namespace QuareTix.MeteoSyn
         {
             components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources =
-                new System.ComponentModel.ComponentResourceManager(typeof(MapView));
+                new System.ComponentModel.ComponentResourceManager(typeof(GMapView));
             this.cbCountries = new System.Windows.Forms.ComboBox();
             this.Filter = new System.Windows.Forms.TextBox();
             this.label2 = new System.Windows.Forms.Label();
@@ -432,7 +504,7 @@ namespace QuareTix.MeteoSyn
             this.Controls.Add(this.groupBox3);
             this.Controls.Add(this.groupBox5);
             this.Controls.Add(this.groupBox1);
-            this.Name = "MapView";
+            this.Name = "GMapView";
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
             this.LocationsContextMenu.ResumeLayout(false);
@@ -463,7 +535,7 @@ namespace QuareTix.MeteoSyn
 
             this.WhenAnyValue(x => x.MapProvider).Subscribe(_ =>
             {
-                _config.MapProvider = MapProvider;
+                ConfigObj.MapProvider = MapProvider;
             });
 
             this.WhenAnyValue(x => x.FilterText)
@@ -482,7 +554,7 @@ namespace QuareTix.MeteoSyn
                         Console.WriteLine(e);
                     }
                 });
-            MapProvider = _config.MapProvider;
+            MapProvider = ConfigObj.MapProvider;
         }
 
         public string Plz

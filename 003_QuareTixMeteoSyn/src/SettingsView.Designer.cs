@@ -1,6 +1,6 @@
 namespace QuareTix.MeteoSyn
 {
-	partial class SettingsView
+	partial class WbvImportView
 	{
 		private System.ComponentModel.IContainer components = null;
 		private System.Windows.Forms.Button btnWbvImport;
@@ -33,7 +33,7 @@ namespace QuareTix.MeteoSyn
 
 		private void InitializeComponent()
 		{
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SettingsView));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(WbvImportView));
 			this.btnWbvImport = new System.Windows.Forms.Button();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
 			this.button1 = new System.Windows.Forms.Button();
@@ -171,7 +171,7 @@ namespace QuareTix.MeteoSyn
 			this.proxyDefault.TabStop = true;
 			this.proxyDefault.UseVisualStyleBackColor = true;
 			// 
-			// SettingsView
+			// WbvImportView
 			// 
 			this.AllowDrop = true;
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
@@ -179,7 +179,7 @@ namespace QuareTix.MeteoSyn
 			this.Controls.Add(this.groupBox3);
 			this.Controls.Add(this.groupBox4);
 			this.Controls.Add(this.groupBox1);
-			this.Name = "SettingsView";
+			this.Name = "WbvImportView";
 			resources.ApplyResources(this, "$this");
 			this.groupBox1.ResumeLayout(false);
 			this.groupBox4.ResumeLayout(false);

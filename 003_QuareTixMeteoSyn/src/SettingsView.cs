@@ -6,9 +6,9 @@ using QuareTix.MeteoSyn.Api;
 
 namespace QuareTix.MeteoSyn
 {
-	public partial class SettingsView : UserControl, IViewFor<SettingsViewModel>
+	public partial class WbvImportView : UserControl, IViewFor<SettingsViewModel>
 	{
-		public SettingsView(SettingsViewModel vm)
+		public WbvImportView(SettingsViewModel vm)
 		{
 			ViewModel = vm;
 			InitializeComponent();

@@ -21,7 +21,7 @@ namespace QuareTix.MeteoSyn
 		private string _VersionString;
 		private string _WbvPath;
 
-		public SettingsViewModel(WbvLocationModel wbvLocationModel, WbvImportView view, ConfigObj configObj, UserSettings userSettings, IImportManager[] importers, ILocationImporter importer, Maintenance maintenance)
+		public SettingsViewModel(WbvLocationModel wbvLocationModel, ConfigObj configObj, UserSettings userSettings, IImportManager[] importers, ILocationImporter importer, Maintenance maintenance)
 		{
 			_wbvLocationModel = wbvLocationModel;
 			_configObj = configObj;
@@ -42,7 +42,7 @@ namespace QuareTix.MeteoSyn
 					fileDialog.Multiselect = true;
 					if (fileDialog.ShowDialog() == DialogResult.OK)
 					{
-						var path = ConfigurationHelper.GetMeteoUserPath(_configObj.IniKey);
+						var path = ConfigurationHelper.GetMeteoUserPath(ConfigObj.IniKey);
 						if (path.Length == 0)
 						{
 							MessageBox.Show("R.Resources.MeteoSynModul_initializeApplication_Es_sind_keine_Klimadaten_installiert_");

@@ -193,8 +193,8 @@ namespace QuareTix.MeteoSyn
 		public async void PlzSearch()
 		{
 			IsWaiting = true;
-			var pcs = new PostalCodeSearch();
-			var item = await Task.Run(() => pcs.SearchLocationFor(SelectedCountry, SearchText));
+			var pcs = new PostalCodeSearcher();
+			var item = await Task.Run(() => pcs.SearchLocationFor(SelectedCountry.wmo2, SearchText));
 			Marker = new List<Location>() { item };
 		}
 	}

@@ -1,6 +1,6 @@
 namespace QuareTix.MeteoSyn
 {
-	partial class ViewParent
+	partial class CreateView
 	{
 		private System.ComponentModel.IContainer components = null;
 
@@ -15,14 +15,14 @@ namespace QuareTix.MeteoSyn
 
 		private void InitializeComponent()
 		{
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ViewParent));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CreateView));
 			this.SuspendLayout();
 			resources.ApplyResources(this, "$this");
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
 			this.ControlBox = false;
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MinimizeBox = false;
-			this.Name = "ViewParent";
+			this.Name = "CreateView";
 			this.VisibleChanged += new System.EventHandler(this.CreateView_VisibleChanged);
 			this.ResumeLayout(false);
 		}

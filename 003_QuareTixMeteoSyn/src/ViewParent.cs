@@ -7,9 +7,9 @@ using GMap.NET.MapProviders;
 
 namespace QuareTix.MeteoSyn
 {
-	public partial class ViewParent : Form
+	public partial class CreateView : Form
 	{
-		public ViewParent()
+		public CreateView()
 		{
 			InitializeComponent();
 			GuiConfigurator.Instance.ConfigureControls(this);

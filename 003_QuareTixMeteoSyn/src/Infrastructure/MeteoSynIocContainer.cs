@@ -29,6 +29,10 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 // presenter
                 reg.For<ICitiesModel>().Use<CitiesModel>().Singleton();
                 reg.For<ICountryModel>().Use<CountryModel>().Singleton();
+                // The view models take the concrete classes: the same singletons.
+                reg.For<CitiesModel>().Use(ctx => (CitiesModel)ctx.GetInstance<ICitiesModel>());
+                reg.For<CountryModel>().Use(ctx => (CountryModel)ctx.GetInstance<ICountryModel>());
+                reg.For<MeteoSynApi>().Use(ctx => (MeteoSynApi)ctx.GetInstance<IMeteoSynApi>());
                 //PENDING(issue 12) reg.For<GMapInterpolationPresenter>().Use<GMapInterpolationPresenter>().Singleton();
                 //PENDING(issue 12) reg.For<GMapInterpolationView>().Use<GMapInterpolationView>().Singleton();
                 //PENDING(h9) reg.For<ListPresenter>().Use<ListPresenter>().Singleton();
