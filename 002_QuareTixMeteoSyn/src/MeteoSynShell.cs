@@ -66,6 +66,10 @@ namespace QuareTix.MeteoSyn
             Thread.CurrentThread.CurrentCulture = culture;
             Thread.CurrentThread.CurrentUICulture = culture;
 
+            // ReactiveUI.WinForms is not at hand: the view models' main-thread work goes to this window's thread.
+            ReactiveUI.RxApp.MainThreadScheduler = new System.Reactive.Concurrency.SynchronizationContextScheduler(SynchronizationContext.Current);
+            // A first start has no data folder yet; the API copies the master database into it.
+            System.IO.Directory.CreateDirectory(_config.DataDir);
             _root = new MeteoSynIocContainer(_config);
             _root.Initialize();
             try
@@ -149,7 +153,12 @@ namespace QuareTix.MeteoSyn
             }));
             DomainEvents.Register<SetHelpId>(n => _helpId = n.Id);
             DomainEvents.Register<ShowHelpId>(n => OnUiThread(() => ShowHelp(n.Id)));
-            MessageBus<NotBusyMessage>.Instance.MessageReceiver += (s, e) => OnUiThread(() => UseWaitCursor = false);
+            MessageBus<NotBusyMessage>.Instance.MessageReceiver += OnNotBusy;
+        }
+
+        private void OnNotBusy(object sender, MessageBusEventArgs<NotBusyMessage> e)
+        {
+            OnUiThread(() => UseWaitCursor = false);
         }
 
         /// <summary>
@@ -188,6 +197,8 @@ namespace QuareTix.MeteoSyn
         {
             if (!_confirmed && _api != null) _api.SetLastSelectionFalse();
             DomainEvents.ClearCallbacks();
+            MessageBus<NotBusyMessage>.Instance.MessageReceiver -= OnNotBusy;
+            foreach (var tab in _tabs) MessageBus<HideViewsMessage>.Instance.MessageReceiver -= tab.Value.HideView;
             base.OnFormClosed(e);
         }
 

@@ -92,7 +92,8 @@ namespace QuareTix.MeteoSyn {
             // 
             // CitiesBinding
             // 
-            this.CitiesBinding.Sort = "Name";
+            // No Sort on CitiesBinding: Mono's BindingSource throws for a list that cannot sort (List<Location>);
+            // the query already orders the cities by name.
             // 
             // groupBox1
             // 

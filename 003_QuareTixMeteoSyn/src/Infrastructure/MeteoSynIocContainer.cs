@@ -35,13 +35,13 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 reg.For<MeteoSynApi>().Use(ctx => (MeteoSynApi)ctx.GetInstance<IMeteoSynApi>());
                 //PENDING(issue 12) reg.For<GMapInterpolationPresenter>().Use<GMapInterpolationPresenter>().Singleton();
                 //PENDING(issue 12) reg.For<GMapInterpolationView>().Use<GMapInterpolationView>().Singleton();
-                //PENDING(h9) reg.For<ListPresenter>().Use<ListPresenter>().Singleton();
-                //PENDING(h9) reg.For<ListView>().Use<ListView>().Singleton();
-                //PENDING(h9) reg.For<LocationPresenterBase>().Use<LocationPresenterBase>().Singleton();
-                //PENDING(h9) reg.For<GMapPresenter>().Use<GMapPresenter>().Singleton();
-                //PENDING(h9) reg.For<GMapView>().Use<GMapView>().Singleton();
-                //PENDING(h9) reg.For<WbvImportPresenter>().Use<WbvImportPresenter>().Singleton();
-                //PENDING(h9) reg.For<WbvImportView>().Use<WbvImportView>().Singleton();
+                reg.For<ListPresenter>().Use<ListPresenter>().Singleton();
+                reg.For<ListView>().Use<ListView>().Singleton();
+                reg.For<LocationPresenterBase>().Use<LocationPresenterBase>().Singleton();
+                reg.For<GMapPresenter>().Use<GMapPresenter>().Singleton();
+                reg.For<GMapView>().Use<GMapView>().Singleton();
+                reg.For<WbvImportPresenter>().Use<WbvImportPresenter>().Singleton();
+                reg.For<WbvImportView>().Use<WbvImportView>().Singleton();
                 reg.For<WbvLocationModel>().Use<WbvLocationModel>().Singleton();
                 // MeteoSyn Api
                 reg.For<Bounding>().Use<Bounding>().Singleton();
@@ -50,7 +50,7 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 // plain string is not something the container can resolve.
                 //PENDING(issue 13) reg.For<Maintenance>().Use<Maintenance>().Singleton().Ctor<string>().Is(_meteoSynConfig.DataDir);
                 reg.For<Country>().Use<Country>().Singleton();
-                //PENDING(h9) reg.For<CreateView>().Use<CreateView>().Singleton();
+                reg.For<CreateView>().Use<CreateView>().Singleton();
                 reg.For<DbVersion>().Use<DbVersion>().Singleton();
                 //PENDING(issue 10) reg.For<DWDImporter>().Use<DWDImporter>().Singleton();
                 reg.For<IniFileHelper>().Use<IniFileHelper>().Singleton();
@@ -70,7 +70,7 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 reg.For<WbvImportManager>().Use<WbvImportManager>();
                 reg.For<TemperatureConverter>().Use<TemperatureConverter>();
                 reg.For<IrradiationConverter>().Use<IrradiationConverter>();
-                //PENDING(h9) reg.For<WebHelper>().Use<WebHelper>().Singleton();
+                reg.For<WebHelper>().Use<WebHelper>().Singleton();
 
                 string dbType = "System.Data.SqlServerCe.4.0";
                 string database = _meteoSynConfig.Database;
