@@ -55,7 +55,7 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 //PENDING(issue 10) reg.For<DWDImporter>().Use<DWDImporter>().Singleton();
                 reg.For<IniFileHelper>().Use<IniFileHelper>().Singleton();
                 // Not a singleton, so each resolve gets a new GeoWebServices.
-                //PENDING(issue 11) reg.For<IGeoWebServices>().Use<GeoWebServices>();
+                reg.For<IGeoWebServices>().Use<GeoWebServices>();
                 reg.For<MeteonormPersistentData>().Use<MeteonormPersistentData>().Singleton();
 
                 reg.For<IMeteoSynApi>().Use<MeteoSynApi>().Singleton();
