@@ -256,7 +256,7 @@ namespace QuareTix.MeteoSyn {
         Maybe<double> elevation = Double.Parse(locData[8], CultureInfo.InvariantCulture);
         Maybe<double> timezone = Double.Parse(locData[7], CultureInfo.InvariantCulture);
         var dsource = locData[0] + " " + req.Dataset.ToUpper();
-        if (req.ApiPath == "psm3-tmy" || req.ApiPath == "himawari-tmy") {
+        if (req.ApiPath == "psm3-2-2-tmy" || req.ApiPath == "himawari-tmy") {
           dsource = locData[0] + " PSM3-TMY";
         }
         log.Error("NRELMeteosat - GetData - ExtractData - Step 3");

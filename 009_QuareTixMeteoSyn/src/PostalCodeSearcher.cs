@@ -47,7 +47,7 @@ namespace QuareTix.MeteoSyn
             try
             {
                 response = client.DownloadString(new Uri(url));
-                ApiDataResult<System.Collections.Generic.List<Geolocation>> results = JsonConvert.DeserializeObject<ApiDataResult<System.Collections.Generic.List<Geolocation>>> (response);
+                ApiDataResult<System.Collections.Generic.List<Geolocation>> results = JsonConvert.DeserializeObject<ApiDataResult<System.Collections.Generic.List<Geolocation>>> (response, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
 
                 // An OK return with only country code and no cities found is an (wrong) OK return that must or can be avoided locally.
                 if (results.Data == null || results.Data.Count < 1 || "CountryRegion".Equals(results.Data[0].EntityType))

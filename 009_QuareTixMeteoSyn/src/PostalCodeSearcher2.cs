@@ -61,7 +61,7 @@ namespace QuareTix.MeteoSyn
             try
             {
                 responseBody = client.DownloadString(new Uri(url));
-                var result = JsonConvert.DeserializeObject<ApiDataResult<List<Geolocation>>>(responseBody);
+                var result = JsonConvert.DeserializeObject<ApiDataResult<List<Geolocation>>>(responseBody, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
                 if (result.Data == null || result.Data.Count < 1)
                 {
                     // Raise a ("Nothing found") event for clients

@@ -88,6 +88,8 @@ namespace MeteoSyn.Tests
             Assert.Equal("München", found.Name);
             Assert.Equal("80331", found.PCode);
             Assert.Equal("80331 München, Bayern", _notices.Last());
+            // Of several hits the first, with its own position.
+            Assert.Equal(51.0504, geo.PostalCodeSearch(new Country { wmo2 = "DE" }, "0").ValueOrDefault(null).Lat, 4);
             Assert.False(geo.PostalCodeSearch(new Country { wmo2 = "DE" }, "99999").HasValue);
             Assert.Equal(new System.Resources.ResourceManager("QuareTix.MeteoSyn.Api.Properties.Resources", typeof(GeoWebServices).Assembly).GetString("RS_NothingFound"), _notices.Last());
         }
@@ -168,6 +170,7 @@ namespace MeteoSyn.Tests
             Assert.Equal(1, values.location.TZone);
             Assert.True(values.H.Max() > 0);
             WriteAndReadBack(values);
+            Assert.Equal("NSRDB PSM3-TMY", new NRELMeteosat().GetData(new GeoPoint { Lat = 39.74, Lon = -104.99 }, user).ValueOrDefault(null).location.DSource);
             Assert.False(new NRELMeteosat().GetData(Munich, new NRELMeteosat.NRELUser { ApiKey = "YOUR_NREL_API_KEY", Email = "user@example.org" }).HasValue);
         }
 

@@ -136,7 +136,8 @@ namespace QuareTix.MeteoSyn.Api
             var body = Download(template, args);
             try
             {
-                return body == null ? null : JsonConvert.DeserializeObject<T>(body);
+                // Replace, so results do not fill the shared LatLon.Unknown each Geolocation starts with.
+                return body == null ? null : JsonConvert.DeserializeObject<T>(body, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
             }
             catch (JsonException ex)
             {
