@@ -1,10 +1,15 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
 using QuareTix.Tracking;
+using TrackingDatabase;
 using Xunit;
 
 namespace MeteoSyn.Tests
@@ -20,52 +25,75 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
-        public void TrackDataSendsToTheConfiguredLocalServerOnly()
+        public void TrackDataStoresTheUsageRowInTheTrackingDatabase()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
+            var folder = Path.Combine(Path.GetTempPath(), "TrackingTests-" + Guid.NewGuid().ToString("N"));
             var saved = StatisticsTracker.ConnectionString;
             try
             {
-                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                StatisticsTracker.ConnectionString = "Server=tcp:127.0.0.1," + port + ";Initial Catalog=TORRIZATracking;User ID=u;Password=p;Connection Timeout=3;";
-
-                StatisticsTracker.TrackData(UsageRow(), "Usage");
-
-                var accept = listener.AcceptTcpClientAsync();
-                Assert.True(accept.Wait(TimeSpan.FromSeconds(20)), "no connection to the configured server");
-                using (var client = accept.Result)
+                using (var database = new TrackingDatabaseServer(folder))
                 {
-                    var stream = client.GetStream();
-                    stream.ReadTimeout = 10000;
-                    Assert.Equal(0x12, stream.ReadByte()); // TDS pre-login: the SQL client is talking
+                    StatisticsTracker.ConnectionString = database.ConnectionString;
+
+                    StatisticsTracker.TrackData(UsageRow(), "Usage");
+
+                    Assert.True(database.WaitForRows(1, 30000), "no row arrived at the tracking database");
+                    var row = database.Rows.Single();
+                    Assert.Equal("TORRIZATracking", row.Database);
+                    Assert.Equal("Usage", row.Table);
+                    Assert.Equal(new[] { "ReportDateTime", "UserID", "Program" }, row.Columns);
+                    Assert.InRange(DateTime.UtcNow - (DateTime)row["ReportDateTime"], TimeSpan.FromSeconds(-2), TimeSpan.FromMinutes(1));
+                    using (var sha = SHA256.Create())
+                    {
+                        var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(Environment.UserName + Environment.MachineName));
+                        Assert.Equal(BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant(), row["UserID"]);
+                    }
+                    Assert.Equal("MeteoSyn", row["Program"]);
                 }
             }
             finally
             {
                 StatisticsTracker.ConnectionString = saved;
-                listener.Stop();
+                Directory.Delete(folder, true);
             }
         }
 
         [Fact]
-        public void TrackingRowIsAParameterisedInsertWithoutUserNameInPlainText()
+        public void TrackDataWithNoServerListeningReturnsAtOnceWithoutError()
         {
-            var data = UsageRow();
-            string sql = data.GetSqlCommandInsertInto("Usage");
-            Assert.Equal("INSERT INTO [Usage] ([ReportDateTime], [UserID], [Program]) VALUES (@ReportDateTime, @UserID, @Program)", sql);
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
+            // Not set back: the send runs later on its own task and reads it then. The client retries a refused
+            // connection until the timeout, so a send on the caller's thread would take about 5 s.
+            StatisticsTracker.ConnectionString = "Server=tcp:127.0.0.1," + port + ";Initial Catalog=TORRIZATracking;User ID=u;Password=p;Encrypt=False;Connection Timeout=5;";
 
-            var cmd = new SqlCommand(sql);
-            data.GetTrackingData(cmd);
-            Assert.Equal(new[] { "@ReportDateTime", "@UserID", "@Program" }, cmd.Parameters.Cast<SqlParameter>().Select(p => p.ParameterName));
-            Assert.Equal(SqlDbType.DateTime, cmd.Parameters["@ReportDateTime"].SqlDbType);
-            var when = DateTime.Parse((string)cmd.Parameters["@ReportDateTime"].Value);
-            Assert.InRange(DateTime.UtcNow - when, TimeSpan.FromSeconds(-2), TimeSpan.FromMinutes(1));
+            var watch = Stopwatch.StartNew();
+            StatisticsTracker.TrackData(UsageRow(), "Usage");
 
-            var user = (string)cmd.Parameters["@UserID"].Value;
-            Assert.Matches("^[0-9a-f]{64}$", user);
-            Assert.DoesNotContain(Environment.UserName, user);
-            Assert.Equal(user, new TrackingControl().CalculateHash(Environment.UserName + Environment.MachineName));
+            Assert.InRange(watch.ElapsedMilliseconds, 0, 1000);
+        }
+
+        [Fact]
+        public void TrackingExamplePrintsTheStoredRowAndTheDownloadedText()
+        {
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TrackingExample.exe") + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            using (var example = Process.Start(start))
+            {
+                var output = example.StandardOutput.ReadToEnd();
+                Assert.True(example.WaitForExit(60000));
+                Assert.Equal(0, example.ExitCode);
+
+                var stored = Regex.Match(output, "^stored: (.*)$", RegexOptions.Multiline).Groups[1].Value.TrimEnd('\r');
+                Assert.Matches("^TORRIZATracking\\.Usage\tReportDateTime=[-0-9: .]+\tUserID=[0-9a-f]{64}\tProgram=TrackingExample$", stored);
+                Assert.Contains("ReadFromURL(rows.txt): " + stored, output);
+                Assert.Contains("ReadFromURLWithTimeout(missing.txt): COMException: The remote server returned an error: (404) Not Found.", output);
+            }
         }
     }
 }
