@@ -368,13 +368,15 @@ namespace QuareTix.MeteoSyn.Api
 
         private void UpdateLocation(Location loc)
         {
+            // A location read from a new file has no row yet: the file is imported, which stores it.
+            if (loc.ID == Guid.Empty) { loc.ID = ImportWbv(loc.FileName); return; }
             LocationsUpdateListQuery list = new LocationsUpdateListQuery(this.db) { Locations = new List<Location> { loc } };
             list.Execute();
         }
 
         private void CheckIfFilenameAlreadyExists(ref Location loc)
         {
-            string new_path = $"{this.ConfigObj.WbvUserPath}\\{loc.Country}\\{loc.FileName.Replace(@"\", "-").Replace(@"/", "-")}";
+            string new_path = $"{ConfigObj.WbvUserPath}\\{loc.Country}\\{loc.FileName.Replace(@"\", "-").Replace(@"/", "-")}";
             int count = 0;
             bool b = false;
             string[] split = new string[] { loc.FileName.Replace(@"\", "-").Replace(@"/", "-") ?? "" };
@@ -387,7 +389,7 @@ namespace QuareTix.MeteoSyn.Api
                     split[0] = $"{split[0]} {count}_";
                     split[0] = ReplaceUmlaute(split[0]);
                     split[0] = Regex.Replace(split[0], @"[^0-9a-zA-Z .;.,_-]", string.Empty);
-                    new_path = this.ConfigObj.WbvUserPath + @"\DEU\" + string.Concat(split);
+                    new_path = ConfigObj.WbvUserPath + @"\DEU\" + string.Concat(split);
                 }
                 else
                 {
