@@ -29,15 +29,19 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 // presenter
                 reg.For<ICitiesModel>().Use<CitiesModel>().Singleton();
                 reg.For<ICountryModel>().Use<CountryModel>().Singleton();
+                // The view models take the concrete classes: the same singletons.
+                reg.For<CitiesModel>().Use(ctx => (CitiesModel)ctx.GetInstance<ICitiesModel>());
+                reg.For<CountryModel>().Use(ctx => (CountryModel)ctx.GetInstance<ICountryModel>());
+                reg.For<MeteoSynApi>().Use(ctx => (MeteoSynApi)ctx.GetInstance<IMeteoSynApi>());
                 //PENDING(issue 12) reg.For<GMapInterpolationPresenter>().Use<GMapInterpolationPresenter>().Singleton();
                 //PENDING(issue 12) reg.For<GMapInterpolationView>().Use<GMapInterpolationView>().Singleton();
-                //PENDING(h9) reg.For<ListPresenter>().Use<ListPresenter>().Singleton();
-                //PENDING(h9) reg.For<ListView>().Use<ListView>().Singleton();
-                //PENDING(h9) reg.For<LocationPresenterBase>().Use<LocationPresenterBase>().Singleton();
-                //PENDING(h9) reg.For<GMapPresenter>().Use<GMapPresenter>().Singleton();
-                //PENDING(h9) reg.For<GMapView>().Use<GMapView>().Singleton();
-                //PENDING(h9) reg.For<WbvImportPresenter>().Use<WbvImportPresenter>().Singleton();
-                //PENDING(h9) reg.For<WbvImportView>().Use<WbvImportView>().Singleton();
+                reg.For<ListPresenter>().Use<ListPresenter>().Singleton();
+                reg.For<ListView>().Use<ListView>().Singleton();
+                reg.For<LocationPresenterBase>().Use<LocationPresenterBase>().Singleton();
+                reg.For<GMapPresenter>().Use<GMapPresenter>().Singleton();
+                reg.For<GMapView>().Use<GMapView>().Singleton();
+                reg.For<WbvImportPresenter>().Use<WbvImportPresenter>().Singleton();
+                reg.For<WbvImportView>().Use<WbvImportView>().Singleton();
                 reg.For<WbvLocationModel>().Use<WbvLocationModel>().Singleton();
                 // MeteoSyn Api
                 reg.For<Bounding>().Use<Bounding>().Singleton();
@@ -46,12 +50,12 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 // plain string is not something the container can resolve.
                 reg.For<Maintenance>().Use<Maintenance>().Singleton().Ctor<string>().Is(_meteoSynConfig.DataDir);
                 reg.For<Country>().Use<Country>().Singleton();
-                //PENDING(h9) reg.For<CreateView>().Use<CreateView>().Singleton();
+                reg.For<CreateView>().Use<CreateView>().Singleton();
                 reg.For<DbVersion>().Use<DbVersion>().Singleton();
                 //PENDING(issue 10) reg.For<DWDImporter>().Use<DWDImporter>().Singleton();
                 reg.For<IniFileHelper>().Use<IniFileHelper>().Singleton();
                 // Not a singleton, so each resolve gets a new GeoWebServices.
-                //PENDING(issue 11) reg.For<IGeoWebServices>().Use<GeoWebServices>();
+                reg.For<IGeoWebServices>().Use<GeoWebServices>();
                 reg.For<MeteonormPersistentData>().Use<MeteonormPersistentData>().Singleton();
 
                 reg.For<IMeteoSynApi>().Use<MeteoSynApi>().Singleton();
@@ -66,7 +70,7 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 reg.For<WbvImportManager>().Use<WbvImportManager>();
                 reg.For<TemperatureConverter>().Use<TemperatureConverter>();
                 reg.For<IrradiationConverter>().Use<IrradiationConverter>();
-                //PENDING(h9) reg.For<WebHelper>().Use<WebHelper>().Singleton();
+                reg.For<WebHelper>().Use<WebHelper>().Singleton();
 
                 string dbType = "System.Data.SqlServerCe.4.0";
                 string database = _meteoSynConfig.Database;
