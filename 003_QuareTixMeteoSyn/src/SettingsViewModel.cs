@@ -17,15 +17,24 @@ namespace QuareTix.MeteoSyn
 		private readonly SplashForm _splash = new SplashForm();
 		private readonly ConfigObj _configObj;
 		private readonly IImportManager[] _importers;
+		private readonly ICountryModel _countryModel;
+		private readonly ICitiesModel _citiesModel;
+		private Location _imported;
 		private int _Progress;
 		private string _VersionString;
 		private string _WbvPath;
 
-		public SettingsViewModel(WbvLocationModel wbvLocationModel, ConfigObj configObj, UserSettings userSettings, IImportManager[] importers, ILocationImporter importer, Maintenance maintenance)
+		public SettingsViewModel(WbvLocationModel wbvLocationModel, ConfigObj configObj, UserSettings userSettings, IImportManager[] importers, ILocationImporter importer, Maintenance maintenance, ICountryModel countryModel, ICitiesModel citiesModel)
 		{
 			_wbvLocationModel = wbvLocationModel;
 			_configObj = configObj;
 			_importers = importers;
+			_countryModel = countryModel;
+			_citiesModel = citiesModel;
+			// An import saves its location and raises LocationIsSelected with it; the importers'
+			// steps are shown in the splash.
+			DomainEvents.Register<LocationIsSelected>(e => _imported = e.Location);
+			DomainEvents.Register<SplashMessage>(e => _splash.ProgressChanged(new ProgressMessage { Content = e.Message }));
 			OpenMeteonormLink = ReactiveCommand.Create(() =>
                 {
 					var culture = Thread.CurrentThread.CurrentUICulture;
@@ -42,15 +51,7 @@ namespace QuareTix.MeteoSyn
 					fileDialog.Multiselect = true;
 					if (fileDialog.ShowDialog() == DialogResult.OK)
 					{
-						var path = ConfigurationHelper.GetMeteoUserPath(ConfigObj.IniKey);
-						if (path.Length == 0)
-						{
-							MessageBox.Show("R.Resources.MeteoSynModul_initializeApplication_Es_sind_keine_Klimadaten_installiert_");
-						}
-						foreach (var file in fileDialog.FileNames)
-						{
-							_wbvLocationModel.ImportWbv(file, path);
-						}
+						ImportWbvFiles(fileDialog.FileNames);
 					}
 				});
 			ImportFile = ReactiveCommand.Create(() =>
@@ -68,7 +69,7 @@ namespace QuareTix.MeteoSyn
 						if (fileDialog.ShowDialog() == DialogResult.OK)
 						{
 							var selectedImporter = impor[fileDialog.FilterIndex - 1];
-							ImportSelectedFile(selectedImporter, fileDialog.FileName); 
+							_ = ImportSelectedFile(selectedImporter, fileDialog.FileName);
 						}
 					}
 				});
@@ -99,9 +100,40 @@ namespace QuareTix.MeteoSyn
 			set { this.RaiseAndSetIfChanged(ref _WbvPath, value); }
 		}
 
-	
 
-		private async void ImportSelectedFile(IImportManager selectedImporter, string file)
+		/// <summary>
+		/// The .wbv files chosen in the file dialog, copied into the user files and saved.
+		/// </summary>
+		public void ImportWbvFiles(string[] files)
+		{
+			var path = ConfigurationHelper.GetMeteoUserPath(ConfigObj.IniKey);
+			if (path.Length == 0)
+			{
+				MessageBox.Show("R.Resources.MeteoSynModul_initializeApplication_Es_sind_keine_Klimadaten_installiert_");
+			}
+			_imported = null;
+			foreach (var file in files)
+			{
+				_wbvLocationModel.ImportWbv(file, path);
+			}
+			ShowImported();
+		}
+
+		/// <summary>
+		/// The list and the map show the country of the location just imported, with that location
+		/// selected.
+		/// </summary>
+		private void ShowImported()
+		{
+			if (_imported != null)
+			{
+				_citiesModel.SelectedLocationHolder = _imported;
+				_countryModel.SetSelectedCountryHolder(_imported.Country);
+			}
+			DomainEvents.Raise(new CountryIsUpdated { CountryCode = _countryModel.SelectedCountryHolder?.wmo3 ?? "DEU" });
+		}
+
+		public async Task ImportSelectedFile(IImportManager selectedImporter, string file)
 		{
             Log.Info(selectedImporter.ExtensionFilter);
             Log.Info(file);
@@ -112,10 +144,11 @@ namespace QuareTix.MeteoSyn
 				_splash.ProgressChanged(new ProgressMessage { Content = string.Empty });
 				_splash.Show();
 			}
+			_imported = null;
 			var resultMsg = await ImportClimateDataAsync(selectedImporter, file);
             var message = new ProgressMessage { Content = resultMsg };
             _splash.ProgressChanged(message);
-			DomainEvents.Raise(new CountryIsUpdated { CountryCode = "DEU" });
+			ShowImported();
 
 			System.Threading.Thread.Sleep(2000);
 			_splash.Hide();

@@ -57,8 +57,18 @@ namespace MeteoSyn.Tests
         public void EpwFile()
         {
             var file = Write("Epwstadt.epw", Epw("Epwstadt", 48.14, 11.58));
+            var viewModel = Resolve<SettingsViewModel>();
+            var before = _api.GetAllLocations().Count;
 
-            var location = ImportedAs("Energy Plus", file);
+            var import = viewModel.ImportSelectedFile(Manager("Energy Plus"), file);
+            while (!import.IsCompleted) Application.DoEvents();
+
+            var location = _api.GetAllLocations().Single(l => l.Name == "Epwstadt");
+            AssertImported(location, "DEU");
+            Assert.Equal(before + 1, _api.GetAllLocations().Count);
+            Assert.Equal(location.ID, Resolve<ICitiesModel>().SelectedLocationHolder.ID);
+            Assert.Equal("DEU", Resolve<ICountryModel>().SelectedCountryHolder.wmo3);
+            Assert.Equal(R("Messages_FileIstImportiert_Das_File_ist_importiert"), Application.OpenForms.OfType<SplashForm>().Last().Controls[0].Text);
 
             Assert.Equal("Epwstadt", location.Name);
             Assert.Equal(48.14, location.Lat, 2);
@@ -118,15 +128,13 @@ namespace MeteoSyn.Tests
             Directory.CreateDirectory(ConfigObj.WbvPath);
             var files = new[] { Wbv("Erstdorf", "DEU"), Wbv("Zweitdorf", "AUT") };
 
-            var path = ConfigurationHelper.GetMeteoUserPath(ConfigObj.IniKey);
-            foreach (var file in files)
-            {
-                Assert.True(_container.Resolve<WbvLocationModel>().ImportWbv(file, path));
-            }
+            Resolve<SettingsViewModel>().ImportWbvFiles(files);
 
             AssertImported(_api.GetAllLocations().Single(l => l.Name == "Erstdorf"), "DEU");
-            AssertImported(_api.GetAllLocations().Single(l => l.Name == "Zweitdorf"), "AUT");
-            Assert.Equal("Zweitdorf", _selected.Name);
+            var second = _api.GetAllLocations().Single(l => l.Name == "Zweitdorf");
+            AssertImported(second, "AUT");
+            Assert.Equal(second.ID, Resolve<ICitiesModel>().SelectedLocationHolder.ID);
+            Assert.Equal("AUT", Resolve<ICountryModel>().SelectedCountryHolder.wmo3);
         }
 
         [Fact]
@@ -189,6 +197,7 @@ namespace MeteoSyn.Tests
             Assert.True(WithBoxesClosed(() => manager.Convert(file)), manager.Message);
 
             var location = _api.GetAllLocations().Single(l => !before.Contains(l.ID));
+            Assert.Equal(location.ID, _selected.ID);
             AssertImported(location, "DEU");
             return location;
         }
@@ -211,6 +220,12 @@ namespace MeteoSyn.Tests
         {
             Open();
             return _container.Resolve<IImportManager[]>().Single(m => m.ExtensionFilter.StartsWith(filter));
+        }
+
+        private T Resolve<T>()
+        {
+            Open();
+            return _container.Resolve<T>();
         }
 
         private void Open()
