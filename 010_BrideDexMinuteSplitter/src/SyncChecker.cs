@@ -25,7 +25,7 @@ namespace BrideDex.MinuteSplitter
             }
 
             Console.WriteLine("MinuteSplitter SyncChecker: Shift Backward 15min...");
-            shifted = ShiftBackward(listOfHourValues, 1, 3);
+            shifted = ShiftBackward(listOfHourValues, 3, 1);
 
             result = AreAsync(shifted, clearSkyHourly);
             if (result != null)
@@ -35,7 +35,7 @@ namespace BrideDex.MinuteSplitter
             }
 
             Console.WriteLine("MinuteSplitter SyncChecker: Shift Backward 45min...");
-            shifted = ShiftBackward(listOfHourValues, 3, 1);
+            shifted = ShiftBackward(listOfHourValues, 1, 3);
 
             result = AreAsync(shifted, clearSkyHourly);
             if (result != null)
@@ -336,7 +336,7 @@ namespace BrideDex.MinuteSplitter
                 shiftedValues.Add(weightedAvg);
             }
 
-            shiftedValues.Add((values[0] * w1 + values[values.Count - 1] * w2) / weightSum);
+            shiftedValues.Add((values[values.Count - 1] * w1 + values[0] * w2) / weightSum);
             return shiftedValues;
         }
     }

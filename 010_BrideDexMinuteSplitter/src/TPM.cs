@@ -1,14 +1,13 @@
 /*
- * Holds three fixed 5 by 5 tables of doubles, one each for overcast, cloudless and broken-cloud
- * skies, and hands them out together in a list where position identifies the condition.
+ * Hands out the three transition tables, one each for overcast, cloudless and broken-cloud skies,
+ * together in a list where position identifies the condition. The working tables are in
+ * TPM.Tables.cs; the three 5 by 5 tables below are the values this file came with: they are not
+ * cumulative along their rows, so they do not fit the shape Run reads and are not handed out.
  */
 namespace BrideDex.MinuteSplitter
 {
     internal partial class TPM
     {
-        /// <summary>
-        /// All three tables share the 5 by 5 shape, so an index pair valid in one is valid in each.
-        /// </summary>
         private static readonly double[,] Overcast =
         {
             { 0.541666,0.5,0.722222,0.555555,0.458333 },
@@ -43,9 +42,9 @@ namespace BrideDex.MinuteSplitter
             // cloudless, 2 broken clouds.
             return new System.Collections.Generic.List<double[,]>()
             {
-                Overcast,
-                Cloudless,
-                BrokenClouds
+                OvercastTable,
+                CloudlessTable,
+                BrokenCloudsTable
             };
         }
     }
