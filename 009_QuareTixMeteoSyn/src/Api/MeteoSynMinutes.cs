@@ -1,4 +1,3 @@
-using QuareTix.Background;
 using Newtonsoft.Json;
 using BrideDex.MinuteSplitter;
 using System;
@@ -31,7 +30,8 @@ namespace QuareTix.MeteoSyn.Api
                 var fInfo = new FileInfo(minuteDatabase);
                 // If the file cannot be written to, or its folder is missing, the cache goes to
                 // the temp folder instead.
-                if (fInfo.IsReadOnly)
+                // (Mono reports a file that does not exist yet as read-only.)
+                if (fInfo.Exists && fInfo.IsReadOnly)
                 {
                     minuteDatabase = Path.Combine(Path.GetTempPath(), minutesFile);
                 }
@@ -77,6 +77,8 @@ namespace QuareTix.MeteoSyn.Api
         public List<double> GetMinutes(string file, bool useDatabase = true)
         {
             if (!File.Exists(file)) throw new FileNotFoundException(file);
+            // The splitter adds to Error and is used again for the next file.
+            minuteSplitter.Error = string.Empty;
 
             if (!useDatabase) return SplitWbvToMinutes(file);
 
