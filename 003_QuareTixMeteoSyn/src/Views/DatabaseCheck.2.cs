@@ -1,6 +1,5 @@
 using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Helper;
-using QuareTix.MeteoSyn.Api.Interfaces;
 using QuareTix.MeteoSyn.Api.Models.DatabaseRepair;
 using QuareTix.MeteoSyn.Models;
 using QuareTix.MeteoSyn.Properties;
@@ -102,7 +101,7 @@ namespace QuareTix.MeteoSyn.Views
 				// Only Expert mode stops for user review. Other modes call this method again at
 				// once, working through every phase without waiting, until IsFinished or cancel
 				// ends the chain.
-				if (_currentCompleteUpdate.CurrentMode.Index == (int)DatabaseCompleteUpdate.ViewModes.Expert)
+				if (_currentCompleteUpdate.CurrentMode.Index == 4)
 				{
 					UpdateDbView();
 					ExpandExpertView();
@@ -127,7 +126,7 @@ namespace QuareTix.MeteoSyn.Views
 		public void CancelDbRepair()
 		{
             // if db reset is running and reset status is running, do not cancel
-            if (MeteoSynApi.HealthStatus.ResetStatus == HealthStatus.DbResetStatus.Running)
+            if (MeteoSynApi.HealthStatus.ResetStatus == HealthStatus.DbResetStatus.IsResetting)
             {
                 // Waits up to 90000 ms (90 s) for a running reset to leave the Running state
                 // before cancelling; the loop spins on the calling thread, so the form does not
@@ -140,12 +139,12 @@ namespace QuareTix.MeteoSyn.Views
                 do
                 {
 
-                } while (MeteoSynApi.HealthStatus.ResetStatus == HealthStatus.DbResetStatus.Running && stopwatch.ElapsedMilliseconds < miliseconds);
+                } while (MeteoSynApi.HealthStatus.ResetStatus == HealthStatus.DbResetStatus.IsResetting && stopwatch.ElapsedMilliseconds < miliseconds);
 
                 stopwatch.Stop();
 
                 // if still reset status is running, do not cancel, show mesage box
-                if (MeteoSynApi.HealthStatus.ResetStatus == HealthStatus.DbResetStatus.Running && stopwatch.ElapsedMilliseconds >= miliseconds)
+                if (MeteoSynApi.HealthStatus.ResetStatus == HealthStatus.DbResetStatus.IsResetting && stopwatch.ElapsedMilliseconds >= miliseconds)
                 {
                     MessageBoxHelper.ShowInfoMessageBox("Cannot cancel during database reset.", "", DatabaseCompleteUpdate.GetDatabaseCheckAsOwner());
                     return;
@@ -546,7 +545,7 @@ namespace QuareTix.MeteoSyn.Views
 						//if column key = variablenname_vl, e.g. ID_VL search property with same name and set column to drop down list and set the property as value list to have this functionality
 						if (cell.Column.Key + "_VL" == prop.Name)
 						{
-							cell.Column.Style = ColumnStyle.DropDownValidate;
+							cell.Column.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.DropDownValidate;
 							cell.Column.CellActivation = Activation.AllowEdit;
 							cell.ValueList = (ValueList)prop.GetValue(vlists);
 							break;
@@ -567,7 +566,7 @@ namespace QuareTix.MeteoSyn.Views
 					var vl = new ValueList();
 					vl.ValueListItems.Add(vlein, vlein.value.ToString());
 					cell.ValueList = vl;
-					cell.Column.Style = ColumnStyle.DropDownValidate;
+					cell.Column.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.DropDownValidate;
 					// Single-item lists only display the entry's value, so these cells stay
 					// read-only.
 					cell.Column.CellActivation = Activation.Disabled;
@@ -577,7 +576,7 @@ namespace QuareTix.MeteoSyn.Views
 				{
 					FormatCell(cell, cell.Text);
 				}
-				if (cell.Column.Key == "Type" && cell.Text == nameof(DuplicatedLocationType.File))
+				if (cell.Column.Key == "Type" && cell.Text == "File")
 				{
 					isFile = true;
 				}
@@ -592,7 +591,7 @@ namespace QuareTix.MeteoSyn.Views
 			{
 				foreach (UltraGridCell cell in cells)
 				{
-					if (cell.Column.Key == nameof(NWBChangeCandidate.Action))
+					if (cell.Column.Key == "Action")
 					{
 						if (isRow)
 						{

@@ -3,8 +3,6 @@ using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Helper;
 using QuareTix.MeteoSyn.Api.Models;
 using QuareTix.MeteoSyn.Api.Models.DatabaseRepair;
-using QuareTix.MeteoSyn.BusinessLayer.Managers.Model;
-using QuareTix.MeteoSyn.Helper;
 using QuareTix.MeteoSyn.Models;
 using QuareTix.MeteoSyn.Properties;
 using Infragistics.Win;
@@ -25,7 +23,7 @@ namespace QuareTix.MeteoSyn.Views
             // No view change happens until the update has been initialized.
             if (_currentCompleteUpdate.IsInitialzed)
             {
-                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.OnlyVehicleReplacements)
+                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.Recommended)
                 {
                     // This query is lazy, so the Except below and the DataSource assignment each
                     // run the filter again over the current Findings.
@@ -40,7 +38,7 @@ namespace QuareTix.MeteoSyn.Views
                     _currentCompleteUpdate.ViewMode = (DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem;
                 }
 
-                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.VehicleReplacementAndDeletions)
+                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.SelectedForChange)
                 {
                     // && binds tighter than ||, so the 99 exclusion applies only to the finding's
                     // own Action. A candidate with any non-zero Action still makes its finding
@@ -56,7 +54,7 @@ namespace QuareTix.MeteoSyn.Views
                     _currentCompleteUpdate.ViewMode = (DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem;
                 }
 
-                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.DeletionsOnly)
+                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.NotRecommended)
                 {
                     // A finding shows here when it, or any of its candidates, has
                     // RecommendedAction 0.
@@ -71,7 +69,7 @@ namespace QuareTix.MeteoSyn.Views
                     _currentCompleteUpdate.ViewMode = (DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem;
                 }
 
-                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.OnlyLowConfidence)
+                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.Recommended_LowConfidence)
                 {
                     // Low confidence means below 3. It is counted only where an action other than
                     // 0 is recommended, either on the finding or on one of its candidates.
@@ -86,7 +84,7 @@ namespace QuareTix.MeteoSyn.Views
                     _currentCompleteUpdate.ViewMode = (DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem;
                 }
 
-                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.OnlyMediumConfidence)
+                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.Recommended_MediumConfidence)
                 {
                     // The medium band is 3 to 4 inclusive.
                     IEnumerable<FindingEntry> visibleFindings = _currentCompleteUpdate.Findings.Where(f => (f.RecommendedAction != 0 && f.Confidence >= 3 && f.Confidence <= 4) || f.ChangeCandidates.Any(dc => dc.RecommendedAction != 0 && dc.Confidence >= 3 && dc.Confidence <= 4));
@@ -100,7 +98,7 @@ namespace QuareTix.MeteoSyn.Views
                     _currentCompleteUpdate.ViewMode = (DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem;
                 }
 
-                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.OnlyHighConfidence)
+                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.Recommended_HighConfidence)
                 {
                     // The high band is 5 and above, but 99 is excluded from it.
                     IEnumerable<FindingEntry> visibleFindings = _currentCompleteUpdate.Findings.Where(f => (f.RecommendedAction != 0 && f.Confidence >= 5 &&f.Confidence != 99) || f.ChangeCandidates.Any(dc => dc.RecommendedAction != 0 && dc.Confidence >= 5 && dc.Confidence != 99));
@@ -114,7 +112,7 @@ namespace QuareTix.MeteoSyn.Views
                     _currentCompleteUpdate.ViewMode = (DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem;
                 }
 
-                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.OnlyLowConfidenceFindings)
+                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.LowConfidence)
                 {
                     // The *Findings modes ignore the recommended action and filter on confidence
                     // alone.
@@ -129,7 +127,7 @@ namespace QuareTix.MeteoSyn.Views
                     _currentCompleteUpdate.ViewMode = (DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem;
                 }
 
-                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.OnlyMediumConfidenceFindings)
+                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.MediumConfidence)
                 {
                     List<FindingEntry> visibleFindings = _currentCompleteUpdate.Findings.Where(f => (f.Confidence >= 3 && f.Confidence <= 4) || f.ChangeCandidates.Any(dc => dc.Confidence >= 3 && dc.Confidence <= 4)).ToList();
 
@@ -142,7 +140,7 @@ namespace QuareTix.MeteoSyn.Views
                     _currentCompleteUpdate.ViewMode = (DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem;
                 }
 
-                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.OnlyHighConfidenceFindings)
+                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.HighConfidence)
                 {
                     List<FindingEntry> visibleFindings = _currentCompleteUpdate.Findings.Where(f => (f.Confidence >= 5 && f.Confidence != 99) || f.ChangeCandidates.Any(dc => dc.Confidence >= 5 && dc.Confidence != 99)).ToList();
 
@@ -155,7 +153,7 @@ namespace QuareTix.MeteoSyn.Views
                     _currentCompleteUpdate.ViewMode = (DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem;
                 }
 
-                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.AllVisibleData)
+                if ((DatabaseCompleteUpdate.ViewModes)comboBoxSetview.SelectedItem == DatabaseCompleteUpdate.ViewModes.All)
                 {
                     // Every finding is shown in this mode, so the Except loop below finds nothing
                     // to hide.
@@ -316,7 +314,7 @@ namespace QuareTix.MeteoSyn.Views
                         }
                     }
                 }
-                if (slct == DatabaseCompleteUpdate.BulkActionModes.Aggressive)
+                if (slct == DatabaseCompleteUpdate.BulkActionModes.ignore_except_Recommended_with_HighConfidence)
                 {
                     foreach (FindingEntry finding in _currentCompleteUpdate.Findings)
                     {
@@ -357,7 +355,7 @@ namespace QuareTix.MeteoSyn.Views
                     }
                 }
                 // Cleanup resets every action to 0 without any confidence check.
-                if (slct == DatabaseCompleteUpdate.BulkActionModes.Cleanup)
+                if (slct == DatabaseCompleteUpdate.BulkActionModes.ignore)
 
                 {
                     foreach (FindingEntry finding in _currentCompleteUpdate.Findings)
@@ -382,7 +380,7 @@ namespace QuareTix.MeteoSyn.Views
                         }
                     }
                 }
-                if (slct == DatabaseCompleteUpdate.BulkActionModes.Delete)
+                if (slct == DatabaseCompleteUpdate.BulkActionModes.delete)
                 {
                     // Delete runs only after the user confirms. Choosing No changes nothing, but
                     // the grid is still refreshed below.

@@ -37,13 +37,13 @@ namespace QuareTix.MeteoSyn.Views
                     {
                         cl.CellActivation = Activation.AllowEdit;
                         cl.ValueList = _currentCompleteUpdate.ActionListPhase;
-                        cl.Style = ColumnStyle.DropDownValidate;
+                        cl.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.DropDownValidate;
                     }
 
                     if (cl.Key == "SelectedGm")
                     {
                         cl.CellActivation = Activation.AllowEdit;
-                        cl.Style = ColumnStyle.DropDownValidate;
+                        cl.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.DropDownValidate;
                     }
 
                     // Confidence is shown through its value list as display text but stays
@@ -52,7 +52,7 @@ namespace QuareTix.MeteoSyn.Views
                     {
                         cl.CellActivation = Activation.NoEdit;
                         cl.ValueList = _currentCompleteUpdate.ConfidenceList;
-                        cl.Style = ColumnStyle.DropDownValidate;
+                        cl.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.DropDownValidate;
                     }
                 }
 
@@ -96,8 +96,8 @@ namespace QuareTix.MeteoSyn.Views
             FillFindingsBoard();
             // rc and sd count findings and change candidates whose action is not Ignore; a finding
             // with null ChangeCandidates yields null, which Sum skips.
-            var rc = _currentCompleteUpdate.Findings.Where(f => f.Action != DatabaseCompleteUpdate.FindingActionMode.Ignore).Count();
-            var sd = _currentCompleteUpdate.Findings.Select(f => f.ChangeCandidates?.Where(dc => dc.Action != DatabaseCompleteUpdate.FindingActionMode.Ignore).Count()).Sum();
+            var rc = _currentCompleteUpdate.Findings.Where(f => f.Action != 0).Count();
+            var sd = _currentCompleteUpdate.Findings.Select(f => f.ChangeCandidates?.Where(dc => dc.Action != 0).Count()).Sum();
             ChangeDatabaseListVisibility(true);
 
             // Combo boxes, order and activations must be set before SetViewMode, since the view
@@ -152,13 +152,13 @@ namespace QuareTix.MeteoSyn.Views
                 // The false argument is passed through to LogDbSummaryToFile; on success the user
                 // may open the written file with its default application.
                 var export = _currentCompleteUpdate.LogDbSummaryToFile(false);
-                if (export.exported)
+                if (export.success)
                 {
-                    var result = MessageBoxHelper.ShowYesNoMessageBox(string.Format(Resources.RS_DB_CheckView_ExportLog, export.path),
+                    var result = MessageBoxHelper.ShowYesNoMessageBox(string.Format(Resources.RS_DB_CheckView_ExportLog, export.filename),
                         Resources.RS_DB_CheckView_ExportSuccessful, DatabaseCompleteUpdate.GetDatabaseCheckAsOwner());
                     if (result == DialogResult.Yes)
                     {
-                        System.Diagnostics.Process.Start(export.path);
+                        System.Diagnostics.Process.Start(export.filename);
                     }
                 }
                 else

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Database;
 using QuareTix.MeteoSyn.Api.Helper;
-using QuareTix.MeteoSyn.Api.WbvControl;
 using QuareTix.MeteoSyn.Models;
 using QuareTix.MeteoSyn.Properties;
 using System.Data;
@@ -400,11 +399,9 @@ namespace QuareTix.MeteoSyn.Views
 
         private bool CreateReport(CircularProgressBar.CircularProgressBar customBar = null)
         {
-            // The database file sits in the parent of the WBV folder. Example: "C:\Data\WBV"
-            // becomes "C:\Data", and the database path becomes "C:\Data\Meteosyn5.sdf". Every
-            // "\WBV" in the path is removed, not only the last one.
-            string wbvPath = ConfigObj.WbvPath.Replace(@"\WBV", string.Empty);
-            string dbPath = wbvPath + @"\Meteosyn5.sdf";
+            // The meteo folder is the parent of the WBV folder; the database is the user database in it.
+            string wbvPath = Path.GetDirectoryName(ConfigObj.WbvPath);
+            string dbPath = ConfigObj.DefaultUserDataBasePath;
             // With no database file there is nothing to check. The caller sees false, and
             // _currentCompleteUpdate keeps its earlier value.
             if (!File.Exists(dbPath))
@@ -503,7 +500,7 @@ namespace QuareTix.MeteoSyn.Views
             base.OnShown(e);
             // A reset that is still marked active disables the whole form. The user cannot start a
             // second run while the database is being replaced.
-            if(MeteoSynApi.HealthStatus.ResetStatus == HealthStatus.DbResetStatus.Active)
+            if(MeteoSynApi.HealthStatus.ResetStatus == HealthStatus.DbResetStatus.IsResetting)
             {
                 this.Enabled = false;
             }
@@ -594,7 +591,7 @@ namespace QuareTix.MeteoSyn.Views
                             this.Enabled = false;
                         }
 
-                        MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.Active;
+                        MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.IsResetting;
                         mainProgressBar.Value = 2;
                         mainProgressBar.Text = "Reset";
                         await Task.Run(() =>
@@ -610,7 +607,7 @@ namespace QuareTix.MeteoSyn.Views
                                     _currentCompleteUpdate.AddLog(resetInfo.Item4, "Start", "Action");
                                     _currentCompleteUpdate.FactoryResetDone = true;
                                 }
-                                MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.Inactive;
+                                MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.ResetSuccess;
                             }
                             else
                             {
@@ -618,7 +615,7 @@ namespace QuareTix.MeteoSyn.Views
                                 {
                                     _currentCompleteUpdate.AddLog(resetInfo.Item4, "Start", "Error");
                                 }
-                                MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.Error;
+                                MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.ResetFail;
                             }
                         } , cancellationToken);
                         this.Enabled = true;

@@ -79,7 +79,7 @@ namespace QuareTix.MeteoSyn.Models
                     else
                     {
                         // Verify read-only-status of backup sdf
-                        var dbFile = new FileInfo(backupPath + "\\MeteoSyn5.sdf");
+                        var dbFile = new FileInfo(backupPath + "\\meteosyn5.sdf");
 
                         if (dbFile.Exists && ((dbFile.Attributes & FileAttributes.ReadOnly) != 0))
                         {
@@ -128,8 +128,8 @@ namespace QuareTix.MeteoSyn.Models
             // Fourthly overwrite sdf file with backup anyways
             try
             {
-                var src = System.IO.Path.GetFullPath(MeteoDirectory + "//MeteoSyn5.sdf");
-                var dst = System.IO.Path.GetFullPath(backupPath + "//MeteoSyn5.sdf");
+                var src = System.IO.Path.GetFullPath(MeteoDirectory + "//meteosyn5.sdf");
+                var dst = System.IO.Path.GetFullPath(backupPath + "//meteosyn5.sdf");
 
                 if (System.IO.File.Exists(src))
                 {
@@ -157,8 +157,8 @@ namespace QuareTix.MeteoSyn.Models
             int lastError = 0;
             int numErrors = 0;
 
-            var dbFullBackupFilename = backuppath + "\\Meteosyn5.sdf";
-            var dbFullDestFilename = meteodir + "\\Meteosyn5.sdf";
+            var dbFullBackupFilename = backuppath + "\\meteosyn5.sdf";
+            var dbFullDestFilename = meteodir + "\\meteosyn5.sdf";
 
             if (string.IsNullOrEmpty(backuppath))
             {
@@ -384,14 +384,7 @@ namespace QuareTix.MeteoSyn.Models
 
             string BackupFullDirPrefix = string.Empty;
 
-            if (string.IsNullOrEmpty(meteodir))
-            {
-                BackupFullDirPrefix = ConfigObj.WbvPath.Replace("\\WBV", "\\" + BackupFoldername);
-            }
-            else
-            {
-                BackupFullDirPrefix = ConfigObj.WbvPath.Replace("\\WBV", "\\" + BackupFoldername);
-            }
+            BackupFullDirPrefix = (string.IsNullOrEmpty(meteodir) ? Path.GetDirectoryName(ConfigObj.WbvPath) : meteodir) + "\\" + BackupFoldername;
 
             if (autoBackup)
             {

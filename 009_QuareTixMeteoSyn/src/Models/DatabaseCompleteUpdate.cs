@@ -276,13 +276,13 @@ namespace QuareTix.MeteoSyn.Models
                     MeteoDirectory = ConfigObj.WbvPath.Replace("\\WBV", String.Empty);
                 }
 
-                if (Directory.Exists(MeteoDirectory+"\\WBV\\"))
+                if (Directory.Exists(MeteoDirectory+"\\wbv\\"))
                 {
-                    WbvDirectory = new DirectoryInfo(MeteoDirectory + "\\WBV\\");
+                    WbvDirectory = new DirectoryInfo(MeteoDirectory + "\\wbv\\");
                 }
                 else
                 {
-                    AddLog("No matching WBV directory at " + MeteoDirectory + "\\WBV\\", ".ctor", AssistColor.Warning);
+                    AddLog("No matching WBV directory at " + MeteoDirectory + "\\wbv\\", ".ctor", AssistColor.Warning);
                     MeteoDirectory = ConfigObj.WbvPath;
                 }
 
