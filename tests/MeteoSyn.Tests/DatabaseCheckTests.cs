@@ -5,6 +5,8 @@ using System.Linq;
 using System.Windows.Forms;
 using BravoMex.Common;
 using QuareTix.MeteoSyn.Api;
+using QuareTix.MeteoSyn.Models;
+using QuareTix.MeteoSyn.Views;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -91,19 +93,131 @@ namespace MeteoSyn.Tests
             Assert.Equal(master.Count + 1, api.GetAllLocations().Count);
         }
 
+        [Fact]
+        public void CheckUpFindsAndAppliesItsFindingsBacksUpSummarizesAndExportsItsLog()
+        {
+            var api = new MeteoSynApi(_cfg);
+            var kept = api.GetLocation(api.ImportWbv(WriteWbv("Testhausen", "DEU")));
+            var folder = Path.GetDirectoryName(kept.FileName);
+            var copy = Path.Combine(folder, "Testhausen (2).wbv");
+            File.Copy(kept.FileName, copy);
+            var broken = Path.Combine(folder, "Broken.wbv");
+            File.WriteAllText(broken, "not a weather file");
+            var twin = api.GetLocation(kept.ID);
+            twin.ID = Guid.NewGuid();
+            twin.FileName = null;
+            new LocationInsertQuery(UserDb()) { Location = twin }.Execute();
+            var newcomer = Path.Combine(folder, "Neustadt.wbv");
+            File.Copy(WriteWbv("Neustadt", "DEU", 50.5), newcomer);
+            var asked = new List<string>();
+
+            var check = new DatabaseCheck("", false, false, false);
+            Get<CheckBox>(check, "checkBoxQuarantine").Checked = true;
+            string exported = null;
+            RunToTheEnd(check, asked, () =>
+            {
+                Get<Button>(check, "exportLog").PerformClick();
+                exported = asked.LastOrDefault();
+            });
+
+            var update = Get<DatabaseCompleteUpdate>(check, "_currentCompleteUpdate");
+            Assert.True(update.IsFinished);
+            Assert.Contains(update.Log, l => l.Contains("[Finding: Broken file]") && l.Contains("[Confidence: 10]"));
+            Assert.False(File.Exists(broken));
+            Assert.True(File.Exists(Path.Combine(_cfg.DataDir, DatabaseCompleteUpdate.QuarantineFoldername, "Broken.wbv")));
+            Assert.Single(new[] { kept.FileName, copy }, File.Exists);
+            var rows = api.GetAllLocations().Where(l => l.Name == "Testhausen").ToList();
+            Assert.Single(rows);
+            Assert.True(File.Exists(rows[0].FileName));
+            Assert.Contains(api.GetAllLocations(), l => l.Name == "Neustadt" && l.FileName == newcomer);
+            var backup = Path.Combine(_cfg.DataDir, DatabaseCompleteUpdate.BackupFoldername, DatabaseCompleteUpdate.UserBackupFoldername);
+            Assert.True(File.Exists(Path.Combine(backup, "meteosyn5.sdf")));
+            Assert.True(File.Exists(Path.Combine(backup, "Broken.wbv")));
+            Assert.Contains(kept.FileName + ";", File.ReadAllText(Path.Combine(backup, "mappings.txt")));
+            Assert.Contains(update.Information.ReportSummary, l => l.Contains("1 deleted db entries"));
+            Assert.Contains(update.Information.ReportSummary, l => l.Contains("1 imported WBVs"));
+            Assert.True(Get<Control>(check, "chart1").Visible);
+            Assert.StartsWith("The log was written to", exported.Substring(exported.IndexOf(':') + 2));
+            var saved = Directory.GetFiles(Path.Combine(_cfg.DataDir, DatabaseCompleteUpdate.AutoLogsFoldername, "SavedByUser"));
+            Assert.Equal(string.Join(Environment.NewLine, update.Information.ReportSummary) + Environment.NewLine, File.ReadAllText(Assert.Single(saved)));
+        }
+
+        [Fact]
+        public void FactoryResetFromTheDialogPutsTheDeliveredDatabaseBackAndImportsTheUsersFiles()
+        {
+            var api = new MeteoSynApi(_cfg);
+            var delivered = api.GetAllLocations();
+            var own = api.GetLocation(api.ImportWbv(WriteWbv("Testhausen", "DEU")));
+            var stray = api.GetLocation(own.ID);
+            stray.ID = Guid.NewGuid();
+            stray.Name = "Nirgendwo";
+            stray.FileName = null;
+            new LocationInsertQuery(UserDb()) { Location = stray }.Execute();
+            var asked = new List<string>();
+
+            var check = new DatabaseCheck("", true, false, false);
+            RunToTheEnd(check, asked, () => { });
+
+            Assert.Contains(asked, a => a.StartsWith("Reset database"));
+            Assert.Equal(HealthStatus.DbResetStatus.ResetSuccess, MeteoSynApi.HealthStatus.ResetStatus);
+            Assert.True(Get<DatabaseCompleteUpdate>(check, "_currentCompleteUpdate").FactoryResetDone);
+            var now = api.GetAllLocations();
+            Assert.DoesNotContain(now, l => l.Name == "Nirgendwo");
+            Assert.Contains(now, l => l.Name == "Testhausen" && l.FileName == own.FileName);
+            // The check adds back its marker row of a finished check-up, which has no name.
+            Assert.Equal(delivered.Count + 1, now.Count(l => !string.IsNullOrEmpty(l.Name)));
+        }
+
+        /// <summary>
+        /// Shows the dialog, starts the check as its Start button does, answers its message boxes
+        /// with Yes (No to opening files), and when it is finished runs <paramref name="atTheEnd"/>,
+        /// opens the details for a screenshot and closes it.
+        /// </summary>
+        private void RunToTheEnd(DatabaseCheck check, List<string> asked, Action atTheEnd)
+        {
+            var finished = Get<Button>(check, "exportLog");
+            int ticks = 0;
+            var poll = new Timer { Interval = 500 };
+            poll.Tick += (s, e) =>
+            {
+                if (!finished.Visible && ++ticks < 600) return;
+                poll.Stop();
+                atTheEnd();
+                Get<Button>(check, "SetupButton").PerformClick();
+                var shot = new Timer { Interval = 1000 };
+                shot.Tick += (s2, e2) =>
+                {
+                    shot.Stop();
+                    System.Diagnostics.Process.Start("import", "-window root " + Path.Combine(Path.GetTempPath(), "DatabaseCheck.png"))?.WaitForExit(10000);
+                    check.Close();
+                };
+                shot.Start();
+            };
+            check.Shown += (s, e) => { Get<Button>(check, "buttonContinue").PerformClick(); poll.Start(); };
+            using (AnswerMessageBoxes("Yes", asked, t => t.Contains("Open it now?") ? "No" : null))
+                Application.Run(check);
+            Assert.True(finished.Visible, "the check did not finish: " + string.Join(" | ", asked));
+        }
+
+        private static T Get<T>(DatabaseCheck check, string field) =>
+            (T)typeof(DatabaseCheck).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(check);
+
         private PetaPoco.Database UserDb() =>
             new PetaPoco.Database("Data Source=" + _cfg.Database + ";File Mode = 'Read Write';", "System.Data.SqlServerCe.4.0");
 
         /// <summary>Answers each message box the code shows on this thread with the named button, and keeps its text.</summary>
-        internal static IDisposable AnswerMessageBoxes(string button, List<string> texts)
+        internal static IDisposable AnswerMessageBoxes(string button, List<string> texts, Func<string, string> otherButton = null)
         {
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
                 foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
                 {
-                    texts.Add(box.Text + ": " + string.Join(" ", box.Controls.Cast<Control>().Select(c => c.Text)));
-                    var b = box.Controls.OfType<Button>().FirstOrDefault(c => c.Text.Replace("&", "") == button);
+                    var strings = box.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box));
+                    texts.Add(box.Text + ": " + string.Join(" ", strings));
+                    var answer = otherButton?.Invoke(texts[texts.Count - 1]) ?? button;
+                    var b = box.Controls.OfType<Button>().FirstOrDefault(c => c.Text.Replace("&", "") == answer);
                     if (b != null) b.PerformClick(); else box.Close();
                 }
             };
@@ -111,12 +225,12 @@ namespace MeteoSyn.Tests
             return timer;
         }
 
-        private string WriteWbv(string name, string country)
+        private string WriteWbv(string name, string country, double lat = 48.25)
         {
             var header = new WbvHeader
             {
                 Name = name, Kennung = "Wetterdaten", Inhalt = "T;G;WGS", NMin = 1, NMax = 8760, Ztznint = -1,
-                Lat = 48.25, Lon = -11.5, Country = country, Alt = 520,
+                Lat = lat, Lon = -11.5, Country = country, Alt = 520,
                 ZeitraumVon = new DateTime(1991, 1, 1), ZeitraumBis = new DateTime(2010, 1, 1), DSource = "Test",
                 Gm = 1100, Tm = 9.5, TZone = -1, Version = 3, P10 = "1050", P90 = "1050"
             };

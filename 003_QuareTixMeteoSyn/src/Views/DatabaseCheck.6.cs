@@ -36,6 +36,8 @@ namespace QuareTix.MeteoSyn.Views
             labelApplyviewdescription.Text = "View";
             labelApplyactionsdescription.Text = "Action";
             labelDoNotBack.Text = string.Empty;
+            if (btnHelp.BackgroundImage == null) btnHelp.Text = "Help";
+            if (btnHelpExpert.BackgroundImage == null) btnHelpExpert.Text = "?";
             BackupInfo.Text = string.Empty;
 
             foreach (var bar in new[] { circularProgressBar1, circularProgressBar2, circularProgressBar3, circularProgressBar4, mainProgressBar })
