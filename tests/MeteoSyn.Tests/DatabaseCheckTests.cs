@@ -168,6 +168,22 @@ namespace MeteoSyn.Tests
             Assert.Equal(delivered.Count + 1, now.Count(l => !string.IsNullOrEmpty(l.Name)));
         }
 
+        [Fact]
+        public void AtStartTheMainWindowShowsTheHealthScansErrorAndOpens()
+        {
+            var shell = new QuareTix.MeteoSyn.MeteoSynShell(_cfg);
+            var asked = new List<string>();
+            bool shown = false;
+            shell.Shown += (s, e) => { shown = true; shell.Close(); };
+
+            using (AnswerMessageBoxes("OK", asked))
+                Application.Run(shell);
+
+            Assert.True(shown);
+            Assert.Equal(HealthStatus.StatusEvaluation.HasError, MeteoSynApi.HealthStatus.MainDiagnostics.MeteonormFilesHaveValidHash);
+            Assert.Contains(asked, a => a.Contains(MeteoSynApi.HealthStatus.Suggestions.ErrorPopupInfotext));
+        }
+
         /// <summary>
         /// Shows the dialog, starts the check as its Start button does, answers its message boxes
         /// with Yes (No to opening files), and when it is finished runs <paramref name="atTheEnd"/>,

@@ -15,7 +15,9 @@ namespace MeteoSyn.Tests
             bool shown = false;
             shell.Shown += (s, e) => { shown = shell.Visible; shell.Close(); };
 
-            Application.Run(shell);
+            // The start-up health scan reports the stand-in Meteonorm's data as broken (README).
+            using (DatabaseCheckTests.AnswerMessageBoxes("OK", new System.Collections.Generic.List<string>()))
+                Application.Run(shell);
 
             Assert.True(shown);
             Assert.True(shell.IsDisposed);
