@@ -1,24 +1,217 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using GMap.NET.WindowsForms;
+using Infragistics.Win.UltraWinGrid;
 using QuareTix.MeteoSyn;
 using QuareTix.MeteoSyn.Api;
 using Xunit;
+using ListView = QuareTix.MeteoSyn.ListView;
 
 namespace MeteoSyn.Tests
 {
-    public class ShellTests
+    /// <summary>
+    /// The main window as the program starts it, on a new temporary data folder; each test works
+    /// through the presenters and views the shell joins, then closes the window.
+    /// </summary>
+    public class ShellTests : IDisposable
     {
-        [Fact]
-        public void MainWindowOpensAndClosingItEndsTheMessageLoop()
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "ShellTests", Guid.NewGuid().ToString("N"));
+        private readonly MeteoSynConfig _cfg;
+
+        public ShellTests()
         {
-            var shell = new MeteoSynShell(new MeteoSynConfig { DataDir = Path.GetTempPath() });
-            bool shown = false;
-            shell.Shown += (s, e) => { shown = shell.Visible; shell.Close(); };
+            ConfigObj.GardazoPath = _root;
+            _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
+        }
 
+        public void Dispose()
+        {
+            try { Directory.Delete(_root, true); } catch (IOException) { }
+        }
+
+        private static T Get<T>(object o, string name)
+        {
+            for (var t = o.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+                if (f != null) return (T)f.GetValue(o);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        private static void Commit(ComboBox box, object item)
+        {
+            box.SelectedItem = item;
+            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+            Application.DoEvents();
+        }
+
+        private static List<string> Rows(ListView view) =>
+            Get<UltraGrid>(view, "LocationsGrid").Rows.Select(r => ((Location)r.ListObject).Name).ToList();
+
+        private void Run(Action<MeteoSynShell, ICompositionRoot> test)
+        {
+            var shell = new MeteoSynShell(_cfg);
+            Exception error = null;
+            shell.Shown += (s, e) =>
+            {
+                try
+                {
+                    Application.DoEvents();
+                    test(shell, Get<ICompositionRoot>(shell, "_root"));
+                }
+                catch (Exception ex) { error = ex; }
+                finally { if (!shell.IsDisposed) shell.Close(); }
+            };
             Application.Run(shell);
-
-            Assert.True(shown);
             Assert.True(shell.IsDisposed);
+            if (error != null) throw new Exception(error.Message, error);
+        }
+
+        private string Ini(string key) => new IniFileHelper(ConfigObj.AlsavexConfigFile).ReadValue("MeteoSyn", key);
+
+        [Fact]
+        public void StartShowsTheCountriesAndTheStationsOfTheSelectedCountryWithOkDisabled()
+        {
+            Run((shell, root) =>
+            {
+                var view = root.Resolve<ListView>();
+                var countries = (List<Country>)Get<ComboBox>(view, "cbCountries").DataSource;
+                Assert.Contains(countries, c => c.wmo3 == "AUT");
+                Assert.Equal("DEU", ((Country)Get<ComboBox>(view, "cbCountries").SelectedItem).wmo3);
+                Assert.Equal(new[] { "Berlin", "Hamburg", "München" }, Rows(view));
+                Assert.Equal(new[] { "Liste", "Karte", "Import" }, Get<TabControl>(shell, "TabControl").TabPages.Cast<TabPage>().Select(p => p.Text));
+                Assert.False(Get<Button>(shell, "btnOk").Enabled);
+            });
+        }
+
+        [Fact]
+        public void StationListFiltersByStateTextSourceAndCountry()
+        {
+            Run((shell, root) =>
+            {
+                var view = root.Resolve<ListView>();
+                var states = Get<ComboBox>(view, "StatesList");
+                var filter = Get<TextBox>(view, "Filter");
+                Commit(states, "Bayern");
+                Assert.Equal(new[] { "München" }, Rows(view));
+                Commit(states, states.Items[0]);
+                filter.Text = "ham";
+                Assert.Equal(new[] { "Hamburg" }, Rows(view));
+                filter.Text = string.Empty;
+
+                var sources = Get<SourcesCheckedListBox>(view, "Sources");
+                Assert.Equal(new[] { "Meteonorm 9.0" }, sources.Items.Cast<string>());
+                Assert.Equal(3, root.Resolve<ListPresenter>().FilterCities("", states.Items[0].ToString(), new[] { "Meteonorm 9.0" }).Count);
+                Assert.Empty(root.Resolve<ListPresenter>().FilterCities("", states.Items[0].ToString(), new[] { "(i) user" }));
+
+                var cb = Get<ComboBox>(view, "cbCountries");
+                Commit(cb, ((List<Country>)cb.DataSource).First(c => c.wmo3 == "AUT"));
+                Assert.Equal(new[] { "Wien" }, Rows(view));
+            });
+        }
+
+        [Fact]
+        public void SelectingAStationEnablesOkWhichWritesTheSelectionForTheHostAndEndsTheProgram()
+        {
+            Run((shell, root) =>
+            {
+                var berlin = root.Resolve<ICitiesModel>().Cities.First(c => c.Name == "Berlin");
+                root.Resolve<ListPresenter>().PropagateSelectedCity(berlin);
+                Application.DoEvents();
+                Assert.True(Get<Button>(shell, "btnOk").Enabled);
+                Get<Button>(shell, "btnOk").PerformClick();
+            });
+            Assert.Equal("a0000001-0000-4000-8000-000000000001", Ini("SelectedLocationGuid"));
+            Assert.Equal("DEU", Ini("Country"));
+            Assert.Equal("true", Ini("LastSelectionOk"));
+            Assert.NotNull(Ini("SelectedLocation"));
+
+            Run((shell, root) => Get<Button>(shell, "btnCancel").PerformClick());
+            Assert.Equal("false", Ini("LastSelectionOk"));
+        }
+
+        [Fact]
+        public void DeletingAUserStationRemovesItsFileAndListRowAndShowInFolderHandsTheFileToTheExplorer()
+        {
+            var opened = Path.Combine(_root, "opened.log");
+            var stubs = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "Desktop"));
+            Environment.SetEnvironmentVariable("MESSYN_OPENED", opened);
+            Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            Run((shell, root) =>
+            {
+                var file = Path.Combine(ConfigObj.WbvUserPath, "DEU", "Bonn.wbv");
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, "x");
+                var bonn = new Location { ID = Guid.NewGuid(), Name = "Bonn", Country = "DEU", State = "NRW", DSource = "(i) user", FileName = file, Lat = 50.7, Lon = 7.1 };
+                var insert = root.Resolve<LocationInsertQuery>();
+                insert.Location = bonn;
+                insert.Execute();
+                var presenter = root.Resolve<ListPresenter>();
+                presenter.RefreshCitiesModel();
+                presenter.RefreshSelectedCountryInView();
+                Application.DoEvents();
+                var view = root.Resolve<ListView>();
+                Assert.Contains("Bonn", Rows(view));
+
+                presenter.ShowInFolder(bonn);
+                for (var i = 0; i < 50 && !File.Exists(opened); i++) System.Threading.Thread.Sleep(100);
+                Assert.Contains("/select", File.ReadAllText(opened));
+                Assert.Contains("Bonn.wbv", File.ReadAllText(opened));
+
+                presenter.Delete(bonn);
+                presenter.RefreshCitiesModel();
+                presenter.RefreshSelectedCountryInView();
+                Application.DoEvents();
+                Assert.False(File.Exists(file));
+                Assert.DoesNotContain("Bonn", Rows(view));
+            });
+        }
+
+        [Fact]
+        public void MapShowsTheStationsAsMarkersAndAMarkerClickSelectsItsStationAndMarksItsNeighbours()
+        {
+            Run((shell, root) =>
+            {
+                Get<TabControl>(shell, "TabControl").SelectedIndex = 1;
+                Application.DoEvents();
+                var view = root.Resolve<GMapView>();
+                Assert.True(view.Visible);
+                var overlay = Get<GMapOverlay>(view, "objects");
+                var presenter = root.Resolve<GMapPresenter>();
+                foreach (var city in root.Resolve<ICitiesModel>().Cities) presenter.MarkCity(city);
+                Assert.Equal(3, overlay.Markers.Count);
+
+                var hamburg = overlay.Markers.First(m => m.ToolTipText == "Hamburg");
+                presenter.MarkSelectedCity(hamburg);
+                Assert.Equal("Hamburg", root.Resolve<ICitiesModel>().SelectedLocationHolder.Name);
+                Application.DoEvents();
+                Assert.True(Get<Button>(shell, "btnOk").Enabled);
+
+                var nearest = presenter.MarkNearestCities(root.Resolve<ICitiesModel>().SelectedLocationHolder);
+                Assert.Contains(nearest, l => l.Name == "Berlin");
+                Assert.Equal(nearest.Count + 1, overlay.Markers.Count);
+            });
+        }
+
+        [Fact]
+        public void HelpAsksForThePageOfTheCurrentTab()
+        {
+            Run((shell, root) =>
+            {
+                var asked = new List<string>();
+                DomainEvents.Register<ShowHelpId>(h => asked.Add(h.Id));
+                Get<Button>(shell, "btnHelp").PerformClick();
+                Get<TabControl>(shell, "TabControl").SelectedIndex = 2;
+                Get<Button>(shell, "btnHelp").PerformClick();
+                Assert.Equal(new[] { "560", "570" }, asked);
+                Assert.True(root.Resolve<WbvImportView>().Visible);
+                Assert.False(root.Resolve<ListView>().Visible);
+            });
         }
     }
 }

@@ -79,6 +79,9 @@ namespace QuareTix.MeteoSyn.Api
             {
                 if (File.Exists(loc.FileName))
                     File.Delete(loc.FileName);
+                // The station goes from the database with its file, so the lists no longer show it.
+                _locationsDeleteQuery.Locations = new List<Location> { loc };
+                _locationsDeleteQuery.Execute();
             }
             catch (Exception ex)
             {
