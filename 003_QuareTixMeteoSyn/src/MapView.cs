@@ -251,6 +251,10 @@ namespace QuareTix.MeteoSyn
             LocationList.DataSource = cities;
             LocationList.ValueMember = "ID";
             LocationList.DisplayMember = "Name";
+            // The listed stations are the map's markers.
+            if (_presenter == null) return;
+            ClearMap();
+            foreach (var city in cities) _presenter.MarkCity(city);
         }
 
         public void SetCountries(List<Country> countries)

@@ -183,8 +183,7 @@ namespace MeteoSyn.Tests
                 Assert.True(view.Visible);
                 var overlay = Get<GMapOverlay>(view, "objects");
                 var presenter = root.Resolve<GMapPresenter>();
-                foreach (var city in root.Resolve<ICitiesModel>().Cities) presenter.MarkCity(city);
-                Assert.Equal(3, overlay.Markers.Count);
+                Assert.Equal(new[] { "Berlin", "Hamburg", "München" }, overlay.Markers.Select(m => m.ToolTipText).OrderBy(n => n));
 
                 var hamburg = overlay.Markers.First(m => m.ToolTipText == "Hamburg");
                 presenter.MarkSelectedCity(hamburg);
@@ -196,6 +195,43 @@ namespace MeteoSyn.Tests
                 Assert.Contains(nearest, l => l.Name == "Berlin");
                 Assert.Equal(nearest.Count + 1, overlay.Markers.Count);
             });
+        }
+
+        [Fact]
+        public void PostcodeSearchOnTheMapMarksTheStationsNearestToThePlaceOrSaysNothingWasFound()
+        {
+            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            var host = GeoWebServices.Host;
+            using (var server = new WebServices.StandInServer(port))
+            try
+            {
+                GeoWebServices.Host = server.BaseUrl;
+                Run((shell, root) =>
+                {
+                    Get<TabControl>(shell, "TabControl").SelectedIndex = 1;
+                    Application.DoEvents();
+                    var view = root.Resolve<GMapView>();
+                    var overlay = Get<GMapOverlay>(view, "objects");
+                    Get<TextBox>(view, "tbPlzSearch").Text = "80331";
+                    overlay.Markers.Clear();
+                    Get<Button>(view, "btnPlzSearch").PerformClick();
+                    for (var i = 0; i < 100 && overlay.Markers.Count == 0; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    Assert.Contains(overlay.Markers, m => m.ToolTipText == "München");
+
+                    Get<TextBox>(view, "tbPlzSearch").Text = "99999";
+                    Get<Button>(view, "btnPlzSearch").PerformClick();
+                    var status = Get<Label>(shell, "SmallLabelStatus");
+                    for (var i = 0; i < 100 && status.Text != "Nichts gefunden."; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    Assert.Equal("Nichts gefunden.", status.Text);
+                });
+            }
+            finally
+            {
+                GeoWebServices.Host = host;
+            }
         }
 
         [Fact]
