@@ -72,6 +72,24 @@ namespace MeteoSyn.Tests
             if (error != null) throw new Exception(error.Message, error);
         }
 
+        /// <summary>
+        /// stubs/Desktop (explorer.exe, xdg-open) first on the PATH; they record what they are handed in the returned file.
+        /// </summary>
+        private string UseDesktopStandIns()
+        {
+            var opened = Path.Combine(_root, "opened.log");
+            var stubs = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "Desktop"));
+            Environment.SetEnvironmentVariable("MESSYN_OPENED", opened);
+            Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            return opened;
+        }
+
+        private static string WaitFor(string file, string text)
+        {
+            for (var i = 0; i < 50 && !(File.Exists(file) && File.ReadAllText(file).Contains(text)); i++) System.Threading.Thread.Sleep(100);
+            return File.Exists(file) ? File.ReadAllText(file) : string.Empty;
+        }
+
         private string Ini(string key) => new IniFileHelper(ConfigObj.AlsavexConfigFile).ReadValue("MeteoSyn", key);
 
         [Fact]
@@ -138,10 +156,7 @@ namespace MeteoSyn.Tests
         [Fact]
         public void DeletingAUserStationRemovesItsFileAndListRowAndShowInFolderHandsTheFileToTheExplorer()
         {
-            var opened = Path.Combine(_root, "opened.log");
-            var stubs = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "Desktop"));
-            Environment.SetEnvironmentVariable("MESSYN_OPENED", opened);
-            Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            var opened = UseDesktopStandIns();
             Run((shell, root) =>
             {
                 var file = Path.Combine(ConfigObj.WbvUserPath, "DEU", "Bonn.wbv");
@@ -159,9 +174,7 @@ namespace MeteoSyn.Tests
                 Assert.Contains("Bonn", Rows(view));
 
                 presenter.ShowInFolder(bonn);
-                for (var i = 0; i < 50 && !File.Exists(opened); i++) System.Threading.Thread.Sleep(100);
-                Assert.Contains("/select", File.ReadAllText(opened));
-                Assert.Contains("Bonn.wbv", File.ReadAllText(opened));
+                Assert.Contains("explorer.exe /select, " + file, WaitFor(opened, "Bonn.wbv"));
 
                 presenter.Delete(bonn);
                 presenter.RefreshCitiesModel();
@@ -235,16 +248,16 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
-        public void HelpAsksForThePageOfTheCurrentTab()
+        public void HelpHandsTheHelpPageOfTheCurrentTabToTheBrowser()
         {
+            var opened = UseDesktopStandIns();
             Run((shell, root) =>
             {
-                var asked = new List<string>();
-                DomainEvents.Register<ShowHelpId>(h => asked.Add(h.Id));
                 Get<Button>(shell, "btnHelp").PerformClick();
+                Assert.Contains("xdg-open " + ConfigObj.MeteoSynListViewInfo.CreateHelpUri().AbsoluteUri, WaitFor(opened, "#list"));
                 Get<TabControl>(shell, "TabControl").SelectedIndex = 2;
                 Get<Button>(shell, "btnHelp").PerformClick();
-                Assert.Equal(new[] { "560", "570" }, asked);
+                Assert.Contains("xdg-open " + ConfigObj.MeteoSynOptionViewInfo.CreateHelpUri().AbsoluteUri, WaitFor(opened, "#options"));
                 Assert.True(root.Resolve<WbvImportView>().Visible);
                 Assert.False(root.Resolve<ListView>().Visible);
             });

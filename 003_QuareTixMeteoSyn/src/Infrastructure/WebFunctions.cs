@@ -13,7 +13,12 @@ public static class WebFunctions
     {
         try
         {
-            Process.Start(url);
+            // Mono's shell execute gives up on a URL even where it finds xdg-open, so off Windows the
+            // desktop's opener is called by name (quoted: an unquoted # would cut the address).
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start("xdg-open", "\"" + url + "\"");
+            else
+                Process.Start(url);
         }
         catch (System.ComponentModel.Win32Exception noBrowser)
         {
