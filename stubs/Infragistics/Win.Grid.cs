@@ -586,6 +586,7 @@ namespace Infragistics.Win.UltraWinGrid
             _view.ColumnHeaderMouseClick += (s, e) => SortBy(e.ColumnIndex);
             _view.MouseClick += (s, e) => OnMouseClick(e);
             _view.MouseDoubleClick += (s, e) => OnMouseDoubleClick(e);
+            _view.KeyDown += (s, e) => OnKeyDown(e);
             _view.DataError += (s, e) => e.ThrowException = false;
             Controls.Add(_view);
         }

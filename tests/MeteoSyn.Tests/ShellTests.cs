@@ -90,6 +90,25 @@ namespace MeteoSyn.Tests
             return File.Exists(file) ? File.ReadAllText(file) : string.Empty;
         }
 
+        /// <summary>
+        /// A station the user created (data source marked "(i)"), with its file, shown in the list.
+        /// </summary>
+        private static Location AddUserStation(ICompositionRoot root)
+        {
+            var file = Path.Combine(ConfigObj.WbvUserPath, "DEU", "Bonn.wbv");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "x");
+            var bonn = new Location { ID = Guid.NewGuid(), Name = "Bonn", Country = "DEU", State = "NRW", DSource = "(i) user", FileName = file, Lat = 50.7, Lon = 7.1 };
+            var insert = root.Resolve<LocationInsertQuery>();
+            insert.Location = bonn;
+            insert.Execute();
+            var presenter = root.Resolve<ListPresenter>();
+            presenter.RefreshCitiesModel();
+            presenter.RefreshSelectedCountryInView();
+            Application.DoEvents();
+            return bonn;
+        }
+
         private string Ini(string key) => new IniFileHelper(ConfigObj.AlsavexConfigFile).ReadValue("MeteoSyn", key);
 
         [Fact]
@@ -122,10 +141,15 @@ namespace MeteoSyn.Tests
                 Assert.Equal(new[] { "Hamburg" }, Rows(view));
                 filter.Text = string.Empty;
 
+                AddUserStation(root);
                 var sources = Get<SourcesCheckedListBox>(view, "Sources");
-                Assert.Equal(new[] { "Meteonorm 9.0" }, sources.Items.Cast<string>());
-                Assert.Equal(3, root.Resolve<ListPresenter>().FilterCities("", states.Items[0].ToString(), new[] { "Meteonorm 9.0" }).Count);
-                Assert.Empty(root.Resolve<ListPresenter>().FilterCities("", states.Items[0].ToString(), new[] { "(i) user" }));
+                Assert.Equal(new[] { "(i) user", "Meteonorm 9.0" }, sources.Items.Cast<string>());
+                sources.SetItemChecked(1, false);
+                Application.DoEvents();
+                Assert.Equal(new[] { "Bonn" }, Rows(view));
+                sources.SetItemChecked(1, true);
+                Application.DoEvents();
+                Assert.Equal(4, Rows(view).Count);
 
                 var cb = Get<ComboBox>(view, "cbCountries");
                 Commit(cb, ((List<Country>)cb.DataSource).First(c => c.wmo3 == "AUT"));
@@ -159,17 +183,9 @@ namespace MeteoSyn.Tests
             var opened = UseDesktopStandIns();
             Run((shell, root) =>
             {
-                var file = Path.Combine(ConfigObj.WbvUserPath, "DEU", "Bonn.wbv");
-                Directory.CreateDirectory(Path.GetDirectoryName(file));
-                File.WriteAllText(file, "x");
-                var bonn = new Location { ID = Guid.NewGuid(), Name = "Bonn", Country = "DEU", State = "NRW", DSource = "(i) user", FileName = file, Lat = 50.7, Lon = 7.1 };
-                var insert = root.Resolve<LocationInsertQuery>();
-                insert.Location = bonn;
-                insert.Execute();
+                var bonn = AddUserStation(root);
+                var file = bonn.FileName;
                 var presenter = root.Resolve<ListPresenter>();
-                presenter.RefreshCitiesModel();
-                presenter.RefreshSelectedCountryInView();
-                Application.DoEvents();
                 var view = root.Resolve<ListView>();
                 Assert.Contains("Bonn", Rows(view));
 
