@@ -8,7 +8,7 @@ namespace QuareTix.MeteoSyn.Infrastructure
     /// Composition root: builds one StructureMap container and hands out instances from it; Resolve
     /// works only after Initialize has run.
     /// </summary>
-    public class MeteoSynIocContainer
+    public class MeteoSynIocContainer : ICompositionRoot
     {
         private readonly MeteoSynConfig _meteoSynConfig;
         private Container container;
@@ -29,8 +29,12 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 // presenter
                 reg.For<ICitiesModel>().Use<CitiesModel>().Singleton();
                 reg.For<ICountryModel>().Use<CountryModel>().Singleton();
-                reg.For<GMapInterpolationPresenter>().Use<GMapInterpolationPresenter>().Singleton();
-                reg.For<GMapInterpolationView>().Use<GMapInterpolationView>().Singleton();
+                // The view models take the concrete classes: the same singletons.
+                reg.For<CitiesModel>().Use(ctx => (CitiesModel)ctx.GetInstance<ICitiesModel>());
+                reg.For<CountryModel>().Use(ctx => (CountryModel)ctx.GetInstance<ICountryModel>());
+                reg.For<MeteoSynApi>().Use(ctx => (MeteoSynApi)ctx.GetInstance<IMeteoSynApi>());
+                //PENDING(issue 12) reg.For<GMapInterpolationPresenter>().Use<GMapInterpolationPresenter>().Singleton();
+                //PENDING(issue 12) reg.For<GMapInterpolationView>().Use<GMapInterpolationView>().Singleton();
                 reg.For<ListPresenter>().Use<ListPresenter>().Singleton();
                 reg.For<ListView>().Use<ListView>().Singleton();
                 reg.For<LocationPresenterBase>().Use<LocationPresenterBase>().Singleton();
@@ -48,7 +52,8 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 reg.For<Country>().Use<Country>().Singleton();
                 reg.For<CreateView>().Use<CreateView>().Singleton();
                 reg.For<DbVersion>().Use<DbVersion>().Singleton();
-                reg.For<DWDImporter>().Use<DWDImporter>().Singleton();
+                // The DWD importer is DwdImportManager, pinned to the DWD converter.
+                reg.For<DwdImportManager>().Use<DwdImportManager>().Singleton().Ctor<IClimaConverter>().Is<DwdConverter>();
                 reg.For<IniFileHelper>().Use<IniFileHelper>().Singleton();
                 // Not a singleton, so each resolve gets a new GeoWebServices.
                 reg.For<IGeoWebServices>().Use<GeoWebServices>();
