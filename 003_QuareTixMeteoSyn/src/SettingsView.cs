@@ -15,9 +15,9 @@ namespace QuareTix.MeteoSyn
 			GuiConfigurator.Instance.ConfigureControls(this);
 			this.Bind(ViewModel, x => x.VersionString, x => x.lblVersion.Text);
 			this.Bind(ViewModel, x => x.WbvPath, x => x.lbWbvPath.Text);
-			MeteonormCopyRight.Click += (s, e) => ViewModel.OpenMeteonormLink.Execute(default(Unit));
-			button1.Click += (s, e) => ViewModel.ImportFile.Execute(default(Unit));
-			btnWbvImport.Click += (s, e) => ViewModel.ImportWbv.Execute(default(Unit));
+			MeteonormCopyRight.Click += (s, e) => ViewModel.OpenMeteonormLink.Execute(default(Unit)).Subscribe();
+			button1.Click += (s, e) => ViewModel.ImportFile.Execute(default(Unit)).Subscribe();
+			btnWbvImport.Click += (s, e) => ViewModel.ImportWbv.Execute(default(Unit)).Subscribe();
 			btnWbvImport.Visible = false;
 			if (FeatureToggle.IsOn("wbvpath"))
             {
