@@ -19,6 +19,10 @@ namespace QuareTix.MeteoSyn
 			button1.Click += (s, e) => ViewModel.ImportFile.Execute(default(Unit)).Subscribe();
 			btnWbvImport.Click += (s, e) => ViewModel.ImportWbv.Execute(default(Unit)).Subscribe();
 			btnWbvImport.Visible = false;
+			btnChangeWbvPath.Click += (s, e) =>
+			{
+				if (wbvFolderDialog.ShowDialog() == DialogResult.OK) ViewModel.ChangeWbvPath(wbvFolderDialog.SelectedPath);
+			};
 			if (FeatureToggle.IsOn("wbvpath"))
             {
 				btnChangeWbvPath.Visible = true;

@@ -109,7 +109,7 @@ namespace QuareTix.MeteoSyn
 			var path = ConfigurationHelper.GetMeteoUserPath(ConfigObj.IniKey);
 			if (path.Length == 0)
 			{
-				MessageBox.Show("R.Resources.MeteoSynModul_initializeApplication_Es_sind_keine_Klimadaten_installiert_");
+				MessageBox.Show(Properties.Resources.MeteoSynModul_initializeApplication_Es_sind_keine_Klimadaten_installiert_);
 			}
 			_imported = null;
 			foreach (var file in files)
@@ -117,6 +117,16 @@ namespace QuareTix.MeteoSyn
 				_wbvLocationModel.ImportWbv(file, path);
 			}
 			ShowImported();
+		}
+
+		/// <summary>
+		/// The WBV folder chosen with the "change WBV path" button (toggle wbvpath): kept as the WBV
+		/// key of the program's ini section, where GetMeteoUserPath reads it for the .wbv import.
+		/// </summary>
+		public void ChangeWbvPath(string path)
+		{
+			new IniFileHelper(ConfigObj.AlsavexConfigFile).IniWriteValue(ConfigObj.IniKey, "WBV", path);
+			WbvPath = ConfigurationHelper.GetMeteoUserPath(ConfigObj.IniKey);
 		}
 
 		/// <summary>

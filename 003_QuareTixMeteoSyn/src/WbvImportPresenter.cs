@@ -25,7 +25,7 @@ namespace QuareTix.MeteoSyn
         public void ShowView()
         {
             _view.ViewModel.VersionString = Info.GetVersionString();
-            _view.ViewModel.WbvPath = ConfigObj.WbvUserPath;
+            _view.ViewModel.WbvPath = ConfigurationHelper.GetMeteoUserPath(ConfigObj.IniKey);
             _view.Show();
         }
 

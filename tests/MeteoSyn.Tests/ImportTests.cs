@@ -138,6 +138,19 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
+        public void WbvFilesGoToTheFolderChosenWithTheWbvPathButton()
+        {
+            var viewModel = Resolve<SettingsViewModel>();
+            var chosen = Directory.CreateDirectory(Path.Combine(_root, "eigene WBV")).FullName;
+
+            viewModel.ChangeWbvPath(chosen);
+            viewModel.ImportWbvFiles(new[] { Wbv("Drittdorf", "DEU") });
+
+            Assert.Equal(Path.Combine(chosen, "_userfiles"), viewModel.WbvPath);
+            Assert.Equal(Path.Combine(chosen, "_userfiles", "DEU", "Drittdorf.wbv"), _api.GetAllLocations().Single(l => l.Name == "Drittdorf").FileName);
+        }
+
+        [Fact]
         public void SolarGisAndTryFilesWithTheirToggles()
         {
             FeatureToggle.SetOn("solargis");
