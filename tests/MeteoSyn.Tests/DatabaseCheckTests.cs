@@ -8,22 +8,25 @@ using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Models;
 using QuareTix.MeteoSyn.Views;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace MeteoSyn.Tests
 {
+    /// <summary>
+    /// The start-up health scan, the express update and the database check-up dialog, each on a new
+    /// temporary data folder made by hand.
+    /// </summary>
     public class DatabaseCheckTests : IDisposable
     {
         private readonly string _root = Path.Combine(Path.GetTempPath(), "DatabaseCheckTests", Guid.NewGuid().ToString("N"));
         private readonly MeteoSynConfig _cfg;
-        private readonly ITestOutputHelper _out;
-
-        public DatabaseCheckTests(ITestOutputHelper output)
+        public DatabaseCheckTests()
         {
-            _out = output;
             ConfigObj.GardazoPath = _root;
             _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
             Directory.CreateDirectory(_cfg.DataDir);
+            // The dialog keeps each phase's mode for the session; every test starts on the default.
+            DatabaseCompleteUpdate.ModePhase1 = DatabaseCompleteUpdate.ModePhase2 = DatabaseCompleteUpdate.ModePhase3 =
+                DatabaseCompleteUpdate.ModePhase4 = DatabaseCompleteUpdate.Modes[DatabaseCompleteUpdate.DefaultMode];
         }
 
         public void Dispose()
@@ -184,6 +187,38 @@ namespace MeteoSyn.Tests
             Assert.Contains(asked, a => a.Contains(MeteoSynApi.HealthStatus.Suggestions.ErrorPopupInfotext));
         }
 
+        [Fact]
+        public void ExpertModeShowsTheFindingsInTheGridAndGoesOnWithTheChosenActions()
+        {
+            var api = new MeteoSynApi(_cfg);
+            var kept = api.GetLocation(api.ImportWbv(WriteWbv("Testhausen", "DEU")));
+            var broken = Path.Combine(Path.GetDirectoryName(kept.FileName), "Broken.wbv");
+            File.WriteAllText(broken, "not a weather file");
+            var asked = new List<string>();
+            var check = new DatabaseCheck("", false, false, false);
+            Get<ComboBox>(check, "comboBoxPhase1").SelectedIndex = 4;
+            int rows = -1;
+            bool expert = false;
+            var grid = Get<Infragistics.Win.UltraWinGrid.UltraGrid>(check, "FindingsGrid");
+            var stepper = new Timer { Interval = 300 };
+            stepper.Tick += (s, e) =>
+            {
+                if (!Get<bool>(check, "ExpertExpanded") || expert) return;
+                expert = true;
+                rows = grid.Rows.Count;
+                System.Diagnostics.Process.Start("import", "-window root " + Path.Combine(Path.GetTempPath(), "DatabaseCheckExpert.png"))?.WaitForExit(10000);
+                Get<Button>(check, "buttonContinueExpert").PerformClick();
+            };
+            stepper.Start();
+            RunToTheEnd(check, asked, () => { });
+            stepper.Stop();
+
+            Assert.True(expert);
+            // The broken file and the low quality of the made-up data of Testhausen.
+            Assert.Equal(2, rows);
+            Assert.False(File.Exists(broken));
+        }
+
         /// <summary>
         /// Shows the dialog, starts the check as its Start button does, answers its message boxes
         /// with Yes (No to opening files), and when it is finished runs <paramref name="atTheEnd"/>,
@@ -196,7 +231,7 @@ namespace MeteoSyn.Tests
             var poll = new Timer { Interval = 500 };
             poll.Tick += (s, e) =>
             {
-                if (!finished.Visible && ++ticks < 600) return;
+                if (!finished.Visible && ++ticks < 240) return;
                 poll.Stop();
                 atTheEnd();
                 Get<Button>(check, "SetupButton").PerformClick();
