@@ -117,8 +117,11 @@ namespace MeteoSyn.Tests
             var check = new DatabaseCheck("", false, false, false);
             Get<CheckBox>(check, "checkBoxQuarantine").Checked = true;
             string exported = null;
+            var report = new List<string>();
             RunToTheEnd(check, asked, () =>
             {
+                Get<Button>(check, "buttonViewReport").PerformClick();
+                report = Get<ListBox>(check, "summaryListBox").Items.Cast<string>().ToList();
                 Get<Button>(check, "exportLog").PerformClick();
                 exported = asked.LastOrDefault();
             });
@@ -140,6 +143,7 @@ namespace MeteoSyn.Tests
             Assert.Contains(update.Information.ReportSummary, l => l.Contains("1 deleted db entries"));
             Assert.Contains(update.Information.ReportSummary, l => l.Contains("1 imported WBVs"));
             Assert.True(Get<Control>(check, "chart1").Visible);
+            Assert.Equal(update.Information.ReportSummary, report);
             Assert.StartsWith("The log was written to", exported.Substring(exported.IndexOf(':') + 2));
             var saved = Directory.GetFiles(Path.Combine(_cfg.DataDir, DatabaseCompleteUpdate.AutoLogsFoldername, "SavedByUser"));
             Assert.Equal(string.Join(Environment.NewLine, update.Information.ReportSummary) + Environment.NewLine, File.ReadAllText(Assert.Single(saved)));
