@@ -5,6 +5,7 @@
 // stored in its text form, and text columns declared COLLATE NOCASE compare ignoring case and
 // trailing blanks.
 using System.Data.Common;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
@@ -129,19 +130,118 @@ namespace System.Data.SqlServerCe
             using (var cmd = c.CreateCommand())
             {
                 cmd.CommandText = "PRAGMA integrity_check";
-                return "ok".Equals(cmd.ExecuteScalar() as string, StringComparison.OrdinalIgnoreCase);
+                try { return "ok".Equals(cmd.ExecuteScalar() as string, StringComparison.OrdinalIgnoreCase); }
+                catch (SqliteException e) { throw new SqlCeException(e); }
             }
         }
 
-        /// <summary>SQLite rebuilds the file from what it can read (VACUUM).</summary>
+        /// <summary>
+        /// Rebuilds the file from the rows that can still be read: each table is copied row by row into
+        /// a new file until its first unreadable page (the rows from there on are dropped), the indexes
+        /// are made again where the rows allow, and the new file replaces the old one.
+        /// </summary>
         public void Repair(string connectionString, RepairOption options)
         {
-            using (var c = Open(connectionString))
+            string file;
+            string salvage;
+            using (var from = Open(connectionString))
+            {
+                file = new SqliteConnectionStringBuilder(from.ConnectionString).DataSource;
+                salvage = file + ".repair";
+                IO.File.Delete(salvage);
+                using (var to = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = salvage, Pooling = false }.ToString()))
+                {
+                    to.Open();
+                    try
+                    {
+                        var schema = Rows(from, "SELECT type, name, sql FROM sqlite_master WHERE sql IS NOT NULL AND name NOT LIKE 'sqlite_%'");
+                        foreach (var table in schema.Where(r => (string)r[0] == "table"))
+                        {
+                            Execute(to, (string)table[2]);
+                            CopyReadableRows(from, to, (string)table[1]);
+                        }
+                        foreach (var index in schema.Where(r => (string)r[0] != "table"))
+                        {
+                            try { Execute(to, (string)index[2]); }
+                            catch (SqliteException) { }
+                        }
+                    }
+                    catch (SqliteException e)
+                    {
+                        throw new SqlCeException(e);
+                    }
+                }
+            }
+            IO.File.Copy(salvage, file, true);
+            IO.File.Delete(salvage);
+        }
+
+        private static System.Collections.Generic.List<object[]> Rows(SqliteConnection c, string sql)
+        {
+            var rows = new System.Collections.Generic.List<object[]>();
             using (var cmd = c.CreateCommand())
             {
-                cmd.CommandText = "VACUUM";
-                try { cmd.ExecuteNonQuery(); }
-                catch (SqliteException e) { throw new SqlCeException(e); }
+                cmd.CommandText = sql;
+                using (var reader = cmd.ExecuteReader())
+                    while (reader.Read())
+                    {
+                        var row = new object[reader.FieldCount];
+                        reader.GetValues(row);
+                        rows.Add(row);
+                    }
+            }
+            return rows;
+        }
+
+        private static void Execute(SqliteConnection c, string sql)
+        {
+            using (var cmd = c.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        private static void CopyReadableRows(SqliteConnection from, SqliteConnection to, string table)
+        {
+            using (var read = from.CreateCommand())
+            using (var transaction = to.BeginTransaction())
+            {
+                read.CommandText = "SELECT * FROM \"" + table.Replace("\"", "\"\"") + "\"";
+                SqliteDataReader reader;
+                try
+                {
+                    reader = read.ExecuteReader();
+                }
+                catch (SqliteException)
+                {
+                    // Not even the first row can be read: the table stays empty.
+                    transaction.Commit();
+                    return;
+                }
+                using (reader)
+                {
+                    var insert = to.CreateCommand();
+                    insert.Transaction = transaction;
+                    insert.CommandText = "INSERT INTO \"" + table.Replace("\"", "\"\"") + "\" VALUES (" +
+                        string.Join(",", Enumerable.Range(0, reader.FieldCount).Select(i => "@p" + i)) + ")";
+                    while (true)
+                    {
+                        try
+                        {
+                            if (!reader.Read()) break;
+                        }
+                        catch (SqliteException)
+                        {
+                            break;
+                        }
+                        insert.Parameters.Clear();
+                        for (int i = 0; i < reader.FieldCount; i++)
+                            insert.Parameters.AddWithValue("@p" + i, reader.GetValue(i));
+                        insert.ExecuteNonQuery();
+                    }
+                }
+                transaction.Commit();
             }
         }
 
