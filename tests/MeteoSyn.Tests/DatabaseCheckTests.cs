@@ -223,6 +223,23 @@ namespace MeteoSyn.Tests
             Assert.False(File.Exists(broken));
         }
 
+        [Fact]
+        public void CheckUpWithoutAUserDatabaseSaysSoAndClosesInAValidWay()
+        {
+            new MeteoSynApi(_cfg);
+            File.Delete(_cfg.Database);
+            var asked = new List<string>();
+            var check = new DatabaseCheck("", false, false, false);
+            check.Shown += (s, e) => Get<Button>(check, "buttonContinue").PerformClick();
+
+            using (AnswerMessageBoxes("OK", asked))
+                Application.Run(check);
+
+            Assert.Contains(asked, a => a.Contains("The database check could not be run."));
+            Assert.True(check.FormClosedInValidWay);
+            Assert.False(File.Exists(_cfg.Database));
+        }
+
         /// <summary>
         /// Shows the dialog, starts the check as its Start button does, answers its message boxes
         /// with Yes (No to opening files), and when it is finished runs <paramref name="atTheEnd"/>,
