@@ -17,6 +17,16 @@ namespace QuareTix.MeteoSyn.Views
         /// </summary>
         private void ResetUi()
         {
+            // The views' heights and widths are pixels of the designer's 6x13 font, to which the
+            // controls have been scaled from the font at hand.
+            var scale = new System.Drawing.SizeF(CurrentAutoScaleDimensions.Width / 6F, CurrentAutoScaleDimensions.Height / 13F);
+            MinimumHeight = (int)(MinimumHeight * scale.Height);
+            DefaultHeight = (int)(DefaultHeight * scale.Height);
+            MaxHeight = (int)(MaxHeight * scale.Height);
+            MinimumWidth = (int)(MinimumWidth * scale.Width);
+            DefaultWidth = (int)(DefaultWidth * scale.Width);
+            MaxWidth = (int)(MaxWidth * scale.Width);
+
             var boxes = new[] { comboBoxPhase1, comboBoxPhase2, comboBoxPhase3, comboBoxPhase4 };
             var modes = new[] { DatabaseCompleteUpdate.ModePhase1, DatabaseCompleteUpdate.ModePhase2, DatabaseCompleteUpdate.ModePhase3, DatabaseCompleteUpdate.ModePhase4 };
             var descriptions = new[] { labelPhaseDescrPhase1, labelPhaseDescrPhase2, labelPhaseDescrPhase3, labelPhaseDescrPhase4 };
