@@ -207,9 +207,15 @@ namespace MeteoSyn.Tests
             var stepper = new Timer { Interval = 300 };
             stepper.Tick += (s, e) =>
             {
-                if (!Get<bool>(check, "ExpertExpanded") || expert) return;
-                expert = true;
-                rows = grid.Rows.Count;
+                if (!Get<bool>(check, "ExpertExpanded")) return;
+                if (!expert)
+                {
+                    // the screenshot on the next tick, once the expert view is drawn
+                    expert = true;
+                    rows = grid.Rows.Count;
+                    return;
+                }
+                stepper.Stop();
                 System.Diagnostics.Process.Start("import", "-window root " + Path.Combine(Path.GetTempPath(), "DatabaseCheckExpert.png"))?.WaitForExit(10000);
                 Get<Button>(check, "buttonContinueExpert").PerformClick();
             };
