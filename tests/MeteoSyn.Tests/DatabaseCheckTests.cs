@@ -260,6 +260,8 @@ namespace MeteoSyn.Tests
             {
                 if (!finished.Visible && ++ticks < 240) return;
                 poll.Stop();
+                if (!finished.Visible)
+                    asked.AddRange(Application.OpenForms.Cast<Form>().Select(f => "open: " + f.GetType().Name + " " + f.Text));
                 atTheEnd();
                 Get<Button>(check, "SetupButton").PerformClick();
                 var shot = new Timer { Interval = 1000 };
