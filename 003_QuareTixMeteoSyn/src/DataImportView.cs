@@ -59,9 +59,9 @@ namespace QuareTix.MeteoSyn
         public DataImportView()
         {
             Name = "DataImportView";
-            Size = new Size(350, 470);
+            Size = new Size(340, 470);
 
-            gridHeader.SetBounds(0, 0, 350, 72);
+            gridHeader.SetBounds(0, 0, 340, 72);
             gridHeader.ReadOnly = true;
             gridHeader.AllowUserToAddRows = false;
             gridHeader.ColumnHeadersVisible = false;
@@ -69,7 +69,7 @@ namespace QuareTix.MeteoSyn
             gridHeader.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
 
             gridMonths.Name = "gridMonths";
-            gridMonths.SetBounds(0, 80, 350, 292);
+            gridMonths.SetBounds(0, 80, 340, 292);
             gridMonths.AllowUserToAddRows = false;
             gridMonths.AllowUserToDeleteRows = false;
             gridMonths.RowHeadersVisible = false;
@@ -106,7 +106,7 @@ namespace QuareTix.MeteoSyn
             tbVon.TextChanged += (s, e) => RaiseInputChanged();
             tbBis.TextChanged += (s, e) => RaiseInputChanged();
             lbDSource.SetBounds(0, 455, 110, 20);
-            tbDSource.SetBounds(115, 452, 235, 20);
+            tbDSource.SetBounds(115, 452, 225, 20);
 
             var resources = new ComponentResourceManager(typeof(DataImportView));
             resources.ApplyResources(gridMonths.Columns[0], "colMonth");

@@ -1,6 +1,6 @@
 namespace QuareTix.MeteoSyn
 {
-  partial class InterpolationView
+  partial class GMapInterpolationView
   {
     /// <summary>
     ///   Required designer variable.
@@ -29,7 +29,7 @@ namespace QuareTix.MeteoSyn
     private void InitializeComponent()
     {
       this.components = new System.ComponentModel.Container();
-      System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(InterpolationView));
+      System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(GMapInterpolationView));
       this.cbCountries = new System.Windows.Forms.ComboBox();
       this.groupBox5 = new System.Windows.Forms.GroupBox();
       this.groupBox3 = new System.Windows.Forms.GroupBox();
@@ -54,6 +54,10 @@ namespace QuareTix.MeteoSyn
       this.MessageContainer = new System.Windows.Forms.TextBox();
       this.groupBox1 = new System.Windows.Forms.GroupBox();
       this.rbPVGIS = new System.Windows.Forms.RadioButton();
+      this.rbNrel = new System.Windows.Forms.RadioButton();
+      this.rbTmyApi = new System.Windows.Forms.RadioButton();
+      this.rbSolcast = new System.Windows.Forms.RadioButton();
+      this.rbSolarAnywhere = new System.Windows.Forms.RadioButton();
       this.rbDatenEingabe = new System.Windows.Forms.RadioButton();
       this.rbMeteonorm = new System.Windows.Forms.RadioButton();
       this.Map = new GMap.NET.WindowsForms.GMapControl();
@@ -215,6 +219,10 @@ namespace QuareTix.MeteoSyn
       // 
       this.groupBox1.BackColor = System.Drawing.SystemColors.Control;
       this.groupBox1.Controls.Add(this.rbPVGIS);
+      this.groupBox1.Controls.Add(this.rbNrel);
+      this.groupBox1.Controls.Add(this.rbTmyApi);
+      this.groupBox1.Controls.Add(this.rbSolcast);
+      this.groupBox1.Controls.Add(this.rbSolarAnywhere);
       this.groupBox1.Controls.Add(this.rbDatenEingabe);
       this.groupBox1.Controls.Add(this.rbMeteonorm);
       resources.ApplyResources(this.groupBox1, "groupBox1");
@@ -226,6 +234,30 @@ namespace QuareTix.MeteoSyn
       resources.ApplyResources(this.rbPVGIS, "rbPVGIS");
       this.rbPVGIS.Name = "rbPVGIS";
       this.rbPVGIS.UseVisualStyleBackColor = true;
+      // 
+      // rbNrel
+      // 
+      resources.ApplyResources(this.rbNrel, "rbNrel");
+      this.rbNrel.Name = "rbNrel";
+      this.rbNrel.UseVisualStyleBackColor = true;
+      // 
+      // rbTmyApi
+      // 
+      resources.ApplyResources(this.rbTmyApi, "rbTmyApi");
+      this.rbTmyApi.Name = "rbTmyApi";
+      this.rbTmyApi.UseVisualStyleBackColor = true;
+      // 
+      // rbSolcast
+      // 
+      resources.ApplyResources(this.rbSolcast, "rbSolcast");
+      this.rbSolcast.Name = "rbSolcast";
+      this.rbSolcast.UseVisualStyleBackColor = true;
+      // 
+      // rbSolarAnywhere
+      // 
+      resources.ApplyResources(this.rbSolarAnywhere, "rbSolarAnywhere");
+      this.rbSolarAnywhere.Name = "rbSolarAnywhere";
+      this.rbSolarAnywhere.UseVisualStyleBackColor = true;
       // 
       // rbDatenEingabe
       // 
@@ -328,6 +360,10 @@ namespace QuareTix.MeteoSyn
     private System.Windows.Forms.RadioButton rbMeteonorm;
     private GMap.NET.WindowsForms.GMapControl Map;
     private System.Windows.Forms.RadioButton rbPVGIS;
+    private System.Windows.Forms.RadioButton rbNrel;
+    private System.Windows.Forms.RadioButton rbTmyApi;
+    private System.Windows.Forms.RadioButton rbSolcast;
+    private System.Windows.Forms.RadioButton rbSolarAnywhere;
     private System.Windows.Forms.Label lbCoordinates;
   }
 }

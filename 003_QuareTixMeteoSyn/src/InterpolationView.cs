@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Reactive;
 using System.Reactive.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 using QuareTix.MeteoSyn.Api;
@@ -21,20 +23,24 @@ namespace QuareTix.MeteoSyn
   /// <summary>
   ///   Map view for selecting a location and the data source of a new station.
   /// </summary>
-  public partial class InterpolationView : GMapBase, IViewFor<InterpolationViewModel>, IActivatable
+  public partial class GMapInterpolationView : GMapBase, IViewFor<InterpolationViewModel>, IActivatableView
   {
     #region Static Fields
 
     /// <summary>
     ///   the logger
     /// </summary>
-    public static ILog log = LogManager.GetLogger(typeof(InterpolationView));
+    public static ILog log = LogManager.GetLogger(typeof(GMapInterpolationView));
 
     #endregion
 
     #region Fields
 
     private DataImportView _dataImportView;
+
+    private GMapInterpolationPresenter _presenter;
+
+    private CancellationTokenSource _reverseLookup;
 
     private bool MapMove;
 
@@ -45,11 +51,11 @@ namespace QuareTix.MeteoSyn
     #region Constructors and Destructors
 
     /// <summary>
-    ///   Initializes a new instance of the <see cref="InterpolationView" /> class.
+    ///   Initializes a new instance of the <see cref="GMapInterpolationView" /> class.
     /// </summary>
     /// <param name="vm">the view model</param>
     /// <param name="config">the map configuration</param>
-    public InterpolationView(InterpolationViewModel vm, ConfigObj config)
+    public GMapInterpolationView(InterpolationViewModel vm, ConfigObj config)
     {
       InitializeComponent();
       base.Map = Map;
@@ -64,27 +70,24 @@ namespace QuareTix.MeteoSyn
       GuiConfigurator.Instance.ConfigureControls(this);
       DomainEvents.Register<Notice>(s => MessageNotifier(s.Message));
       Map.MouseMove += Map_MouseMove;
-      InitializeMap(config);
+      InitializeMap();
 
       this.OneWayBind(ViewModel, x => x.PvGisEnabled, x => x.rbPVGIS.Enabled);
       this.OneWayBind(ViewModel, x => x.PvGisEnabled, x => x.rbPVGIS.Checked);
       this.OneWayBind(ViewModel, x => x.MapProvider, x => x.Map.MapProvider);
       this.Bind(ViewModel, x => x.SearchText, x => x.tbSearch.Text);
       this.Bind(ViewModel, x => x.LocationSearch, x => x.rbCitySearch.Checked);
-      this.Bind(ViewModel, x => x.ZipCode, x => x.tbPCode);
-      this.Bind(ViewModel, x => x.State, x => x.tbState);
+      this.Bind(ViewModel, x => x.ZipCode, x => x.tbPCode.Text);
+      this.Bind(ViewModel, x => x.State, x => x.tbState.Text);
       this.Bind(ViewModel, x => x.Location, x => x.tbSelectedLocation.Text);
       this.OneWayBind(ViewModel, x => x.IsWaiting, x => x.waitImg.Visible);
 
       btnCancel.Click += (s, e) => this.ParentForm.Close();
-      btnPlzSearch.Click += (s, e) => ViewModel.Search.Execute(Unit.Default).Subscribe();
-      tbSearch.KeyUp += (s, e) =>
+      btnPlzSearch.Click += (s, e) => Search();
+      foreach (var source in new[] { rbDatenEingabe, rbPVGIS, rbNrel, rbTmyApi, rbSolcast, rbSolarAnywhere })
       {
-        if (e.KeyCode == Keys.Return)
-        {
-          ViewModel.Search.Execute(Unit.Default).Subscribe();
-        }
-      };
+        source.CheckedChanged += rbMeteonorm_CheckedChanged;
+      }
 
       this.WhenAnyValue(x => x.ViewModel.SelectedMarker)
         .Where(x => x != null)
@@ -93,6 +96,7 @@ namespace QuareTix.MeteoSyn
       cbCountries.SelectionChangeCommitted += (s, e) =>
       {
         ViewModel.SelectedCountry = (Country)cbCountries.SelectedItem;
+        _presenter.CountrySelected((Country)cbCountries.SelectedItem);
       };
 
       this.WhenAnyValue(x => x.ViewModel.MarkerToRemove)
@@ -151,13 +155,57 @@ namespace QuareTix.MeteoSyn
     #region Public Methods
 
     /// <summary>
+    ///   The presenter that the view's searches, clicks and buttons go to
+    /// </summary>
+    public void AttachPresenter(GMapInterpolationPresenter presenter)
+    {
+      _presenter = presenter;
+    }
+
+    public void SetMapType(int provider)
+    {
+      SetSelectedMap(provider);
+    }
+
+    public void SetInfoMessage(string message)
+    {
+      MessageNotifier(message);
+    }
+
+    public void ClearInfoText()
+    {
+      ClearMessageContainer();
+    }
+
+    public void ChangeOkButtonEnabled(bool enabled)
+    {
+      ControlHelpers.InvokeOnUiThread(btnOk, b => b.Enabled = enabled);
+    }
+
+    /// <summary>
+    ///   One place found fills the fields; of several the user picks one on the map
+    /// </summary>
+    public void SetSearchResultLocationInfosInTextfields(IList<Location> foundLocations)
+    {
+      if (foundLocations.Count == 1)
+      {
+        SetPostalCodeSearchResult(foundLocations);
+      }
+    }
+
+    /// <summary>
     ///   Shows the data import view instead of the map
     /// </summary>
     /// <param name="dataImportView">the data import view</param>
     public void AttachDataImportView(DataImportView dataImportView)
     {
+      if (_dataImportView == null)
+      {
+        dataImportView.DataChanged += () => btnOk.Enabled = !dataImportView.HasErrors;
+      }
       _dataImportView = dataImportView;
       _dataImportView.Parent = this;
+      btnOk.Enabled = !_dataImportView.HasErrors;
       var location = Map.Location;
       location.Y = location.Y - 20;
       _dataImportView.Location = location;
@@ -265,6 +313,7 @@ namespace QuareTix.MeteoSyn
       CountriesBinding.DataSource = countries;
       cbCountries.DataSource = CountriesBinding;
       cbCountries.ValueMember = "wmo3";
+      cbCountries.DisplayMember = ViewModel.DisplayMember;
     }
 
     /// <summary>
@@ -273,9 +322,19 @@ namespace QuareTix.MeteoSyn
     /// <param name="location">the location</param>
     public void SetLocation(Location location)
     {
+      // The reverse look-up of a map click ends on a worker thread.
+      if (InvokeRequired)
+      {
+        BeginInvoke((Action)(() => SetLocation(location)));
+        return;
+      }
       EnableLocationFields();
+      EnableDataSourceButtons(true);
       tbSelectedLocation.Text = location.Name;
       tbSelectedLocation.Tag = location;
+      tbState.Text = location.State;
+      tbPCode.Text = location.PCode;
+      SetSelectedCountry(location.Country);
     }
 
     /// <summary>
@@ -331,7 +390,11 @@ namespace QuareTix.MeteoSyn
       _markerClicked = true;
       btnOk.Enabled = true;
       EnableDataSourceButtons(true);
-      ViewModel.MarkSelectedCity.Execute(item).Subscribe();
+      _presenter.MarkSelectedCity(item);
+      if (!string.IsNullOrEmpty(item.ToolTipText))
+      {
+        _presenter.SelectedLocation(item.Tag.ToString());
+      }
     }
 
     /// <summary>
@@ -353,8 +416,15 @@ namespace QuareTix.MeteoSyn
         return;
       }
 
-      ViewModel.Point = Map.FromLocalToLatLng(e.X, e.Y);
+      var point = Map.FromLocalToLatLng(e.X, e.Y);
+      ViewModel.Point = point;
       EnableDataSourceButtons(true);
+      _presenter.SetToLocation(point);
+
+      // The name, state and post code come from the reverse look-up; a newer click cancels it.
+      _reverseLookup?.Cancel();
+      var lookup = _reverseLookup = new CancellationTokenSource();
+      Task.Run(() => _presenter.GetLocationNameFromMarker(point.Lat, point.Lng, lookup.Token), lookup.Token);
     }
 
     private void MarkCity(Location city, bool main = false)
@@ -394,6 +464,10 @@ namespace QuareTix.MeteoSyn
       rbDatenEingabe.Enabled = enabled;
       rbMeteonorm.Enabled = enabled;
       rbPVGIS.Enabled = enabled;
+      rbNrel.Enabled = enabled;
+      rbTmyApi.Enabled = enabled;
+      rbSolcast.Enabled = enabled;
+      rbSolarAnywhere.Enabled = enabled;
     }
 
     private void DisableLocationFields()
@@ -463,6 +537,7 @@ namespace QuareTix.MeteoSyn
     private void PostalCodeSearch()
     {
       ShowBusyImage();
+      _presenter.PostalCodeSearch((Country)cbCountries.SelectedItem, tbSearch.Text);
     }
 
     private void ResizeGui(bool small)
@@ -494,6 +569,11 @@ namespace QuareTix.MeteoSyn
       if (rbPlz.Checked)
       {
         PostalCodeSearch();
+      }
+      else
+      {
+        ShowBusyImage();
+        _presenter.CitySearch((Country)cbCountries.SelectedItem, tbSearch.Text);
       }
     }
 
@@ -535,6 +615,31 @@ namespace QuareTix.MeteoSyn
       if (rbMeteonorm.Checked)
       {
         location.DSource = "Meteonorm 7.2 (i)";
+        _presenter.CreateWbv(location);
+      }
+      else if (rbDatenEingabe.Checked)
+      {
+        _presenter.CreateWbvFromDataImportValues(location);
+      }
+      else if (rbPVGIS.Checked)
+      {
+        _presenter.CreateWbvFromPVGIS(location);
+      }
+      else if (rbNrel.Checked)
+      {
+        _presenter.GetWbvFromNrel(location);
+      }
+      else if (rbTmyApi.Checked)
+      {
+        _presenter.GetWbvFromVSAPI(location);
+      }
+      else if (rbSolcast.Checked)
+      {
+        _presenter.CreateWbvFromSolcast(location);
+      }
+      else if (rbSolarAnywhere.Checked)
+      {
+        _presenter.CreateWbvFromSolarAnywhere(location);
       }
 
       btnOk.Enabled = true;
@@ -542,7 +647,8 @@ namespace QuareTix.MeteoSyn
 
     private void rbMeteonorm_CheckedChanged(object sender, EventArgs e)
     {
-      if (InputsAreMissing())
+      // Each source's button comes here; the one that is now checked decides.
+      if (!((RadioButton)sender).Checked || InputsAreMissing())
       {
         return;
       }
@@ -550,7 +656,7 @@ namespace QuareTix.MeteoSyn
       ResizeGui(rbDatenEingabe.Checked);
       if (rbDatenEingabe.Checked)
       {
-        GetLocationFromInputValues();
+        _presenter.ShowDataInput(GetLocationFromInputValues());
         _dataImportView.Visible = true;
         return;
       }
@@ -561,6 +667,7 @@ namespace QuareTix.MeteoSyn
       }
 
       Map.Visible = true;
+      btnOk.Enabled = true;
     }
 
     #endregion
