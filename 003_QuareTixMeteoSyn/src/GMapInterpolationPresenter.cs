@@ -13,7 +13,7 @@ using QuareTix.MeteoSyn.Api.Infrastructure;
 using QuareTix.MeteoSyn.Api.Models.Bing;
 using QuareTix.MeteoSyn.Models;
 using QuareTix.MeteoSyn.Properties;
-using QuareTix.MeteoSyn.Views;
+//PENDING(issue 13: the Views namespace) using QuareTix.MeteoSyn.Views;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 using GMap.NET.WindowsForms.Markers;
@@ -1467,7 +1467,7 @@ namespace QuareTix.MeteoSyn
             }
             catch (Exception e)
             {
-                MeteoSynApi.HealthStatus.AddLog(e.Message);
+                QuareTix.MeteoSyn.Api.MeteoSynApi.HealthStatus.AddLog(e.Message);
                 _errorOccurred = true;
                 var splashAsOwner = GetSplashAsOwner();
                 MessageBoxHelper.ShowErrorMessageBox(Resources.InterpolationPresenter_CreateWbvInBackground_Klimadaten_konnten_nicht_erzeugt_werden_, Resources.RS_Fehler, splashAsOwner);

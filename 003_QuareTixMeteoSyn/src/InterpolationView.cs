@@ -334,7 +334,11 @@ namespace QuareTix.MeteoSyn
       tbSelectedLocation.Tag = location;
       tbState.Text = location.State;
       tbPCode.Text = location.PCode;
-      SetSelectedCountry(location.Country);
+      // A search answers ISO2 codes; the list holds ISO3 ones.
+      if (location.Country?.Length == 3)
+      {
+        SetSelectedCountry(location.Country);
+      }
     }
 
     /// <summary>

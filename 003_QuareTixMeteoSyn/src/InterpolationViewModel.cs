@@ -39,7 +39,7 @@ namespace QuareTix.MeteoSyn
         public InterpolationViewModel(CountryModel countryModel, ConfigObj config, MeteoSynApi meteoSynApi)
         {
             _countryModel = countryModel;
-            SetSelectedMap(config.MapProvider);
+            SetSelectedMap(ConfigObj.MapProvider);
             LocationSearch = true;
 
             MarkSelectedCity = ReactiveUI.ReactiveCommand.Create<GMapMarker>((GMapMarker item) =>
@@ -226,12 +226,12 @@ namespace QuareTix.MeteoSyn
             if (LocationSearch)
             {
                 var citySearch = new CitySearcher();
-                Marker = await System.Threading.Tasks.Task.Run(() => citySearch.SearchLocationFor(this.SelectedCountry.wmo2, this.SearchText));
+                Marker = await System.Threading.Tasks.Task.Run(() => citySearch.SearchLocationFor(this.SelectedCountry.wmo2, this.SearchText)?.Select(p => p.MeteoSynLocation).ToList());
             }
             else
             {
-                var pcs = new PostalCodeSearch();
-                var loc = await System.Threading.Tasks.Task.Run(() => pcs.SearchLocationFor(this.SelectedCountry, this.SearchText));
+                var pcs = new PostalCodeSearcher();
+                var loc = await System.Threading.Tasks.Task.Run(() => pcs.SearchLocationFor(this.SelectedCountry.wmo2, this.SearchText));
                 Marker = new List<Location>() { loc };
             }
             IsWaiting = false;

@@ -18,8 +18,7 @@ namespace QuareTix.MeteoSyn
 
 			CreateNewWbv = ReactiveCommand.Create(() =>
 				{
-					_viewParent.ShowDialog();
-					DomainEvents.Raise(new SetHelpId { Id = "4030" });
+					_viewParent.ShowInterpolation(null);
 				});
 
 		}

@@ -89,6 +89,7 @@ namespace QuareTix.MeteoSyn
             GMap.NET.MapProviders.GMapProvider.UserAgent =
                 "Mozilla/5.0 (Windows NT 10.0; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/52.0.2743.116 Safari/537.36";
             InitializeMap();
+            btnNew.Click += (s, e) => _createView.ShowInterpolation(this);
 
             btnPlzSearch.Click += (s, e) => { ViewModel.Search.Execute(Unit.Default); };
             tbPlzSearch.KeyUp += (s, e) =>

@@ -33,8 +33,8 @@ namespace QuareTix.MeteoSyn.Infrastructure
                 reg.For<CitiesModel>().Use(ctx => (CitiesModel)ctx.GetInstance<ICitiesModel>());
                 reg.For<CountryModel>().Use(ctx => (CountryModel)ctx.GetInstance<ICountryModel>());
                 reg.For<MeteoSynApi>().Use(ctx => (MeteoSynApi)ctx.GetInstance<IMeteoSynApi>());
-                //PENDING(issue 12) reg.For<GMapInterpolationPresenter>().Use<GMapInterpolationPresenter>().Singleton();
-                //PENDING(issue 12) reg.For<GMapInterpolationView>().Use<GMapInterpolationView>().Singleton();
+                reg.For<GMapInterpolationPresenter>().Use<GMapInterpolationPresenter>().Singleton();
+                reg.For<GMapInterpolationView>().Use<GMapInterpolationView>().Singleton();
                 reg.For<ListPresenter>().Use<ListPresenter>().Singleton();
                 reg.For<ListView>().Use<ListView>().Singleton();
                 reg.For<LocationPresenterBase>().Use<LocationPresenterBase>().Singleton();
