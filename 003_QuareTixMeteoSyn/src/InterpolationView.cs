@@ -635,6 +635,8 @@ namespace QuareTix.MeteoSyn
       }
       else if (rbTmyApi.Checked)
       {
+        // The download is saved under the location's file name, named as TORRIZA3000Wrapper names it.
+        location.FileName = location.Name + "_1995-2012.wbv";
         _presenter.GetWbvFromVSAPI(location);
       }
       else if (rbSolcast.Checked)

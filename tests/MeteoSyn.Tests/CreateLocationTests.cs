@@ -1,35 +1,364 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using GMap.NET.WindowsForms;
+using Infragistics.Win.UltraWinGrid;
 using QuareTix.MeteoSyn;
 using QuareTix.MeteoSyn.Api;
+using WebServices;
 using Xunit;
+using ListView = QuareTix.MeteoSyn.ListView;
 
 namespace MeteoSyn.Tests
 {
     /// <summary>
-    /// The create-location dialog: finding the place, creating its climate data from Meteonorm,
-    /// typed monthly values or a download.
+    /// The create-location dialog as a user opens it from the main window (the list's "new location"
+    /// button), on a new temporary data folder, with the web services' stand-in on a free port: find
+    /// the place, create its climate data from Meteonorm, typed monthly values or a download.
     /// </summary>
-    public class CreateLocationTests
+    public class CreateLocationTests : IDisposable
     {
-        private static void Type(DataImportView view, int month, int column, string text)
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "CreateLocationTests", Guid.NewGuid().ToString("N"));
+        private readonly MeteoSynConfig _cfg;
+        private StandInServer _server;
+        private static readonly List<string> _boxes = new List<string>();
+
+        public CreateLocationTests()
         {
-            ((DataGridView)view.Controls["gridMonths"]).Rows[month].Cells[column].Value = text;
+            ConfigObj.GardazoPath = _root;
+            _boxes.Clear();
+            _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
+            _server = new StandInServer(FreePort());
+            PointHostsAt(_server.BaseUrl);
         }
 
-        private static string Shown(DataImportView view, int month, int column)
+        public void Dispose()
         {
-            return Convert.ToString(((DataGridView)view.Controls["gridMonths"]).Rows[month].Cells[column].Value);
+            _server?.Dispose();
+            FeatureToggle.SetOff("pvgis");
+            try { Directory.Delete(_root, true); } catch (IOException) { }
         }
 
-        private static void Pick(DataImportView view, string combo, int index)
+        private static int FreePort()
         {
-            var box = (ComboBox)view.Controls[combo];
-            box.SelectedIndex = index;
-            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(box, new object[] { EventArgs.Empty });
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        private static void PointHostsAt(string url)
+        {
+            GeoWebServices.Host = GeoWebServices.GeonamesHost = GeoWebServices.NominatimHost = GeoWebServices.BingHost = url;
+            Pvgis2.Host = NRELMeteosat.BaseUrl = NRELMeteosat.MapsHost = GardazoTmy.Host = Solcast.Host = SolarAnywhere.Host = url;
+        }
+
+        private static T Get<T>(object o, string name)
+        {
+            for (var t = o.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+                if (f != null) return (T)f.GetValue(o);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        private static void Until(Func<bool> done, int seconds = 60)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out " + string.Join("|", _boxes));
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        private string Ini(string key) => new IniFileHelper(ConfigObj.AlsavexConfigFile).ReadValue("MeteoSyn", key);
+
+        /// <summary>
+        /// Answers the credential forms with these entries and each message box with its first
+        /// button, keeping the message box's text.
+        /// </summary>
+        private IDisposable Answer(string email, string apiKey)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (form is NRELCredentialsForm nrel) nrel.SetCredentials(email, apiKey);
+                    else if (form is SolcastCredentialsForm solcast) solcast.SetCredentials(email, apiKey);
+                    else if (form is SolarAnywhereCredentialsForm solarAnywhere) solarAnywhere.SetApiKey(apiKey);
+                    else if (form.GetType().Name == "MessageBoxForm")
+                    {
+                        _boxes.Add(Get<string>(form, "msgbox_text"));
+                        form.Controls.OfType<Button>().First().PerformClick();
+                        continue;
+                    }
+                    else continue;
+                    form.DialogResult = DialogResult.OK;
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        /// <summary>
+        /// Starts the main window, opens the dialog with the list's button and runs the steps in it;
+        /// the dialog is closed after them if the program has not closed it.
+        /// </summary>
+        private void Open(Action<GMapInterpolationView, CreateView, MeteoSynShell, ICompositionRoot> steps)
+        {
+            var shell = new MeteoSynShell(_cfg);
+            Exception error = null;
+            shell.Shown += (s, e) =>
+            {
+                try
+                {
+                    Application.DoEvents();
+                    var root = Get<ICompositionRoot>(shell, "_root");
+                    var dialog = root.Resolve<CreateView>();
+                    dialog.Shown += (_, __) =>
+                    {
+                        try
+                        {
+                            Application.DoEvents();
+                            steps(root.Resolve<GMapInterpolationView>(), dialog, shell, root);
+                        }
+                        catch (Exception ex) { error = ex; }
+                        finally { if (dialog.Visible) dialog.Close(); }
+                    };
+                    typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(Get<Button>(root.Resolve<ListView>(), "btnNew"), new object[] { EventArgs.Empty });
+                }
+                catch (Exception ex) { error = error ?? ex; }
+                finally { if (!shell.IsDisposed) shell.Close(); }
+            };
+            Application.Run(shell);
+            if (error != null) throw new Exception(error.Message, error);
+        }
+
+        private static void Search(GMapInterpolationView view, string text, bool postcode = false)
+        {
+            Get<RadioButton>(view, postcode ? "rbPlz" : "rbCitySearch").Checked = true;
+            Get<TextBox>(view, "tbSearch").Text = text;
+            Get<Button>(view, "btnPlzSearch").PerformClick();
+        }
+
+        private static string Field(GMapInterpolationView view, string name) => Get<TextBox>(view, name).Text;
+
+        /// <summary>
+        /// Picks the source, presses OK and waits until the dialog has closed: the new location's
+        /// file is then imported, selected in the main window and listed.
+        /// </summary>
+        private static void CreateAndCheck(GMapInterpolationView view, CreateView dialog, MeteoSynShell shell, ICompositionRoot root, string source)
+        {
+            var name = Field(view, "tbSelectedLocation");
+            Get<RadioButton>(view, source).Checked = true;
+            Get<Button>(view, "btnOk").PerformClick();
+            Until(() => !dialog.Visible);
+
+            var selected = Get<Location>(shell, "_selected");
+            Assert.Equal(name, selected.Name);
+            Assert.True(File.Exists(selected.FileName), selected.FileName);
+            Assert.StartsWith(Path.Combine(ConfigObj.WbvUserPath, "DEU").Replace('\\', '/'), selected.FileName.Replace('\\', '/'));
+            Application.DoEvents();
+            Assert.Contains(Get<UltraGrid>(root.Resolve<ListView>(), "LocationsGrid").Rows, r => ((Location)r.ListObject).FileName == selected.FileName);
+        }
+
+        [Fact]
+        public void CitySearchFillsNameStateAndPostcode()
+        {
+            Open((view, dialog, shell, root) =>
+            {
+                Search(view, "nürn");
+
+                Assert.Equal("Nürnberg", Field(view, "tbSelectedLocation"));
+                Assert.Equal("Bayern", Field(view, "tbState"));
+                Assert.Equal("90402", Field(view, "tbPCode"));
+                Assert.True(Get<Button>(view, "btnOk").Enabled);
+            });
+        }
+
+        [Fact]
+        public void PostcodeSearchFindsThePlace()
+        {
+            Open((view, dialog, shell, root) =>
+            {
+                Search(view, "99999", true);
+                Assert.Equal("", Field(view, "tbSelectedLocation"));
+
+                Search(view, "01067", true);
+                Assert.Equal("Dresden", Field(view, "tbSelectedLocation"));
+                Assert.Equal("01067", Field(view, "tbPCode"));
+            });
+        }
+
+        [Fact]
+        public void MapClickLooksUpNameStateAndCountry()
+        {
+            Open((view, dialog, shell, root) =>
+            {
+                var map = Get<GMapControl>(view, "Map");
+                // the pixel of Leipzig (51.3397, 12.3731): longitude is linear in x, latitude falls with y
+                var x0 = map.FromLocalToLatLng(0, 0).Lng;
+                var x = (int)Math.Round((12.3731 - x0) * 100 / (map.FromLocalToLatLng(100, 0).Lng - x0));
+                int top = 0, bottom = map.Height;
+                while (bottom - top > 1)
+                {
+                    var mid = (top + bottom) / 2;
+                    if (map.FromLocalToLatLng(x, mid).Lat > 51.3397) top = mid; else bottom = mid;
+                }
+                Get<ComboBox>(view, "cbCountries").SelectedValue = "AUT";
+
+                typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(map, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, top, 0) });
+                Until(() => Field(view, "tbSelectedLocation") != "");
+
+                Assert.Equal("Leipzig", Field(view, "tbSelectedLocation"));
+                Assert.Equal("Sachsen", Field(view, "tbState"));
+                Assert.Equal("DEU", Get<ComboBox>(view, "cbCountries").SelectedValue);
+            });
+        }
+
+        [Fact]
+        public void MeteonormInterpolationCreatesTheLocation()
+        {
+            Open((view, dialog, shell, root) =>
+            {
+                Search(view, "Köln");
+                CreateAndCheck(view, dialog, shell, root, "rbMeteonorm");
+            });
+        }
+
+        [Fact]
+        public void TypedMonthsAreMarkedUntilAllAreRightThenCreateTheLocation()
+        {
+            Open((view, dialog, shell, root) =>
+            {
+                Search(view, "Kiel");
+                Get<RadioButton>(view, "rbDatenEingabe").Checked = true;
+                var data = Get<DataImportView>(view, "_dataImportView");
+                var grid = (DataGridView)data.Controls["gridMonths"];
+                var ok = Get<Button>(view, "btnOk");
+                Assert.True(data.Visible);
+                Assert.False(ok.Enabled);
+
+                for (var m = 0; m < 12; m++) grid.Rows[m].Cells[1].Value = (1000 + 300 * Math.Sin(m / 2.0)).ToString("0");
+                grid.Rows[5].Cells[1].Value = "";
+                Assert.False(ok.Enabled);
+                Assert.NotEqual("", grid.Rows[5].Cells[1].ToolTipText);
+                grid.Rows[5].Cells[1].Value = "40000";
+                Assert.False(ok.Enabled);
+                grid.Rows[5].Cells[1].Value = "5000";
+                Assert.True(ok.Enabled);
+                Assert.Equal("", grid.Rows[5].Cells[1].ToolTipText);
+
+                CreateAndCheck(view, dialog, shell, root, "rbDatenEingabe");
+            });
+        }
+
+        [Fact]
+        public void PvgisDownloadCreatesTheLocation()
+        {
+            FeatureToggle.SetOn("pvgis");
+            Open((view, dialog, shell, root) =>
+            {
+                Search(view, "Erfurt");
+                Assert.True(Get<RadioButton>(view, "rbPVGIS").Visible);
+                CreateAndCheck(view, dialog, shell, root, "rbPVGIS");
+            });
+        }
+
+        [Fact]
+        public void NrelDownloadAsksForTheCredentialsAndStoresThem()
+        {
+            var key = new string('k', 40);
+            using (Answer("user@example.org", key))
+            {
+                Open((view, dialog, shell, root) =>
+                {
+                    Search(view, "Stuttgart");
+                    CreateAndCheck(view, dialog, shell, root, "rbNrel");
+                });
+            }
+            Assert.Equal("user@example.org", Ini("NREL-Email"));
+            Assert.Equal(key, Ini("NREL-ApiKey"));
+        }
+
+        [Fact]
+        public void VendorTmyDownloadCreatesTheLocation()
+        {
+            using (Answer(null, null))
+            {
+                Open((view, dialog, shell, root) =>
+                {
+                    Search(view, "Hannover");
+                    CreateAndCheck(view, dialog, shell, root, "rbTmyApi");
+                });
+            }
+            Assert.Empty(_boxes);
+
+        }
+
+        [Fact]
+        public void SolcastDownloadAsksForTheCredentialsAndStoresTheUserId()
+        {
+            using (Answer("user@example.org", "0123456789abcdef"))
+            {
+                Open((view, dialog, shell, root) =>
+                {
+                    Search(view, "Bremen");
+                    CreateAndCheck(view, dialog, shell, root, "rbSolcast");
+                });
+            }
+            Assert.True(Guid.TryParse(Ini("Solcast-UserId"), out _));
+        }
+
+        [Fact]
+        public void SolarAnywhereDownloadAsksForTheKeyAndStoresIt()
+        {
+            using (Answer(null, "0123456789abcdef"))
+            {
+                Open((view, dialog, shell, root) =>
+                {
+                    Search(view, "Mainz");
+                    CreateAndCheck(view, dialog, shell, root, "rbSolarAnywhere");
+                });
+            }
+            Assert.Equal("0123456789abcdef", Ini("SolarAnywhere-ApiKey"));
+        }
+
+        [Fact]
+        public void FailedDownloadShowsTheMessageAndTheDialogStaysOpen()
+        {
+            using (Answer(null, null))
+            {
+                Open((view, dialog, shell, root) =>
+                {
+                    Search(view, "Potsdam");
+                    _server.Dispose();
+                    _server = null;
+                    PointHostsAt("http://127.0.0.1:" + FreePort());
+
+                    Get<RadioButton>(view, "rbTmyApi").Checked = true;
+                    Get<Button>(view, "btnOk").PerformClick();
+                    Until(() => _boxes.Count > 0);
+
+                    Assert.Contains(new System.Resources.ResourceManager("QuareTix.MeteoSyn.Properties.Resources", typeof(CreateView).Assembly).GetString("RS_TmyDownloadFehlgeschlagen"), _boxes[0]);
+                    Assert.True(dialog.Visible);
+                    Assert.Equal("Potsdam", Field(view, "tbSelectedLocation"));
+                });
+            }
         }
 
         [Fact]
@@ -39,35 +368,44 @@ namespace MeteoSyn.Tests
             var import = new LocationWithMonthlyValues();
             import.location.Name = "Testort";
             var presenter = new DataImportPresenter(view, import);
+            var grid = (DataGridView)view.Controls["gridMonths"];
+            Action<int, int, string> type = (m, column, text) => grid.Rows[m].Cells[column].Value = text;
+            Action<string, int> pick = (combo, index) =>
+            {
+                var box = (ComboBox)view.Controls[combo];
+                box.SelectedIndex = index;
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(box, new object[] { EventArgs.Empty });
+            };
 
             // nothing typed yet: every month is marked, no values
             Assert.True(view.HasErrors);
             Assert.False(presenter.GetDataImportValues().HasValue);
 
-            foreach (var m in Enumerable.Range(0, 12)) Type(view, m, 1, "1000");
+            foreach (var m in Enumerable.Range(0, 12)) type(m, 1, "1000");
             Assert.False(view.HasErrors);
             foreach (var text in new[] { "", "99999", "-5", "abc" })
             {
-                Type(view, 4, 1, text);
+                type(4, 1, text);
                 Assert.True(view.HasErrors);
             }
-            Type(view, 4, 1, "1000");
+            type(4, 1, "1000");
             Assert.False(view.HasErrors);
 
             // one temperature typed asks for all twelve, each within its range
-            Type(view, 0, 2, "0");
+            type(0, 2, "0");
             Assert.True(view.HasErrors);
-            foreach (var m in Enumerable.Range(1, 11)) Type(view, m, 2, "10");
+            foreach (var m in Enumerable.Range(1, 11)) type(m, 2, "10");
             Assert.False(view.HasErrors);
-            Type(view, 3, 2, "70");
+            type(3, 2, "70");
             Assert.True(view.HasErrors);
-            Type(view, 3, 2, "10");
+            type(3, 2, "10");
 
             // the shown values follow the unit: kWh/m2 a month (January 31 days), degrees Fahrenheit
-            Pick(view, "cbIrradiationUnit", view.IrradiationUnits.Keys.ToList().IndexOf(IrradiationImportUnit.kWhm_m2));
-            Pick(view, "cbTempUnit", view.TempUnits.Keys.ToList().IndexOf(TemperatureUnit.Fahrenheit));
-            Assert.Equal(31.0, double.Parse(Shown(view, 0, 1)), 6);
-            Assert.Equal(32.0, double.Parse(Shown(view, 0, 2)), 6);
+            pick("cbIrradiationUnit", view.IrradiationUnits.Keys.ToList().IndexOf(IrradiationImportUnit.kWhm_m2));
+            pick("cbTempUnit", view.TempUnits.Keys.ToList().IndexOf(TemperatureUnit.Fahrenheit));
+            Assert.Equal(31.0, double.Parse(Convert.ToString(grid.Rows[0].Cells[1].Value)), 6);
+            Assert.Equal(32.0, double.Parse(Convert.ToString(grid.Rows[0].Cells[2].Value)), 6);
 
             // a period that is no pair of years is marked
             view.Von = "2020";
