@@ -67,9 +67,48 @@ namespace MeteoSyn.Tests
                 catch (Exception ex) { error = ex; }
                 finally { if (!shell.IsDisposed) shell.Close(); }
             };
-            Application.Run(shell);
+            // The start-up health scan reports the stand-in Meteonorm's data as broken (README).
+            using (DatabaseCheckTests.AnswerMessageBoxes("OK", new List<string>()))
+                Application.Run(shell);
             Assert.True(shell.IsDisposed);
             if (error != null) throw new Exception(error.Message, error);
+        }
+
+        /// <summary>
+        /// stubs/Desktop (explorer.exe, xdg-open) first on the PATH; they record what they are handed in the returned file.
+        /// </summary>
+        private string UseDesktopStandIns()
+        {
+            var opened = Path.Combine(_root, "opened.log");
+            var stubs = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "Desktop"));
+            Environment.SetEnvironmentVariable("MESSYN_OPENED", opened);
+            Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            return opened;
+        }
+
+        private static string WaitFor(string file, string text)
+        {
+            for (var i = 0; i < 50 && !(File.Exists(file) && File.ReadAllText(file).Contains(text)); i++) System.Threading.Thread.Sleep(100);
+            return File.Exists(file) ? File.ReadAllText(file) : string.Empty;
+        }
+
+        /// <summary>
+        /// A station the user created (data source marked "(i)"), with its file, shown in the list.
+        /// </summary>
+        private static Location AddUserStation(ICompositionRoot root)
+        {
+            var file = Path.Combine(ConfigObj.WbvUserPath, "DEU", "Bonn.wbv");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "x");
+            var bonn = new Location { ID = Guid.NewGuid(), Name = "Bonn", Country = "DEU", State = "NRW", DSource = "(i) user", FileName = file, Lat = 50.7, Lon = 7.1 };
+            var insert = root.Resolve<LocationInsertQuery>();
+            insert.Location = bonn;
+            insert.Execute();
+            var presenter = root.Resolve<ListPresenter>();
+            presenter.RefreshCitiesModel();
+            presenter.RefreshSelectedCountryInView();
+            Application.DoEvents();
+            return bonn;
         }
 
         private string Ini(string key) => new IniFileHelper(ConfigObj.AlsavexConfigFile).ReadValue("MeteoSyn", key);
@@ -104,10 +143,15 @@ namespace MeteoSyn.Tests
                 Assert.Equal(new[] { "Hamburg" }, Rows(view));
                 filter.Text = string.Empty;
 
+                AddUserStation(root);
                 var sources = Get<SourcesCheckedListBox>(view, "Sources");
-                Assert.Equal(new[] { "Meteonorm 9.0" }, sources.Items.Cast<string>());
-                Assert.Equal(3, root.Resolve<ListPresenter>().FilterCities("", states.Items[0].ToString(), new[] { "Meteonorm 9.0" }).Count);
-                Assert.Empty(root.Resolve<ListPresenter>().FilterCities("", states.Items[0].ToString(), new[] { "(i) user" }));
+                Assert.Equal(new[] { "(i) user", "Meteonorm 9.0" }, sources.Items.Cast<string>());
+                sources.SetItemChecked(1, false);
+                Application.DoEvents();
+                Assert.Equal(new[] { "Bonn" }, Rows(view));
+                sources.SetItemChecked(1, true);
+                Application.DoEvents();
+                Assert.Equal(4, Rows(view).Count);
 
                 var cb = Get<ComboBox>(view, "cbCountries");
                 Commit(cb, ((List<Country>)cb.DataSource).First(c => c.wmo3 == "AUT"));
@@ -138,30 +182,17 @@ namespace MeteoSyn.Tests
         [Fact]
         public void DeletingAUserStationRemovesItsFileAndListRowAndShowInFolderHandsTheFileToTheExplorer()
         {
-            var opened = Path.Combine(_root, "opened.log");
-            var stubs = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "Desktop"));
-            Environment.SetEnvironmentVariable("MESSYN_OPENED", opened);
-            Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            var opened = UseDesktopStandIns();
             Run((shell, root) =>
             {
-                var file = Path.Combine(ConfigObj.WbvUserPath, "DEU", "Bonn.wbv");
-                Directory.CreateDirectory(Path.GetDirectoryName(file));
-                File.WriteAllText(file, "x");
-                var bonn = new Location { ID = Guid.NewGuid(), Name = "Bonn", Country = "DEU", State = "NRW", DSource = "(i) user", FileName = file, Lat = 50.7, Lon = 7.1 };
-                var insert = root.Resolve<LocationInsertQuery>();
-                insert.Location = bonn;
-                insert.Execute();
+                var bonn = AddUserStation(root);
+                var file = bonn.FileName;
                 var presenter = root.Resolve<ListPresenter>();
-                presenter.RefreshCitiesModel();
-                presenter.RefreshSelectedCountryInView();
-                Application.DoEvents();
                 var view = root.Resolve<ListView>();
                 Assert.Contains("Bonn", Rows(view));
 
                 presenter.ShowInFolder(bonn);
-                for (var i = 0; i < 50 && !File.Exists(opened); i++) System.Threading.Thread.Sleep(100);
-                Assert.Contains("/select", File.ReadAllText(opened));
-                Assert.Contains("Bonn.wbv", File.ReadAllText(opened));
+                Assert.Contains("explorer.exe /select, " + file, WaitFor(opened, "Bonn.wbv"));
 
                 presenter.Delete(bonn);
                 presenter.RefreshCitiesModel();
@@ -183,8 +214,7 @@ namespace MeteoSyn.Tests
                 Assert.True(view.Visible);
                 var overlay = Get<GMapOverlay>(view, "objects");
                 var presenter = root.Resolve<GMapPresenter>();
-                foreach (var city in root.Resolve<ICitiesModel>().Cities) presenter.MarkCity(city);
-                Assert.Equal(3, overlay.Markers.Count);
+                Assert.Equal(new[] { "Berlin", "Hamburg", "München" }, overlay.Markers.Select(m => m.ToolTipText).OrderBy(n => n));
 
                 var hamburg = overlay.Markers.First(m => m.ToolTipText == "Hamburg");
                 presenter.MarkSelectedCity(hamburg);
@@ -199,16 +229,53 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
-        public void HelpAsksForThePageOfTheCurrentTab()
+        public void PostcodeSearchOnTheMapMarksTheStationsNearestToThePlaceOrSaysNothingWasFound()
         {
+            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            var host = GeoWebServices.Host;
+            using (var server = new WebServices.StandInServer(port))
+            try
+            {
+                GeoWebServices.Host = server.BaseUrl;
+                Run((shell, root) =>
+                {
+                    Get<TabControl>(shell, "TabControl").SelectedIndex = 1;
+                    Application.DoEvents();
+                    var view = root.Resolve<GMapView>();
+                    var overlay = Get<GMapOverlay>(view, "objects");
+                    Get<TextBox>(view, "tbPlzSearch").Text = "80331";
+                    overlay.Markers.Clear();
+                    Get<Button>(view, "btnPlzSearch").PerformClick();
+                    for (var i = 0; i < 100 && overlay.Markers.Count == 0; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    Assert.Contains(overlay.Markers, m => m.ToolTipText == "München");
+
+                    Get<TextBox>(view, "tbPlzSearch").Text = "99999";
+                    Get<Button>(view, "btnPlzSearch").PerformClick();
+                    var status = Get<Label>(shell, "SmallLabelStatus");
+                    for (var i = 0; i < 100 && status.Text != "Nichts gefunden."; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    Assert.Equal("Nichts gefunden.", status.Text);
+                });
+            }
+            finally
+            {
+                GeoWebServices.Host = host;
+            }
+        }
+
+        [Fact]
+        public void HelpHandsTheHelpPageOfTheCurrentTabToTheBrowser()
+        {
+            var opened = UseDesktopStandIns();
             Run((shell, root) =>
             {
-                var asked = new List<string>();
-                DomainEvents.Register<ShowHelpId>(h => asked.Add(h.Id));
                 Get<Button>(shell, "btnHelp").PerformClick();
+                Assert.Contains("xdg-open " + ConfigObj.MeteoSynListViewInfo.CreateHelpUri().AbsoluteUri, WaitFor(opened, "#list"));
                 Get<TabControl>(shell, "TabControl").SelectedIndex = 2;
                 Get<Button>(shell, "btnHelp").PerformClick();
-                Assert.Equal(new[] { "560", "570" }, asked);
+                Assert.Contains("xdg-open " + ConfigObj.MeteoSynOptionViewInfo.CreateHelpUri().AbsoluteUri, WaitFor(opened, "#options"));
                 Assert.True(root.Resolve<WbvImportView>().Visible);
                 Assert.False(root.Resolve<ListView>().Visible);
             });
