@@ -13,7 +13,7 @@ using QuareTix.MeteoSyn.Api.Infrastructure;
 using QuareTix.MeteoSyn.Api.Models.Bing;
 using QuareTix.MeteoSyn.Models;
 using QuareTix.MeteoSyn.Properties;
-//PENDING(issue 13: the Views namespace) using QuareTix.MeteoSyn.Views;
+using QuareTix.MeteoSyn.Views;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 using GMap.NET.WindowsForms.Markers;
