@@ -114,9 +114,11 @@ namespace MeteoSyn.Tests
 
         /// <summary>
         /// Starts the main window, opens the dialog with the list's button and runs the steps in it;
-        /// the dialog is closed after them if the program has not closed it.
+        /// the dialog is closed after them if the program has not closed it. Credential forms get
+        /// these entries; message boxes are answered, those shown in the dialog kept (the start-up
+        /// health scan reports the stand-in Meteonorm's data as broken, see README).
         /// </summary>
-        private void Open(Action<GMapInterpolationView, CreateView, MeteoSynShell, ICompositionRoot> steps)
+        private void Open(Action<GMapInterpolationView, CreateView, MeteoSynShell, ICompositionRoot> steps, string email = null, string apiKey = null)
         {
             var shell = new MeteoSynShell(_cfg);
             Exception error = null;
@@ -132,6 +134,7 @@ namespace MeteoSyn.Tests
                         try
                         {
                             Application.DoEvents();
+                            _boxes.Clear();
                             steps(root.Resolve<GMapInterpolationView>(), dialog, shell, root);
                         }
                         catch (Exception ex) { error = ex; }
@@ -143,7 +146,10 @@ namespace MeteoSyn.Tests
                 catch (Exception ex) { error = error ?? ex; }
                 finally { if (!shell.IsDisposed) shell.Close(); }
             };
-            Application.Run(shell);
+            using (Answer(email, apiKey))
+            {
+                Application.Run(shell);
+            }
             if (error != null) throw new Exception(error.Message, error);
         }
 
@@ -283,14 +289,11 @@ namespace MeteoSyn.Tests
         public void NrelDownloadAsksForTheCredentialsAndStoresThem()
         {
             var key = new string('k', 40);
-            using (Answer("user@example.org", key))
+            Open((view, dialog, shell, root) =>
             {
-                Open((view, dialog, shell, root) =>
-                {
-                    Search(view, "Stuttgart");
-                    CreateAndCheck(view, dialog, shell, root, "rbNrel");
-                });
-            }
+                Search(view, "Stuttgart");
+                CreateAndCheck(view, dialog, shell, root, "rbNrel");
+            }, "user@example.org", key);
             Assert.Equal("user@example.org", Ini("NREL-Email"));
             Assert.Equal(key, Ini("NREL-ApiKey"));
         }
@@ -298,67 +301,54 @@ namespace MeteoSyn.Tests
         [Fact]
         public void VendorTmyDownloadCreatesTheLocation()
         {
-            using (Answer(null, null))
+            Open((view, dialog, shell, root) =>
             {
-                Open((view, dialog, shell, root) =>
-                {
-                    Search(view, "Hannover");
-                    CreateAndCheck(view, dialog, shell, root, "rbTmyApi");
-                });
-            }
-            Assert.Empty(_boxes);
-
+                Search(view, "Hannover");
+                CreateAndCheck(view, dialog, shell, root, "rbTmyApi");
+                Assert.Empty(_boxes);
+            });
         }
 
         [Fact]
         public void SolcastDownloadAsksForTheCredentialsAndStoresTheUserId()
         {
-            using (Answer("user@example.org", "0123456789abcdef"))
+            Open((view, dialog, shell, root) =>
             {
-                Open((view, dialog, shell, root) =>
-                {
-                    Search(view, "Bremen");
-                    CreateAndCheck(view, dialog, shell, root, "rbSolcast");
-                });
-            }
+                Search(view, "Bremen");
+                CreateAndCheck(view, dialog, shell, root, "rbSolcast");
+            }, "user@example.org", "0123456789abcdef");
             Assert.True(Guid.TryParse(Ini("Solcast-UserId"), out _));
         }
 
         [Fact]
         public void SolarAnywhereDownloadAsksForTheKeyAndStoresIt()
         {
-            using (Answer(null, "0123456789abcdef"))
+            Open((view, dialog, shell, root) =>
             {
-                Open((view, dialog, shell, root) =>
-                {
-                    Search(view, "Mainz");
-                    CreateAndCheck(view, dialog, shell, root, "rbSolarAnywhere");
-                });
-            }
+                Search(view, "Mainz");
+                CreateAndCheck(view, dialog, shell, root, "rbSolarAnywhere");
+            }, null, "0123456789abcdef");
             Assert.Equal("0123456789abcdef", Ini("SolarAnywhere-ApiKey"));
         }
 
         [Fact]
         public void FailedDownloadShowsTheMessageAndTheDialogStaysOpen()
         {
-            using (Answer(null, null))
+            Open((view, dialog, shell, root) =>
             {
-                Open((view, dialog, shell, root) =>
-                {
-                    Search(view, "Potsdam");
-                    _server.Dispose();
-                    _server = null;
-                    PointHostsAt("http://127.0.0.1:" + FreePort());
+                Search(view, "Potsdam");
+                _server.Dispose();
+                _server = null;
+                PointHostsAt("http://127.0.0.1:" + FreePort());
 
-                    Get<RadioButton>(view, "rbTmyApi").Checked = true;
-                    Get<Button>(view, "btnOk").PerformClick();
-                    Until(() => _boxes.Count > 0);
+                Get<RadioButton>(view, "rbTmyApi").Checked = true;
+                Get<Button>(view, "btnOk").PerformClick();
+                Until(() => _boxes.Count > 0);
 
-                    Assert.Contains(new System.Resources.ResourceManager("QuareTix.MeteoSyn.Properties.Resources", typeof(CreateView).Assembly).GetString("RS_TmyDownloadFehlgeschlagen"), _boxes[0]);
-                    Assert.True(dialog.Visible);
-                    Assert.Equal("Potsdam", Field(view, "tbSelectedLocation"));
-                });
-            }
+                Assert.Contains(new System.Resources.ResourceManager("QuareTix.MeteoSyn.Properties.Resources", typeof(CreateView).Assembly).GetString("RS_TmyDownloadFehlgeschlagen"), _boxes[0]);
+                Assert.True(dialog.Visible);
+                Assert.Equal("Potsdam", Field(view, "tbSelectedLocation"));
+            });
         }
 
         [Fact]
