@@ -860,7 +860,8 @@ namespace QuareTix.MeteoSyn
             try
             {
                 var NRELModel = new NRELMeteosat();
-                var oldfilename = CityModel.SelectedLocationHolder.FileName;
+                var oldfilename = CityModel.SelectedLocationHolder?.FileName;
+                _newLocation = null;
                 Maybe<LocationWithHourlyValues> taskmaybe = new Maybe<LocationWithHourlyValues>();
 
                 // The continuation runs on the UI context because it imports the file and updates
@@ -874,8 +875,7 @@ namespace QuareTix.MeteoSyn
                         {
                             MeteoSynConfig configi = new MeteoSynConfig();
                             configi.Interpolation = true;
-                            configi.DataDir = Path.Combine(Environment.GetFolderPath(
-                                Environment.SpecialFolder.CommonApplicationData), @"Gardazo DalreRel\MeteoSyn\");
+                            configi.DataDir = ConfigObj.MeteoSynPath;
                             values.location.Name = loc.Name;
                             values.location.Lon = loc.Lon;
                             values.location.Lat = loc.Lat;
@@ -922,9 +922,9 @@ namespace QuareTix.MeteoSyn
                     }
                     splash.Close();
                 }, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
-                // A file name unchanged from the previously selected location means no new file
-                // was imported, so it is reported as a failed download.
-                if (_newLocation.FileName == oldfilename)
+                // No new location, or a file name unchanged from the previously selected location,
+                // means no new file was imported, so it is reported as a failed download.
+                if (_newLocation == null || _newLocation.FileName == oldfilename)
                 {
                     MessageBoxHelper.ShowErrorMessageBox(Resources.RS_TmyDownloadFehlgeschlagen, Resources.RS_Fehler);
                 }
@@ -1245,8 +1245,7 @@ namespace QuareTix.MeteoSyn
         }
 
         /// <summary>
-        /// Hourly variant. Unlike the monthly overload, it never sets wbvCreationInProgress to
-        /// true, so the guard here only blocks while a monthly creation is running. A splash passed
+        /// Hourly variant, with the same re-entry guard as the monthly overload. A splash passed
         /// in by the caller is reused, so the progress window stays open across the fetch and the
         /// creation.
         /// </summary>
@@ -1256,6 +1255,7 @@ namespace QuareTix.MeteoSyn
             {
                 return;
             }
+            wbvCreationInProgress = true;
             DomainEvents.Raise(new Notice
             {
                 Message = string.Empty,
@@ -1445,11 +1445,11 @@ namespace QuareTix.MeteoSyn
                ? Task.Factory.StartNew(() => _wbvCreator.CreateWbv(loc.location))
                : Task.Factory.StartNew(() => _wbvCreator.CreateWbv(loc)));
 
-                // An empty path or a missing file counts as failure. This returns early without
-                // setting _errorOccurred, so WbvCreated will still run its success branch using
-                // the previous _newLocation.
+                // An empty path or a missing file counts as failure, so WbvCreated keeps the dialog
+                // open.
                 if (string.IsNullOrEmpty(path) || !File.Exists(path))
                 {
+                    _errorOccurred = true;
                     // The open splash form is used as the message owner so the error box appears
                     // above it instead of behind it.
                     var splashAsOwner = GetSplashAsOwner();
