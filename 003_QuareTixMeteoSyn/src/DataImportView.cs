@@ -67,6 +67,8 @@ namespace QuareTix.MeteoSyn
             gridHeader.ColumnHeadersVisible = false;
             gridHeader.RowHeadersVisible = false;
             gridHeader.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+            gridHeader.ScrollBars = ScrollBars.None;
+            gridHeader.RowTemplate.Height = 22;
 
             gridMonths.Name = "gridMonths";
             gridMonths.SetBounds(0, 80, 340, 292);
@@ -158,6 +160,7 @@ namespace QuareTix.MeteoSyn
             {
                 _header = value;
                 gridHeader.DataSource = value;
+                gridHeader.ClearSelection();
             }
         }
 

@@ -209,6 +209,7 @@ namespace QuareTix.MeteoSyn
       var location = Map.Location;
       location.Y = location.Y - 20;
       _dataImportView.Location = location;
+      _dataImportView.BringToFront();
       Map.Visible = false;
     }
 
