@@ -186,6 +186,7 @@ namespace MeteoSyn.Tests
         {
             Open((view, dialog, shell, root) =>
             {
+                Assert.False(Get<Button>(view, "btnOk").Enabled);
                 Search(view, "nürn");
 
                 Assert.Equal("Nürnberg", Field(view, "tbSelectedLocation"));
