@@ -8,22 +8,25 @@ using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Models;
 using QuareTix.MeteoSyn.Views;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace MeteoSyn.Tests
 {
+    /// <summary>
+    /// The start-up health scan, the express update and the database check-up dialog, each on a new
+    /// temporary data folder made by hand.
+    /// </summary>
     public class DatabaseCheckTests : IDisposable
     {
         private readonly string _root = Path.Combine(Path.GetTempPath(), "DatabaseCheckTests", Guid.NewGuid().ToString("N"));
         private readonly MeteoSynConfig _cfg;
-        private readonly ITestOutputHelper _out;
-
-        public DatabaseCheckTests(ITestOutputHelper output)
+        public DatabaseCheckTests()
         {
-            _out = output;
             ConfigObj.GardazoPath = _root;
             _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
             Directory.CreateDirectory(_cfg.DataDir);
+            // The dialog keeps each phase's mode for the session; every test starts on the default.
+            DatabaseCompleteUpdate.ModePhase1 = DatabaseCompleteUpdate.ModePhase2 = DatabaseCompleteUpdate.ModePhase3 =
+                DatabaseCompleteUpdate.ModePhase4 = DatabaseCompleteUpdate.Modes[DatabaseCompleteUpdate.DefaultMode];
         }
 
         public void Dispose()
@@ -114,8 +117,11 @@ namespace MeteoSyn.Tests
             var check = new DatabaseCheck("", false, false, false);
             Get<CheckBox>(check, "checkBoxQuarantine").Checked = true;
             string exported = null;
+            var report = new List<string>();
             RunToTheEnd(check, asked, () =>
             {
+                Get<Button>(check, "buttonViewReport").PerformClick();
+                report = Get<ListBox>(check, "summaryListBox").Items.Cast<string>().ToList();
                 Get<Button>(check, "exportLog").PerformClick();
                 exported = asked.LastOrDefault();
             });
@@ -137,6 +143,7 @@ namespace MeteoSyn.Tests
             Assert.Contains(update.Information.ReportSummary, l => l.Contains("1 deleted db entries"));
             Assert.Contains(update.Information.ReportSummary, l => l.Contains("1 imported WBVs"));
             Assert.True(Get<Control>(check, "chart1").Visible);
+            Assert.Equal(update.Information.ReportSummary, report);
             Assert.StartsWith("The log was written to", exported.Substring(exported.IndexOf(':') + 2));
             var saved = Directory.GetFiles(Path.Combine(_cfg.DataDir, DatabaseCompleteUpdate.AutoLogsFoldername, "SavedByUser"));
             Assert.Equal(string.Join(Environment.NewLine, update.Information.ReportSummary) + Environment.NewLine, File.ReadAllText(Assert.Single(saved)));
@@ -184,6 +191,61 @@ namespace MeteoSyn.Tests
             Assert.Contains(asked, a => a.Contains(MeteoSynApi.HealthStatus.Suggestions.ErrorPopupInfotext));
         }
 
+        [Fact]
+        public void ExpertModeShowsTheFindingsInTheGridAndGoesOnWithTheChosenActions()
+        {
+            var api = new MeteoSynApi(_cfg);
+            var kept = api.GetLocation(api.ImportWbv(WriteWbv("Testhausen", "DEU")));
+            var broken = Path.Combine(Path.GetDirectoryName(kept.FileName), "Broken.wbv");
+            File.WriteAllText(broken, "not a weather file");
+            var asked = new List<string>();
+            var check = new DatabaseCheck("", false, false, false);
+            Get<ComboBox>(check, "comboBoxPhase1").SelectedIndex = 4;
+            int rows = -1;
+            bool expert = false;
+            var grid = Get<Infragistics.Win.UltraWinGrid.UltraGrid>(check, "FindingsGrid");
+            var stepper = new Timer { Interval = 300 };
+            stepper.Tick += (s, e) =>
+            {
+                if (!Get<bool>(check, "ExpertExpanded")) return;
+                if (!expert)
+                {
+                    // the screenshot on the next tick, once the expert view is drawn
+                    expert = true;
+                    rows = grid.Rows.Count;
+                    return;
+                }
+                stepper.Stop();
+                System.Diagnostics.Process.Start("import", "-window root " + Path.Combine(Path.GetTempPath(), "DatabaseCheckExpert.png"))?.WaitForExit(10000);
+                Get<Button>(check, "buttonContinueExpert").PerformClick();
+            };
+            stepper.Start();
+            RunToTheEnd(check, asked, () => { });
+            stepper.Stop();
+
+            Assert.True(expert);
+            // The broken file and the low quality of the made-up data of Testhausen.
+            Assert.Equal(2, rows);
+            Assert.False(File.Exists(broken));
+        }
+
+        [Fact]
+        public void CheckUpWithoutAUserDatabaseSaysSoAndClosesInAValidWay()
+        {
+            new MeteoSynApi(_cfg);
+            File.Delete(_cfg.Database);
+            var asked = new List<string>();
+            var check = new DatabaseCheck("", false, false, false);
+            check.Shown += (s, e) => Get<Button>(check, "buttonContinue").PerformClick();
+
+            using (AnswerMessageBoxes("OK", asked))
+                Application.Run(check);
+
+            Assert.Contains(asked, a => a.Contains("The database check could not be run."));
+            Assert.True(check.FormClosedInValidWay);
+            Assert.False(File.Exists(_cfg.Database));
+        }
+
         /// <summary>
         /// Shows the dialog, starts the check as its Start button does, answers its message boxes
         /// with Yes (No to opening files), and when it is finished runs <paramref name="atTheEnd"/>,
@@ -196,8 +258,10 @@ namespace MeteoSyn.Tests
             var poll = new Timer { Interval = 500 };
             poll.Tick += (s, e) =>
             {
-                if (!finished.Visible && ++ticks < 600) return;
+                if (!finished.Visible && ++ticks < 240) return;
                 poll.Stop();
+                if (!finished.Visible)
+                    asked.AddRange(Application.OpenForms.Cast<Form>().Select(f => "open: " + f.GetType().Name + " " + f.Text));
                 atTheEnd();
                 Get<Button>(check, "SetupButton").PerformClick();
                 var shot = new Timer { Interval = 1000 };
