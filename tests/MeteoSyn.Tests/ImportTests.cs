@@ -49,6 +49,7 @@ namespace MeteoSyn.Tests
         {
             FeatureToggle.Toggles = null;
             _geo.Dispose();
+            foreach (var splash in Application.OpenForms.OfType<SplashForm>().ToList()) splash.Close();
             DomainEvents.ClearCallbacks();
             try { Directory.Delete(_root, true); } catch (IOException) { }
         }
