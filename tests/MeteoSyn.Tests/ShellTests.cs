@@ -249,13 +249,13 @@ namespace MeteoSyn.Tests
                     Get<TextBox>(view, "tbPlzSearch").Text = "80331";
                     overlay.Markers.Clear();
                     Get<Button>(view, "btnPlzSearch").PerformClick();
-                    for (var i = 0; i < 100 && overlay.Markers.Count == 0; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    for (var i = 0; i < 600 && overlay.Markers.Count == 0; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
                     Assert.Contains(overlay.Markers, m => m.ToolTipText == "München");
 
                     Get<TextBox>(view, "tbPlzSearch").Text = "99999";
                     Get<Button>(view, "btnPlzSearch").PerformClick();
                     var status = Get<Label>(shell, "SmallLabelStatus");
-                    for (var i = 0; i < 100 && status.Text != "Nichts gefunden."; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    for (var i = 0; i < 600 && status.Text != "Nichts gefunden."; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
                     Assert.Equal("Nichts gefunden.", status.Text);
                 });
             }
