@@ -23,6 +23,17 @@ namespace QuareTix.MeteoSyn.Api
         }
 
         /// <summary>
+        /// The degree notation that GradToDouble reads: 48.25 gives "48.15", -11.5 gives "-11.30".
+        /// </summary>
+        public static string GetDecimalToGradString(double value)
+        {
+            var degrees = Math.Truncate(Math.Abs(value));
+            var minutes = Math.Round((Math.Abs(value) - degrees) * 60);
+            if (minutes == 60) { degrees++; minutes = 0; }
+            return (value < 0 ? "-" : "") + degrees.ToString("0", CultureInfo.InvariantCulture) + "." + minutes.ToString("00", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// "DE" gives "DEU"; an unknown, empty or null code gives "".
         /// </summary>
         public static string Iso2ToIso3(string iso2)
