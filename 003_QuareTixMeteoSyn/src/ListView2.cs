@@ -162,7 +162,9 @@ namespace QuareTix.MeteoSyn {
 
         private void UpdateCities() {
             if (_presenter == null) return;
+            var selected = LocationsGrid.ActiveRow?.ListObject as Location;
             SetCities(_presenter.FilterCities(Filter.Text, (string)StatesList.SelectedItem, GetSelectedSourcesArrayString()));
+            SetSelectedLocation(selected);
         }
 
         public void SetCountries(System.Collections.Generic.List<Country> countries) {

@@ -225,6 +225,11 @@ namespace MeteoSyn.Tests
                 var nearest = presenter.MarkNearestCities(root.Resolve<ICitiesModel>().SelectedLocationHolder);
                 Assert.Contains(nearest, l => l.Name == "Berlin");
                 Assert.Equal(nearest.Count + 1, overlay.Markers.Count);
+
+                // the list tab shows the map's choice as its active row, after its filters have run again
+                Get<TabControl>(shell, "TabControl").SelectedIndex = 0;
+                for (var i = 0; i < 20; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                Assert.Equal("Hamburg", (Get<UltraGrid>(root.Resolve<ListView>(), "LocationsGrid").ActiveRow?.ListObject as Location)?.Name);
             });
         }
 
