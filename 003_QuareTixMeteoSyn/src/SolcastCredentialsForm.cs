@@ -1,60 +1,10 @@
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace QuareTix.MeteoSyn
 {
     /// <summary>
-    /// Asks for the e-mail address and API key of the Solcast download; the caller sets the title,
-    /// shows it as a dialog and stores what was entered.
+    /// Asks for the e-mail address and API key of the Solcast download: the same fields as the NREL
+    /// download's form; the caller sets the title.
     /// </summary>
-    public class SolcastCredentialsForm : Form
+    public class SolcastCredentialsForm : NRELCredentialsForm
     {
-        private readonly Label lbEmail = new Label { Name = "lbEmail" };
-        private readonly TextBox tbEmail = new TextBox { Name = "tbEmail" };
-        private readonly Label lbApiKey = new Label { Name = "lbApiKey" };
-        private readonly TextBox tbApiKey = new TextBox { Name = "tbApiKey" };
-        private readonly Button btnOk = new Button { Name = "btnOk", DialogResult = DialogResult.OK };
-        private readonly Button btnCancel = new Button { Name = "btnCancel", DialogResult = DialogResult.Cancel };
-
-        public SolcastCredentialsForm()
-        {
-            Name = "SolcastCredentialsForm";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            ClientSize = new Size(420, 110);
-            lbEmail.SetBounds(10, 13, 100, 20);
-            tbEmail.SetBounds(115, 10, 295, 20);
-            lbApiKey.SetBounds(10, 43, 100, 20);
-            tbApiKey.SetBounds(115, 40, 295, 20);
-            btnOk.SetBounds(250, 75, 75, 25);
-            btnCancel.SetBounds(335, 75, 75, 25);
-            var resources = new ComponentResourceManager(typeof(SolcastCredentialsForm));
-            foreach (var control in new Control[] { lbEmail, lbApiKey, btnOk, btnCancel })
-            {
-                resources.ApplyResources(control, control.Name);
-            }
-            Controls.AddRange(new Control[] { lbEmail, tbEmail, lbApiKey, tbApiKey, btnOk, btnCancel });
-            AcceptButton = btnOk;
-            CancelButton = btnCancel;
-        }
-
-        public void SetCredentials(string email, string apiKey)
-        {
-            tbEmail.Text = email;
-            tbApiKey.Text = apiKey;
-        }
-
-        public string GetEmail()
-        {
-            return tbEmail.Text.Trim();
-        }
-
-        public string GetApiKey()
-        {
-            return tbApiKey.Text.Trim();
-        }
     }
 }

@@ -96,7 +96,6 @@ namespace MeteoSyn.Tests
                 foreach (var form in Application.OpenForms.Cast<Form>().ToList())
                 {
                     if (form is NRELCredentialsForm nrel) nrel.SetCredentials(email, apiKey);
-                    else if (form is SolcastCredentialsForm solcast) solcast.SetCredentials(email, apiKey);
                     else if (form is SolarAnywhereCredentialsForm solarAnywhere) solarAnywhere.SetApiKey(apiKey);
                     else if (form.GetType().Name == "MessageBoxForm")
                     {
