@@ -35,8 +35,8 @@ namespace MeteoSyn.Tests
             ConfigObj.GardazoPath = _root;
             _boxes.Clear();
             _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
-            _server = new StandInServer(FreePort());
-            PointHostsAt(_server.BaseUrl);
+            _server = new StandInServer(Loopback.FreePort());
+            Loopback.PointHostsAt(_server.BaseUrl);
         }
 
         public void Dispose()
@@ -44,21 +44,6 @@ namespace MeteoSyn.Tests
             _server?.Dispose();
             FeatureToggle.SetOff("pvgis");
             try { Directory.Delete(_root, true); } catch (IOException) { }
-        }
-
-        private static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
-        private static void PointHostsAt(string url)
-        {
-            GeoWebServices.Host = GeoWebServices.GeonamesHost = GeoWebServices.NominatimHost = GeoWebServices.BingHost = url;
-            Pvgis2.Host = NRELMeteosat.BaseUrl = NRELMeteosat.MapsHost = GardazoTmy.Host = Solcast.Host = SolarAnywhere.Host = url;
         }
 
         private static T Get<T>(object o, string name)
@@ -339,7 +324,7 @@ namespace MeteoSyn.Tests
                 Search(view, "Potsdam");
                 _server.Dispose();
                 _server = null;
-                PointHostsAt("http://127.0.0.1:" + FreePort());
+                Loopback.PointHostsAt("http://127.0.0.1:" + Loopback.FreePort());
 
                 Get<RadioButton>(view, "rbTmyApi").Checked = true;
                 Get<Button>(view, "btnOk").PerformClick();

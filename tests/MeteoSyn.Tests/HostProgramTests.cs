@@ -19,13 +19,8 @@ namespace MeteoSyn.Tests
 
         public HostProgramTests()
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            _server = new StandInServer(port);
-            GeoWebServices.Host = GeoWebServices.GeonamesHost = GeoWebServices.NominatimHost = GeoWebServices.BingHost = _server.BaseUrl;
-            Pvgis2.Host = NRELMeteosat.BaseUrl = NRELMeteosat.MapsHost = GardazoTmy.Host = Solcast.Host = SolarAnywhere.Host = _server.BaseUrl;
+            _server = new StandInServer(Loopback.FreePort());
+            Loopback.PointHostsAt(_server.BaseUrl);
         }
 
         public void Dispose()

@@ -34,11 +34,7 @@ namespace MeteoSyn.Tests
             _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
             Directory.CreateDirectory(_cfg.DataDir);
             Directory.CreateDirectory(Path.Combine(_root, "in"));
-            var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            port.Start();
-            var free = ((System.Net.IPEndPoint)port.LocalEndpoint).Port;
-            port.Stop();
-            _geo = new WebServices.StandInServer(free);
+            _geo = new WebServices.StandInServer(Loopback.FreePort());
             GeoWebServices.Host = GeoWebServices.GeonamesHost = GeoWebServices.NominatimHost = GeoWebServices.BingHost = _geo.BaseUrl;
             DomainEvents.ClearCallbacks();
             DomainEvents.Register<LocationIsSelected>(e => _selected = e.Location);

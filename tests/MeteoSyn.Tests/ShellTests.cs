@@ -236,10 +236,7 @@ namespace MeteoSyn.Tests
         [Fact]
         public void PostcodeSearchOnTheMapMarksTheStationsNearestToThePlaceOrSaysNothingWasFound()
         {
-            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            var port = Loopback.FreePort();
             var host = GeoWebServices.Host;
             using (var server = new WebServices.StandInServer(port))
             try

@@ -61,10 +61,7 @@ namespace MeteoSyn.Tests
         [Fact]
         public void TrackDataWithNoServerListeningReturnsAtOnceWithoutError()
         {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
+            var port = Loopback.FreePort();
             // Not set back: the send runs later on its own task and reads it then. The client retries a refused
             // connection until the timeout, so a send on the caller's thread would take about 5 s.
             StatisticsTracker.ConnectionString = "Server=tcp:127.0.0.1," + port + ";Initial Catalog=TORRIZATracking;User ID=u;Password=p;Encrypt=False;Connection Timeout=5;";

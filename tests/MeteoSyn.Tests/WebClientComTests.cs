@@ -15,7 +15,7 @@ namespace MeteoSyn.Tests
         [Fact]
         public void ReadFromUrlDownloadsAFileServedOnLoopbackAndReportsAMissingOneAsComException()
         {
-            var port = FreePort();
+            var port = Loopback.FreePort();
             var content = "Station;Lat;Lon\nMünchen;48.14;11.58\n";
             using (var listener = new HttpListener())
             {
@@ -42,15 +42,6 @@ namespace MeteoSyn.Tests
                 Assert.Equal(content, downloaded);
                 Assert.True(server.Wait(TimeSpan.FromSeconds(10)));
             }
-        }
-
-        private static int FreePort()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
         }
     }
 }

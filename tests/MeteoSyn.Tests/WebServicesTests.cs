@@ -29,9 +29,9 @@ namespace MeteoSyn.Tests
             ConfigObj.GardazoPath = _root;
             _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
             Directory.CreateDirectory(_cfg.DataDir);
-            int port = FreePort();
+            int port = Loopback.FreePort();
             _server = new StandInServer(port);
-            PointHostsAt(_server.BaseUrl);
+            Loopback.PointHostsAt(_server.BaseUrl);
             DomainEvents.ClearCallbacks();
             DomainEvents.Register<Notice>(n => _notices.Add(n.Message));
         }
@@ -43,26 +43,11 @@ namespace MeteoSyn.Tests
             try { Directory.Delete(_root, true); } catch (IOException) { }
         }
 
-        private static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
-        private static void PointHostsAt(string url)
-        {
-            GeoWebServices.Host = GeoWebServices.GeonamesHost = GeoWebServices.NominatimHost = GeoWebServices.BingHost = url;
-            Pvgis2.Host = NRELMeteosat.BaseUrl = NRELMeteosat.MapsHost = GardazoTmy.Host = Solcast.Host = SolarAnywhere.Host = url;
-        }
-
         private void StopServer()
         {
             _server.Dispose();
             _server = null;
-            PointHostsAt("http://127.0.0.1:" + FreePort());
+            Loopback.PointHostsAt("http://127.0.0.1:" + Loopback.FreePort());
         }
 
         [Fact]
