@@ -43,6 +43,8 @@ namespace MeteoSyn.Tests
         {
             _server?.Dispose();
             FeatureToggle.SetOff("pvgis");
+            // a progress window a creation left open would stay on this thread, which nothing pumps after the test
+            foreach (var splash in Application.OpenForms.OfType<SplashForm>().ToList()) splash.Close();
             try { Directory.Delete(_root, true); } catch (IOException) { }
         }
 
