@@ -23,29 +23,25 @@ namespace MeteoSyn.Tests
     /// button), on a new temporary data folder, with the web services' stand-in on a free port: find
     /// the place, create its climate data from Meteonorm, typed monthly values or a download.
     /// </summary>
-    public class CreateLocationTests : IDisposable
+    public class CreateLocationTests : DataFolderTests
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "CreateLocationTests", Guid.NewGuid().ToString("N"));
-        private readonly MeteoSynConfig _cfg;
         private StandInServer _server;
         private static readonly List<string> _boxes = new List<string>();
 
         public CreateLocationTests()
         {
-            ConfigObj.GardazoPath = _root;
             _boxes.Clear();
-            _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
             _server = new StandInServer(Loopback.FreePort());
             Loopback.PointHostsAt(_server.BaseUrl);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             _server?.Dispose();
             FeatureToggle.SetOff("pvgis");
             // a progress window a creation left open would stay on this thread, which nothing pumps after the test
             foreach (var splash in Application.OpenForms.OfType<SplashForm>().ToList()) splash.Close();
-            try { Directory.Delete(_root, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         private static T Get<T>(object o, string name)

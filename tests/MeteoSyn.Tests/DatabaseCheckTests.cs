@@ -15,23 +15,13 @@ namespace MeteoSyn.Tests
     /// The start-up health scan, the express update and the database check-up dialog, each on a new
     /// temporary data folder made by hand.
     /// </summary>
-    public class DatabaseCheckTests : IDisposable
+    public class DatabaseCheckTests : DataFolderTests
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "DatabaseCheckTests", Guid.NewGuid().ToString("N"));
-        private readonly MeteoSynConfig _cfg;
         public DatabaseCheckTests()
         {
-            ConfigObj.GardazoPath = _root;
-            _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
-            Directory.CreateDirectory(_cfg.DataDir);
             // The dialog keeps each phase's mode for the session; every test starts on the default.
             DatabaseCompleteUpdate.ModePhase1 = DatabaseCompleteUpdate.ModePhase2 = DatabaseCompleteUpdate.ModePhase3 =
                 DatabaseCompleteUpdate.ModePhase4 = DatabaseCompleteUpdate.Modes[DatabaseCompleteUpdate.DefaultMode];
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(_root, true); } catch (IOException) { }
         }
 
         [Fact]
@@ -208,15 +198,9 @@ namespace MeteoSyn.Tests
             stepper.Tick += (s, e) =>
             {
                 if (!Get<bool>(check, "ExpertExpanded")) return;
-                if (!expert)
-                {
-                    // the screenshot on the next tick, once the expert view is drawn
-                    expert = true;
-                    rows = grid.Rows.Count;
-                    return;
-                }
                 stepper.Stop();
-                System.Diagnostics.Process.Start("import", "-window root " + Path.Combine(Path.GetTempPath(), "DatabaseCheckExpert.png"))?.WaitForExit(10000);
+                expert = true;
+                rows = grid.Rows.Count;
                 Get<Button>(check, "buttonContinueExpert").PerformClick();
             };
             stepper.Start();
@@ -248,8 +232,8 @@ namespace MeteoSyn.Tests
 
         /// <summary>
         /// Shows the dialog, starts the check as its Start button does, answers its message boxes
-        /// with Yes (No to opening files), and when it is finished runs <paramref name="atTheEnd"/>,
-        /// opens the details for a screenshot and closes it.
+        /// with Yes (No to opening files), and when it is finished runs <paramref name="atTheEnd"/>
+        /// and closes it.
         /// </summary>
         private void RunToTheEnd(DatabaseCheck check, List<string> asked, Action atTheEnd)
         {
@@ -263,15 +247,7 @@ namespace MeteoSyn.Tests
                 if (!finished.Visible)
                     asked.AddRange(Application.OpenForms.Cast<Form>().Select(f => "open: " + f.GetType().Name + " " + f.Text));
                 atTheEnd();
-                Get<Button>(check, "SetupButton").PerformClick();
-                var shot = new Timer { Interval = 1000 };
-                shot.Tick += (s2, e2) =>
-                {
-                    shot.Stop();
-                    System.Diagnostics.Process.Start("import", "-window root " + Path.Combine(Path.GetTempPath(), "DatabaseCheck.png"))?.WaitForExit(10000);
-                    check.Close();
-                };
-                shot.Start();
+                check.Close();
             };
             check.Shown += (s, e) => { Get<Button>(check, "buttonContinue").PerformClick(); poll.Start(); };
             using (AnswerMessageBoxes("Yes", asked, t => t.Contains("Open it now?") ? "No" : null))

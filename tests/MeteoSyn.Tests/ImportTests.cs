@@ -17,10 +17,8 @@ namespace MeteoSyn.Tests
     /// Import of climate files as new locations, through the import managers as the program's
     /// container joins them, each test on a new temporary data folder and on files made here.
     /// </summary>
-    public class ImportTests : IDisposable
+    public class ImportTests : DataFolderTests
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "ImportTests", Guid.NewGuid().ToString("N"));
-        private readonly MeteoSynConfig _cfg;
         private readonly List<string> _boxes = new List<string>();
         private Location _selected;
         private readonly List<string> _splash = new List<string>();
@@ -30,9 +28,6 @@ namespace MeteoSyn.Tests
 
         public ImportTests()
         {
-            ConfigObj.GardazoPath = _root;
-            _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
-            Directory.CreateDirectory(_cfg.DataDir);
             Directory.CreateDirectory(Path.Combine(_root, "in"));
             _geo = new WebServices.StandInServer(Loopback.FreePort());
             GeoWebServices.Host = GeoWebServices.GeonamesHost = GeoWebServices.NominatimHost = GeoWebServices.BingHost = _geo.BaseUrl;
@@ -41,13 +36,13 @@ namespace MeteoSyn.Tests
             DomainEvents.Register<SplashMessage>(e => _splash.Add(e.Message));
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             FeatureToggle.Toggles = null;
             _geo.Dispose();
             foreach (var splash in Application.OpenForms.OfType<SplashForm>().ToList()) splash.Close();
             DomainEvents.ClearCallbacks();
-            try { Directory.Delete(_root, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         [Fact]

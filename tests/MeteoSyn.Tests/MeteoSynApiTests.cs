@@ -14,23 +14,8 @@ namespace MeteoSyn.Tests
     /// The API as the program opens it, each test on a new temporary data folder (ConfigObj's one
     /// data folder, with MeteoSynConfig.DataDir inside it).
     /// </summary>
-    public class MeteoSynApiTests : IDisposable
+    public class MeteoSynApiTests : DataFolderTests
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "MeteoSynApiTests", Guid.NewGuid().ToString("N"));
-        private readonly MeteoSynConfig _cfg;
-
-        public MeteoSynApiTests()
-        {
-            ConfigObj.GardazoPath = _root;
-            _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
-            Directory.CreateDirectory(_cfg.DataDir);
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(_root, true); } catch (IOException) { }
-        }
-
         [Fact]
         public void OpeningOnAnEmptyDataFolderCopiesTheMasterDatabaseAndStartsMeteonorm()
         {

@@ -13,23 +13,8 @@ namespace MeteoSyn.Tests
     /// The minute series of a weather file (MeteoSynMinutes and the minute splitter of 010), on a
     /// temporary data folder, with the weather file of NREL's site in Golden made through the API.
     /// </summary>
-    public class MinuteSeriesTests : IDisposable
+    public class MinuteSeriesTests : DataFolderTests
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "MinuteSeriesTests", Guid.NewGuid().ToString("N"));
-        private readonly MeteoSynConfig _cfg;
-
-        public MinuteSeriesTests()
-        {
-            ConfigObj.GardazoPath = _root;
-            _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
-            Directory.CreateDirectory(_cfg.DataDir);
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(_root, true); } catch (IOException) { }
-        }
-
         [Fact]
         public void MinuteSeriesKeepsTheHourlyIrradianceOfTheFileAndIsServedFromMinutesDbTheSecondTime()
         {

@@ -17,22 +17,8 @@ namespace MeteoSyn.Tests
     /// The main window as the program starts it, on a new temporary data folder; each test works
     /// through the presenters and views the shell joins, then closes the window.
     /// </summary>
-    public class ShellTests : IDisposable
+    public class ShellTests : DataFolderTests
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "ShellTests", Guid.NewGuid().ToString("N"));
-        private readonly MeteoSynConfig _cfg;
-
-        public ShellTests()
-        {
-            ConfigObj.GardazoPath = _root;
-            _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(_root, true); } catch (IOException) { }
-        }
-
         private static T Get<T>(object o, string name)
         {
             for (var t = o.GetType(); t != null; t = t.BaseType)

@@ -17,18 +17,13 @@ namespace MeteoSyn.Tests
     /// The web services through the program's clients, each test with the stand-in server on a free
     /// loopback port (or, for the error paths, nothing listening there) and a temporary data folder.
     /// </summary>
-    public class WebServicesTests : IDisposable
+    public class WebServicesTests : DataFolderTests
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "WebServicesTests", Guid.NewGuid().ToString("N"));
-        private readonly MeteoSynConfig _cfg;
         private StandInServer _server;
         private readonly List<string> _notices = new List<string>();
 
         public WebServicesTests()
         {
-            ConfigObj.GardazoPath = _root;
-            _cfg = new MeteoSynConfig { Interpolation = true, DataDir = ConfigObj.MeteoSynPath };
-            Directory.CreateDirectory(_cfg.DataDir);
             int port = Loopback.FreePort();
             _server = new StandInServer(port);
             Loopback.PointHostsAt(_server.BaseUrl);
@@ -36,11 +31,11 @@ namespace MeteoSyn.Tests
             DomainEvents.Register<Notice>(n => _notices.Add(n.Message));
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             _server?.Dispose();
             DomainEvents.ClearCallbacks();
-            try { Directory.Delete(_root, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         private void StopServer()
