@@ -203,12 +203,12 @@ namespace QuareTix.MeteoSyn
         }
 
         /// <summary>
-        /// The start-up health scan and the database check (issue 13, MeteoSynShell.DatabaseCheck.cs).
+        /// The start-up health scan and the database check (MeteoSynShell.DatabaseCheck.cs).
         /// </summary>
         partial void CheckDatabaseOnStart();
 
         /// <summary>
-        /// The create-location dialog behind the views' "new" buttons (issue 12).
+        /// The create-location dialog behind the views' "new" buttons.
         /// </summary>
         partial void JoinCreateLocationDialog();
     }

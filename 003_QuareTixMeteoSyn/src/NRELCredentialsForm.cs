@@ -17,26 +17,33 @@ namespace QuareTix.MeteoSyn
         private readonly Button btnOk = new Button { Name = "btnOk", DialogResult = DialogResult.OK };
         private readonly Button btnCancel = new Button { Name = "btnCancel", DialogResult = DialogResult.Cancel };
 
-        public NRELCredentialsForm()
+        public NRELCredentialsForm() : this(true)
         {
-            Name = "NRELCredentialsForm";
+        }
+
+        /// <param name="withEmail">false for a download that asks for the API key alone</param>
+        protected NRELCredentialsForm(bool withEmail)
+        {
+            Name = GetType().Name;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
             ShowInTaskbar = false;
-            ClientSize = new Size(420, 110);
+            int top = withEmail ? 30 : 0;
+            ClientSize = new Size(420, 80 + top);
             lbEmail.SetBounds(10, 13, 100, 20);
             tbEmail.SetBounds(115, 10, 295, 20);
-            lbApiKey.SetBounds(10, 43, 100, 20);
-            tbApiKey.SetBounds(115, 40, 295, 20);
-            btnOk.SetBounds(250, 75, 75, 25);
-            btnCancel.SetBounds(335, 75, 75, 25);
+            lbApiKey.SetBounds(10, 13 + top, 100, 20);
+            tbApiKey.SetBounds(115, 10 + top, 295, 20);
+            btnOk.SetBounds(250, 45 + top, 75, 25);
+            btnCancel.SetBounds(335, 45 + top, 75, 25);
             var resources = new ComponentResourceManager(typeof(NRELCredentialsForm));
             foreach (var control in new Control[] { lbEmail, lbApiKey, btnOk, btnCancel })
             {
                 resources.ApplyResources(control, control.Name);
             }
-            Controls.AddRange(new Control[] { lbEmail, tbEmail, lbApiKey, tbApiKey, btnOk, btnCancel });
+            Controls.AddRange(new Control[] { lbApiKey, tbApiKey, btnOk, btnCancel });
+            if (withEmail) Controls.AddRange(new Control[] { lbEmail, tbEmail });
             AcceptButton = btnOk;
             CancelButton = btnCancel;
         }

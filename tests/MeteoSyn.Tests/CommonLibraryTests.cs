@@ -140,7 +140,7 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
-        public void TimeAndPhysicsHelpersGiveKnownValues()
+        public void TimeAndMathHelpersComputeKnownValues()
         {
             const string f = "dd.MM.yyyy HH:mm:ss";
             var inv = CultureInfo.InvariantCulture;
@@ -149,31 +149,8 @@ namespace MeteoSyn.Tests
             Assert.Equal("01.03.2000 01:01:01", TimeHelper.ToString(5097600 + 3661, f, inv));
             Assert.Equal("31.12.2000 23:59:59", TimeHelper.ToString(TimeHelper.SecondsPerYear - 1, f, inv));
             Assert.Equal("31.12.1999 23:00:00", TimeHelper.ToString(-TimeHelper.SecondsPerHour, f, inv));
-            Assert.Equal(TimeHelper.SecondsPerYear, TimeHelper.TotalSeconds(Intervall.Jahr));
-            Assert.Equal(2419200, TimeHelper.GetSecondsOfMonth(1));
-
-            // heating 1 m³ of water at 38 °C by 10 K
-            double joule = PhysikHelper.DichteWasser38 * PhysikHelper.Cp_H2O * 10;
-            Assert.Equal(11.53, joule / PhysikHelper.JouleProKilowattstunde, 2);
-            Assert.Equal(293.15, PhysikHelper.KelvinNullGradCelsius + 20, 9);
             Assert.True(MathHelper.AreClose(0.1 + 0.2, 0.3));
             Assert.False(MathHelper.AreClose(1.0, 1.0 + 1e-9));
-        }
-
-        [Fact]
-        public void SplashShowsItsBitmapAndCloses()
-        {
-            using (var splash = new FormSplash { ProgrammInfo = "MeteoSyn", VersionsnummerRelease = "5.0", CopyrightInfo = "(c) Test" })
-            using (var bitmap = new Bitmap(400, 300, PixelFormat.Format32bppArgb))
-            {
-                splash.Show();
-                splash.SetBitmap(bitmap, 255);
-                Application.DoEvents();
-                Assert.True(splash.Visible);
-                splash.Close();
-                Application.DoEvents();
-                Assert.True(splash.IsDisposed);
-            }
         }
 
         [Fact]

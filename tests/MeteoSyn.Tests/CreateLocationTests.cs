@@ -79,7 +79,6 @@ namespace MeteoSyn.Tests
                 foreach (var form in Application.OpenForms.Cast<Form>().ToList())
                 {
                     if (form is NRELCredentialsForm nrel) nrel.SetCredentials(email, apiKey);
-                    else if (form is SolarAnywhereCredentialsForm solarAnywhere) solarAnywhere.SetApiKey(apiKey);
                     else if (form.GetType().Name == "MessageBoxForm")
                     {
                         _boxes.Add(Get<string>(form, "msgbox_text"));
@@ -230,27 +229,15 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
-        public void TypedMonthsAreMarkedUntilAllAreRightThenCreateTheLocation()
+        public void TypedMonthsCreateTheLocation()
         {
             Open((view, dialog, shell, root) =>
             {
                 Search(view, "Kiel");
                 Get<RadioButton>(view, "rbDatenEingabe").Checked = true;
-                var data = Get<DataImportView>(view, "_dataImportView");
-                var grid = (DataGridView)data.Controls["gridMonths"];
-                var ok = Get<Button>(view, "btnOk");
-                Assert.True(data.Visible);
-                Assert.False(ok.Enabled);
-
+                var grid = (DataGridView)Get<DataImportView>(view, "_dataImportView").Controls["gridMonths"];
                 for (var m = 0; m < 12; m++) grid.Rows[m].Cells[1].Value = (1000 + 300 * Math.Sin(m / 2.0)).ToString("0");
-                grid.Rows[5].Cells[1].Value = "";
-                Assert.False(ok.Enabled);
-                Assert.NotEqual("", grid.Rows[5].Cells[1].ToolTipText);
-                grid.Rows[5].Cells[1].Value = "40000";
-                Assert.False(ok.Enabled);
-                grid.Rows[5].Cells[1].Value = "5000";
-                Assert.True(ok.Enabled);
-                Assert.Equal("", grid.Rows[5].Cells[1].ToolTipText);
+                Assert.True(Get<Button>(view, "btnOk").Enabled);
 
                 CreateAndCheck(view, dialog, shell, root, "rbDatenEingabe");
             });

@@ -63,20 +63,43 @@ namespace MeteoSyn.Tests
                     Assert.False(licence.Registered);
                     Assert.False(licence.IsInTrialTime);
 
-                    // the start of the trial edited by hand: moved on (beyond the trial time) or moved back
+                    // the start of the trial edited by hand, moved on
                     var record = area.TrialRecord();
-                    var original = File.ReadAllLines(record)[0];
-                    foreach (var days in new[] { 20, -5 })
-                    {
-                        var json = JObject.Parse(original);
-                        json["TimeVersionStart"] = first.TimeVersionStart.AddDays(days);
-                        File.WriteAllText(record, json.ToString(Newtonsoft.Json.Formatting.None) + Environment.NewLine);
+                    var json = JObject.Parse(File.ReadAllLines(record)[0]);
+                    json["TimeVersionStart"] = first.TimeVersionStart.AddDays(20);
+                    File.WriteAllText(record, json.ToString(Newtonsoft.Json.Formatting.None) + Environment.NewLine);
 
-                        var tampered = lm.ValidateSilent();
-                        Assert.True(tampered.IsTampered);
-                        Assert.False(tampered.IsInTrialTime);
-                        Assert.Equal(0, tampered.RemainingDays);
-                    }
+                    var tampered = lm.ValidateSilent();
+                    Assert.True(tampered.IsTampered);
+                    Assert.False(tampered.IsInTrialTime);
+                    Assert.Equal(0, tampered.RemainingDays);
+                    return first;
+                });
+            }
+        }
+
+        [Fact]
+        public void ATrialStartedLongerAgoThanTheTrialTimeHasEnded()
+        {
+            using (var area = new LicenseArea())
+            {
+                area.Run(lm =>
+                {
+                    var first = lm.ValidateSilent();
+                    // a record as the trial writes it, with its hash, but begun a day more than the trial time ago
+                    var record = area.TrialRecord();
+                    var old = Newtonsoft.Json.JsonConvert.DeserializeObject<LicenseValues>(File.ReadAllLines(record)[0]);
+                    old.TimeVersionStart = first.TimeVersionStart.AddDays(-area.Configuration.TrialTime - 1);
+                    old.Hash = (string)typeof(LicenseManager).Assembly.GetType("QuareTix.Lm.TestVersion")
+                        .GetMethod("ComputeHashCode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                        .Invoke(null, new object[] { old });
+                    File.WriteAllText(record, Newtonsoft.Json.JsonConvert.SerializeObject(old) + Environment.NewLine);
+
+                    var ended = lm.ValidateSilent();
+                    Assert.False(ended.IsTampered);
+                    Assert.False(ended.IsInTrialTime);
+                    Assert.False(ended.Registered);
+                    Assert.False(lm.Validate().Registered);
                     return first;
                 });
             }

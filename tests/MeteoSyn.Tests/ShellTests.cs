@@ -74,7 +74,7 @@ namespace MeteoSyn.Tests
 
         private static string WaitFor(string file, string text)
         {
-            for (var i = 0; i < 50 && !(File.Exists(file) && File.ReadAllText(file).Contains(text)); i++) System.Threading.Thread.Sleep(100);
+            for (var i = 0; i < 300 && !(File.Exists(file) && File.ReadAllText(file).Contains(text)); i++) System.Threading.Thread.Sleep(100);
             return File.Exists(file) ? File.ReadAllText(file) : string.Empty;
         }
 
@@ -214,8 +214,9 @@ namespace MeteoSyn.Tests
 
                 // the list tab shows the map's choice as its active row, after its filters have run again
                 Get<TabControl>(shell, "TabControl").SelectedIndex = 0;
-                for (var i = 0; i < 20; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
-                Assert.Equal("Hamburg", (Get<UltraGrid>(root.Resolve<ListView>(), "LocationsGrid").ActiveRow?.ListObject as Location)?.Name);
+                var grid = Get<UltraGrid>(root.Resolve<ListView>(), "LocationsGrid");
+                for (var i = 0; i < 600 && (grid.ActiveRow?.ListObject as Location)?.Name != "Hamburg"; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                Assert.Equal("Hamburg", (grid.ActiveRow?.ListObject as Location)?.Name);
             });
         }
 

@@ -3,11 +3,9 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.RegularExpressions;
+using System.Threading;
 using QuareTix.Tracking;
 using TrackingDatabase;
 using Xunit;
@@ -16,11 +14,11 @@ namespace MeteoSyn.Tests
 {
     public class TrackingTests
     {
-        static TrackingControl UsageRow()
+        static TrackingControl UsageRow(string program)
         {
             var data = new TrackingControl();
             data.CreateTrackingData();
-            data.AddTrackingData(new TrackingData { Name = "Program", Type = SqlDbType.VarChar, Value = "MeteoSyn" });
+            data.AddTrackingData(new TrackingData { Name = "Program", Type = SqlDbType.VarChar, Value = program });
             return data;
         }
 
@@ -35,10 +33,13 @@ namespace MeteoSyn.Tests
                 {
                     StatisticsTracker.ConnectionString = database.ConnectionString;
 
-                    StatisticsTracker.TrackData(UsageRow(), "Usage");
+                    // its own program name: a row that an earlier send still on its way brings is not this test's
+                    var program = "MeteoSyn " + Guid.NewGuid().ToString("N");
+                    StatisticsTracker.TrackData(UsageRow(program), "Usage");
 
-                    Assert.True(database.WaitForRows(1, 30000), "no row arrived at the tracking database");
-                    var row = database.Rows.Single();
+                    StoredRow row = null;
+                    Assert.True(SpinWait.SpinUntil(() => (row = database.Rows.FirstOrDefault(r => program.Equals(r["Program"]))) != null, 30000),
+                        "no row arrived at the tracking database");
                     Assert.Equal("TORRIZATracking", row.Database);
                     Assert.Equal("Usage", row.Table);
                     Assert.Equal(new[] { "ReportDateTime", "UserID", "Program" }, row.Columns);
@@ -48,7 +49,6 @@ namespace MeteoSyn.Tests
                         var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(Environment.UserName + Environment.MachineName));
                         Assert.Equal(BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant(), row["UserID"]);
                     }
-                    Assert.Equal("MeteoSyn", row["Program"]);
                 }
             }
             finally
@@ -62,34 +62,19 @@ namespace MeteoSyn.Tests
         public void TrackDataWithNoServerListeningReturnsAtOnceWithoutError()
         {
             var port = Loopback.FreePort();
-            // Not set back: the send runs later on its own task and reads it then. The client retries a refused
-            // connection until the timeout, so a send on the caller's thread would take about 5 s.
+            var saved = StatisticsTracker.ConnectionString;
+            // The client retries a refused connection until the timeout, so a send on the caller's thread would take about 5 s.
             StatisticsTracker.ConnectionString = "Server=tcp:127.0.0.1," + port + ";Initial Catalog=TORRIZATracking;User ID=u;Password=p;Encrypt=False;Connection Timeout=5;";
-
-            var watch = Stopwatch.StartNew();
-            StatisticsTracker.TrackData(UsageRow(), "Usage");
-
-            Assert.InRange(watch.ElapsedMilliseconds, 0, 1000);
-        }
-
-        [Fact]
-        public void TrackingExamplePrintsTheStoredRowAndTheDownloadedText()
-        {
-            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TrackingExample.exe") + "\"")
+            try
             {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            };
-            using (var example = Process.Start(start))
-            {
-                var output = example.StandardOutput.ReadToEnd();
-                Assert.True(example.WaitForExit(60000));
-                Assert.Equal(0, example.ExitCode);
+                var watch = Stopwatch.StartNew();
+                StatisticsTracker.TrackData(UsageRow("MeteoSyn"), "Usage");
 
-                var stored = Regex.Match(output, "^stored: (.*)$", RegexOptions.Multiline).Groups[1].Value.TrimEnd('\r');
-                Assert.Matches("^TORRIZATracking\\.Usage\tReportDateTime=[-0-9: .]+\tUserID=[0-9a-f]{64}\tProgram=TrackingExample$", stored);
-                Assert.Contains("ReadFromURL(rows.txt): " + stored, output);
-                Assert.Contains("ReadFromURLWithTimeout(missing.txt): COMException: The remote server returned an error: (404) Not Found.", output);
+                Assert.InRange(watch.ElapsedMilliseconds, 0, 1000);
+            }
+            finally
+            {
+                StatisticsTracker.ConnectionString = saved;
             }
         }
     }

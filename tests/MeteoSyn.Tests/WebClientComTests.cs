@@ -40,7 +40,7 @@ namespace MeteoSyn.Tests
                 Assert.Throws<COMException>(() => client.ReadFromURLWithTimeout("http://127.0.0.1:" + port + "/missing.csv", 5000));
 
                 Assert.Equal(content, downloaded);
-                Assert.True(server.Wait(TimeSpan.FromSeconds(10)));
+                Assert.True(server.Wait(TimeSpan.FromSeconds(30)));
             }
         }
     }

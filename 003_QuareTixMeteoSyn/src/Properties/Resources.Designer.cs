@@ -550,7 +550,7 @@ namespace QuareTix.MeteoSyn.Properties {
         }
 
 
-        // The checks of the monthly values typed for a new location (DataImportPresenter, issue 12)
+        // The checks of the monthly values typed for a new location (DataImportPresenter)
         internal static string RS_WertFehlt {
             get {
                 return ResourceManager.GetString("RS_WertFehlt", resourceCulture);

@@ -1222,7 +1222,7 @@ namespace QuareTix.MeteoSyn.Views
             this.labelDoNot.Name = "labelDoNot";
             this.labelDoNot.Size = new System.Drawing.Size(68, 40);
             this.labelDoNot.TabIndex = 37;
-            this.labelDoNot.Text = "Do not close the window";
+            this.labelDoNot.Text = "Non chiudere la finestra";
             this.labelDoNot.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // mainProgressBar
