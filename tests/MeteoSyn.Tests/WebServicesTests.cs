@@ -218,13 +218,13 @@ namespace MeteoSyn.Tests
         {
             var api = new TORRIZA3000Wrapper(_cfg);
 
-            var byName = api.GetLocationDataFromGeoService("Stuttgart", "DE").ValueOrDefault(null);
-            var byCoordinate = api.GetLocationDataFromGeoService("48,14; 11,58", "DE", true).ValueOrDefault(null);
+            var byName = api.GetLocationDataFromGeoService("Wien", "AT").ValueOrDefault(null);
+            var byCoordinate = api.GetLocationDataFromGeoService("40,71; -74,01", "US", true).ValueOrDefault(null);
 
-            Assert.Equal("Baden-Württemberg", Assert.Single(byName).State);
-            Assert.StartsWith("UTC+1", byName[0].Timezone);
-            var munich = Assert.Single(byCoordinate).MeteoSynLocation;
-            Assert.Equal(("München", "DE", "80331", 48.14), (munich.Name, munich.Country, munich.PCode, munich.Lat));
+            Assert.Equal(("Wien", "UTC+1 (Europe/Vienna)"), (Assert.Single(byName).State, byName[0].Timezone));
+            var newYork = Assert.Single(byCoordinate).MeteoSynLocation;
+            Assert.Equal(("New York", "US", "10001", 40.71), (newYork.Name, newYork.Country, newYork.PCode, newYork.Lat));
+            Assert.Equal("UTC-5 (America/New_York)", byCoordinate[0].Timezone);
             Assert.False(api.GetLocationDataFromGeoService("Atlantis", "DE").HasValue);
         }
 
@@ -232,15 +232,18 @@ namespace MeteoSyn.Tests
         public void TorrizaCreatesANewLocationWithItsWbvAndRow()
         {
             var api = new TORRIZA3000Wrapper(_cfg);
-            var site = new Location { ID = Guid.NewGuid(), Name = "Wien Test", Lat = 48.21, Lon = 16.37 };
+            var sites = Enumerable.Range(0, 3).Select(_ => new Location { ID = Guid.NewGuid(), Name = "Zürich", Lat = 47.38, Lon = 8.54 }).ToList();
 
-            var (created, proximity, logs) = api.CreateNewLocationForSite(site, new[] { "VSTMY" }).Result;
+            // A name that already has a station gets a new one each time, with its own file.
+            var made = sites.Select(site => api.CreateNewLocationForSite(site, new[] { "VSTMY" }).Result).ToList();
 
+            var (created, proximity, logs) = made[0];
             Assert.True(File.Exists(created.FileName), string.Join("\n", logs));
-            Assert.Equal("AUT", site.Country);
-            Assert.Equal("Wien Test", created.Name);
-            Assert.Contains(api.GetAllLocations(), l => l.Name == "Wien Test" && l.Country == "AUT");
+            Assert.Equal("CHE", sites[0].Country);
+            Assert.Equal("Zürich", created.Name);
             Assert.InRange(proximity, 0, 1000);
+            Assert.Equal(3, made.Select(m => m.Item1.FileName).Distinct().Count(f => File.Exists(f)));
+            Assert.All(made, m => Assert.Equal(m.Item1.FileName, api.GetLocation(m.Item1.ID).FileName));
 
             var (fromPvgis, _, pvgisLogs) = api.CreateNewLocationForSite(new Location { Name = "Pvgis Test", Country = "DEU", Lat = 50.11, Lon = 8.68 }, new[] { "PVGIS" }).Result;
             Assert.True(File.Exists(fromPvgis.FileName), string.Join("\n", pvgisLogs));

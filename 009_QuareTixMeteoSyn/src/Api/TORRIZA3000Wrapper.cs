@@ -44,7 +44,7 @@ namespace QuareTix.MeteoSyn.Api
                         {
                             string optional = (TimeShift >= 0.0) ? "+" : "-";
                             TimeZoneResult tz = TimeZoneLookup.GetTimeZone(result.MeteoSynLocation.Lat, result.MeteoSynLocation.Lon);
-                            result.Timezone = $"UTC{optional}{TimeShift} ({tz})";
+                            result.Timezone = $"UTC{optional}{Math.Abs(TimeShift)} ({tz.Result})";
                         }
                     }
                 }
@@ -158,7 +158,7 @@ namespace QuareTix.MeteoSyn.Api
                             {
                                 string optional = (TimeShift >= 0.0) ? "+" : "-";
                                 TimeZoneResult tz = TimeZoneLookup.GetTimeZone(cityResult.MeteoSynLocation.Lat, cityResult.MeteoSynLocation.Lon);
-                                cityResult.Timezone = $"UTC{optional}{TimeShift} ({tz})";
+                                cityResult.Timezone = $"UTC{optional}{Math.Abs(TimeShift)} ({tz.Result})";
                             }
                             return Maybe<IList<ProjektStandort>>.Some(new List<ProjektStandort> { cityResult });
                         }
@@ -368,15 +368,15 @@ namespace QuareTix.MeteoSyn.Api
 
         private void UpdateLocation(Location loc)
         {
-            // A location read from a new file has no row yet: the file is imported, which stores it.
-            if (loc.ID == Guid.Empty) { loc.ID = ImportWbv(loc.FileName); return; }
+            // A location read from a new file has no ID: the row that its download stored, else a new row.
+            if (loc.ID == Guid.Empty) { loc.ID = GetLocation(loc.FileName)?.ID ?? new LocationInsertQuery(this.db) { Location = loc }.Execute(); return; }
             LocationsUpdateListQuery list = new LocationsUpdateListQuery(this.db) { Locations = new List<Location> { loc } };
             list.Execute();
         }
 
         private void CheckIfFilenameAlreadyExists(ref Location loc)
         {
-            string new_path = $"{ConfigObj.WbvUserPath}\\{loc.Country}\\{loc.FileName.Replace(@"\", "-").Replace(@"/", "-")}";
+            string new_path = $"{ConfigObj.WbvUserPath}\\{loc.Country}\\{Regex.Replace(ReplaceUmlaute(loc.FileName.Replace(@"\", "-").Replace(@"/", "-")), @"[^0-9a-zA-Z .;.,_-]", string.Empty)}";
             int count = 0;
             bool b = false;
             string[] split = new string[] { loc.FileName.Replace(@"\", "-").Replace(@"/", "-") ?? "" };
@@ -389,7 +389,7 @@ namespace QuareTix.MeteoSyn.Api
                     split[0] = $"{split[0]} {count}_";
                     split[0] = ReplaceUmlaute(split[0]);
                     split[0] = Regex.Replace(split[0], @"[^0-9a-zA-Z .;.,_-]", string.Empty);
-                    new_path = ConfigObj.WbvUserPath + @"\DEU\" + string.Concat(split);
+                    new_path = $"{ConfigObj.WbvUserPath}\\{loc.Country}\\" + string.Concat(split);
                 }
                 else
                 {
