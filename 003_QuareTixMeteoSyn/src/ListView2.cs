@@ -230,7 +230,23 @@ namespace QuareTix.MeteoSyn {
             SetColWidths();
             LocationsGrid.DisplayLayout.Override.CellClickAction = CellClickAction.EditAndSelectText;
             SetFormat(e);
+            SetUnboundValues();
             LocationsGrid.EndUpdate();
+        }
+
+        /// <summary>
+        /// The unbound columns from each row's location: the irradiation in kWh/m²a (Gm is in
+        /// Wh/m²a), the mean temperature, the first and last year of the period and the file.
+        /// </summary>
+        private void SetUnboundValues() {
+            foreach (var row in LocationsGrid.Rows) {
+                var location = (Location)row.ListObject;
+                row.Cells["G"].Value = location.Gm / 1000;
+                row.Cells["T"].Value = location.Tm;
+                row.Cells["From"].Value = location.GStart;
+                row.Cells["To"].Value = location.GEnd;
+                row.Cells["File"].Value = System.IO.Path.GetFileName(location.FileName);
+            }
         }
 
       protected override void Dispose(bool disposing) {

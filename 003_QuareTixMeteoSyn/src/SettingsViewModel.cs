@@ -160,7 +160,8 @@ namespace QuareTix.MeteoSyn
             _splash.ProgressChanged(message);
 			ShowImported();
 
-			System.Threading.Thread.Sleep(2000);
+			// The window's thread stays free, so that the result is drawn while it is shown.
+			await Task.Delay(2000);
 			_splash.Hide();
 
         }

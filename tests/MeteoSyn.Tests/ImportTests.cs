@@ -53,6 +53,9 @@ namespace MeteoSyn.Tests
             var before = _api.GetAllLocations().Count;
 
             var import = viewModel.ImportSelectedFile(Manager("Energy Plus"), file);
+            var text = Application.OpenForms.OfType<SplashForm>().Last().Controls[0];
+            var painted = new List<string>();
+            text.Paint += (s, e) => painted.Add(text.Text);
             while (!import.IsCompleted) Application.DoEvents();
 
             var location = _api.GetAllLocations().Single(l => l.Name == "Epwstadt");
@@ -60,7 +63,7 @@ namespace MeteoSyn.Tests
             Assert.Equal(before + 1, _api.GetAllLocations().Count);
             Assert.Equal(location.ID, Resolve<ICitiesModel>().SelectedLocationHolder.ID);
             Assert.Equal("DEU", Resolve<ICountryModel>().SelectedCountryHolder.wmo3);
-            Assert.Equal(R("Messages_FileIstImportiert_Das_File_ist_importiert"), Application.OpenForms.OfType<SplashForm>().Last().Controls[0].Text);
+            Assert.Contains(R("Messages_FileIstImportiert_Das_File_ist_importiert"), painted);
 
             Assert.Equal("Epwstadt", location.Name);
             Assert.Equal(48.14, location.Lat, 2);
@@ -174,6 +177,14 @@ namespace MeteoSyn.Tests
 
             Assert.Equal(string.Format(R("File__0__ist_schon_im_Zielordner"), Path.Combine(Path.GetTempPath(), Path.GetFileName(first.FileName))), manager.Message);
             Assert.Single(_api.GetAllLocations(), l => l.Name == "Gradheim");
+
+            // a .wbv: its copy in the user files is the one already in the database
+            var wbv = Wbv("Kiel", "DEU");
+            ImportedAs("WBV", wbv);
+            var wbvManager = Manager("WBV");
+            Assert.False(wbvManager.Convert(wbv));
+            Assert.Equal(R("Messages_FileIstSchonInDerDatenbank_Das_ausgewählte_File_ist_schon_in_der_Datenbank"), wbvManager.Message);
+            Assert.Single(_api.GetAllLocations(), l => l.Name == "Kiel");
         }
 
         [Fact]

@@ -111,6 +111,13 @@ namespace MeteoSyn.Tests
                 Assert.Equal(new[] { "Berlin", "Hamburg", "München" }, Rows(view));
                 Assert.Equal(new[] { "Liste", "Karte", "Import" }, Get<TabControl>(shell, "TabControl").TabPages.Cast<TabPage>().Select(p => p.Text));
                 Assert.False(Get<Button>(shell, "btnOk").Enabled);
+
+                // the unbound columns: irradiation in kWh/m²a, mean temperature, period, file
+                AddUserStation(root);
+                UltraGridRow Row(string name) => Get<UltraGrid>(view, "LocationsGrid").Rows.First(r => ((Location)r.ListObject).Name == name);
+                Assert.Equal(new object[] { 1060.0, 10.0, 2001, 2020, "" }, new[] { "G", "T", "From", "To", "File" }.Select(c => Row("Berlin").Cells[c].Value));
+                Assert.Equal("1060", Row("Berlin").Cells["G"].Text);
+                Assert.Equal("Bonn.wbv", Row("Bonn").Cells["File"].Value);
             });
         }
 

@@ -63,9 +63,10 @@ namespace QuareTix.MeteoSyn.Api
             if (_importer.FileIsInMeteoFolder(file))
             {
                 fileIsInMeteoFolder = true;
-                // The file is not to be imported, only updated
-                // so set the file and then CheckOutLocation
+                // The file is not to be imported, only updated:
+                // the location stands for the copy in the user folder, which the database check compares
                 file = _importer.GetDestinationFilename(file);
+                loc.FileName = file;
             }
 
             // Duplicates are rejected before any import, and Message tells the caller why.
