@@ -2,8 +2,8 @@
 // members the project's code calls, handing on to SQLite (Microsoft.Data.Sqlite). The database
 // file (.sdf) is an SQLite file. Where SQL Server Compact and SQLite differ for the code's SQL,
 // the stand-in does as SQL Server Compact does: "SELECT TOP n" becomes "LIMIT n", a Guid is
-// stored in its text form, and text columns declared COLLATE NOCASE compare ignoring case and
-// trailing blanks.
+// stored in its text form, text columns declared COLLATE NOCASE compare ignoring case and
+// trailing blanks, and SQLite's errors on Open and when a command runs come as SqlCeException.
 using System.Data.Common;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -100,6 +100,26 @@ namespace System.Data.SqlServerCe
         }
 
         public override SqliteParameter CreateParameter() => new SqlCeParameter();
+
+        // A command that meets a damaged or locked file fails with SqlCeException, as SQL Server
+        // Compact's does; a reader's later Read still gives SQLite's own error.
+        public override SqliteDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            try { return base.ExecuteReader(behavior); }
+            catch (SqliteException e) { throw new SqlCeException(e); }
+        }
+
+        public override int ExecuteNonQuery()
+        {
+            try { return base.ExecuteNonQuery(); }
+            catch (SqliteException e) { throw new SqlCeException(e); }
+        }
+
+        public override object ExecuteScalar()
+        {
+            try { return base.ExecuteScalar(); }
+            catch (SqliteException e) { throw new SqlCeException(e); }
+        }
     }
 
     public class SqlCeParameter : SqliteParameter
@@ -130,8 +150,7 @@ namespace System.Data.SqlServerCe
             using (var cmd = c.CreateCommand())
             {
                 cmd.CommandText = "PRAGMA integrity_check";
-                try { return "ok".Equals(cmd.ExecuteScalar() as string, StringComparison.OrdinalIgnoreCase); }
-                catch (SqliteException e) { throw new SqlCeException(e); }
+                return "ok".Equals(cmd.ExecuteScalar() as string, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -213,7 +232,7 @@ namespace System.Data.SqlServerCe
                 {
                     reader = read.ExecuteReader();
                 }
-                catch (SqliteException)
+                catch (SqlCeException)
                 {
                     // Not even the first row can be read: the table stays empty.
                     transaction.Commit();

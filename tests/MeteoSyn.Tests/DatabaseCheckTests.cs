@@ -64,6 +64,31 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
+        public void HealthScanVerifiesAndRepairsADamagedUserDatabaseAndItsStationsAreReadableAfterIt()
+        {
+            var api = new MeteoSynApi(_cfg);
+            var stations = api.GetAllLocations();
+            // 64 bytes overwritten at the start of the pages of the stations' index and of the
+            // version table (pages 3 and 8 of the stand-in's file, 4096 bytes a page).
+            using (var file = File.OpenWrite(_cfg.Database))
+                foreach (var page in new[] { 3, 8 })
+                {
+                    file.Seek((page - 1) * 4096L, SeekOrigin.Begin);
+                    file.Write(Enumerable.Repeat((byte)0xAB, 64).ToArray(), 0, 64);
+                }
+            Assert.Throws<System.Data.SqlServerCe.SqlCeException>(() => api.GetLocation(stations[0].ID));
+
+            api.RunHealthScan();
+
+            var log = MeteoSynApi.HealthStatus.PrintLog();
+            var start = log.FindLastIndex(l => l.Contains("Starting database verification Data Source=" + _cfg.Database));
+            Assert.True(start >= 0);
+            Assert.Contains("Database is corrupted. Try repairing...", log[start + 1]);
+            Assert.DoesNotContain(log.Skip(start), l => l.Contains("Repairing failed"));
+            Assert.All(stations, s => Assert.Equal(s.Name, api.GetLocation(s.ID).Name));
+        }
+
+        [Fact]
         public void ExpressUpdateReplacesTheUserDatabaseWithTheMasterAndImportsTheUsersFilesAgain()
         {
             var api = new MeteoSynApi(_cfg);

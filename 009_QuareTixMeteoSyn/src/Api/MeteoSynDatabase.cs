@@ -265,7 +265,7 @@ namespace QuareTix.MeteoSyn.Api
 
                 // info for the log-file
                 addtionalErrorInfo.Add($"[GetDbInfos] Fehler beim Lesen aus der DbVersion-Tabelle.");
-                addtionalErrorInfo.Add($"[Exception] {ex.Message}");
+                addtionalErrorInfo.Add($"[Exception] {ex.GetType().FullName}: {ex.Message}");
 
                 try { addtionalErrorInfo.Add($"[DbLastSql] {db.LastSQL}"); } catch { }
 
