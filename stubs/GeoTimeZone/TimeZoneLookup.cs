@@ -30,6 +30,8 @@ namespace GeoTimeZone
             (48.5, 51.1, 12.0, 18.9, "Europe/Prague"),
             (49.0, 54.9, 14.1, 24.2, "Europe/Warsaw"),
             (45.7, 48.6, 16.1, 22.9, "Europe/Budapest"),
+            (42.2, 46.2, 18.8, 21.0, "Europe/Belgrade"),
+            (42.2, 44.5, 21.0, 22.3, "Europe/Belgrade"),
             (54.3, 55.3, 19.6, 22.9, "Europe/Kaliningrad"),
             (34.8, 41.8, 19.3, 29.7, "Europe/Athens"),
             (41.2, 44.3, 22.3, 28.7, "Europe/Sofia"),
@@ -52,7 +54,7 @@ namespace GeoTimeZone
             (-4.7, 5.1, 33.9, 41.9, "Africa/Nairobi"),
             (-34.9, -22.1, 16.4, 32.9, "Africa/Johannesburg"),
             // Asia and Oceania
-            (23.6, 37.1, 60.9, 77.8, "Asia/Karachi"),
+            (23.6, 37.1, 60.9, 75.4, "Asia/Karachi"),
             (26.3, 30.5, 80.0, 88.2, "Asia/Kathmandu"),
             (6.7, 35.5, 68.1, 97.4, "Asia/Kolkata"),
             (24.0, 45.6, 122.9, 146.0, "Asia/Tokyo"),

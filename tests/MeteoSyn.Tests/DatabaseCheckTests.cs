@@ -115,6 +115,7 @@ namespace MeteoSyn.Tests
         public void CheckUpFindsAndAppliesItsFindingsBacksUpSummarizesAndExportsItsLog()
         {
             var api = new MeteoSynApi(_cfg);
+            var shipped = api.GetAllLocations();
             var kept = api.GetLocation(api.ImportWbv(WriteWbv("Testhausen", "DEU")));
             var folder = Path.GetDirectoryName(kept.FileName);
             var copy = Path.Combine(folder, "Testhausen (2).wbv");
@@ -151,6 +152,8 @@ namespace MeteoSyn.Tests
             Assert.Single(rows);
             Assert.True(File.Exists(rows[0].FileName));
             Assert.Contains(api.GetAllLocations(), l => l.Name == "Neustadt" && l.FileName == newcomer);
+            // The delivered stations' time zones are the ones their places have: none to change.
+            Assert.All(shipped, l => Assert.Equal(l.TZone, api.GetLocation(l.ID).TZone));
             var backup = Path.Combine(_cfg.DataDir, DatabaseCompleteUpdate.BackupFoldername, DatabaseCompleteUpdate.UserBackupFoldername);
             Assert.True(File.Exists(Path.Combine(backup, "meteosyn5.sdf")));
             Assert.True(File.Exists(Path.Combine(backup, "Broken.wbv")));
