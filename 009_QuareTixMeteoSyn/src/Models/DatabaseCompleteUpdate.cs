@@ -271,9 +271,8 @@ namespace QuareTix.MeteoSyn.Models
                 else
                 {
                     AddLog("No matching Meteo directory at " + PathToMeteoDir, ".ctor", AssistColor.Warning);
-                    // Derives the meteo folder from the configured WBV path by dropping its "\WBV"
-                    // part.
-                    MeteoDirectory = ConfigObj.WbvPath.Replace("\\WBV", String.Empty);
+                    // Derives the meteo folder as the folder that holds the configured WBV path.
+                    MeteoDirectory = Path.GetDirectoryName(ConfigObj.WbvPath);
                 }
 
                 if (Directory.Exists(MeteoDirectory+"\\wbv\\"))
