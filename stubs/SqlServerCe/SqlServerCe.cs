@@ -3,7 +3,8 @@
 // file (.sdf) is an SQLite file. Where SQL Server Compact and SQLite differ for the code's SQL,
 // the stand-in does as SQL Server Compact does: "SELECT TOP n" becomes "LIMIT n", a Guid is
 // stored in its text form, text columns declared COLLATE NOCASE compare ignoring case and
-// trailing blanks, and SQLite's errors on Open and when a command runs come as SqlCeException.
+// trailing blanks, a command on a damaged file fails wherever the damage is (but the engine's, which verify
+// and repair it), and SQLite's errors on Open and when a command runs come as SqlCeException.
 using System.Data.Common;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -66,8 +67,13 @@ namespace System.Data.SqlServerCe
             return sqlite.ToString();
         }
 
+        /// <summary>Set by the engine, which reads a damaged file to verify and repair it.</summary>
+        internal bool OpenDamaged;
+        private bool _undamaged;
+
         public override void Open()
         {
+            _undamaged = false;
             try
             {
                 base.Open();
@@ -79,6 +85,23 @@ namespace System.Data.SqlServerCe
             // SQL Server Compact compares nvarchar ignoring case and trailing blanks.
             CreateCollation("NOCASE", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '),
                 Globalization.CultureInfo.InvariantCulture, Globalization.CompareOptions.IgnoreCase));
+        }
+
+        /// <summary>
+        /// SQL Server Compact fails a command on a damaged file wherever the damage is; SQLite only where a
+        /// command reads it. So the first command of a connection has the file checked.
+        /// </summary>
+        internal void RefuseDamaged()
+        {
+            if (OpenDamaged || _undamaged) return;
+            using (var check = base.CreateCommand())
+            {
+                check.CommandText = "PRAGMA quick_check(1)";
+                try { _undamaged = "ok".Equals(check.ExecuteScalar() as string, StringComparison.OrdinalIgnoreCase); }
+                catch (SqliteException) { }
+            }
+            if (!_undamaged)
+                throw new SqliteException("The database file may be corrupted. Run the repair utility to check the database file.", 11);
         }
 
         public override SqliteCommand CreateCommand()
@@ -101,23 +124,22 @@ namespace System.Data.SqlServerCe
 
         public override SqliteParameter CreateParameter() => new SqlCeParameter();
 
-        // A command that meets a damaged or locked file fails with SqlCeException, as SQL Server
-        // Compact's does; a reader's later Read still gives SQLite's own error.
+        // A command on a damaged or locked file fails with SqlCeException, as SQL Server Compact's does.
         public override SqliteDataReader ExecuteReader(CommandBehavior behavior)
         {
-            try { return base.ExecuteReader(behavior); }
+            try { (Connection as SqlCeConnection)?.RefuseDamaged(); return base.ExecuteReader(behavior); }
             catch (SqliteException e) { throw new SqlCeException(e); }
         }
 
         public override int ExecuteNonQuery()
         {
-            try { return base.ExecuteNonQuery(); }
+            try { (Connection as SqlCeConnection)?.RefuseDamaged(); return base.ExecuteNonQuery(); }
             catch (SqliteException e) { throw new SqlCeException(e); }
         }
 
         public override object ExecuteScalar()
         {
-            try { return base.ExecuteScalar(); }
+            try { (Connection as SqlCeConnection)?.RefuseDamaged(); return base.ExecuteScalar(); }
             catch (SqliteException e) { throw new SqlCeException(e); }
         }
     }
@@ -269,7 +291,7 @@ namespace System.Data.SqlServerCe
             var cs = connectionString ?? LocalConnectionString;
             if (string.IsNullOrEmpty(cs))
                 throw new InvalidOperationException("The LocalConnectionString property of SqlCeEngine has not been set.");
-            var c = new SqlCeConnection(cs);
+            var c = new SqlCeConnection(cs) { OpenDamaged = true };
             c.Open();
             return c;
         }

@@ -68,14 +68,23 @@ namespace MeteoSyn.Tests
         {
             var api = new MeteoSynApi(_cfg);
             var stations = api.GetAllLocations();
-            // 64 bytes overwritten at the start of the pages of the stations' index and of the
-            // version table (pages 3 and 8 of the stand-in's file, 4096 bytes a page).
+            // 64 bytes overwritten in the page that holds the Locations table: in SQLite's file of the stand-in, the
+            // pointers to the rows from the fifth on
+            long page, size;
+            using (var c = new System.Data.SqlServerCe.SqlCeConnection("Data Source=" + _cfg.Database))
+            using (var cmd = c.CreateCommand())
+            {
+                c.Open();
+                cmd.CommandText = "SELECT rootpage FROM sqlite_master WHERE name = 'Locations'";
+                page = (long)cmd.ExecuteScalar();
+                cmd.CommandText = "PRAGMA page_size";
+                size = (long)cmd.ExecuteScalar();
+            }
             using (var file = File.OpenWrite(_cfg.Database))
-                foreach (var page in new[] { 3, 8 })
-                {
-                    file.Seek((page - 1) * 4096L, SeekOrigin.Begin);
-                    file.Write(Enumerable.Repeat((byte)0xAB, 64).ToArray(), 0, 64);
-                }
+            {
+                file.Seek((page - 1) * size + 16, SeekOrigin.Begin);
+                file.Write(Enumerable.Repeat((byte)0xAB, 64).ToArray(), 0, 64);
+            }
             Assert.Throws<System.Data.SqlServerCe.SqlCeException>(() => api.GetLocation(stations[0].ID));
 
             api.RunHealthScan();
@@ -85,7 +94,10 @@ namespace MeteoSyn.Tests
             Assert.True(start >= 0);
             Assert.Contains("Database is corrupted. Try repairing...", log[start + 1]);
             Assert.DoesNotContain(log.Skip(start), l => l.Contains("Repairing failed"));
-            Assert.All(stations, s => Assert.Equal(s.Name, api.GetLocation(s.ID).Name));
+            // the rows on the damaged part are dropped, the others are read as before
+            var kept = api.GetAllLocations();
+            Assert.InRange(kept.Count, 1, stations.Count - 1);
+            Assert.All(kept, s => Assert.Equal(stations.Single(l => l.ID == s.ID).Name, api.GetLocation(s.ID).Name));
         }
 
         [Fact]
