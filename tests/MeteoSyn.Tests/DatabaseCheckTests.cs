@@ -64,6 +64,43 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
+        public void HealthScanVerifiesAndRepairsADamagedUserDatabaseAndItsStationsAreReadableAfterIt()
+        {
+            var api = new MeteoSynApi(_cfg);
+            var stations = api.GetAllLocations();
+            // 64 bytes overwritten in the page that holds the Locations table: in SQLite's file of the stand-in, the
+            // pointers to the rows from the fifth on
+            long page, size;
+            using (var c = new System.Data.SqlServerCe.SqlCeConnection("Data Source=" + _cfg.Database))
+            using (var cmd = c.CreateCommand())
+            {
+                c.Open();
+                cmd.CommandText = "SELECT rootpage FROM sqlite_master WHERE name = 'Locations'";
+                page = (long)cmd.ExecuteScalar();
+                cmd.CommandText = "PRAGMA page_size";
+                size = (long)cmd.ExecuteScalar();
+            }
+            using (var file = File.OpenWrite(_cfg.Database))
+            {
+                file.Seek((page - 1) * size + 16, SeekOrigin.Begin);
+                file.Write(Enumerable.Repeat((byte)0xAB, 64).ToArray(), 0, 64);
+            }
+            Assert.Throws<System.Data.SqlServerCe.SqlCeException>(() => api.GetLocation(stations[0].ID));
+
+            api.RunHealthScan();
+
+            var log = MeteoSynApi.HealthStatus.PrintLog();
+            var start = log.FindLastIndex(l => l.Contains("Starting database verification Data Source=" + _cfg.Database));
+            Assert.True(start >= 0);
+            Assert.Contains("Database is corrupted. Try repairing...", log[start + 1]);
+            Assert.DoesNotContain(log.Skip(start), l => l.Contains("Repairing failed"));
+            // the rows on the damaged part are dropped, the others are read as before
+            var kept = api.GetAllLocations();
+            Assert.InRange(kept.Count, 1, stations.Count - 1);
+            Assert.All(kept, s => Assert.Equal(stations.Single(l => l.ID == s.ID).Name, api.GetLocation(s.ID).Name));
+        }
+
+        [Fact]
         public void ExpressUpdateReplacesTheUserDatabaseWithTheMasterAndImportsTheUsersFilesAgain()
         {
             var api = new MeteoSynApi(_cfg);
@@ -90,6 +127,7 @@ namespace MeteoSyn.Tests
         public void CheckUpFindsAndAppliesItsFindingsBacksUpSummarizesAndExportsItsLog()
         {
             var api = new MeteoSynApi(_cfg);
+            var shipped = api.GetAllLocations();
             var kept = api.GetLocation(api.ImportWbv(WriteWbv("Testhausen", "DEU")));
             var folder = Path.GetDirectoryName(kept.FileName);
             var copy = Path.Combine(folder, "Testhausen (2).wbv");
@@ -126,6 +164,8 @@ namespace MeteoSyn.Tests
             Assert.Single(rows);
             Assert.True(File.Exists(rows[0].FileName));
             Assert.Contains(api.GetAllLocations(), l => l.Name == "Neustadt" && l.FileName == newcomer);
+            // The delivered stations' time zones are the ones their places have: none to change.
+            Assert.All(shipped, l => Assert.Equal(l.TZone, api.GetLocation(l.ID).TZone));
             var backup = Path.Combine(_cfg.DataDir, DatabaseCompleteUpdate.BackupFoldername, DatabaseCompleteUpdate.UserBackupFoldername);
             Assert.True(File.Exists(Path.Combine(backup, "meteosyn5.sdf")));
             Assert.True(File.Exists(Path.Combine(backup, "Broken.wbv")));
