@@ -18,6 +18,8 @@ namespace QuareTix.MeteoSyn
                 presenter.SetToContryHolder();
                 presenter.ShowView();
             };
+            // Disposed here, on this thread: else the map's finalizer would dispose it on the finalizer thread.
+            FormClosed += (s, e) => dialog.Dispose();
         }
     }
 }

@@ -38,7 +38,6 @@ namespace QuareTix.MeteoSyn
             Name = "MeteoSynShell";
             ClientSize = new Size(1000, 700);
             StartPosition = FormStartPosition.CenterScreen;
-            AcceptButton = btnOk;
             CancelButton = btnCancel;
             BottomPanel.Controls.AddRange(new Control[] { SmallLabelStatus, btnHelp, btnOk, btnCancel });
             BottomPanel.Resize += (s, e) => LayoutBottomPanel();
@@ -187,7 +186,8 @@ namespace QuareTix.MeteoSyn
 
         private void Confirm()
         {
-            _api.WriteSelectedLocation(_selected);
+            // A station of the master database gets its weather file made here (null: it could not be made).
+            _api.WriteSelectedLocation(_api.GetLocation(new LocationName { ID = _selected.ID, Name = _selected.Name }) ?? _selected);
             _api.SetLastSelectionOk();
             _confirmed = true;
             Close();

@@ -166,8 +166,10 @@ namespace MeteoSyn.Tests
         [Fact]
         public void CitySearchFillsNameStateAndPostcode()
         {
+            GMapControl map = null;
             Open((view, dialog, shell, root) =>
             {
+                map = Get<GMapControl>(view, "Map");
                 Assert.False(Get<Button>(view, "btnOk").Enabled);
                 Search(view, "nürn");
 
@@ -176,6 +178,8 @@ namespace MeteoSyn.Tests
                 Assert.Equal("90402", Field(view, "tbPCode"));
                 Assert.True(Get<Button>(view, "btnOk").Enabled);
             });
+            // closing the program disposed the dialog's map on this thread, not left to its finalizer
+            Assert.True(map.IsDisposed);
         }
 
         [Fact]

@@ -36,10 +36,26 @@ namespace MeteoSyn.Tests
             Application.DoEvents();
         }
 
+        /// <summary>
+        /// A key pressed in the control as the message loop hands it on: first to the window's dialog keys, then to the control.
+        /// </summary>
+        private static void PressKey(Control control, Keys key)
+        {
+            var wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+            var down = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+            if (!control.PreProcessMessage(ref down)) wndProc.Invoke(control, new object[] { down });
+            wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x101, (IntPtr)key, IntPtr.Zero) });
+        }
+
         private static List<string> Rows(ListView view) =>
             Get<UltraGrid>(view, "LocationsGrid").Rows.Select(r => ((Location)r.ListObject).Name).ToList();
 
-        private void Run(Action<MeteoSynShell, ICompositionRoot> test)
+        private readonly List<string> _boxes = new List<string>();
+
+        /// <summary>
+        /// Message boxes get OK, or the button <paramref name="answer"/> names for their text; their texts go to _boxes.
+        /// </summary>
+        private void Run(Action<MeteoSynShell, ICompositionRoot> test, Func<string, string> answer = null)
         {
             var shell = new MeteoSynShell(_cfg);
             Exception error = null;
@@ -54,7 +70,7 @@ namespace MeteoSyn.Tests
                 finally { if (!shell.IsDisposed) shell.Close(); }
             };
             // The start-up health scan reports the stand-in Meteonorm's data as broken (README).
-            using (DatabaseCheckTests.AnswerMessageBoxes("OK", new List<string>()))
+            using (DatabaseCheckTests.AnswerMessageBoxes("OK", _boxes, answer))
                 Application.Run(shell);
             Assert.True(shell.IsDisposed);
             if (error != null) throw new Exception(error.Message, error);
@@ -159,9 +175,15 @@ namespace MeteoSyn.Tests
             Assert.Equal("a0000001-0000-4000-8000-000000000001", Ini("SelectedLocationGuid"));
             Assert.Equal("DEU", Ini("Country"));
             Assert.Equal("true", Ini("LastSelectionOk"));
-            Assert.NotNull(Ini("SelectedLocation"));
+            // the master database's station had no weather file: OK made it
+            Assert.True(File.Exists(Ini("SelectedLocation")), Ini("SelectedLocation"));
 
-            Run((shell, root) => Get<Button>(shell, "btnCancel").PerformClick());
+            Run((shell, root) =>
+            {
+                Assert.Equal("Berlin", Get<Location>(shell, "_selected")?.Name);
+                Assert.True(Get<Button>(shell, "btnOk").Enabled);
+                Get<Button>(shell, "btnCancel").PerformClick();
+            });
             Assert.Equal("false", Ini("LastSelectionOk"));
         }
 
@@ -180,13 +202,15 @@ namespace MeteoSyn.Tests
                 presenter.ShowInFolder(bonn);
                 Assert.Contains("explorer.exe /select, " + file, WaitFor(opened, "Bonn.wbv"));
 
-                presenter.Delete(bonn);
-                presenter.RefreshCitiesModel();
-                presenter.RefreshSelectedCountryInView();
+                // Delete on the list's row asks first (answered Yes)
+                var grid = Get<UltraGrid>(view, "LocationsGrid");
+                grid.Rows.First(r => ((Location)r.ListObject).Name == "Bonn").Activate();
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.Delete) });
                 Application.DoEvents();
                 Assert.False(File.Exists(file));
                 Assert.DoesNotContain("Bonn", Rows(view));
-            });
+            }, text => text.Contains("Bonn.wbv") ? "Yes" : null);
+            Assert.Contains(_boxes, t => t.StartsWith("Ausgewählte Datei zum Löschen vorgeschlagen: ") && t.Contains("Bonn.wbv"));
         }
 
         [Fact]
@@ -234,10 +258,17 @@ namespace MeteoSyn.Tests
                     Application.DoEvents();
                     var view = root.Resolve<GMapView>();
                     var overlay = Get<GMapOverlay>(view, "objects");
-                    Get<TextBox>(view, "tbPlzSearch").Text = "80331";
+                    var plz = Get<TextBox>(view, "tbPlzSearch");
+                    plz.Text = "80331";
+                    // with a station selected (OK enabled), Enter in the field searches, and the window stays open
+                    root.Resolve<GMapPresenter>().SetSelectedCity(root.Resolve<ICitiesModel>().Cities.First(c => c.Name == "Berlin"));
+                    Application.DoEvents();
+                    Assert.True(Get<Button>(shell, "btnOk").Enabled);
                     overlay.Markers.Clear();
-                    Get<Button>(view, "btnPlzSearch").PerformClick();
-                    for (var i = 0; i < 600 && overlay.Markers.Count == 0; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    PressKey(plz, Keys.Enter);
+                    for (var i = 0; i < 600 && overlay.Markers.Count == 0 && shell.Visible; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    Assert.True(shell.Visible);
+                    Assert.NotEqual("true", Ini("LastSelectionOk"));
                     Assert.Contains(overlay.Markers, m => m.ToolTipText == "München");
 
                     Get<TextBox>(view, "tbPlzSearch").Text = "99999";
