@@ -59,7 +59,7 @@ namespace QuareTix.MeteoSyn
         public DataImportView()
         {
             Name = "DataImportView";
-            Size = new Size(340, 470);
+            Size = new Size(340, 480);
 
             gridHeader.SetBounds(0, 0, 340, 72);
             gridHeader.ReadOnly = true;

@@ -280,7 +280,6 @@ namespace QuareTix.MeteoSyn
                 _dataImportPresenter.InputCancelClick += DataImportCancelClick;
 
                 _view.AttachDataImportView(_dataImportView);
-                _parent.Width = 630;
             }
             catch (Exception e)
             {
@@ -299,6 +298,7 @@ namespace QuareTix.MeteoSyn
             _view.ClearInfoText();
             _view.SetSelectedMap(ConfigObj.MapProvider);
             _view.ConfigGui();
+            _view.SetOnline();
             _view.Visible = true;
             _view.ClearMap();
             SetBounding();
@@ -1045,6 +1045,9 @@ namespace QuareTix.MeteoSyn
                 MessageBoxHelper.ShowErrorMessageBox(result);
                 return;
             }
+            // The service knows the account: the form offers its e-mail and key next time.
+            ini.IniWriteValue(ConfigObj.IniKey, "Solcast-Email", user.Email);
+            ini.IniWriteValue(ConfigObj.IniKey, "Solcast-ApiKey", user.ApiKey);
             try
             {
                 var loc2 = await FetchDataFromSolcast(loc, solcast, progressReporter).ConfigureAwait(continueOnCapturedContext: true);
@@ -1505,6 +1508,8 @@ namespace QuareTix.MeteoSyn
             {
                 if (_newLocation != null)
                 {
+                    // The station is selected as the import saved it, with its ID in the database.
+                    _newLocation = CityModel.GetAllLocations().FirstOrDefault(l => l.FileName == _newLocation.FileName) ?? _newLocation;
                     CountryModel.SetSelectedCountryHolder(_newLocation.Country);
                     CityModel.SelectedLocationHolder = _newLocation;
                     if (!string.IsNullOrEmpty(_newLocation.FileName))

@@ -234,7 +234,7 @@ namespace QuareTix.MeteoSyn
       tbState.Text = string.Empty;
       EnableDataSourceButtons(false);
       rbMeteonorm.Checked = true;
-      if (this.Parent.Width != this.Parent.MaximumSize.Width)
+      if (this.Parent.ClientSize.Width != this.Width)
       {
         ResizeGui(false);
       }
@@ -553,6 +553,7 @@ namespace QuareTix.MeteoSyn
         btnHelp.Location = new Point(479, 490);
         btnCancel.Location = new Point(599, 490);
         MessageContainer.Width = 421;
+        FitParentWidth(btnCancel.Right + 10);
         return;
       }
 
@@ -560,6 +561,15 @@ namespace QuareTix.MeteoSyn
       btnHelp.Location = new Point(584, 490);
       btnCancel.Location = new Point(877, 490);
       MessageContainer.Width = 526;
+      FitParentWidth(Width);
+    }
+
+    /// <summary>
+    ///   The dialog shows the layout up to this width, the map's the whole view
+    /// </summary>
+    private void FitParentWidth(int width)
+    {
+      _presenter.SetParentWidth(Parent.Width - Parent.ClientSize.Width + width);
     }
 
     private void Search()

@@ -14,6 +14,8 @@ namespace QuareTix.MeteoSyn
 			InitializeComponent();
 			GuiConfigurator.Instance.ConfigureControls(this);
 			Text = Resources.CreateView_CreateView_MeteoSyn___Klimadaten_für_neuen_Standort_erzeugen;
+			// Under Mono the title bar that the title brings takes its height from the client area.
+			ClientSize = ClientSize;
 		}
 
 		public GMapProvider MapProvider { get; set; }
@@ -33,7 +35,7 @@ namespace QuareTix.MeteoSyn
 			var resize = new Size(newWidth, this.Height);
 			this.MinimumSize = resize;
 			this.MaximumSize = resize;
-			this.Width += newWidth;
+			this.Width = newWidth;
 		}
 
         private void CreateView_VisibleChanged(object sender, EventArgs e)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -68,8 +69,8 @@ namespace MeteoSyn.Tests
         private string Ini(string key) => new IniFileHelper(ConfigObj.AlsavexConfigFile).ReadValue("MeteoSyn", key);
 
         /// <summary>
-        /// Answers the credential forms with these entries and each message box with its first
-        /// button, keeping the message box's text.
+        /// Answers the credential forms with these entries (without a key, as the program filled
+        /// them) and each message box with its first button, keeping the message box's text.
         /// </summary>
         private IDisposable Answer(string email, string apiKey)
         {
@@ -78,7 +79,7 @@ namespace MeteoSyn.Tests
             {
                 foreach (var form in Application.OpenForms.Cast<Form>().ToList())
                 {
-                    if (form is NRELCredentialsForm nrel) nrel.SetCredentials(email, apiKey);
+                    if (form is NRELCredentialsForm nrel) { if (apiKey != null) nrel.SetCredentials(email, apiKey); }
                     else if (form is SolarAnywhereCredentialsForm solarAnywhere) solarAnywhere.SetApiKey(apiKey);
                     else if (form.GetType().Name == "MessageBoxForm")
                     {
@@ -95,12 +96,14 @@ namespace MeteoSyn.Tests
         }
 
         /// <summary>
-        /// Starts the main window, opens the dialog with the list's button and runs the steps in it;
-        /// the dialog is closed after them if the program has not closed it. Credential forms get
+        /// Starts the main window, opens the dialog with the list's button and runs the steps in it,
+        /// then, if given, opens it again for the next steps, and ends with the main window's steps;
+        /// the dialog is closed after each if the program has not closed it. Credential forms get
         /// these entries; message boxes are answered, those shown in the dialog kept (the start-up
         /// health scan reports the stand-in Meteonorm's data as broken, see README).
         /// </summary>
-        private void Open(Action<GMapInterpolationView, CreateView, MeteoSynShell, ICompositionRoot> steps, string email = null, string apiKey = null)
+        private void Open(Action<GMapInterpolationView, CreateView, MeteoSynShell, ICompositionRoot> steps, string email = null, string apiKey = null,
+            Action<GMapInterpolationView, CreateView, MeteoSynShell, ICompositionRoot> reopened = null, Action<MeteoSynShell> inShell = null)
         {
             var shell = new MeteoSynShell(_cfg);
             Exception error = null;
@@ -111,19 +114,30 @@ namespace MeteoSyn.Tests
                     Application.DoEvents();
                     var root = Get<ICompositionRoot>(shell, "_root");
                     var dialog = root.Resolve<CreateView>();
-                    dialog.Shown += (_, __) =>
+                    var opens = new Queue<Action<GMapInterpolationView, CreateView, MeteoSynShell, ICompositionRoot>>(new[] { steps, reopened }.Where(o => o != null));
+                    var count = opens.Count;
+                    dialog.VisibleChanged += (_, __) =>
                     {
-                        try
+                        if (!dialog.Visible || opens.Count == 0) return;
+                        var next = opens.Dequeue();
+                        dialog.BeginInvoke((Action)(() =>
                         {
-                            Application.DoEvents();
-                            _boxes.Clear();
-                            steps(root.Resolve<GMapInterpolationView>(), dialog, shell, root);
-                        }
-                        catch (Exception ex) { error = ex; }
-                        finally { if (dialog.Visible) dialog.Close(); }
+                            try
+                            {
+                                Application.DoEvents();
+                                _boxes.Clear();
+                                next(root.Resolve<GMapInterpolationView>(), dialog, shell, root);
+                            }
+                            catch (Exception ex) { error = error ?? ex; }
+                            finally { if (dialog.Visible) dialog.Close(); }
+                        }));
                     };
-                    typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(Get<Button>(root.Resolve<ListView>(), "btnNew"), new object[] { EventArgs.Empty });
+                    for (var i = 0; i < count && error == null; i++)
+                    {
+                        typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(Get<Button>(root.Resolve<ListView>(), "btnNew"), new object[] { EventArgs.Empty });
+                    }
+                    if (error == null) inShell?.Invoke(shell);
                 }
                 catch (Exception ex) { error = error ?? ex; }
                 finally { if (!shell.IsDisposed) shell.Close(); }
@@ -145,6 +159,29 @@ namespace MeteoSyn.Tests
         private static string Field(GMapInterpolationView view, string name) => Get<TextBox>(view, name).Text;
 
         /// <summary>
+        /// The dialog shows each control of the layout whole, the status line at the bottom too, and
+        /// the map with the map's layout.
+        /// </summary>
+        private static void WholeLayoutShown(GMapInterpolationView view, CreateView dialog, bool map)
+        {
+            Application.DoEvents();
+            var area = dialog.ClientRectangle;
+            area.Offset(-view.Left, -view.Top);
+            Inside(view, area);
+            Assert.Equal(map, Get<GMapControl>(view, "Map").Visible);
+        }
+
+        private static void Inside(Control parent, Rectangle area)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                if (!control.Visible) continue;
+                Assert.True(area.Contains(control.Bounds), control.Name + " " + control.Bounds + " outside " + area + " of " + parent.Name);
+                Inside(control, control.ClientRectangle);
+            }
+        }
+
+        /// <summary>
         /// Picks the source, presses OK and waits until the dialog has closed: the new location's
         /// file is then imported, selected in the main window and listed.
         /// </summary>
@@ -159,8 +196,11 @@ namespace MeteoSyn.Tests
             Assert.Equal(name, selected.Name);
             Assert.True(File.Exists(selected.FileName), selected.FileName);
             Assert.StartsWith(Path.Combine(ConfigObj.WbvUserPath, "DEU").Replace('\\', '/'), selected.FileName.Replace('\\', '/'));
-            Application.DoEvents();
-            Assert.Contains(Get<UltraGrid>(root.Resolve<ListView>(), "LocationsGrid").Rows, r => ((Location)r.ListObject).FileName == selected.FileName);
+            // selected with its row of the database, highlighted in the list
+            Assert.NotEqual(Guid.Empty, selected.ID);
+            var grid = Get<UltraGrid>(root.Resolve<ListView>(), "LocationsGrid");
+            Until(() => (grid.ActiveRow?.ListObject as Location)?.ID == selected.ID);
+            Assert.Equal(selected.FileName, ((Location)grid.ActiveRow.ListObject).FileName);
         }
 
         [Fact]
@@ -198,35 +238,48 @@ namespace MeteoSyn.Tests
             Open((view, dialog, shell, root) =>
             {
                 var map = Get<GMapControl>(view, "Map");
-                // the pixel of Leipzig (51.3397, 12.3731): longitude is linear in x, latitude falls with y
-                var x0 = map.FromLocalToLatLng(0, 0).Lng;
-                var x = (int)Math.Round((12.3731 - x0) * 100 / (map.FromLocalToLatLng(100, 0).Lng - x0));
-                int top = 0, bottom = map.Height;
-                while (bottom - top > 1)
+                Action<double, double> click = (lat, lon) =>
                 {
-                    var mid = (top + bottom) / 2;
-                    if (map.FromLocalToLatLng(x, mid).Lat > 51.3397) top = mid; else bottom = mid;
-                }
-                Get<ComboBox>(view, "cbCountries").SelectedValue = "AUT";
+                    // the point's pixel: longitude is linear in x, latitude falls with y
+                    var x0 = map.FromLocalToLatLng(0, 0).Lng;
+                    var x = (int)Math.Round((lon - x0) * 100 / (map.FromLocalToLatLng(100, 0).Lng - x0));
+                    int top = 0, bottom = map.Height;
+                    while (bottom - top > 1)
+                    {
+                        var mid = (top + bottom) / 2;
+                        if (map.FromLocalToLatLng(x, mid).Lat > lat) top = mid; else bottom = mid;
+                    }
+                    typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(map, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, top, 0) });
+                    Until(() => Field(view, "tbSelectedLocation") != "");
+                };
+                var countries = Get<ComboBox>(view, "cbCountries");
+                countries.SelectedValue = "AUT";
 
-                typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(map, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, top, 0) });
-                Until(() => Field(view, "tbSelectedLocation") != "");
-
+                click(51.3397, 12.3731);
                 Assert.Equal("Leipzig", Field(view, "tbSelectedLocation"));
                 Assert.Equal("Sachsen", Field(view, "tbState"));
                 Assert.Equal("DEU", Get<ComboBox>(view, "cbCountries").SelectedValue);
+
+                // no place within reach: the name tells so, with the position (Germany picked again shows the whole country)
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(countries, new object[] { EventArgs.Empty });
+                click(51.70, 12.78);
+                Assert.Matches(@"^\(unbekannt\) 51\.\d\d 12\.\d\d$", Field(view, "tbSelectedLocation"));
             });
         }
 
         [Fact]
-        public void MeteonormInterpolationCreatesTheLocation()
+        public void MeteonormInterpolationCreatesTheLocationThatOkHandsOn()
         {
+            var id = Guid.Empty;
             Open((view, dialog, shell, root) =>
             {
                 Search(view, "Köln");
                 CreateAndCheck(view, dialog, shell, root, "rbMeteonorm");
-            });
+                id = Get<Location>(shell, "_selected").ID;
+            }, inShell: shell => Get<Button>(shell, "btnOk").PerformClick());
+            Assert.Equal(id.ToString(), Ini("SelectedLocationGuid"));
         }
 
         [Fact]
@@ -241,6 +294,12 @@ namespace MeteoSyn.Tests
                 var ok = Get<Button>(view, "btnOk");
                 Assert.True(data.Visible);
                 Assert.False(ok.Enabled);
+                WholeLayoutShown(view, dialog, false);
+                // another source brings the map's layout back, the months their own
+                Get<RadioButton>(view, "rbTmyApi").Checked = true;
+                WholeLayoutShown(view, dialog, true);
+                Get<RadioButton>(view, "rbDatenEingabe").Checked = true;
+                WholeLayoutShown(view, dialog, false);
 
                 for (var m = 0; m < 12; m++) grid.Rows[m].Cells[1].Value = (1000 + 300 * Math.Sin(m / 2.0)).ToString("0");
                 grid.Rows[5].Cells[1].Value = "";
@@ -253,7 +312,7 @@ namespace MeteoSyn.Tests
                 Assert.Equal("", grid.Rows[5].Cells[1].ToolTipText);
 
                 CreateAndCheck(view, dialog, shell, root, "rbDatenEingabe");
-            });
+            }, reopened: (view, dialog, shell, root) => WholeLayoutShown(view, dialog, true));
         }
 
         [Fact]
@@ -293,7 +352,7 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
-        public void SolcastDownloadAsksForTheCredentialsAndStoresTheUserId()
+        public void SolcastDownloadAsksForTheCredentialsAndOffersThemNextTime()
         {
             Open((view, dialog, shell, root) =>
             {
@@ -301,6 +360,15 @@ namespace MeteoSyn.Tests
                 CreateAndCheck(view, dialog, shell, root, "rbSolcast");
             }, "user@example.org", "0123456789abcdef");
             Assert.True(Guid.TryParse(Ini("Solcast-UserId"), out _));
+            Assert.Equal("user@example.org", Ini("Solcast-Email"));
+            Assert.Equal("0123456789abcdef", Ini("Solcast-ApiKey"));
+
+            // the form is confirmed as the program filled it
+            Open((view, dialog, shell, root) =>
+            {
+                Search(view, "Rostock");
+                CreateAndCheck(view, dialog, shell, root, "rbSolcast");
+            });
         }
 
         [Fact]
