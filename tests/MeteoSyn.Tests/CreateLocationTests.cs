@@ -40,8 +40,8 @@ namespace MeteoSyn.Tests
         {
             _server?.Dispose();
             FeatureToggle.SetOff("pvgis");
-            // a progress window a creation left open would stay on this thread, which nothing pumps after the test
-            foreach (var splash in Application.OpenForms.OfType<SplashForm>().ToList()) splash.Close();
+            // a progress window a creation left open
+            UiThread.Run(() => { foreach (var splash in Application.OpenForms.OfType<SplashForm>().ToList()) splash.Close(); });
             base.Dispose();
         }
 
@@ -203,7 +203,7 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
-        public void CitySearchFillsNameStateAndPostcode()
+        public void CitySearchFillsNameStateAndPostcode() => UiThread.Run(() =>
         {
             GMapControl map = null;
             Open((view, dialog, shell, root) =>
@@ -219,10 +219,10 @@ namespace MeteoSyn.Tests
             });
             // closing the program disposed the dialog's map on this thread, not left to its finalizer
             Assert.True(map.IsDisposed);
-        }
+        });
 
         [Fact]
-        public void PostcodeSearchFindsThePlace()
+        public void PostcodeSearchFindsThePlace() => UiThread.Run(() =>
         {
             Open((view, dialog, shell, root) =>
             {
@@ -233,10 +233,10 @@ namespace MeteoSyn.Tests
                 Assert.Equal("Dresden", Field(view, "tbSelectedLocation"));
                 Assert.Equal("01067", Field(view, "tbPCode"));
             });
-        }
+        });
 
         [Fact]
-        public void MapClickLooksUpNameStateAndCountry()
+        public void MapClickLooksUpNameStateAndCountry() => UiThread.Run(() =>
         {
             Open((view, dialog, shell, root) =>
             {
@@ -270,10 +270,10 @@ namespace MeteoSyn.Tests
                 click(51.70, 12.78);
                 Assert.Matches(@"^\(unbekannt\) 51\.\d\d 12\.\d\d$", Field(view, "tbSelectedLocation"));
             });
-        }
+        });
 
         [Fact]
-        public void MeteonormInterpolationCreatesTheLocationThatOkHandsOn()
+        public void MeteonormInterpolationCreatesTheLocationThatOkHandsOn() => UiThread.Run(() =>
         {
             var id = Guid.Empty;
             Open((view, dialog, shell, root) =>
@@ -283,10 +283,10 @@ namespace MeteoSyn.Tests
                 id = Get<Location>(shell, "_selected").ID;
             }, inShell: shell => Get<Button>(shell, "btnOk").PerformClick());
             Assert.Equal(id.ToString(), Ini("SelectedLocationGuid"));
-        }
+        });
 
         [Fact]
-        public void TypedMonthsKeepEachSourcesLayoutAndCreateTheLocation()
+        public void TypedMonthsKeepEachSourcesLayoutAndCreateTheLocation() => UiThread.Run(() =>
         {
             Open((view, dialog, shell, root) =>
             {
@@ -305,10 +305,10 @@ namespace MeteoSyn.Tests
 
                 CreateAndCheck(view, dialog, shell, root, "rbDatenEingabe");
             }, reopened: (view, dialog, shell, root) => WholeLayoutShown(view, dialog, true));
-        }
+        });
 
         [Fact]
-        public void PvgisDownloadCreatesTheLocation()
+        public void PvgisDownloadCreatesTheLocation() => UiThread.Run(() =>
         {
             FeatureToggle.SetOn("pvgis");
             Open((view, dialog, shell, root) =>
@@ -317,10 +317,10 @@ namespace MeteoSyn.Tests
                 Assert.True(Get<RadioButton>(view, "rbPVGIS").Visible);
                 CreateAndCheck(view, dialog, shell, root, "rbPVGIS");
             });
-        }
+        });
 
         [Fact]
-        public void NrelDownloadAsksForTheCredentialsAndStoresThem()
+        public void NrelDownloadAsksForTheCredentialsAndStoresThem() => UiThread.Run(() =>
         {
             var key = new string('k', 40);
             Open((view, dialog, shell, root) =>
@@ -330,10 +330,10 @@ namespace MeteoSyn.Tests
             }, "user@example.org", key);
             Assert.Equal("user@example.org", Ini("NREL-Email"));
             Assert.Equal(key, Ini("NREL-ApiKey"));
-        }
+        });
 
         [Fact]
-        public void VendorTmyDownloadCreatesTheLocation()
+        public void VendorTmyDownloadCreatesTheLocation() => UiThread.Run(() =>
         {
             Open((view, dialog, shell, root) =>
             {
@@ -341,10 +341,10 @@ namespace MeteoSyn.Tests
                 CreateAndCheck(view, dialog, shell, root, "rbTmyApi");
                 Assert.Empty(_boxes);
             });
-        }
+        });
 
         [Fact]
-        public void SolcastDownloadAsksForTheCredentialsAndOffersThemNextTime()
+        public void SolcastDownloadAsksForTheCredentialsAndOffersThemNextTime() => UiThread.Run(() =>
         {
             Open((view, dialog, shell, root) =>
             {
@@ -361,10 +361,10 @@ namespace MeteoSyn.Tests
                 Search(view, "Rostock");
                 CreateAndCheck(view, dialog, shell, root, "rbSolcast");
             });
-        }
+        });
 
         [Fact]
-        public void SolarAnywhereDownloadAsksForTheKeyAndStoresIt()
+        public void SolarAnywhereDownloadAsksForTheKeyAndStoresIt() => UiThread.Run(() =>
         {
             Open((view, dialog, shell, root) =>
             {
@@ -372,10 +372,10 @@ namespace MeteoSyn.Tests
                 CreateAndCheck(view, dialog, shell, root, "rbSolarAnywhere");
             }, null, "0123456789abcdef");
             Assert.Equal("0123456789abcdef", Ini("SolarAnywhere-ApiKey"));
-        }
+        });
 
         [Fact]
-        public void FailedDownloadShowsTheMessageAndTheDialogStaysOpen()
+        public void FailedDownloadShowsTheMessageAndTheDialogStaysOpen() => UiThread.Run(() =>
         {
             Open((view, dialog, shell, root) =>
             {
@@ -392,10 +392,10 @@ namespace MeteoSyn.Tests
                 Assert.True(dialog.Visible);
                 Assert.Equal("Potsdam", Field(view, "tbSelectedLocation"));
             });
-        }
+        });
 
         [Fact]
-        public void TypedMonthsAreCheckedAndConvertedToDailySumsInWhAndCelsius()
+        public void TypedMonthsAreCheckedAndConvertedToDailySumsInWhAndCelsius() => UiThread.Run(() =>
         {
             var view = new DataImportView();
             var import = new LocationWithMonthlyValues();
@@ -451,6 +451,6 @@ namespace MeteoSyn.Tests
             Assert.Equal(0.0, values.T[0], 6);
             Assert.Equal(2020, values.location.GStart);
             Assert.Equal(2021, values.location.TEnd);
-        }
+        });
     }
 }

@@ -25,7 +25,7 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
-        public void HealthScanOfAFreshDataFolderFindsTheDatabasesHealthyAndTheStandInMeteonormDataFatal()
+        public void HealthScanOfAFreshDataFolderFindsTheDatabasesHealthyAndTheStandInMeteonormDataFatal() => UiThread.Run(() =>
         {
             var api = new MeteoSynApi(_cfg);
 
@@ -44,10 +44,10 @@ namespace MeteoSyn.Tests
             Assert.True(s.ShowErrorPopup);
             Assert.False(s.ForceSilentExpressUpdateOnStart);
             Assert.False(s.SuggestDbUpdateOnStart);
-        }
+        });
 
         [Fact]
-        public void HealthScanFindsAMissingUserDatabase()
+        public void HealthScanFindsAMissingUserDatabase() => UiThread.Run(() =>
         {
             var api = new MeteoSynApi(_cfg);
             File.Delete(_cfg.Database);
@@ -61,10 +61,10 @@ namespace MeteoSyn.Tests
             Assert.Contains(MeteoSynApi.HealthStatus.PrintLog(), l => l.Contains("MeteoSyn database does not exist at path " + _cfg.Database));
             Assert.Equal(HealthStatus.StatusEvaluation.Fatal, status);
             Assert.True(MeteoSynApi.HealthStatus.Suggestions.ShowErrorPopup);
-        }
+        });
 
         [Fact]
-        public void HealthScanVerifiesAndRepairsADamagedUserDatabaseAndItsStationsAreReadableAfterIt()
+        public void HealthScanVerifiesAndRepairsADamagedUserDatabaseAndItsStationsAreReadableAfterIt() => UiThread.Run(() =>
         {
             var api = new MeteoSynApi(_cfg);
             var stations = api.GetAllLocations();
@@ -98,10 +98,10 @@ namespace MeteoSyn.Tests
             var kept = api.GetAllLocations();
             Assert.InRange(kept.Count, 1, stations.Count - 1);
             Assert.All(kept, s => Assert.Equal(stations.Single(l => l.ID == s.ID).Name, api.GetLocation(s.ID).Name));
-        }
+        });
 
         [Fact]
-        public void ExpressUpdateReplacesTheUserDatabaseWithTheMasterAndImportsTheUsersFilesAgain()
+        public void ExpressUpdateReplacesTheUserDatabaseWithTheMasterAndImportsTheUsersFilesAgain() => UiThread.Run(() =>
         {
             var api = new MeteoSynApi(_cfg);
             var id = api.ImportWbv(WriteWbv("Testhausen", "DEU"));
@@ -121,10 +121,10 @@ namespace MeteoSyn.Tests
             Assert.Equal("Testhausen", api.GetLocation(id).Name);
             Assert.NotNull(api.GetLocation(shipped.ID));
             Assert.Equal(master.Count + 1, api.GetAllLocations().Count);
-        }
+        });
 
         [Fact]
-        public void CheckUpFindsAndAppliesItsFindingsBacksUpSummarizesAndExportsItsLog()
+        public void CheckUpFindsAndAppliesItsFindingsBacksUpSummarizesAndExportsItsLog() => UiThread.Run(() =>
         {
             var api = new MeteoSynApi(_cfg);
             var shipped = api.GetAllLocations();
@@ -177,10 +177,10 @@ namespace MeteoSyn.Tests
             Assert.StartsWith("The log was written to", exported.Substring(exported.IndexOf(':') + 2));
             var saved = Directory.GetFiles(Path.Combine(_cfg.DataDir, DatabaseCompleteUpdate.AutoLogsFoldername, "SavedByUser"));
             Assert.Equal(string.Join(Environment.NewLine, update.Information.ReportSummary) + Environment.NewLine, File.ReadAllText(Assert.Single(saved)));
-        }
+        });
 
         [Fact]
-        public void FactoryResetFromTheDialogPutsTheDeliveredDatabaseBackAndImportsTheUsersFiles()
+        public void FactoryResetFromTheDialogPutsTheDeliveredDatabaseBackAndImportsTheUsersFiles() => UiThread.Run(() =>
         {
             var api = new MeteoSynApi(_cfg);
             var delivered = api.GetAllLocations();
@@ -203,10 +203,10 @@ namespace MeteoSyn.Tests
             Assert.Contains(now, l => l.Name == "Testhausen" && l.FileName == own.FileName);
             // The check adds back its marker row of a finished check-up, which has no name.
             Assert.Equal(delivered.Count + 1, now.Count(l => !string.IsNullOrEmpty(l.Name)));
-        }
+        });
 
         [Fact]
-        public void AtStartTheMainWindowShowsTheHealthScansErrorAndOpens()
+        public void AtStartTheMainWindowShowsTheHealthScansErrorAndOpens() => UiThread.Run(() =>
         {
             var shell = new QuareTix.MeteoSyn.MeteoSynShell(_cfg);
             var asked = new List<string>();
@@ -219,10 +219,10 @@ namespace MeteoSyn.Tests
             Assert.True(shown);
             Assert.Equal(HealthStatus.StatusEvaluation.HasError, MeteoSynApi.HealthStatus.MainDiagnostics.MeteonormFilesHaveValidHash);
             Assert.Contains(asked, a => a.Contains(MeteoSynApi.HealthStatus.Suggestions.ErrorPopupInfotext));
-        }
+        });
 
         [Fact]
-        public void ExpertModeShowsTheFindingsInTheGridAndGoesOnWithTheChosenActions()
+        public void ExpertModeShowsTheFindingsInTheGridAndGoesOnWithTheChosenActions() => UiThread.Run(() =>
         {
             var api = new MeteoSynApi(_cfg);
             var kept = api.GetLocation(api.ImportWbv(WriteWbv("Testhausen", "DEU")));
@@ -251,10 +251,10 @@ namespace MeteoSyn.Tests
             // The broken file and the low quality of the made-up data of Testhausen.
             Assert.Equal(2, rows);
             Assert.False(File.Exists(broken));
-        }
+        });
 
         [Fact]
-        public void CheckUpWithoutAUserDatabaseSaysSoAndClosesInAValidWay()
+        public void CheckUpWithoutAUserDatabaseSaysSoAndClosesInAValidWay() => UiThread.Run(() =>
         {
             new MeteoSynApi(_cfg);
             File.Delete(_cfg.Database);
@@ -268,7 +268,7 @@ namespace MeteoSyn.Tests
             Assert.Contains(asked, a => a.Contains("The database check could not be run."));
             Assert.True(check.FormClosedInValidWay);
             Assert.False(File.Exists(_cfg.Database));
-        }
+        });
 
         /// <summary>
         /// Shows the dialog, starts the check as its Start button does, answers its message boxes

@@ -40,13 +40,13 @@ namespace MeteoSyn.Tests
         {
             FeatureToggle.Toggles = null;
             _geo.Dispose();
-            foreach (var splash in Application.OpenForms.OfType<SplashForm>().ToList()) splash.Close();
+            UiThread.Run(() => { foreach (var splash in Application.OpenForms.OfType<SplashForm>().ToList()) splash.Close(); });
             DomainEvents.ClearCallbacks();
             base.Dispose();
         }
 
         [Fact]
-        public void EpwFile()
+        public void EpwFile() => UiThread.Run(() =>
         {
             var file = Write("Epwstadt.epw", Epw("Epwstadt", 48.14, 11.58));
             var viewModel = Resolve<SettingsViewModel>();
@@ -68,10 +68,10 @@ namespace MeteoSyn.Tests
             Assert.Equal("Epwstadt", location.Name);
             Assert.Equal(48.14, location.Lat, 2);
             Assert.Equal(11.58, location.Lon, 2);
-        }
+        });
 
         [Fact]
-        public void DatFileInDegreeNotationAndInDecimalDegrees()
+        public void DatFileInDegreeNotationAndInDecimalDegrees() => UiThread.Run(() =>
         {
             var degrees = Write("Gradheim.dat", Dat("Gradheim", "48.08,-11.35"));
             var decimals = Write("Dezimalheim.dat", Dat("Dezimalheim", "48.137154,-11.576124"));
@@ -86,10 +86,10 @@ namespace MeteoSyn.Tests
             Assert.Equal(48.137154, second.Lat, 5);
             Assert.Equal(11.576124, second.Lon, 5);
             Assert.Equal(new[] { R("KoordinatenWurdenAutomatischUmgewandelt") }, _boxes);
-        }
+        });
 
         [Fact]
-        public void DwdFileWithTwoPeriodsGivesTwoLocations()
+        public void DwdFileWithTwoPeriodsGivesTwoLocations() => UiThread.Run(() =>
         {
             var file = Write("dwd.xlm", Dwd("Dwdhausen", "80331", "48,14 / 11,58", "1981-2010", "2010"));
 
@@ -101,10 +101,10 @@ namespace MeteoSyn.Tests
             Assert.All(rows, r => AssertImported(r, "DEU"));
             Assert.All(rows, r => Assert.Equal("80331", r.PCode));
             Assert.Equal(rows[1].ID, _selected.ID);
-        }
+        });
 
         [Fact]
-        public void ReferenceYearFile()
+        public void ReferenceYearFile() => UiThread.Run(() =>
         {
             var file = Write("bezugsjahr.xlm", ReferenceYear("Bezugsdorf", "80331", "Zeitraum 1995-2012", "48,1375 / 11,575"));
 
@@ -114,10 +114,10 @@ namespace MeteoSyn.Tests
             Assert.Equal(2012, location.GEnd);
             Assert.Equal("DWD", location.DSource);
             Assert.Equal(48.1375, location.Lat, 4);
-        }
+        });
 
         [Fact]
-        public void SeveralWbvFilesAtOnce()
+        public void SeveralWbvFilesAtOnce() => UiThread.Run(() =>
         {
             Open();
             Directory.CreateDirectory(ConfigObj.WbvPath);
@@ -130,10 +130,10 @@ namespace MeteoSyn.Tests
             AssertImported(second, "AUT");
             Assert.Equal(second.ID, Resolve<ICitiesModel>().SelectedLocationHolder.ID);
             Assert.Equal("AUT", Resolve<ICountryModel>().SelectedCountryHolder.wmo3);
-        }
+        });
 
         [Fact]
-        public void WbvFilesGoToTheFolderChosenWithTheWbvPathButton()
+        public void WbvFilesGoToTheFolderChosenWithTheWbvPathButton() => UiThread.Run(() =>
         {
             var viewModel = Resolve<SettingsViewModel>();
             var chosen = Directory.CreateDirectory(Path.Combine(_root, "eigene WBV")).FullName;
@@ -143,10 +143,10 @@ namespace MeteoSyn.Tests
 
             Assert.Equal(Path.Combine(chosen, "_userfiles"), viewModel.WbvPath);
             Assert.Equal(Path.Combine(chosen, "_userfiles", "DEU", "Drittdorf.wbv"), _api.GetAllLocations().Single(l => l.Name == "Drittdorf").FileName);
-        }
+        });
 
         [Fact]
-        public void SolarGisAndTryFilesWithTheirToggles()
+        public void SolarGisAndTryFilesWithTheirToggles() => UiThread.Run(() =>
         {
             FeatureToggle.SetOn("solargis");
             FeatureToggle.SetOn("try");
@@ -164,10 +164,10 @@ namespace MeteoSyn.Tests
             Assert.Equal(48.137, second.Lat, 2);
             Assert.Equal(11.575, second.Lon, 2);
             Assert.Equal(1995, second.GStart);
-        }
+        });
 
         [Fact]
-        public void ImportingTheSameFileAgainIsRefused()
+        public void ImportingTheSameFileAgainIsRefused() => UiThread.Run(() =>
         {
             var file = Write("Gradheim.dat", Dat("Gradheim", "48.08,-11.35"));
             var first = ImportedAs("Custom format", file);
@@ -185,10 +185,10 @@ namespace MeteoSyn.Tests
             Assert.False(wbvManager.Convert(wbv));
             Assert.Equal(R("Messages_FileIstSchonInDerDatenbank_Das_ausgewählte_File_ist_schon_in_der_Datenbank"), wbvManager.Message);
             Assert.Single(_api.GetAllLocations(), l => l.Name == "Kiel");
-        }
+        });
 
         [Fact]
-        public void MalformedFileGivesTheFormatErrorAndNoRow()
+        public void MalformedFileGivesTheFormatErrorAndNoRow() => UiThread.Run(() =>
         {
             var file = Write("Kurz.dat", Dat("Kurz", "48.08,-11.35", 100));
             var manager = Manager("Custom format");
@@ -199,7 +199,7 @@ namespace MeteoSyn.Tests
             Assert.Equal(R("Konvertieren_fehlgeschlagen_Formatfehler_"), manager.Message);
             Assert.Equal(new[] { string.Format(R("FehlerKlimadatenImport"), 8660, 100) }, _boxes);
             Assert.Equal(before, _api.GetAllLocations().Count);
-        }
+        });
 
         /// <summary>
         /// Runs the import through the manager whose file-dialog filter starts with filter, and

@@ -116,7 +116,7 @@ namespace MeteoSyn.Tests
         private string Ini(string key) => new IniFileHelper(ConfigObj.AlsavexConfigFile).ReadValue("MeteoSyn", key);
 
         [Fact]
-        public void StartShowsTheCountriesAndTheStationsOfTheSelectedCountryWithOkDisabled()
+        public void StartShowsTheCountriesAndTheStationsOfTheSelectedCountryWithOkDisabled() => UiThread.Run(() =>
         {
             Run((shell, root) =>
             {
@@ -135,10 +135,10 @@ namespace MeteoSyn.Tests
                 Assert.Equal("1060", Row("Berlin").Cells["G"].Text);
                 Assert.Equal("Bonn.wbv", Row("Bonn").Cells["File"].Value);
             });
-        }
+        });
 
         [Fact]
-        public void StationListFiltersByStateTextSourceAndCountry()
+        public void StationListFiltersByStateTextSourceAndCountry() => UiThread.Run(() =>
         {
             Run((shell, root) =>
             {
@@ -166,10 +166,10 @@ namespace MeteoSyn.Tests
                 Commit(cb, ((List<Country>)cb.DataSource).First(c => c.wmo3 == "AUT"));
                 Assert.Equal(new[] { "Wien" }, Rows(view));
             });
-        }
+        });
 
         [Fact]
-        public void SelectingAStationEnablesOkWhichWritesTheSelectionForTheHostAndEndsTheProgram()
+        public void SelectingAStationEnablesOkWhichWritesTheSelectionForTheHostAndEndsTheProgram() => UiThread.Run(() =>
         {
             Run((shell, root) =>
             {
@@ -192,10 +192,10 @@ namespace MeteoSyn.Tests
                 Get<Button>(shell, "btnCancel").PerformClick();
             });
             Assert.Equal("false", Ini("LastSelectionOk"));
-        }
+        });
 
         [Fact]
-        public void DeletingAUserStationRemovesItsFileAndListRowAndShowInFolderHandsTheFileToTheExplorer()
+        public void DeletingAUserStationRemovesItsFileAndListRowAndShowInFolderHandsTheFileToTheExplorer() => UiThread.Run(() =>
         {
             var opened = UseDesktopStandIns();
             Run((shell, root) =>
@@ -218,10 +218,10 @@ namespace MeteoSyn.Tests
                 Assert.DoesNotContain("Bonn", Rows(view));
             }, text => text.Contains("Bonn.wbv") ? "Yes" : null);
             Assert.Contains(_boxes, t => t.StartsWith("Ausgewählte Datei zum Löschen vorgeschlagen: ") && t.Contains("Bonn.wbv"));
-        }
+        });
 
         [Fact]
-        public void MapShowsTheStationsAsMarkersAndAMarkerClickSelectsItsStationAndMarksItsNeighbours()
+        public void MapShowsTheStationsAsMarkersAndAMarkerClickSelectsItsStationAndMarksItsNeighbours() => UiThread.Run(() =>
         {
             Run((shell, root) =>
             {
@@ -249,10 +249,10 @@ namespace MeteoSyn.Tests
                 for (var i = 0; i < 600 && (grid.ActiveRow?.ListObject as Location)?.Name != "Hamburg"; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
                 Assert.Equal("Hamburg", (grid.ActiveRow?.ListObject as Location)?.Name);
             });
-        }
+        });
 
         [Fact]
-        public void PostcodeSearchOnTheMapMarksTheStationsNearestToThePlaceOrSaysNothingWasFound()
+        public void PostcodeSearchOnTheMapMarksTheStationsNearestToThePlaceOrSaysNothingWasFound() => UiThread.Run(() =>
         {
             var port = Loopback.FreePort();
             var host = GeoWebServices.Host;
@@ -290,10 +290,10 @@ namespace MeteoSyn.Tests
             {
                 GeoWebServices.Host = host;
             }
-        }
+        });
 
         [Fact]
-        public void HelpHandsTheHelpPageOfTheCurrentTabToTheBrowser()
+        public void HelpHandsTheHelpPageOfTheCurrentTabToTheBrowser() => UiThread.Run(() =>
         {
             var opened = UseDesktopStandIns();
             Run((shell, root) =>
@@ -306,6 +306,6 @@ namespace MeteoSyn.Tests
                 Assert.True(root.Resolve<WbvImportView>().Visible);
                 Assert.False(root.Resolve<ListView>().Visible);
             });
-        }
+        });
     }
 }
