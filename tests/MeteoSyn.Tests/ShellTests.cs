@@ -164,6 +164,8 @@ namespace MeteoSyn.Tests
 
                 var cb = Get<ComboBox>(view, "cbCountries");
                 Commit(cb, ((List<Country>)cb.DataSource).First(c => c.wmo3 == "AUT"));
+                // the list is refilled from the window's queue
+                for (var i = 0; i < 600 && Rows(view).Contains("Berlin"); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
                 Assert.Equal(new[] { "Wien" }, Rows(view));
             });
         });
