@@ -42,8 +42,8 @@ namespace QuareTix.MeteoSyn
             {
                 resources.ApplyResources(control, control.Name);
             }
-            Controls.AddRange(new Control[] { lbApiKey, tbApiKey, btnOk, btnCancel });
             if (withEmail) Controls.AddRange(new Control[] { lbEmail, tbEmail });
+            Controls.AddRange(new Control[] { lbApiKey, tbApiKey, btnOk, btnCancel });
             AcceptButton = btnOk;
             CancelButton = btnCancel;
         }
