@@ -132,7 +132,8 @@ namespace QuareTix.MeteoSyn
             this.WhenAnyValue(x => x.ViewModel.Locations)
                 .Where(x => x != null)
                 .ObserveOn(RxApp.MainThreadScheduler)
-                .Subscribe(_ => { this.LocationList.DataSource = ViewModel.Locations; });
+                // A new data source highlights its first row: the selected station is highlighted again.
+                .Subscribe(_ => { this.LocationList.DataSource = ViewModel.Locations; _presenter?.SetSelectedLocationInView(); });
 
             this.cbCountries.SelectionChangeCommitted += (o, e) => ViewModel.SelectedCountry = (Country) cbCountries.SelectedItem;
             cbCountries.DataSource = ViewModel.Countries;

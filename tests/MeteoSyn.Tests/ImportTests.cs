@@ -198,6 +198,11 @@ namespace MeteoSyn.Tests
 
             Assert.Equal(R("Konvertieren_fehlgeschlagen_Formatfehler_"), manager.Message);
             Assert.Equal(new[] { string.Format(R("FehlerKlimadatenImport"), 8660, 100) }, _boxes);
+
+            // an EPW whose first line is no header
+            var epw = Manager("Energy Plus");
+            Assert.False(epw.Convert(Write("Text.epw", "nur Text\nnoch eine Zeile\n")));
+            Assert.Equal(R("Konvertieren_fehlgeschlagen_Formatfehler_"), epw.Message);
             Assert.Equal(before, _api.GetAllLocations().Count);
         });
 

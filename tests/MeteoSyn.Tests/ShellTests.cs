@@ -175,21 +175,26 @@ namespace MeteoSyn.Tests
         {
             Run((shell, root) =>
             {
-                var berlin = root.Resolve<ICitiesModel>().Cities.First(c => c.Name == "Berlin");
-                root.Resolve<ListPresenter>().PropagateSelectedCity(berlin);
+                var munich = root.Resolve<ICitiesModel>().Cities.First(c => c.Name == "München");
+                root.Resolve<ListPresenter>().PropagateSelectedCity(munich);
                 Application.DoEvents();
                 Assert.True(Get<Button>(shell, "btnOk").Enabled);
+                Get<TabControl>(shell, "TabControl").SelectedIndex = 1;
                 Get<Button>(shell, "btnOk").PerformClick();
             });
-            Assert.Equal("a0000001-0000-4000-8000-000000000001", Ini("SelectedLocationGuid"));
+            Assert.Equal("a0000001-0000-4000-8000-000000000003", Ini("SelectedLocationGuid"));
             Assert.Equal("DEU", Ini("Country"));
             Assert.Equal("true", Ini("LastSelectionOk"));
             // the master database's station had no weather file: OK made it
             Assert.True(File.Exists(Ini("SelectedLocation")), Ini("SelectedLocation"));
 
+            // the next start opens the map tab, its list showing the station, also after the view model's filter refilled it
             Run((shell, root) =>
             {
-                Assert.Equal("Berlin", Get<Location>(shell, "_selected")?.Name);
+                Assert.Equal("München", Get<Location>(shell, "_selected")?.Name);
+                Assert.Equal(1, Get<TabControl>(shell, "TabControl").SelectedIndex);
+                for (var i = 0; i < 20; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                Assert.Equal("München", (Get<System.Windows.Forms.ListBox>(root.Resolve<GMapView>(), "LocationList").SelectedItem as Location)?.Name);
                 Assert.True(Get<Button>(shell, "btnOk").Enabled);
                 Get<Button>(shell, "btnCancel").PerformClick();
             });

@@ -91,9 +91,10 @@ namespace QuareTix.MeteoSyn.Api
             }
             catch (Exception ex)
             {
-                // Any exception is logged at debug level only and leaves Message from the previous
-                // step unchanged.
+                // Any exception, e.g. a first line that is no EPW header, is logged at debug level
+                // and answered as a format error.
                 Log.Debug("error converting epw file " + file,ex);
+                Message = Resources.Konvertieren_fehlgeschlagen_Formatfehler_;
                 return false;
             }
         }
