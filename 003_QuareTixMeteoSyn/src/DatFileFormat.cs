@@ -29,13 +29,12 @@ namespace QuareTix.MeteoSyn
 
             // The country suffix is optional, so a name without one still matches; group 2 is then
             // empty and Path.Combine leaves the path unchanged.
-            var r = new Regex(@"("".*)( [A-Z][A-Z]){0,1}""");
+            var r = new Regex(@"("".*?)(?: ([A-Z][A-Z]))?""");
             if (r.IsMatch(start))
             {
                 string[] paths = r.Split(start);
                 datfile.Content[0] = string.Format("{0}\"", paths[1]);
-                // With a suffix such as " CH" group 2 keeps its leading space, so the subfolder
-                // name begins with a space.
+                // Group 2 is the two-letter code without its space, such as "CH".
                 datfile.SetPath(Path.Combine(datfile.FilePath, paths[2]));
                 datfile.SetFileName(paths[1].Replace("\"", string.Empty) + ".dat");
             }
@@ -57,9 +56,8 @@ namespace QuareTix.MeteoSyn
         {
             dat.Content.Clear();
 
-            // No encoding is given, so the reader uses UTF-8 detection, unlike DatFile.GetContent,
-            // which reads ISO-8859-1.
-            using (var sr = new StreamReader(Path.Combine(dat.FilePath, dat.FileName)))
+            // The file is read as ISO-8859-1, matching SaveDat and DatFile.GetContent.
+            using (var sr = new StreamReader(Path.Combine(dat.FilePath, dat.FileName), Encoding.GetEncoding("iso-8859-1")))
             {
                 while (!sr.EndOfStream)
                 {
@@ -79,7 +77,7 @@ namespace QuareTix.MeteoSyn
         {
             var datFile = new List<string>();
 
-            using (var sr = new StreamReader(file))
+            using (var sr = new StreamReader(file, Encoding.GetEncoding("iso-8859-1")))
             {
                 while (!sr.EndOfStream)
                 {
@@ -211,7 +209,7 @@ namespace QuareTix.MeteoSyn
                 "," +
                 string.Format(CultureInfo.InvariantCulture, "{0:0}", location.Alt) +
                 "," +
-                string.Format(CultureInfo.InvariantCulture, "{0:0}", location.TZone) +
+                string.Format(CultureInfo.InvariantCulture, "{0:0}", -1 * location.TZone) +
                 ",-30");
             datFile.Add(string.Empty);
             datFile.Add("Ta\tGh\tFF\tRH");
