@@ -26,10 +26,10 @@ namespace QuareTix.MeteoSyn
             var rhs = ((UltraGridCell) y).Text;
             try
             {
-                // Invariant culture means "1.5" parses but "1,5" fails and falls through to text
-                // order.
-                return Convert.ToDouble(lhs, CultureInfo.InvariantCulture)
-                    .CompareTo(Convert.ToDouble(rhs, CultureInfo.InvariantCulture));
+                // Current culture matches how the grid formats the displayed text, so the local
+                // decimal separator parses.
+                return Convert.ToDouble(lhs, CultureInfo.CurrentCulture)
+                    .CompareTo(Convert.ToDouble(rhs, CultureInfo.CurrentCulture));
             }
             catch (Exception)
             {
