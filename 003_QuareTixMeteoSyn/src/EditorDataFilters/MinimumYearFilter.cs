@@ -8,6 +8,7 @@ namespace EditorDataFilters {
 		public object Convert(EditorDataFilterConvertArgs a) {
 			try {
 				if ((int)a.Value < 1950) {
+					a.Handled = true;
 					return string.Empty;
 				}
 			} catch (Exception) {
