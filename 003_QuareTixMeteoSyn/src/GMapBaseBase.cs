@@ -72,12 +72,17 @@ namespace QuareTix.MeteoSyn
         }
 
         /// <summary>
-        /// The finalizer runs on the finalizer thread and assumes Map was assigned before
-        /// InitializeMap.
+        /// Disposes the map together with the control, when Map was assigned.
         /// </summary>
-        ~GMapBaseBase()
+        /// <param name="disposing">true when called from Dispose rather than the finalizer.</param>
+        protected override void Dispose(bool disposing)
         {
-            Map.Dispose();
+            if (disposing && Map != null)
+            {
+                Map.Dispose();
+            }
+
+            base.Dispose(disposing);
         }
 
         /// <summary>
