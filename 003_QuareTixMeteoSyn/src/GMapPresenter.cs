@@ -101,9 +101,9 @@ namespace QuareTix.MeteoSyn
             {
                 _view.RemoveMarker(marked);
                 var normal = new GMarkerGoogle(marked.Position, GMarkerGoogleType.red_small);
-                // The restored marker takes the Tag of the clicked item, not of the previously
-                // marked one.
-                normal.Tag = item.Tag;
+                // The restored marker takes the Tag of the previously marked one, not of the
+                // clicked item.
+                normal.Tag = marked.Tag;
                 normal.ToolTipText = marked.ToolTipText;
                 _view.SetMarker(normal);
             }
