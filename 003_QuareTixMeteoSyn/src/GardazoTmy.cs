@@ -148,7 +148,7 @@ namespace QuareTix.MeteoSyn
         Directory.CreateDirectory(root);
       }
 
-      var url = String.Format(CultureInfo.InvariantCulture, ConfigObj.UrlFileService, loc.Lat, loc.Lon, loc.Name);
+      var url = String.Format(CultureInfo.InvariantCulture, ConfigObj.UrlFileService, loc.Lat, loc.Lon, Uri.EscapeDataString(loc.Name ?? string.Empty));
       var r = GetFileFromUrl(url ?? "", new[] { "X-API-Key: " + ConfigObj.ApiKey }, path);
 
       if (r != null && r.StatusCode == HttpStatusCode.OK)
@@ -197,10 +197,18 @@ namespace QuareTix.MeteoSyn
         }
         request.Timeout = 60000;
         HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-        using (Stream stream = File.Create(path))
-        using (var fileStream = response.GetResponseStream())
+        try
         {
-          fileStream.CopyTo(stream);
+          using (Stream stream = File.Create(path))
+          using (var fileStream = response.GetResponseStream())
+          {
+            fileStream.CopyTo(stream);
+          }
+        }
+        catch
+        {
+          response.Dispose();
+          throw;
         }
 
         return response;
@@ -254,7 +262,7 @@ namespace QuareTix.MeteoSyn
           }
           else if (result.Contains("true"))
           {
-            result = "Daten verfügbar";
+            result = "true";
           }
         }
       }
