@@ -21,8 +21,9 @@ namespace QuareTix.MeteoSyn
         /// </summary>
         public static Api.Infrastructure.Maybe<GMap.NET.PointLatLng> TryGet(string latStr, string lngStr)
         {
-            Api.Infrastructure.Maybe<double> tryLat = double.Parse(latStr, System.Globalization.CultureInfo.InvariantCulture);
-            Api.Infrastructure.Maybe<double> tryLng = double.Parse(lngStr, System.Globalization.CultureInfo.InvariantCulture);
+            double lat, lng;
+            Api.Infrastructure.Maybe<double> tryLat = double.TryParse(latStr, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out lat) ? Api.Infrastructure.Maybe<double>.Some(lat) : Api.Infrastructure.Maybe<double>.None;
+            Api.Infrastructure.Maybe<double> tryLng = double.TryParse(lngStr, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out lng) ? Api.Infrastructure.Maybe<double>.Some(lng) : Api.Infrastructure.Maybe<double>.None;
             if (tryLat.HasValue && tryLng.HasValue)
             {
                 if (new GeoPoint{ Lat = tryLat.Value, Lon=tryLng.Value}.IsValidGeoPoint())
@@ -86,7 +87,7 @@ namespace QuareTix.MeteoSyn
         {
             var lang = GetLang();
                     //meteosyn.exe lang=en '/select,c:/v6/test.mit'
-            if (Api.FeatureToggle.IsOn("lang"))
+            if (Api.FeatureToggle.IsOn("lang") && System.Environment.CommandLine.IndexOf("lang") >= 0)
             {
                 // Takes the seven characters starting at the first occurrence of lang in the raw
                 // command line, so lang=en splits into lang and en. Only two-letter codes fit in
@@ -200,13 +201,15 @@ namespace QuareTix.MeteoSyn
             {
                 // CreateSubKey opens the key under the current user and creates it if absent, so a
                 // first run reads a null SelectedCountry.
-                var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(RegPath);
+                using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(RegPath))
+                {
                 // The old country is read before it is overwritten. It is then copied to
                 // SelectedLocation and printed, while SelectedCountry becomes DEU.
                 var SelectedCountry = (string) key.GetValue("SelectedCountry");
-                key.SetValue("SelectedLocation", SelectedCountry);
+                if (SelectedCountry != null) key.SetValue("SelectedLocation", SelectedCountry);
                 key.SetValue("SelectedCountry", "DEU");
                 WriteMessageToConsole(SelectedCountry);
+                }
             }
             catch (Exception ex)
             {
