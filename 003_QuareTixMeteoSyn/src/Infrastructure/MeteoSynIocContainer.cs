@@ -109,7 +109,6 @@ namespace QuareTix.MeteoSyn.Infrastructure
                     // rather than whatever manager was registered last.
                     reg.For<IClimaConverter>().Use<SolarGisHourlyFileConverter>().Ctor<IImportManager>().Is<SolarGisHourlyImportManager>();
                     reg.For<IClimaConverter>().Use<SolarGisConverter>();
-                    reg.For<IClimaConverter>().Use<SolarGisHourlyFileConverter>();
                 }
 
                 // TRY import is added only under the "try" toggle.
