@@ -93,8 +93,8 @@ namespace QuareTix.MeteoSyn
             {
                 _view.SetSelectedCountry(CountryModel.SelectedCountryHolder);
                 _view.SetStates(CityModel.States);
-                // Throws if no station is selected, which aborts the rest of the queued update.
-                _ = CityModel.SelectedLocationHolder.Country;
+                // Reads the selected station's country, if a station is selected.
+                _ = CityModel.SelectedLocationHolder?.Country;
                 _view.RefreshFilters(allLocations);
                 // Cities are filtered with the current search text, state and sources instead of
                 // showing the full country list.
