@@ -87,7 +87,7 @@ namespace QuareTix.MeteoSyn {
                 cbCountries.ValueMember = "wmo3";
                 cbCountries.DisplayMember = ViewModel.DisplayMember;
                 StatesList.DataSource = ViewModel.States;
-                cbCountries.SelectedValue = ViewModel.SelectedCountry;
+                cbCountries.SelectedItem = ViewModel.SelectedCountry;
             });
             
             // fill LocationsGrid
