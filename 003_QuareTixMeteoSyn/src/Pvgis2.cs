@@ -22,7 +22,7 @@ namespace QuareTix.MeteoSyn
             {
                 if (DownloadPvgis2Data(point, _pvgisInterfaceNew) == "") return false;
                 var Lines = DownloadPvgis2Data(point, _pvgisInterfaceNew).Split('\n').ToList();
-                var nonEmptyLines = Lines. Sum(x => !string.IsNullOrEmpty(x) ? int.Parse(x) : 0);
+                var nonEmptyLines = Lines. Count(x => !string.IsNullOrEmpty(x));
                 return nonEmptyLines > 0;
             }
             catch (Exception ex)
@@ -204,7 +204,7 @@ namespace QuareTix.MeteoSyn
         {
             Regex r = new Regex("°|\'|\"");  //The lat and long is formated with ° as splitter
             string[] splitted = r.Split(input);
-            double cordinate = ConvertCoordinatesToDouble(splitted[1], splitted[2], splitted[3]);
+            double cordinate = ConvertCoordinatesToDouble(splitted[0], splitted[1], splitted[2]);
             if (input.Contains("S"))
             {
                 cordinate = cordinate * (-1);
