@@ -328,7 +328,7 @@ namespace QuareTix.MeteoSyn.Views
 				band.Override.HeaderAppearance.ThemedElementAlpha = Alpha.UseAlphaLevel;
 				band.Override.HeaderAppearance.BackColor = Color.DimGray;
 				band.Override.HeaderAppearance.ForeColor = Color.LightGray;
-				FontData f = new FontData();
+				FontData f = band.Override.HeaderAppearance.FontData;
 				f.Bold = DefaultableBoolean.True;
 				f.SizeInPoints = 11;
 				band.Override.HeaderAppearance.TextHAlign = HAlign.Left;
@@ -535,9 +535,9 @@ namespace QuareTix.MeteoSyn.Views
 			bool isRow = false;
 			foreach (UltraGridCell cell in cells)
 			{
-				// Keys are compared in lower case here, while grid keys such as "Action" are
-				// capitalised elsewhere, so this test does not exclude them.
-				if (vlists != null && cell.Column.Key != "action" && cell.Column.Key != "confidence") // action property is editable
+				// Keys are compared with their capitalised grid names, such as "Action", so this
+				// test excludes them.
+				if (vlists != null && cell.Column.Key != "Action" && cell.Column.Key != "Confidence") // action property is editable
 				{
 
 					foreach (PropertyInfo prop in VLproperties)
