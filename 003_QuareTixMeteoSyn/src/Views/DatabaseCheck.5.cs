@@ -268,8 +268,8 @@ namespace QuareTix.MeteoSyn.Views
             if (_currentCompleteUpdate.AllLocationsQuery == null || _currentCompleteUpdate.Information.Charts?.Count() == 0) return;
             try
             {
-                // Any failure while building the chart is swallowed here, so the outer catch and
-                // its log entry are reached only if the inner handler itself throws.
+                // Any failure while building the chart is passed on by the inner handler, so the
+                // outer catch writes its log entry.
                 try
                 {
                     var c = _currentCompleteUpdate.Information.Charts[0];
@@ -283,7 +283,7 @@ namespace QuareTix.MeteoSyn.Views
 
                     chart1.Palette = DatabaseCompleteUpdate.ChartColorPalette;
                     // Only the first series of chart1 is used; FirstOrDefault returns null if the
-                    // chart has no series, which the inner catch absorbs.
+                    // chart has no series, which the outer catch logs.
                     chart1.Series.FirstOrDefault().ChartType = SeriesChartType.Doughnut;
 
                     // Zero-valued series are dropped from both arrays by the same filter, so
@@ -299,7 +299,7 @@ namespace QuareTix.MeteoSyn.Views
                 }
                 catch (Exception)
                 {
-                    // ignored
+                    throw;
                 }
             }
             catch (Exception e)
