@@ -312,12 +312,15 @@ namespace QuareTix.MeteoSyn
                 if (File.Exists(path))
                 {
                     i++;
-                    name = Path.GetFileName(a.FileName)?
+                    var stem = (Path.GetFileName(a.FileName) ?? "")
                         .Replace(".wbv", "")
                         .Replace("MM8", "MnD8")
-                        .Replace("MnD8.11C", "MnD810")
-                        .Replace($"_{a.GStart}", $"_{i}_{a.GStart}");
-                    path = ConfigObj.WbvUserPath + @"\" + name;
+                        .Replace("MnD8.11C", "MnD810");
+                    // A name without "_GStart" gets the counter at its end, so each try differs.
+                    name = (stem.Contains($"_{a.GStart}")
+                        ? stem.Replace($"_{a.GStart}", $"_{i}_{a.GStart}")
+                        : $"{stem}_{i}") + ".wbv";
+                    path = Path.Combine(Path.GetDirectoryName(a.FileName) ?? "", name);
                 }
                 else
                 {
