@@ -220,9 +220,9 @@ namespace QuareTix.Common
         public static string ToInvariantTime(this Object timeToConvert)
         {
             var dateTime = Convert.ToDateTime(timeToConvert);
-            // Neither part is zero-padded, so 09:05 becomes "9:5". Parsing uses the current
+            // Both parts are zero-padded, so 09:05 becomes "09:05". Parsing uses the current
             // culture.
-            var time = dateTime.Hour + ":" + dateTime.Minute;
+            var time = dateTime.ToString("HH:mm", CultureInfo.InvariantCulture);
             return time;
         }
 
