@@ -108,7 +108,8 @@ namespace QuareTix.Common
             else
             {
                 MaxPlottingValue = UnitConvert.ToUserValue(this.CalculateSIValue(0, _writtenValues.Count() - 1, DataSeriesAggregation.Max), this.Quantity) * 1.01;
-                MinPlottingValue = UnitConvert.ToUserValue(this.CalculateSIValue(0, _writtenValues.Count() - 1, DataSeriesAggregation.Min), this.Quantity) * 1.01;
+                double minValue = UnitConvert.ToUserValue(this.CalculateSIValue(0, _writtenValues.Count() - 1, DataSeriesAggregation.Min), this.Quantity);
+                MinPlottingValue = minValue < 0 ? minValue * 1.01 : minValue;
             }
         }
 
@@ -129,6 +130,15 @@ namespace QuareTix.Common
 
         public void Finish() 
         { 
+            if (!this.LoggingEnabled)
+                return;
+
+            if (_writeIndex == 0 && (Aggregation == DataSeriesAggregation.Min || Aggregation == DataSeriesAggregation.Max))
+            {
+                this.YearlyValue = NullValue;
+                return;
+            }
+
             this.YearlyValue = this.CalculateSIValue(0, _writeIndex - 1, Aggregation); 
         }
 
