@@ -17,7 +17,7 @@ namespace QuareTix.Common
             var emptyString = string.Empty;
             // Strips separators as well, so a whole path collapses into one name. Only these
             // characters are removed, not every invalid file-name character.
-            return Regex.Replace(input, "[\\/:*?\"\\<>|]", emptyString);
+            return Regex.Replace(input, "[\\\\/:*?\"\\<>|]", emptyString);
         }
         /// <summary>
         /// Ergänzt am Ende eines Strings den Verzeichnistrenner, falls er fehlt
