@@ -44,7 +44,7 @@ namespace QuareTix.Common
 		public static void CopyIfNotExists(string source, string target)
 		{
 			string dir = Path.GetDirectoryName(target);
-			if (!Directory.Exists(dir))
+			if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
 			{
 				Directory.CreateDirectory(dir);
 			}
@@ -119,7 +119,7 @@ namespace QuareTix.Common
 
 			foreach (string file in Directory.GetFiles(folder, searchPattern, searchOption))
 			{
-				sourceFiles.Add(new FileInfo(file).Name, FileVersionInfo.GetVersionInfo(file).FileVersion);
+				sourceFiles[new FileInfo(file).Name] = FileVersionInfo.GetVersionInfo(file).FileVersion;
 			}
 
 			return sourceFiles;
