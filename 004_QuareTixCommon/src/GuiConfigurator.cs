@@ -22,8 +22,10 @@ namespace QuareTix.Common
         /// </summary>
         public static Font ALSAVEXFont
         {
-            get { return new Font("Segoe UI", 12, GraphicsUnit.Pixel); }
+            get { return alsavexFont; }
         }
+
+        private static readonly Font alsavexFont = new Font("Segoe UI", 12, GraphicsUnit.Pixel);
 
         /// <summary>
         /// Setzt den Fehlerstatus eines Controls.
