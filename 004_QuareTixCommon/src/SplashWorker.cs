@@ -61,9 +61,10 @@ namespace QuareTix.Common
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 var c = Color.FromArgb(51, 51, 51);
-                var schwarz = new SolidBrush(c);
-                var fontNormal = new Font("Segoe UI", 9f);
-                var fontBold = new Font("Segoe UI", 9f, FontStyle.Bold);
+                using (var schwarz = new SolidBrush(c))
+                using (var fontNormal = new Font("Segoe UI", 9f))
+                using (var fontBold = new Font("Segoe UI", 9f, FontStyle.Bold))
+                {
 
                 var imageWidth = bitmap.Width;
                 var imageHeight = bitmap.Height;
@@ -85,6 +86,7 @@ namespace QuareTix.Common
                 sz = g.MeasureString(txt, fontBold);
                 versionInfoYPosition -= 14;
                 g.DrawString(txt, fontBold, schwarz, new Point(versionInfoXPosition, versionInfoYPosition));
+                }
             }
         }
 
