@@ -63,8 +63,9 @@ namespace MinuteSplitter
         /// <returns></returns>
         public bool SetLocationInfo(LocationInfo li)
         {
-            Error += li.AllValuesSetAndGood();
-            if (!Error.Equals(""))
+            var locationError = li.AllValuesSetAndGood();
+            Error += locationError;
+            if (!string.IsNullOrEmpty(locationError))
             {
                 Console.WriteLine(Error);
                 return false;
@@ -411,7 +412,7 @@ namespace MinuteSplitter
 
                             if (daysHourList[hour] > 0 && daysHourList[hour]<10 && minKorrAvg == 0)
                             {
-                                minuteValuesOfDay.Last();
+                                minuteValuesOfDay.LastOrDefault();
                                 //Streue es auf 60 Minuten
 
                                 minKorrAvg = 0;
