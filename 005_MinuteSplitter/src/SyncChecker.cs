@@ -83,7 +83,7 @@ namespace MinuteSplitter
                 if (Math.Abs(listOfHourValues[i]) < 0.000001 && clearSkyHourly[i] > 15)
                 {
                     diffPowerCases++;
-                    diffPowerCasesHourPower += listOfHourValues[i];
+                    diffPowerCasesHourPower += clearSkyHourly[i];
                 }
             }
 
