@@ -19,7 +19,7 @@ namespace MinuteSplitter
                 addedYears++;
             }
             int year = (int)(t / secondsPerYear) - addedYears;
-            rest = t - ((year + addedYears) * secondsPerYear);
+            rest = t - ((double)(year + addedYears) * secondsPerYear);
             return year;
         }
 
