@@ -111,8 +111,8 @@ namespace QuareTix.Common
         }
 
         /// <summary>
-        /// Default string field: one length byte plus 254 bytes are read, then one more byte is
-        /// skipped, 256 bytes in all, matching BinWriter.Write(string).
+        /// Default string field: one length byte plus 255 bytes are read, 256 bytes in all,
+        /// matching BinWriter.Write(string).
         /// </summary>
         public string ReadString()
         {
@@ -123,13 +123,13 @@ namespace QuareTix.Common
 
             _position += 1;
 
-            while (_position < off)
+            while (_position <= off)
             {
                 str = str + Convert.ToChar(_bytestream[_position]);
                 _position += 1;
             }
 
-            _position += 1;
+            _position = off + 1;
             // Characters past the length byte are padding and are cut off here; quotes are
             // stripped and whitespace trimmed.
             str = str.Substring(0, size).Replace("\"", "").Trim();
