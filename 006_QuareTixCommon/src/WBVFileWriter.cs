@@ -75,8 +75,8 @@ namespace QuareTix.Common
 
             WriteContentToStream(content);
 
-            // OpenOrCreate does not truncate, so a longer existing file keeps its trailing bytes.
-            using (var fs = new BinaryWriter(new FileStream(file, FileMode.OpenOrCreate)))
+            // Create truncates an existing file, so no trailing bytes from a longer file remain.
+            using (var fs = new BinaryWriter(new FileStream(file, FileMode.Create)))
             {
                 fs.Write(_bytestream);
             }
