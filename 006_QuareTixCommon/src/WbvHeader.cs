@@ -158,6 +158,11 @@ namespace QuareTix.Common
                    header.Tm.Equals(Tm) && header.Version.Equals(Version) && header.ZeitraumBis.Equals(ZeitraumBis) && header.ZeitraumVon.Equals(ZeitraumVon);
         }
 
+        public override bool Equals(object obj)
+        {
+            return obj is WbvHeader && Equals((WbvHeader)obj);
+        }
+
         /// <summary>
         /// Convert.ToInt32 rounds the sum, and OverflowException is thrown if it falls outside the
         /// int range.
