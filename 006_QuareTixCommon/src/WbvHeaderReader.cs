@@ -33,8 +33,8 @@ namespace QuareTix.Common
         }
 
         /// <summary>
-        /// The reader passed in is replaced by a new BinReader inside GetHeader(string), so it is
-        /// never used to read.
+        /// The reader passed in becomes the per-thread reader and is used by GetHeader(string) to
+        /// read.
         /// </summary>
         public static WbvHeader GetHeader(IBinReader br, string file)
         {
@@ -49,7 +49,10 @@ namespace QuareTix.Common
         public static WbvHeader GetHeader(string file)
         {
             var bytes = new byte[WbvConstants.HeaderSize];
-            _br = new BinReader(bytes);
+            if (_br == null)
+            {
+                _br = new BinReader(bytes);
+            }
 
             var headerFile = new WbvHeader();
 
