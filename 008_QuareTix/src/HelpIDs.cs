@@ -25,7 +25,7 @@ public class HelpIDs
     /// </summary>
     public static bool IsGuiGerman()
     {
-        return Thread.CurrentThread.CurrentUICulture.ThreeLetterISOLanguageName.ToLower() == "ger";
+        return Thread.CurrentThread.CurrentUICulture.ThreeLetterISOLanguageName.ToLower() == "deu";
     }
     /// <summary>
     /// Returns if the help file with the spanish language should be opened
