@@ -33,7 +33,11 @@ namespace Messaging.Bus
         {
             if (handlers.TryGetValue(typeof(TMessage), out var value))
             {
-                Delegate[] array = value.ToArray();
+                Delegate[] array;
+                lock (value)
+                {
+                    array = value.ToArray();
+                }
                 for (int i = 0; i < array.Length; i++)
                 {
                     Action<TMessage> action = (Action<TMessage>)array[i];
