@@ -21,7 +21,10 @@ namespace OwnerDrawControls
             {
                 SwatchImages.ColorSwatch f = (SwatchImages.ColorSwatch)this.Items[c.Index];
                 c.Graphics.DrawImage(f.GetSwatchImage(), c.Bounds.Left, c.Bounds.Top);
-                c.Graphics.DrawString(f.GetColorName(), c.Font, new SolidBrush(c.ForeColor), c.Bounds.Left + f.GetSwatchImage().Width + 4, c.Bounds.Top + 2);
+                using (SolidBrush brush = new SolidBrush(c.ForeColor))
+                {
+                    c.Graphics.DrawString(f.GetColorName(), c.Font, brush, c.Bounds.Left + f.GetSwatchImage().Width + 4, c.Bounds.Top + 2);
+                }
             }
 
             base.OnDrawItem(c);
