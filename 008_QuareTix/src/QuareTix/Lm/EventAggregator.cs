@@ -17,7 +17,12 @@ namespace QuareTix.Lm
         {
             if (_actions.TryGetValue(typeof(T), out var listAction))
             {
-                foreach (var x in listAction.ToArray())
+                object[] snapshot;
+                lock (listAction)
+                {
+                    snapshot = listAction.ToArray();
+                }
+                foreach (var x in snapshot)
                 {
                     ((Action<T>)x).Invoke(message);
                 }
