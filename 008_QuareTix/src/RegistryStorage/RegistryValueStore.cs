@@ -10,7 +10,7 @@ namespace RegistryStorage {
 
         public RegistryValueStore() {
             _applicationKeyRootName = StringTable.wkZluvAhJL(-1380520414 << 1 ^ 1533926280);
-            Registry.CurrentUser.CreateSubKey(_applicationKeyRootName);
+            Registry.CurrentUser.CreateSubKey(_applicationKeyRootName)?.Dispose();
             _parent = Registry.CurrentUser.OpenSubKey(_applicationKeyRootName, true);
         }
 
