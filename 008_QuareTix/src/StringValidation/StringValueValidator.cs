@@ -30,7 +30,8 @@ namespace StringValidation
                 {
                     this.MarkFailed(String.Format(StringResources.StringTable.Get(2047831095 ^ 2047829501), this.ProductName(),StringResources.StringTable.Get(42513927 ^ 42515683)));
                 }
-                if(parts[1].Split('.')[1].Length<2)
+                String[] labels = parts[1].Split('.');
+                if(labels[Math.Max(1, labels.Length - 1)].Length<2)
                 {
                     this.MarkFailed(String.Format(StringResources.StringTable.Get(-1605617498 ^ -1605619348), this.ProductName(), StringResources.StringTable.Get(unchecked(2017739780 - 2147383675) ^ -129646483)));
                 }
