@@ -39,8 +39,8 @@ internal sealed class ColorSwatch
         {
             using (Brush brush = new SolidBrush(Color.FromName(name)))
             {
-                graphics.DrawRectangle(Pens.White, 0, 0, GetSwatchImage().Width, GetSwatchImage().Height);
                 graphics.FillRectangle(brush, 0, 0, GetSwatchImage().Width, GetSwatchImage().Height);
+                graphics.DrawRectangle(Pens.White, 0, 0, GetSwatchImage().Width - 1, GetSwatchImage().Height - 1);
             }
         }
     }
