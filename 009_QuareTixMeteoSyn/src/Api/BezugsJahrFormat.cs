@@ -86,6 +86,7 @@ namespace QuareTix.MeteoSyn.Api
                 .Count;
             DataSets = new List<LocationWithMonthlyValues>();
             ConvertContent();
+            ConvertedLocations = DataSets;
             return true;
         }
 
@@ -107,16 +108,17 @@ namespace QuareTix.MeteoSyn.Api
             for (int i = 0; i < _count; i++)
             {
                 var dataSet = new LocationWithMonthlyValues();
-                // The name cell looks like "Name: xxxxPCODE": the first four characters after the
-                // colon are dropped to get the postal code.
-                var strings = _content[_start + BezugsJahrFormat.Name + i * Next].Trim().Split(new[] { ':' });
-                dataSet.location.Name = strings[0].Trim();
-                dataSet.location.PCode = strings[1].Remove(0, 4).Trim();
-
-                var period = _content[_start + -2 + i * Next];
 
                 try
                 {
+                    // The name cell looks like "Name: xxxxPCODE": the first four characters after the
+                    // colon are dropped to get the postal code.
+                    var strings = _content[_start + BezugsJahrFormat.Name + i * Next].Trim().Split(new[] { ':' });
+                    dataSet.location.Name = strings[0].Trim();
+                    dataSet.location.PCode = strings[1].Remove(0, 4).Trim();
+
+                    var period = _content[_start + -2 + i * Next];
+
                     // The period is read after an 'm', otherwise after a space; a single token has
                     // its last four characters used as both start and end year.
                     var splitted = period.Trim().Split(new[] { 'm' });
