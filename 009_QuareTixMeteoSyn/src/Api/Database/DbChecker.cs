@@ -6,7 +6,10 @@ namespace QuareTix.MeteoSyn.Api.Database
     {
         public static bool DbFileIsOk(string path)
         {
-            return GetSqlEngine(path).Verify();
+            using (var sqlCeEngine = GetSqlEngine(path))
+            {
+                return sqlCeEngine.Verify();
+            }
         }
 
         private static SqlCeEngine GetSqlEngine(string path)
@@ -22,9 +25,11 @@ namespace QuareTix.MeteoSyn.Api.Database
         /// </summary>
         public static bool RepairAllOrFail(string path)
         {
-            var sqlCeEngine = GetSqlEngine(path);
-            sqlCeEngine.Repair(null, RepairOption.RecoverAllPossibleRows);
-            return sqlCeEngine.Verify();
+            using (var sqlCeEngine = GetSqlEngine(path))
+            {
+                sqlCeEngine.Repair(null, RepairOption.RecoverAllPossibleRows);
+                return sqlCeEngine.Verify();
+            }
         }
     }
 }
