@@ -67,13 +67,17 @@ namespace QuareTix.MeteoSyn.Api.Database
                     }
                     transaction.Complete();
                     // Locations is cleared only when the transaction block completes; if an
-                    // exception escapes, the list is kept and whatever result was gathered is
-                    // still returned.
+                    // exception escapes, the list is kept and every gathered result is
+                    // returned as an import error, since nothing was committed.
                     Locations = null;
                 }
             }
             catch (Exception e)
             {
+                for (int i = 0; i < result.Count; i++)
+                {
+                    result[i] = "Import error : " + e.Message;
+                }
                 Console.WriteLine(e.Message);
             }
             return result;
