@@ -24,6 +24,7 @@ namespace QuareTix.MeteoSyn.Api.Database
 
         public void Execute()
         {
+            PetaPoco.Database oldDatabaseConnection = null;
             try
             {
                 if (!File.Exists(_config.OldDatabase))
@@ -32,7 +33,7 @@ namespace QuareTix.MeteoSyn.Api.Database
                 }
 
                 const string providerName = "System.Data.SqlServerCe.4.0";
-                var oldDatabaseConnection =
+                oldDatabaseConnection =
                     new PetaPoco.Database(@"Data Source=" + _config.OldDatabase + @";Persist Security Info=False;",
                         providerName);
 
@@ -66,6 +67,13 @@ namespace QuareTix.MeteoSyn.Api.Database
             catch (Exception e)
             {
                 LogManager.GetLogger(typeof(MarkOldSdfAsNewCommand)).Error(e);
+            }
+            finally
+            {
+                if (oldDatabaseConnection != null)
+                {
+                    oldDatabaseConnection.Dispose();
+                }
             }
         }
 
