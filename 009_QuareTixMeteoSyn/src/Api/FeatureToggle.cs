@@ -8,7 +8,14 @@ namespace QuareTix.MeteoSyn.Api
 
         public static bool IsOn(string toggle)
         {
-            return (Toggles + Environment.CommandLine).ToLower().Contains(toggle.ToLower());
+            var tokens = (Toggles + " " + Environment.CommandLine).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            return Array.Exists(tokens, t =>
+            {
+                var token = t.Trim('"').TrimStart('/', '-');
+                // A toggle with a value, like lang=de, counts by its name.
+                return string.Equals(token, toggle, StringComparison.OrdinalIgnoreCase)
+                    || token.StartsWith(toggle + "=", StringComparison.OrdinalIgnoreCase);
+            });
         }
 
         public static void SetOff(string toggle)
