@@ -386,14 +386,17 @@ namespace QuareTix.MeteoSyn.Api
             if (!string.IsNullOrEmpty(assemblyDir))
             {
                 // The fallback walk goes four levels up and always ignores case. Its filters check
-                // the full file path and require every mustContain fragment, so
-                // requireAllMustContain affects only the quick guesses above.
-                string hit = FindFileUpwards(assemblyDir, filename, 4, true, pathMustContain, pathMustNotContain);
+                // the full file path and follow requireAllMustContain like the quick guesses above.
+                string hit = requireAllMustContain || pathMustContain.Length < 2
+                    ? FindFileUpwards(assemblyDir, filename, 4, true, pathMustContain, pathMustNotContain)
+                    : FindAllFilesUpwards(assemblyDir, filename, 4, true, null, pathMustNotContain).FirstOrDefault(f => PassesFilters(f, pathMustContain, null, false));
                 if (!string.IsNullOrEmpty(hit) && File.Exists(hit)) return hit;
             }
             if (!string.IsNullOrEmpty(baseDir))
             {
-                string hit = FindFileUpwards(baseDir, filename, 4, true, pathMustContain, pathMustNotContain);
+                string hit = requireAllMustContain || pathMustContain.Length < 2
+                    ? FindFileUpwards(baseDir, filename, 4, true, pathMustContain, pathMustNotContain)
+                    : FindAllFilesUpwards(baseDir, filename, 4, true, null, pathMustNotContain).FirstOrDefault(f => PassesFilters(f, pathMustContain, null, false));
                 if (!string.IsNullOrEmpty(hit) && File.Exists(hit)) return hit;
             }
 
@@ -614,11 +617,13 @@ namespace QuareTix.MeteoSyn.Api
             string error=null;
 
             // The first attempt uses the caller's overwrite flag and never throws. If it fails,
-            // TryFixFileAcl already copies once and may throw on its own. The retry after it
-            // always passes overwrite true, so an existing destination is replaced even when the
-            // caller asked not to overwrite.
+            // TryFixFileAcl already copies once and may throw on its own. When the caller asked
+            // not to overwrite and the destination exists, it throws at once instead; otherwise
+            // the retry passes overwrite true.
             if (!TryCopy(sourcefile, destination, overwrite, out error))
             {
+                if (!overwrite && File.Exists(destination))
+                    throw new Exception("Cannot copy "+ sourcefile+ " to "+ destination+" : "+ error+".");
                 // 1) Falls ein DENY-Eintrag die Dateirechte blockiert -> reparieren
                 TryFixFileAcl(destination, sourcefile, overwrite: true);
 
@@ -654,11 +659,13 @@ namespace QuareTix.MeteoSyn.Api
                     fsec.SetAccessRuleProtection(false, false);
 
                     // Bestehende DENY-Regeln für Principals gezielt entfernen, die uns blockieren
+                    var principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
                     foreach (FileSystemAccessRule r in fsec.GetAccessRules(true, true, typeof(SecurityIdentifier)))
                     {
                         // FullControl includes every standard file right bit, so this test matches
                         // any deny rule carrying any right, for example a deny of WriteData alone.
                         if (r.AccessControlType == AccessControlType.Deny &&
+                            IsIdentityMatch(principal, r.IdentityReference as SecurityIdentifier) &&
                             (r.FileSystemRights & FileSystemRights.FullControl) != 0)
                         {
                             fsec.RemoveAccessRule(r);
@@ -775,16 +782,26 @@ namespace QuareTix.MeteoSyn.Api
                     }
                     catch (UnauthorizedAccessException ex)
                     {
+                        if (restoreReadOnly) File.SetAttributes(dest, originalAttrs);
                         return Fail($"Kein Schreibzugriff auf Ziel (ACL/UAC?): {dest} ({ex.Message})", out error);
                     }
                     catch (IOException ex)
                     {
+                        if (restoreReadOnly) File.SetAttributes(dest, originalAttrs);
                         return Fail($"Ziel scheinbar gesperrt oder nicht schreibbar: {dest} ({ex.Message})", out error);
                     }
                 }
 
                 // Kopieren
-                File.Copy(source, dest, overwrite);
+                try
+                {
+                    File.Copy(source, dest, overwrite);
+                }
+                catch
+                {
+                    if (restoreReadOnly) File.SetAttributes(dest, originalAttrs);
+                    throw;
+                }
 
                 // ReadOnly-Status zurückspielen
                 if (restoreReadOnly)
