@@ -926,9 +926,8 @@ namespace QuareTix.MeteoSyn.Api
                     index++;
                 }
 
-                // BadFormat is false only on this path. Every early return gives a new
-                // DbVersionInfo with all flags false, so the caller reports the database as
-                // outdated, not updated and unreadable at the same time.
+                // BadFormat stays false here and on the early returns above; only the catch
+                // below sets it.
                 result.BadFormat = false;
                 result.HoldCurrentVersion = userDatabaseHasCurrentVersion;
                 result.UpdatedInCurrentVersionAtLeastOneTime = userDatabaseHasBeenUpdatedCurrentVersion;
@@ -939,7 +938,7 @@ namespace QuareTix.MeteoSyn.Api
             {
                 var message = "$[DbVersion][Error : " + e.Message + "]" + string.Format("[{0}]", MeteoSynApi.HealthStatus.PathToUserDatabase);
                 MeteoSynApi.HealthStatus.AddLog(message, LogCategory.Error);
-                return new DbVersionInfo();
+                return new DbVersionInfo { BadFormat = true };
             }
 
         }
@@ -1117,7 +1116,7 @@ namespace QuareTix.MeteoSyn.Api
 
             try
             {
-                var sqlEngine = new SqlCeEngine(repairEngineConnectionString);
+                using (var sqlEngine = new SqlCeEngine(repairEngineConnectionString))
                 if (!sqlEngine.Verify())
                 {
                     MeteoSynApi.HealthStatus.AddLog("Database is corrupted. Try repairing...", HealthStatus.LogCategory.Error);
