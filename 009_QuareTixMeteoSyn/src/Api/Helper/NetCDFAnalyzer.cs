@@ -62,6 +62,8 @@ namespace QuareTix.MeteoSyn.Api.Helper
 
             // 1) File size
             var fi = new System.IO.FileInfo(pathToNetCDFFile);
+            if (!fi.Exists)
+                return $"File does not exist: {pathToNetCDFFile}";
             // 8 bytes is the length of the HDF5 signature, the longer of the two headers checked
             // below.
             if (fi.Length < 8)
@@ -76,9 +78,16 @@ namespace QuareTix.MeteoSyn.Api.Helper
             // (Optional) 3) Compute a small checksum to detect torn/denied reads (and include error path)
             if (messages.Count > 0)
             {
-                var sha = TryComputeSha256(pathToNetCDFFile);
-                if (!string.IsNullOrEmpty(sha))
-                    messages.Add("SHA-256: " + sha);
+                try
+                {
+                    var sha = TryComputeSha256(pathToNetCDFFile);
+                    if (!string.IsNullOrEmpty(sha))
+                        messages.Add("SHA-256: " + sha);
+                }
+                catch (Exception ex) when (ex is UnauthorizedAccessException || ex is System.IO.IOException)
+                {
+                    messages.Add($"Checksum read failed for {pathToNetCDFFile}: {ex.Message}");
+                }
             }
 
             return string.Join(Environment.NewLine, messages);
