@@ -39,8 +39,8 @@ namespace QuareTix.MeteoSyn.Api
 
         private static double BaseToW_m2(double input)
         {
-            // Divides by 24 to turn the value into W/m², for example 2400 gives 100.
-            return input/24;
+            // The base value already is the mean power in W/m², for example 100 gives 100.
+            return input;
         }
 
         private static double BaseToWhd_m2(double input)
@@ -78,7 +78,7 @@ namespace QuareTix.MeteoSyn.Api
 
         private static double W_m2ToBase(double input)
         {
-            return input * 24 ;
+            return input;
         }
 
 
