@@ -81,8 +81,11 @@ namespace QuareTix.MeteoSyn.Api
         {
             // Opens read-only under HKEY_LOCAL_MACHINE; only existence of the key counts, not its
             // values.
-            if (Registry.LocalMachine.OpenSubKey(entry, false) != null)
-                return true;
+            using (var key = Registry.LocalMachine.OpenSubKey(entry, false))
+            {
+                if (key != null)
+                    return true;
+            }
             return false;
         }
 
