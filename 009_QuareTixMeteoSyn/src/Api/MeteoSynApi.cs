@@ -274,9 +274,9 @@ namespace QuareTix.MeteoSyn.Api
                         new LocationUpateQuery(db) { Location = mn9File }.Execute();
                         return mn9File;
                     }
-                    catch //Well, its worth a shot...
+                    catch (Exception ex) //Well, its worth a shot...
                     {
-                        /* silently eating this */
+                        log.Error(ex);
                     }
                 }
                 else
@@ -284,7 +284,7 @@ namespace QuareTix.MeteoSyn.Api
             }
             catch (Exception e)
             {
-
+                log.Error(e);
             }
             return null;
         }
