@@ -130,13 +130,13 @@ namespace QuareTix.MeteoSyn.Api
             return mn7Hours;
         }
 
-        private static void LogCalculationError(float f)
+        private void LogCalculationError(float f)
         {
             if (f != 0.0F)
             {
-                Console.WriteLine("Error in Meteonorm. Lon: {0}; Lat: {1}; Alt: {2}; Zone: {3}");
+                Console.WriteLine("Error in Meteonorm. Lon: {0}; Lat: {1}; Alt: {2}; Zone: {3}", _longitude, _latitude, _altitude, _timeZone);
                 Console.WriteLine(f);
-                Logger.Error("Error in Meteonorm. Lon: {0}; Lat: {1}; Alt: {2}; Zone: {3}");
+                Logger.ErrorFormat("Error in Meteonorm. Lon: {0}; Lat: {1}; Alt: {2}; Zone: {3}", _longitude, _latitude, _altitude, _timeZone);
                 Logger.Error(f);
             }
         }
