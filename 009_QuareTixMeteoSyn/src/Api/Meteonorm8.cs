@@ -94,8 +94,8 @@ namespace QuareTix.MeteoSyn.Api {
         public MeteonormHours GetHourlyClimateData(ref Location location) {
             //set wmoid to null if "extra" is passed (spectum of locata)
             // mndll will throw an error if not set to null here
-            location.WmoId = null;
             var oldWmoId = location.WmoId;
+            if ("extra".Equals(location.WmoId)) location.WmoId = null;
             Location newLocation;
             if (String.IsNullOrEmpty(location.WmoId) ||
                 location.WmoId.Equals("extra") || ErrorneousWmoIds.Contains(location.WmoId)) {
@@ -140,8 +140,8 @@ namespace QuareTix.MeteoSyn.Api {
             location.TEnd = meteonormHours.TemperatureEnd;
 
             // Keeps the interpolated label only when the current label already marks
-            // interpolation; throws if DSource is null.
-            if (location.DSource.Contains("(i)"))
+            // interpolation; a null DSource gets the plain label.
+            if (location.DSource != null && location.DSource.Contains("(i)"))
                 location.DSource = DSourceInterpolated ?? "";
             else
                 location.DSource = DSource ?? "";
