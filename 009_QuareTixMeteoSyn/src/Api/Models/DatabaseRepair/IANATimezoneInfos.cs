@@ -130,8 +130,9 @@ namespace QuareTix.MeteoSyn.Api.Models.DatabaseRepair
                     // stalls for as long as this loop runs, up to MaxWaitingTime.
                     System.Threading.Thread.Sleep(500);
 
-                    // The list is filtered again against the cutoff computed on entry to this
-                    // method, and the count is then read again for the loop test.
+                    // The cutoff is moved to one interval before the current time, the list is
+                    // filtered again against it, and the count is then read again for the loop test.
+                    tickstampInIntervall = DateTime.Now.AddMilliseconds(-this.MaxCallsIntervallInMs).Ticks;
                     this.APICalls = this.APICalls.Where(c => c >= tickstampInIntervall).ToList();
                     if (this.APICalls == null)
                     {
@@ -334,7 +335,10 @@ namespace QuareTix.MeteoSyn.Api.Models.DatabaseRepair
                         timezone = Zones.Where(z => z.CountryCodes.Contains(countryData.wmo2)).FirstOrDefault();
                         // The offset parsed from that first country row becomes the station's
                         // offset, and its parser result sets success.
-                        success = CalculateTimeZoneGmtDeviation(timezone, loc);
+                        if (timezone != null)
+                        {
+                            success = CalculateTimeZoneGmtDeviation(timezone, loc);
+                        }
                     }
                 }                
             }
