@@ -121,7 +121,7 @@ namespace QuareTix.MeteoSyn.Api.Models.Timezone
              new Location(){ Name = "FAO", Country = "IRN", Lat = 29.98, Lon = 48.5, TZone = 3.5 },
              new Location(){ Name = "SARAKHS", Country = "IRN", Lat = 36.5, Lon = 61.067, TZone = 3.5 },
              new Location(){ Name = "Agartala", Country = "IND", Lat = 23.88, Lon = 91.25, TZone = 5.5 },
-             new Location(){ Name = "Mae Hongson", Country = "IRN", Lat = 19.30111, Lon = 97.97, TZone = 3.5 },
+             new Location(){ Name = "Mae Hongson", Country = "IRN", Lat = 19.30111, Lon = 97.97, TZone = 7 },
              new Location(){ Name = "Jian", Country = "CHN", Lat = 27.11, Lon = 114.96, TZone = 8 },
              new Location(){ Name = "Dandong", Country = "CHN", Lat = 40.05, Lon = 124.33, TZone = 8 },
              new Location(){ Name = "Chetumal", Country = "MEX", Lat = 18.5, Lon = -88.31, TZone = -5 },
