@@ -36,7 +36,7 @@ namespace QuareTix.MeteoSyn.Api
         {
             get
             {
-                if (this.Nears == null)
+                if (this.Nears == null || this.Nears.Length == 0)
                 {
                     return "xxx";
                 }
