@@ -134,6 +134,7 @@ namespace QuareTix.MeteoSyn.Api
                 var returnLocation = WbvLocationMapper.WbvToLocation(WbvHeaderReader.GetHeader(wbvfile));
                 returnLocation.FileName = wbvfile;
                 SaveLocationsToDatabase(new List<Location>(new Location[] { returnLocation }));
+                LastMessage = Resources.WbvLocationModel_ImportWbv_import_successful;
                 DomainEvents.Raise(new Notice() { Message = LastMessage });
                 return true;
             }
@@ -176,6 +177,7 @@ namespace QuareTix.MeteoSyn.Api
                     returnLocation.Lon = CustomLatLons.Lon;
                 }
                 SaveLocationsToDatabase(new List<Location>(new Location[] { returnLocation }));
+                LastMessage = Resources.WbvLocationModel_ImportWbv_import_successful;
                 DomainEvents.Raise(new Notice() { Message = LastMessage });
                 return true;
             }
@@ -223,7 +225,10 @@ namespace QuareTix.MeteoSyn.Api
                     // Set before the inner import so that its Notice carries the success text. The
                     // inner import replaces it with the exception message if saving fails.
                     LastMessage = Resources.WbvLocationModel_ImportWbv_import_successful;
-                    return ImportWbv(destinationFileName);
+                    if (ImportWbv(destinationFileName))
+                        return true;
+                    File.Delete(destinationFileName);
+                    return false;
                 }
                 catch (Exception ex)
                 {
@@ -305,7 +310,7 @@ namespace QuareTix.MeteoSyn.Api
         private void FixWmoBug()
         {
             var locs = from loc in _allLocationsQuery.Execute()
-                       where loc.Country.Equals("DEU")
+                       where loc.Country == "DEU"
                        && loc.Tm > 20
                        select loc;
             foreach (var l in locs)
