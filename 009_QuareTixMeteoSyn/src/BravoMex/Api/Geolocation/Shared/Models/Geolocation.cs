@@ -38,6 +38,7 @@ namespace BravoMex.Api.Geolocation.Shared.Models
         }
 
         public List<double> BoundingBox { get; set; }
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public LatLon Point { get; set; }
         public string EntityType { get; set; }
         public string DisplayName { get; set; }
