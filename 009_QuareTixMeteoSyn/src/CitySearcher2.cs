@@ -127,7 +127,6 @@ namespace QuareTix.MeteoSyn
                         }
                     }
                 }
-                else
                 {
                     DomainEvents.Raise(new Notice
                     {
