@@ -201,6 +201,7 @@ public static class AccessDiagnostics
         // Auswertung/Empfehlungen
         Evaluate(report, principal);
 
+        id.Dispose();
         return report;
     }
 
