@@ -151,7 +151,7 @@ namespace QuareTix.MeteoSyn
             var dstfile = dstpath + loc.FileName;
             // The URL takes loc.Name as the custom file name, while the local copy is saved under
             // the cleaned loc.FileName.
-            var url = string.Format(CultureInfo.InvariantCulture, UrlExtent, loc.Lat, loc.Lon, loc.Name);
+            var url = string.Format(CultureInfo.InvariantCulture, UrlExtent, loc.Lat, loc.Lon, Uri.EscapeDataString(loc.Name ?? string.Empty));
             // DataCurl returns null on any exception, including non-2xx statuses thrown by
             // GetResponse, so callers must handle a null response.
             var httpresponse = this.DataCurl(url, new[] { "X-Api-Key: " + Token }, dstfile);
@@ -189,6 +189,7 @@ namespace QuareTix.MeteoSyn
         /// <returns></returns>
         private HttpWebResponse DataCurl(string url, string[] headers, string savepath)
         {
+            HttpWebResponse httpResponse = null;
             try
             {
                 // Create a request for the URL.
@@ -200,7 +201,7 @@ namespace QuareTix.MeteoSyn
 
                 // Timeout covers the wait for the response, not the stream copy below.
                 request.Timeout = 60000; // 60 seconds for downloading and storing a maybe big file
-                var httpResponse = (HttpWebResponse)request.GetResponse();
+                httpResponse = (HttpWebResponse)request.GetResponse();
 
                 // File.Create overwrites any existing file at savepath, so an earlier download
                 // under the same name is lost.
@@ -219,6 +220,7 @@ namespace QuareTix.MeteoSyn
             catch (Exception ex)
             {
                 log.Error("DataCurl from " + url + " raised an exception.", ex);
+                httpResponse?.Close();
             }
 
             return null;
