@@ -56,7 +56,7 @@ namespace MN9.BravoMex
                 Timestamp = DateTime.Now;
             }
 
-            public override string ToString() => $"[{Timestamp.ToString("hh:mm:ss:ffff")}] [{Level}] {Message}";
+            public override string ToString() => $"[{Timestamp.ToString("HH:mm:ss:ffff")}] [{Level}] {Message}";
         }
 
         /// <summary>
@@ -85,6 +85,8 @@ namespace MN9.BravoMex
         public bool? StatusOk { get; set; }
 
         private bool disposed = false;
+
+        private MnFrequency resultFrequency = MnFrequency.HOURLY;
 
         /// <summary>
         /// Specifies whether solar radiation data under Meteonorm shall be provided at hourly or minutely intervals.
@@ -129,6 +131,7 @@ namespace MN9.BravoMex
             // Frequency is set after the input's location and situation, and before mn_compute
             // reads them.
             mn_input_set_frequency(InputPtr.Value, frequency);
+            resultFrequency = frequency;
 
             // mn_compute is called on the native input. Its returned pointer is kept so that
             // mn_result_free can release it later.
@@ -152,6 +155,7 @@ namespace MN9.BravoMex
             LogMessage(LogLevel.Info, $"Start calculation with frequency {frequency}.");
 
             mn_input_set_frequency(InputPtr.Value, frequency);
+            resultFrequency = frequency;
 
             var data_localArray = ToMonthlyArray(locationWithMonthlyValues.G);
 
@@ -171,19 +175,18 @@ namespace MN9.BravoMex
 
             LoadResultFromPointer();
 
-            LogMessage(LogLevel.Info, $"Results assigned to temporary memory addresses : InputPtr {InputPtr.Value} , ResultPtr {ResultPtr.Value}");
+            LogMessage(LogLevel.Info, $"Results assigned to temporary memory addresses : InputPtr {InputPtr.Value} , ResultPtr {ResultPtr}");
 
             StatusOk = Validate();
         }
 
         /// <summary>
-        /// Converts an double array into an array of floats with 0 values beeing removed
+        /// Converts an double array into an array of floats with non-positive values set to 0
         /// </summary>
         public float[] ToMonthlyArray(double[] ghiVals)
         {
-            // Non-positive months are dropped rather than zeroed, so the result can hold fewer
-            // than 12 values. Months after a dropped one then shift one place earlier.
-            return ghiVals.Where(g => g > 0).Select(g => (float)g).ToArray();
+            // Non-positive months are zeroed rather than dropped, so every month keeps its place.
+            return ghiVals.Select(g => g > 0 ? (float)g : 0f).ToArray();
         }
 
         /// <summary>
@@ -392,8 +395,16 @@ namespace MN9.BravoMex
         {
             MeteonormPersistentData persistentData = new MeteonormPersistentData();
 
-            // ResultData.Value throws when no result was loaded, so this method must only be
-            // called after a computation that returned a result pointer.
+            // No result was loaded (e.g. the monthly values were rejected): an invalid result.
+            if (!ResultData.HasValue)
+            {
+                persistentData.ErrorCode = MnStatus.COMPUTATION_FAILED;
+                persistentData.ErrorMessage = "No calculation result available.";
+                persistentData.HasValidResults = false;
+                persistentData.Logs = GetAllLogsExceptInfos();
+                return persistentData;
+            }
+
             persistentData.ErrorCode = ResultData.Value.error.status;
 
             persistentData.ErrorMessage = ResultData.Value.error.GetMessage() ?? "";
@@ -417,6 +428,8 @@ namespace MN9.BravoMex
             if (persistentData.G != null)
             {
                 var gSum = persistentData.G.Sum();
+                if (resultFrequency == MnFrequency.MINUTE)
+                    gSum /= 60;
                 persistentData.P10 = CalculatePValueRelativeToP50(ResultData.Value.irradiance_yearly_poe10, gSum);
                 persistentData.P90 = CalculatePValueRelativeToP50(ResultData.Value.irradiance_yearly_poe90, gSum);
             }
@@ -567,8 +580,7 @@ namespace MN9.BravoMex
         ~MN9Wrapper()
         {
             // The native library is deinitialised from the finalizer only if Init succeeded.
-            // DeInit does not clear IsInitialized, so a later finalizer call can call mn_deinit a
-            // second time.
+            // DeInit clears IsInitialized, so the finalizer does not call mn_deinit a second time.
             if (IsInitialized)
             {
                 mn_deinit();
@@ -648,9 +660,8 @@ namespace MN9.BravoMex
             if (dataPath == path && Directory.Exists(path))
                 return true;
 
-            // This checks the stored dataPath, not the new path. An empty path argument therefore
-            // ends up in the Directory.Exists branch.
-            if (!string.IsNullOrEmpty(dataPath))
+            // This checks the new path. An empty path argument is reported as an error.
+            if (!string.IsNullOrEmpty(path))
             {
                 if (Directory.Exists(path))
                 {
@@ -760,6 +771,7 @@ namespace MN9.BravoMex
             if (IsInitialized)
             {
                 mn_deinit();
+                IsInitialized = false;
             }
         }
 
