@@ -227,8 +227,27 @@ namespace MN9.SelraTor
             public double[] horizon;
         }
 
+        [StructLayout(LayoutKind.Sequential)]
+        private struct MnHorizonNative
+        {
+            public MnError error;
+            public unsafe fixed double horizon[360];
+        }
+
         [DllImport(OriginalMethodsAndClasses.Meteonnorm9DLLName, EntryPoint = "mn_get_horizon", CallingConvention = CallingConvention.Cdecl)]
-        public static extern MnHorizon mn_get_horizon(double lat, double lon);
+        private static extern MnHorizonNative mn_get_horizon_native(double lat, double lon);
+
+        public static MnHorizon mn_get_horizon(double lat, double lon)
+        {
+            MnHorizonNative native = mn_get_horizon_native(lat, lon);
+            MnHorizon result = new MnHorizon { error = native.error, horizon = new double[360] };
+            unsafe
+            {
+                for (int i = 0; i < 360; i++)
+                    result.horizon[i] = native.horizon[i];
+            }
+            return result;
+        }
 
         /// <summary>
         /// Sequential layout mirrors the native result record; fields may only be added, removed or
