@@ -119,11 +119,10 @@ namespace QuareTix.MeteoSyn.Models
                             var posInDay = firstDayPosGHI % 24;
                             // Share of the day's positive-GHI span at which the maximum falls, in
                             // integer arithmetic. For example, first positive hour 6, maximum at
-                            // hour 12 and last positive hour 18 give (12-6)*100/(18-6) = 50. An
-                            // all-zero day divides by zero, and the empty catch below skips that
-                            // day.
+                            // hour 12 and last positive hour 18 give (12-6)*100/(18-6) = 50. A
+                            // day without any positive hour is left out of the checks below.
                             percentagePos = ((firstDayPosGHI - iDayPeakPos) * 100) / (lastDayPosGHI - iDayPeakPos);
-                            if (percentagePos > 80)
+                            if (averagePeak > 0 && percentagePos > 80)
                             {
                                 // The reported hour is 24*(day-1) plus the hour of the maximum,
                                 // which gives an index into the whole file, because iHourCount is
@@ -132,12 +131,13 @@ namespace QuareTix.MeteoSyn.Models
                                 iAlarmHoursForLatePeak += 1;
                             }
 
-                            if (percentagePos < 20)
+                            if (averagePeak > 0 && percentagePos < 20)
                             {
                                 iAlarmHoursForEarlyPeak += 1;
                                 lstAnomaliesTotal.Add("GHI irradiation peak anomaly at hour " + (iHourCount * (iDayCount - 1) + firstDayPosGHI) + " : unusual early peak of irradation at " + percentagePos + "%");
                             }
-                            lstPercentages.Add(percentagePos);
+                            if (averagePeak > 0)
+                                lstPercentages.Add(percentagePos);
 
                         }
                         catch (System.Exception ex)
