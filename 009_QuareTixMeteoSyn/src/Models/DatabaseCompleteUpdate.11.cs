@@ -305,8 +305,8 @@ namespace QuareTix.MeteoSyn.Models
                         double percentileA = Math.Round((double)valA, 1);
                         double percentileB = Math.Round((double)valB, 1);
                         // A zero percentile counts against its side's climate data.
-                        if (percentileA == 0) check.preferBclimateData--;
-                        if (percentileB == 0) check.preferBclimateData++;
+                        if (percentileA == 0) check.preferBclimateData++;
+                        if (percentileB == 0) check.preferBclimateData--;
 
                         if (prop.Name == "P10") check.P10DiffPerc = Math.Abs(100 - percentileA * 100 / percentileB);
                         if (prop.Name == "P90") check.P90DiffPerc = Math.Abs(100 - percentileA * 100 / percentileB);
@@ -347,8 +347,8 @@ namespace QuareTix.MeteoSyn.Models
                         // values differ.
                         double altA = Math.Round((double)valA, 2);
                         double altB = Math.Round((double)valB, 2);
-                        if (altA == 0) check.preferBclimateData--;
-                        if (altB == 0) check.preferBclimateData++;
+                        if (altA == 0) check.preferBclimateData++;
+                        if (altB == 0) check.preferBclimateData--;
                         if (altA != altB) check.AltDiffPerc = Math.Abs(100 - altA * 100 / altB);
                     }
 
@@ -358,8 +358,8 @@ namespace QuareTix.MeteoSyn.Models
                     {
                         double roundedA = Math.Round((double)valA, 2);
                         double roundedB = Math.Round((double)valB, 2);
-                        if (roundedA == 0) check.preferBclimateData--;
-                        if (roundedB == 0) check.preferBclimateData++;
+                        if (roundedA == 0) check.preferBclimateData++;
+                        if (roundedB == 0) check.preferBclimateData--;
 
                         if (roundedA != roundedB)
                         {
