@@ -104,10 +104,20 @@ namespace QuareTix.MeteoSyn.Models
 
                             if (listEntry.Location.FileName.Length <= 255)
                             {
-                                FileHelper.TryCopyWithAutoFix(originalName, listEntry.Location.FileName);
-                                // The original is deleted only after the copy, so the data exists
-                                // under at least one name at every point.
-                                File.Delete(originalName);
+                                try
+                                {
+                                    // TryCopyWithAutoFix throws when the copy fails. The original
+                                    // is deleted only after the copy, so the data exists under at
+                                    // least one name at every point.
+                                    FileHelper.TryCopyWithAutoFix(originalName, listEntry.Location.FileName);
+                                    File.Delete(originalName);
+                                }
+                                catch (Exception e)
+                                {
+                                    Information.PhaseErrors[Phase]++;
+                                    AddLog($"Could not shorten filename : {e.Message}", "ProcessFindings", "Error");
+                                    break;
+                                }
 
                                 Information.PhaseChanges[Phase]++;
                                 AddLogAction($"Shortened filename [old:{originalName}] [new:{listEntry.Location.FileName}]", listEntry, "ProcessFindings", "Action");
@@ -136,12 +146,12 @@ namespace QuareTix.MeteoSyn.Models
 
                         try
                         {
-                            // Removes `exceed` characters that end one character before the end of
-                            // the name. For example, with fn of length 20 and exceed 3, characters
-                            // 16 to 18 go.
-                            var chop = fn.Remove(fn.Length - (exceed + 1), exceed);
+                            // Removes the last `exceed` characters of the name without its
+                            // extension.
+                            var chop = Path.GetFileNameWithoutExtension(fn);
+                            chop = chop.Remove(chop.Length - exceed, exceed);
 
-                            // The result always gets ".wbv" appended on top of the chopped name.
+                            // The chopped name gets ".wbv" as its extension.
                             var pa = Path.GetDirectoryName(originalName) + "/" + chop + ".wbv";
 
                             FileHelper.TryCopyWithAutoFix(originalName, pa);
@@ -212,9 +222,11 @@ namespace QuareTix.MeteoSyn.Models
                             }
                             catch (Exception e)
                             {
-                                // If this catch fires while WbvInfo is still null, building the
-                                // log message throws as well.
-                                AddLog($"Could not delete file {listEntry.WbvInfo.FullName} : {e.Message}", "ProcessFindings", "Error");
+                                // If this catch fires while WbvInfo is still null, the log message
+                                // uses the location's file name.
+                                deleteableFile = false;
+                                Information.PhaseErrors[Phase]++;
+                                AddLog($"Could not delete file {listEntry.WbvInfo?.FullName ?? listEntry.Location.FileName} : {e.Message}", "ProcessFindings", "Error");
                             }
                         }
 
@@ -364,9 +376,8 @@ namespace QuareTix.MeteoSyn.Models
                 try
                 {
                     // IDs are de-duplicated before the delete query runs.
-                    LocationsDeleteQuery.Locations = dbFindings
-                        .Select(le => le.Location)
-                        .DistinctBy(l => l.ID);
+                    dbFindings = dbFindings.DistinctBy(le => le.Location.ID).ToList();
+                    LocationsDeleteQuery.Locations = dbFindings.Select(le => le.Location);
 
                     var sqlResult = LocationsDeleteQuery.Execute();
 
@@ -374,9 +385,8 @@ namespace QuareTix.MeteoSyn.Models
                     {
                         var dbScan = new List<(string dbId, string desc)>();
 
-                        // Results are matched to dbFindings by position. This only holds when no
-                        // IDs were dropped as duplicates. If the counts differ, nothing is logged
-                        // at all.
+                        // dbFindings is de-duplicated by ID first, so results match it by
+                        // position.
                         if (dbFindings.Count == sqlResult.Count())
                         {
                             int resCount = 0;
@@ -492,7 +502,7 @@ namespace QuareTix.MeteoSyn.Models
                         {
                             // An insert counts as successful unless its result is null, "false",
                             // contains "Error", or is the empty Guid.
-                            if (res[cc] != null && res[cc] != (object)Guid.Empty.ToString() && res[cc].ToString() != "false" && !res[cc].ToString().Contains("Error"))
+                            if (res[cc] != null && res[cc].ToString() != Guid.Empty.ToString() && res[cc].ToString() != "false" && res[cc].ToString().IndexOf("error", StringComparison.OrdinalIgnoreCase) < 0)
                             {
                                 Information.PhaseChanges[Phase]++;
                                 Information.ImportedWbvs++;
