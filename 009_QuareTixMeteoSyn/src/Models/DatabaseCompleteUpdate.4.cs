@@ -165,8 +165,9 @@ namespace QuareTix.MeteoSyn.Models
                     // change candidate of any finding, already names the same file; the comparison
                     // ignores case. Findings with any other action are always added, so only
                     // action-1 entries are deduplicated.
-                    if (!Findings.Any(f => f.Action == 1 && f.Location?.FileName.ToLower() == finding.Location.FileName.ToLower()) &&
-                        !Findings.Any(f => f.ChangeCandidates.Any(c => c.Action == 1 && c.FileName.value.ToString().ToLower() == finding.Location.FileName.ToLower())))
+                    if (string.IsNullOrEmpty(finding.Location.FileName) ||
+                        (!Findings.Any(f => f.Action == 1 && f.Location?.FileName?.ToLower() == finding.Location.FileName.ToLower()) &&
+                        !Findings.Any(f => f.ChangeCandidates.Any(c => c.Action == 1 && c.FileName.value.ToString().ToLower() == finding.Location.FileName.ToLower()))))
                     {
                         Findings.Add(finding);
                     }
@@ -612,7 +613,7 @@ namespace QuareTix.MeteoSyn.Models
                             if (finding.Location.DSource.ToLower().Contains("dwd") || finding.Location.DSource.ToLower().Contains("meteonorm"))
                             {
                                 var wbv = WbvFileReader.GetFileContent(finding.Location.FileName);
-                                if (wbv.Header.TZone != finding.Location.TZone)
+                                if (wbv.Header.TZone != -finding.Location.TZone)
                                 {
                                     wbv.Header.TZone = -finding.Location.TZone;
                                     WBVFileWriter wWriter = new WBVFileWriter();
