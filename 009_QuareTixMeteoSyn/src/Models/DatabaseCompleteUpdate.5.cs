@@ -357,10 +357,10 @@ namespace QuareTix.MeteoSyn.Models
                                                 }
                                                 else if (dels[j].FileName.value.ToString().Contains("_user"))
                                                 {
-                                                    dels[i].DetailLog.Add($"Is identical to {dels[i].FileName}.");
-                                                    dels[i].DetailLog.AddRange(check.differences.Select(m => m.desc).ToList());
-                                                    dels[i].SetAction(ModificationAction.DELETE, Reason.CHANGE);
-                                                    dels[i].Confidence = 8;
+                                                    dels[j].DetailLog.Add($"Is identical to {dels[i].FileName}.");
+                                                    dels[j].DetailLog.AddRange(check.differences.Select(m => m.desc).ToList());
+                                                    dels[j].SetAction(ModificationAction.DELETE, Reason.CHANGE);
+                                                    dels[j].Confidence = 8;
                                                 }
 
                                             }
@@ -554,6 +554,12 @@ namespace QuareTix.MeteoSyn.Models
                     foreach (var group in Information.DataPerSourceDbBeforeUpdate.ToList().OrderBy(e => e.Key))
                     {
                         percentage = group.Count() * 100.0 / AllLocationsInCurrentDb.Count();
+                        chartDbBeforeChanges.series.Add(new SeriesData()
+                        {
+                            name = $"{group.Key}",
+                            value = group.Count(),
+                            perc = percentage
+                        });
                     }
                     Information.Charts.Add(chartDbBeforeChanges);
                 }
@@ -579,6 +585,12 @@ namespace QuareTix.MeteoSyn.Models
                         foreach (var group in Information.DataPerSourceDbAfterUpdate.ToList().OrderBy(e => e.Key))
                         {
                             percentage = group.Count() * 100.0 / AllLocationsInCurrentDb.Count();
+                            chartDbAfterChanges.series.Add(new SeriesData()
+                            {
+                                name = $"{group.Key}",
+                                value = group.Count(),
+                                perc = percentage
+                            });
                         }
                         Information.Charts.Add(chartDbAfterChanges);
                     }
