@@ -176,14 +176,17 @@ namespace QuareTix.MeteoSyn.Models
                         }
                         // When at most one candidate is marked with action 1, that candidate's
                         // confidence is copied onto the first action-0 candidate. If no action-0
-                        // candidate exists, FirstOrDefault returns null and the exception is
-                        // caught by the outer handler, which drops the whole group.
+                        // candidate exists, nothing is copied.
                         var fewer = newChangeCandidates.Where(d => d.Action == 1);
                         if (fewer == null || fewer.Count() <= 1)
                         {
                             if (fewer != null && fewer.Count() == 1)
                             {
-                                newChangeCandidates.Where(d => d.Action == 0).FirstOrDefault().Confidence = fewer.FirstOrDefault().Confidence;
+                                var firstKept = newChangeCandidates.Where(d => d.Action == 0).FirstOrDefault();
+                                if (firstKept != null)
+                                {
+                                    firstKept.Confidence = fewer.FirstOrDefault().Confidence;
+                                }
                             }
 
                         }
