@@ -468,6 +468,8 @@ namespace QuareTix.MeteoSyn.Models
                             }
                             catch (Exception exc)
                             {
+                                finding.DetailLog.Add(string.Format("Comparison of property {0} failed: {1}",
+                                    matchProp.Name, exc.Message));
                             }
                         }
                     }
