@@ -19,8 +19,9 @@ namespace QuareTix.MeteoSyn.Models
     public partial class DatabaseCompleteUpdate
     {
         /// <summary>
-        /// Settles file-name clashes in one finding. Each tuple holds file name, entry id, major
-        /// version, minor version and a flag for an above-threshold file difference. Empty input
+        /// Settles file-name clashes in one finding. Each tuple holds file name, entry id, number
+        /// of differing area properties, number of other differing properties and a flag for an
+        /// above-threshold file difference. Empty input
         /// returns with no change to the candidates.
         /// </summary>
         private void DoubleCheckUpdateDecision(List<(string, string, int, int, bool)> updateDecisions, FindingEntry finding)
@@ -71,22 +72,22 @@ namespace QuareTix.MeteoSyn.Models
                                 minimalMinorIsRepeated = true;
                             }
                         }
-                        // The lookup runs over all decisions, not just the group with the shared
-                        // name. The first entry with the lowest major wins, e.g. majors 7 and 8
-                        // give the id of the entry with 7.
+                        // The lookup runs over the group with the shared name only. The entry
+                        // with the fewest differing area properties wins, then the fewest other
+                        // differences.
                         if (minimalMajorIsRepeated)
                         {
-                            IDToBeUpdated = updateDecisions.Where(u => u.Item3 == minimumMajor).Select(u => u.Item2).FirstOrDefault();
+                            IDToBeUpdated = samenames.Where(u => u.Item3 == minimumMajor).Select(u => u.Item2).FirstOrDefault();
                         }
                         else if (minimalMinorIsRepeated)
                         {
-                            IDToBeUpdated = updateDecisions.Where(u => u.Item4 == minimumMinor).Select(u => u.Item2).FirstOrDefault();
+                            IDToBeUpdated = samenames.Where(u => u.Item4 == minimumMinor).Select(u => u.Item2).FirstOrDefault();
                         }
                         else
                         {
                             // With identical versions the first decision in the list wins, taken
-                            // from the whole list.
-                            IDToBeUpdated = updateDecisions.FirstOrDefault().Item2;
+                            // from the group with the shared name.
+                            IDToBeUpdated = samenames.FirstOrDefault().Item2;
                         }
                     }
                 }
@@ -142,9 +143,9 @@ namespace QuareTix.MeteoSyn.Models
                 //We need to decouple filenames
                 if (updateDecisions.Any(u => u.Item5))
                 {
-                    // Only the first decision's file name is decoupled, and the match ignores
-                    // case.
-                    var tup = FilenamesDistinct.FirstOrDefault();
+                    // Only the file name of the first decision that changed it is decoupled, and
+                    // the match ignores case.
+                    var tup = updateDecisions.FirstOrDefault(u => u.Item5);
 
                     foreach (var cc in finding.ChangeCandidates)
                     {
@@ -208,14 +209,14 @@ namespace QuareTix.MeteoSyn.Models
 
                 // Every update to the chosen file is cancelled when database locations outside
                 // this finding still carry the file name. A null name skips the check.
-                string filenameToUpdateEnd = FilenamesDistinct.FirstOrDefault().Item1;
+                string filenameToUpdateEnd = updateDecisions.FirstOrDefault(u => u.Item5).Item1;
                 if (filenameToUpdateEnd != null)
                 {
                     filenameToUpdateEnd = filenameToUpdateEnd.ToLower();
 
-                    // Names are lowered first, so this match only hits entries whose stored
-                    // FileName is already lower case.
-                    var notmatchingcandidates = AllLocationsInCurrentDb.Where(l => l.FileName == filenameToUpdateEnd).Where(l => !involvedIds.Any(id => id == l.ID.ToString())).ToList();
+                    // Names are compared in lower case on both sides, so a stored FileName with
+                    // capital letters still matches.
+                    var notmatchingcandidates = AllLocationsInCurrentDb.Where(l => l.FileName?.ToLower() == filenameToUpdateEnd).Where(l => !involvedIds.Any(id => id == l.ID.ToString())).ToList();
 
                     if (notmatchingcandidates.Count() > 0)
                     {
