@@ -471,8 +471,7 @@ namespace QuareTix.MeteoSyn.Models
 
                             if(!String.IsNullOrEmpty((string)valueA))
                             {
-                                // Only A gets the special DWD rule below. B's newest flag is set
-                                // by the Meteonorm version lookup alone.
+                                // A and B both get the special DWD rule.
                                 if(valueA.ToString().ToLower().Contains("meteonorm"))
                                 {
                                     (decimal, bool, bool) versionValues = GetMeteoNormVersion(ObjA);
@@ -500,6 +499,18 @@ namespace QuareTix.MeteoSyn.Models
                                     (decimal, bool, bool) versionValues = GetMeteoNormVersion(ObjB);
                                     LocationCheck.MeteoNormBVersion = versionValues.Item1;
                                     LocationCheck.SrcBIsNewest = versionValues.Item2;
+                                }
+
+                                if(valueB.ToString().ToLower().Contains("dwd"))
+                                {
+                                    if(valueB.ToString().ToLower().Contains("dwd tmy3"))
+                                    {
+                                        LocationCheck.SrcBIsNewest = true;
+                                    }
+                                    else
+                                    {
+                                        LocationCheck.SrcBIsNewest = false;
+                                    }
                                 }
                             }
 
@@ -558,10 +569,10 @@ namespace QuareTix.MeteoSyn.Models
                         }
                         else if(!object.Equals(valueA, valueB))
                         {
-                            // The empty-string test uses reference equality with string.Empty, so
-                            // an equal but separately created empty string counts as non-empty.
-                            bool NULLorEmptyA = valueA == null ? true : (valueA == (object)string.Empty);
-                            bool NULLorEmptyB = valueB == null ? true : (valueB == (object)string.Empty);
+                            // The empty-string test compares string values, so any empty string
+                            // counts as empty.
+                            bool NULLorEmptyA = valueA == null ? true : ((valueA as string) == string.Empty);
+                            bool NULLorEmptyB = valueB == null ? true : ((valueB as string) == string.Empty);
                             // do not suggest a difference, if both values are null or empty
                             if(!NULLorEmptyA || !NULLorEmptyB)
                             {
@@ -595,11 +606,11 @@ namespace QuareTix.MeteoSyn.Models
 
                                     if(valA == 0D)
                                     {
-                                        LocationCheck.preferBclimateData -= 1;
+                                        LocationCheck.preferBclimateData += 1;
                                     }
                                     if(valB == 0D)
                                     {
-                                        LocationCheck.preferBclimateData += 1;
+                                        LocationCheck.preferBclimateData -= 1;
                                     }
 
                                     if(p.Name == "P10")
@@ -656,6 +667,7 @@ namespace QuareTix.MeteoSyn.Models
                                             LocationCheck.differences.Add(("Referring to different " + p.Name + " Coords", 1));
                                         }
                                     }
+                                    continue;
                                 }
 
                                 //alt is nearly the same towards accuracy
@@ -670,11 +682,11 @@ namespace QuareTix.MeteoSyn.Models
                                     double valB = Math.Round((double)valueB, 2);
                                     if(valA == 0D)
                                     {
-                                        LocationCheck.preferBclimateData -= 1;
+                                        LocationCheck.preferBclimateData += 1;
                                     }
                                     if(valB == 0D)
                                     {
-                                        LocationCheck.preferBclimateData += 1;
+                                        LocationCheck.preferBclimateData -= 1;
                                     }
                                     if(valA != valB)
                                     {
@@ -691,11 +703,11 @@ namespace QuareTix.MeteoSyn.Models
 
                                     if(valA == 0D)
                                     {
-                                        LocationCheck.preferBclimateData -= 1;
+                                        LocationCheck.preferBclimateData += 1;
                                     }
                                     if(valB == 0D)
                                     {
-                                        LocationCheck.preferBclimateData += 1;
+                                        LocationCheck.preferBclimateData -= 1;
                                     }
                                     if(valA != valB)
                                     {
@@ -718,11 +730,11 @@ namespace QuareTix.MeteoSyn.Models
                                     double valB = Math.Round((double)valueB, 2);
                                     if(valA == 0D)
                                     {
-                                        LocationCheck.preferBclimateData -= 1;
+                                        LocationCheck.preferBclimateData += 1;
                                     }
                                     if(valB == 0D)
                                     {
-                                        LocationCheck.preferBclimateData += 1;
+                                        LocationCheck.preferBclimateData -= 1;
                                     }
                                     if(valA != valB)
                                     {
@@ -875,7 +887,7 @@ namespace QuareTix.MeteoSyn.Models
                 // path is shown instead.
                 if(ObjA.ID == Guid.Empty && ObjB.ID == Guid.Empty)
                 {
-                    if(ObjA.FileName != ObjB.FileName)
+                    if(Path.GetFileName(ObjA.FileName) != Path.GetFileName(ObjB.FileName))
                     {
                         LocationCheck.differences.Add(("-- Mappinginfo:[Filename: '" + Path.GetFileName(ObjA.FileName) + "' as '(A)'] --", 0));
                         LocationCheck.differences.Add(("-- Mappinginfo:[Filename: '" + Path.GetFileName(ObjB.FileName) + "' as '(B)'] --", 0));
