@@ -178,7 +178,14 @@ namespace QuareTix.MeteoSyn.Models
             }
 
             // Delete directory
-            DeleteBackUp(backuppath);
+            try
+            {
+                DeleteBackUp(backuppath);
+            }
+            catch (Exception)
+            {
+                // A folder left in place is reported below with code 7.
+            }
             // DeleteBackUp is run without keepDb, so the whole folder should be gone; if it still
             // exists, code 7 is recorded.
             if (System.IO.Directory.Exists(backuppath))
@@ -260,8 +267,12 @@ namespace QuareTix.MeteoSyn.Models
 
             string sourceFile = file.FullName;
             // Only the file name is kept, so every backed up file lands flat in the one backup
-            // folder.
+            // folder; a number is appended when that name is already taken.
             string destFile = FullPathBackup + "\\" + Path.GetFileName(file.FullName);
+            for (int n = 1; System.IO.File.Exists(destFile); n++)
+            {
+                destFile = FullPathBackup + "\\" + Path.GetFileNameWithoutExtension(file.FullName) + "_" + n + Path.GetExtension(file.FullName);
+            }
 
             try
             {
@@ -707,7 +718,7 @@ namespace QuareTix.MeteoSyn.Models
             }
             else
             {
-                if (finding.ChangeCandidates.Count > 0)
+                if (finding.ChangeCandidates.Any(f => f.Action != 0))
                 {
                     // Candidates with action 0 are ignored here. When all others share one action,
                     // confidence is shown if it matches the recommendation and "[User choice]" if
