@@ -240,8 +240,17 @@ namespace QuareTix.MeteoSyn.Models
                                     {
                                         // Copy then delete acts as a move; the finding's
                                         // Location.FileName now holds the new name.
-                                        File.Copy(originalFileName, listEntry.Location.FileName);
-                                        File.Delete(originalFileName);
+                                        try
+                                        {
+                                            File.Copy(originalFileName, listEntry.Location.FileName);
+                                            File.Delete(originalFileName);
+                                        }
+                                        catch (Exception exc)
+                                        {
+                                            Information.PhaseErrors[Phase]++;
+                                            AddLog("Could not shorten filename : " + exc.Message, "ProcessFindings", "Error");
+                                            break;
+                                        }
                                         Information.PhaseChanges[Phase]++;
 
                                         AddLogAction($"Shortened filename [old:{originalFileName}] [new:{listEntry.Location.FileName}]", listEntry, "ProcessFindings");
@@ -262,7 +271,7 @@ namespace QuareTix.MeteoSyn.Models
                                     break;
                                 }
 
-                                string filenameWithoutExtension = Path.GetFileName(originalFileName);
+                                string filenameWithoutExtension = Path.GetFileNameWithoutExtension(originalFileName);
 
                                 // Shortening is refused when the name has fewer characters than
                                 // must go.
@@ -368,7 +377,9 @@ namespace QuareTix.MeteoSyn.Models
                                     }
                                     catch (Exception exc)
                                     {
-                                        AddLog("Could not delete file " + listEntry.WbvInfo.FullName + " : " + exc.Message, "ProcessFindings", "Error");
+                                        filedeletion = false;
+                                        Information.PhaseErrors[Phase]++;
+                                        AddLog("Could not delete file " + (listEntry.WbvInfo?.FullName ?? listEntry.Location.FileName) + " : " + exc.Message, "ProcessFindings", "Error");
                                     }
                                 }
 
@@ -582,7 +593,8 @@ namespace QuareTix.MeteoSyn.Models
                 try
                 {
                     // Locations sharing an ID are sent only once.
-                    LocationsDeleteQuery.Locations = locationListToRemove.Select(le => le.Location).DistinctBy(l => l.ID);
+                    locationListToRemove = locationListToRemove.DistinctBy(le => le.Location.ID).ToList();
+                    LocationsDeleteQuery.Locations = locationListToRemove.Select(le => le.Location);
                     List<int> returnDeleteList = LocationsDeleteQuery.Execute();
 
                     if (returnDeleteList != null)
@@ -721,8 +733,8 @@ namespace QuareTix.MeteoSyn.Models
                         foreach (Location findingEntry in locationListToImport)
                         {
                             // A row counts as failed when its id is null, equals Guid.Empty, reads
-                            // false or contains Error.
-                            if (rowIds[currInt] == null || rowIds[currInt].ToString() == Guid.Empty.ToString() || rowIds[currInt].ToString() == "false" || rowIds[currInt].ToString().Contains("Error"))
+                            // false or contains "error" in any case.
+                            if (rowIds[currInt] == null || rowIds[currInt].ToString() == Guid.Empty.ToString() || rowIds[currInt].ToString() == "false" || rowIds[currInt].ToString().IndexOf("error", StringComparison.OrdinalIgnoreCase) >= 0)
                             {
 
                                 Information.PhaseErrors[Phase]++;
