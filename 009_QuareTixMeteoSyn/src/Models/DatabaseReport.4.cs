@@ -224,10 +224,10 @@ namespace QuareTix.MeteoSyn.Models
 				bool flag24 = finding.Location != null;
 				if (flag24)
 				{
-					bool flag25 = !this.Findings.Any((FindingEntry f) => f.Action == 1 && f.Location?.FileName.ToLower() == finding.Location.FileName.ToLower());
+					bool flag25 = string.IsNullOrEmpty(finding.Location.FileName) || !this.Findings.Any((FindingEntry f) => f.Action == 1 && f.Location?.FileName?.ToLower() == finding.Location.FileName.ToLower());
 					if (flag25)
 					{
-						bool flag26 = !this.Findings.Any((FindingEntry f) => f.ChangeCandidates.Any((DuplicateLocation c) => c.Action == 1 && c.FileName.value.ToString().ToLower() == finding.Location.FileName.ToLower()));
+						bool flag26 = string.IsNullOrEmpty(finding.Location.FileName) || !this.Findings.Any((FindingEntry f) => f.ChangeCandidates.Any((DuplicateLocation c) => c.Action == 1 && c.FileName.value.ToString().ToLower() == finding.Location.FileName.ToLower()));
 						if (flag26)
 						{
 							this.Findings.Add(finding);
@@ -825,7 +825,7 @@ namespace QuareTix.MeteoSyn.Models
 					if (flag5)
 					{
 						WbvFile wbvFile = WbvFileReader.GetFileContent(finding.Location.FileName);
-						bool flag6 = wbvFile.Header.TZone != finding.Location.TZone;
+						bool flag6 = wbvFile.Header.TZone != -finding.Location.TZone;
 						if (flag6)
 						{
 							wbvFile.Header.TZone = -finding.Location.TZone;
