@@ -363,10 +363,10 @@ namespace QuareTix.MeteoSyn.Models
 													}
 													else if (canddoDelete[j].FileName.value.ToString().Contains("_user"))
 													{
-														canddoDelete[i].DetailLog.Add($"Is identical to {canddoDelete[i].FileName}.");
-														canddoDelete[i].DetailLog.AddRange(comp.differences.Select(m => m.text).ToList());
-														canddoDelete[i].SetAction(1, -99);
-														canddoDelete[i].Confidence = 8;
+														canddoDelete[j].DetailLog.Add($"Is identical to {canddoDelete[i].FileName}.");
+														canddoDelete[j].DetailLog.AddRange(comp.differences.Select(m => m.text).ToList());
+														canddoDelete[j].SetAction(1, -99);
+														canddoDelete[j].Confidence = 8;
 													}
 												}
 											}
@@ -464,27 +464,27 @@ namespace QuareTix.MeteoSyn.Models
 				else
 				{
 					if (Information.AllActions > 0)
-						perc = (Information.DeletedWbvs * 100) / Information.AllActions;
+						perc = (Information.DeletedWbvs * 100d) / Information.AllActions;
 					chart0.series.Add(new SeriesData() { name = "Deleted WBVs", value = Information.DeletedWbvs, perc = perc });
 
 					if (Information.AllActions > 0)
-						perc = (Information.DeletedDbEntries * 100) / Information.AllActions;
+						perc = (Information.DeletedDbEntries * 100d) / Information.AllActions;
 					chart0.series.Add(new SeriesData() { name = "Deleted Db Entries", value = Information.DeletedDbEntries, perc = perc });
 
 					if (Information.AllActions > 0)
-						perc = (Information.UpdatedDbEntries * 100) / Information.AllActions;
+						perc = (Information.UpdatedDbEntries * 100d) / Information.AllActions;
 					chart0.series.Add(new SeriesData() { name = "Updated Db Entries", value = Information.UpdatedDbEntries, perc = perc });
 
 					if (Information.AllActions > 0)
-						perc = (Information.ImportedWbvs * 100) / Information.AllActions;
+						perc = (Information.ImportedWbvs * 100d) / Information.AllActions;
 					chart0.series.Add(new SeriesData() { name = "Imported WBVs", value = Information.ImportedWbvs, perc = perc });
 
 					if (Information.AllActions > 0)
-						perc = (ErrorCount("") * 100) / Information.AllActions;
+						perc = (ErrorCount("") * 100d) / Information.AllActions;
 					chart0.series.Add(new SeriesData() { name = "Errors", value = ErrorCount(""), perc = perc });
 
 					if (Information.AllActions > 0)
-						perc = (WarningCount("") * 100) / Information.AllActions;
+						perc = (WarningCount("") * 100d) / Information.AllActions;
 					chart0.series.Add(new SeriesData() { name = "Warnings", value = WarningCount(""), perc = perc });
 
 					Information.Charts.Add(chart0);
@@ -502,6 +502,7 @@ namespace QuareTix.MeteoSyn.Models
 					foreach (var item in Information.DataPerSourceDbBeforeUpdate.ToList().OrderBy(e => e.Key))
 					{
 						perc = (item.Count() * 100d) / AllLocationsInCurrentDb.Count();
+						chart1.series.Add(new SeriesData() { name = item.Key?.ToString(), value = item.Count(), perc = perc });
 					}
 					Information.Charts.Add(chart1);
 				}
@@ -524,6 +525,7 @@ namespace QuareTix.MeteoSyn.Models
 						foreach (var item in Information.DataPerSourceDbAfterUpdate.ToList().OrderBy(e => e.Key))
 						{
 							perc = (item.Count() * 100d) / AllLocationsInCurrentDb.Count();
+							chart2.series.Add(new SeriesData() { name = item.Key?.ToString(), value = item.Count(), perc = perc });
 						}
 						Information.Charts.Add(chart2);
 					}
