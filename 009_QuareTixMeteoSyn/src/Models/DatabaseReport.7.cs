@@ -265,7 +265,7 @@ namespace QuareTix.MeteoSyn.Models
                 try
                 {
                     if (
-                        (!loc.DSource.Contains("SAP") && !loc.DSource.Contains("UNE_EN") && loc.GEnd <= 1985)
+                        (!loc.DSource.Contains("SAP") && !loc.DSource.Contains("Imported") && !loc.DSource.Contains("UNE_EN") && loc.GEnd <= 1985)
                         || (loc.Country == "DEU" && loc.GStart == 1981 && loc.GEnd == 2010)
                         )
                     {
