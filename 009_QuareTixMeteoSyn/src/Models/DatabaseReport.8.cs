@@ -259,8 +259,8 @@ namespace QuareTix.MeteoSyn.Models
           {
             // Example: A (1 major, 3 minor) and B (2 major, 0 minor) share a file name; majors
             // differ, so A wins despite more minors. With A (1, 3) and B (1, 0), B wins on minors;
-            // if all counts are equal, the first decision wins. These searches run over all
-            // decisions, not only this group.
+            // if all counts are equal, the first decision of the group wins. These searches run
+            // over this group only.
             int minimumMajor = matches.Select(u => u.major).Min();
             bool majorDiffered = false;
             int minimumMinor = matches.Select(u => u.minor).Min();
@@ -278,15 +278,15 @@ namespace QuareTix.MeteoSyn.Models
             }
             if (majorDiffered)
             {
-              IDToBeUpdated = updateDecisions.Where(u => u.major == minimumMajor).Select(u => u.Id).FirstOrDefault();
+              IDToBeUpdated = matches.Where(u => u.major == minimumMajor).Select(u => u.Id).FirstOrDefault();
             }
             else if (minorDiffered)
             {
-              IDToBeUpdated = updateDecisions.Where(u => u.minor == minimumMinor).Select(u => u.Id).FirstOrDefault();
+              IDToBeUpdated = matches.Where(u => u.minor == minimumMinor).Select(u => u.Id).FirstOrDefault();
             }
             else
             {
-              IDToBeUpdated = updateDecisions.FirstOrDefault().Id;
+              IDToBeUpdated = matches.FirstOrDefault().Id;
             }
           }
         }
@@ -337,11 +337,11 @@ namespace QuareTix.MeteoSyn.Models
         {
           return;
         }
-        // The first decision's file name is taken; each non-File entry whose own original value
+        // The file name of the first decision that changed it is taken; each non-File entry whose own original value
         // (the list item carrying its index) equals it, ignoring case, is detached from it. The
         // entry gets the first "-" or empty item, or else a new recommended "-" entry at its own
         // index, and keeps action 2 so the detachment is written.
-        var updateEntryData = uniqueFilenames.FirstOrDefault();
+        var updateEntryData = updateDecisions.FirstOrDefault(u => u.sameFilename);
         foreach (var entry in finding.ChangeCandidates)
         {
           if (entry.Type != "File")
@@ -391,11 +391,11 @@ namespace QuareTix.MeteoSyn.Models
       // confidence 0, and the blocking database IDs are logged as, for example, "[12] [40] ".
       if (updateDecisions.Any(u => u.sameFilename))
       {
-        string filenameToUpdateEnd = uniqueFilenames.FirstOrDefault().filename;
+        string filenameToUpdateEnd = updateDecisions.FirstOrDefault(u => u.sameFilename).filename;
         if (filenameToUpdateEnd != null)
         {
           filenameToUpdateEnd = filenameToUpdateEnd.ToLower();
-          List<Location> locationsWithFilename = (from l in AllLocationsInCurrentDb where l.FileName == filenameToUpdateEnd where !involvedIds.Any(id => id == l.ID.ToString()) select l).ToList();
+          List<Location> locationsWithFilename = (from l in AllLocationsInCurrentDb where l.FileName?.ToLower() == filenameToUpdateEnd where !involvedIds.Any(id => id == l.ID.ToString()) select l).ToList();
           if (locationsWithFilename.Count() > 0)
           {
             string dbIdsString = string.Empty;
