@@ -244,11 +244,11 @@ namespace QuareTix.MeteoSyn.Models
                             // Takes the first positive hour in array order, not the smallest
                             // value; IndexOf then finds its first occurrence, which is the same
                             // hour.
-                            double minnotis0 = oneday.Where(ghi => ghi > 0).FirstOrDefault();
+                            double minnotis0 = oneday.Where(ghi => ghi > 0).First();
                             int dayIrradiationStart = Array.IndexOf(oneday, minnotis0);
                             // LastIndexOf of the last positive value gives the last hour of the
-                            // day with irradiation. On an all-zero day both start and end are -1
-                            // and the ratio divides by zero, so night-only days are skipped by the
+                            // day with irradiation. On an all-zero day First above finds no
+                            // positive hour and throws, so night-only days are skipped by the
                             // catch.
                             int dayIrradiationEnd = Array.LastIndexOf(oneday, oneday.Where(ghi => ghi > 0).LastOrDefault());
                             dayIrradiationPeak = Array.IndexOf(oneday, max);
@@ -713,6 +713,8 @@ namespace QuareTix.MeteoSyn.Models
             int cdbfiles = AllLocationsInCurrentDb.Count;
             foreach (var dbfile in AllLocationsInCurrentDb)
             {
+                if (IsCancelled)
+                    return false;
                 RaiseProgress(iwbvfiles, maxpercentage, maxpercentage - 10, cdbfiles, "Processing Locations");
                 iwbvfiles++;
 
