@@ -160,7 +160,7 @@ namespace QuareTix.MeteoSyn.Models
         {
             // All three must hold. successFullInitialization is set only by Initialize, so a
             // freshly built report never counts as initialized.
-            get { return AllLocationsQuery != null && !string.IsNullOrEmpty(WbvDirectory.FullName) && successFullInitialization; }
+            get { return AllLocationsQuery != null && !string.IsNullOrEmpty(WbvDirectory?.FullName) && successFullInitialization; }
         }
 
         public int LowConfidenceFindings
@@ -364,7 +364,7 @@ namespace QuareTix.MeteoSyn.Models
                     }
                     if (dbs.Count() > 1)
                     {
-                        FileInfo newestDb = dbs.Select(s => new FileInfo(s)).OrderBy(fi => fi.CreationTime).FirstOrDefault();
+                        FileInfo newestDb = dbs.Select(s => new FileInfo(s)).OrderByDescending(fi => fi.CreationTime).FirstOrDefault();
                         DbPath = newestDb.FullName;
                         AddLog(string.Format(@"Multiple matching databases in directory with name 'Meteosyn5'. Taking the newest {0} w. creationTime {1}", newestDb.FullName, newestDb.CreationTime), "buildup", "Warning");
                     }
