@@ -196,9 +196,9 @@ namespace QuareTix.MeteoSyn
                 var comp = new NearestCities.DistanceComparer(loc);
                 for (int i = 0; i < nearest.Count; i++)
                 {
-                    // A comparer result of exactly 100 flags the entry as a wrong suggestion;
+                    // A distance that failed to converge flags the entry as a wrong suggestion;
                     // indices are collected and removed afterwards.
-                    if (comp.Compare(nearest[i], loc) == 100)
+                    if (double.IsNaN(comp.Proximity(nearest[i], loc)))
                     {
                         wrongSuggestions.Add(i);
                     }

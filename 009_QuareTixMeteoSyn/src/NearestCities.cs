@@ -38,14 +38,20 @@ namespace QuareTix.MeteoSyn
             {
                 if (x == null)
                 {
-                    // Any null or failed comparison returns 100, which breaks the comparer's
-                    // symmetry; List.Sort can then give an unstable order.
-                    return 100;
+                    // Null entries and distances that failed to converge sort last.
+                    return y == null ? 0 : 1;
                 }
 
                 if (y == null)
                 {
-                    return 100;
+                    return -1;
+                }
+
+                var dx = this.Proximity(x, this._target);
+                var dy = this.Proximity(y, this._target);
+                if (double.IsNaN(dx) || double.IsNaN(dy))
+                {
+                    return double.IsNaN(dx).CompareTo(double.IsNaN(dy));
                 }
 
                 try
@@ -53,11 +59,11 @@ namespace QuareTix.MeteoSyn
                     // The distances are in metres; differences beyond int range throw, so such
                     // pairs are caught below. Differences under 0.5 m round to 0 and count as
                     // equal.
-                    return Convert.ToInt32(this.Proximity(x, this._target) - this.Proximity(y, this._target));
+                    return Convert.ToInt32(dx - dy);
                 }
                 catch
                 {
-                    return 100;
+                    return dx.CompareTo(dy);
                 }
             }
 
@@ -162,8 +168,8 @@ namespace QuareTix.MeteoSyn
             }
             else if (all == null)
             {
-                // The station list is loaded once per instance and cached; a failed load is
-                // swallowed and leaves it null.
+                // The station list is loaded once per instance and cached; a failed load
+                // passes its exception on to the caller.
                 if (AllLocations == null)
                 {
                     try
@@ -181,12 +187,12 @@ namespace QuareTix.MeteoSyn
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
 
                 }
 
-                // If loading failed, AllLocations is null and the inner GetNearest throws
-                // NullReferenceException.
+                // Loading succeeded here, so AllLocations holds the station list.
                 return GetNearest(AllLocations, target, maxCount);
 
             }
