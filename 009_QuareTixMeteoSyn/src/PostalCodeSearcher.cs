@@ -77,8 +77,8 @@ namespace QuareTix.MeteoSyn
             }
             catch (Exception ex)
             {
-                // Other WebExceptions, such as 5xx or no response, raise no notice here and are
-                // only logged.
+                // Other WebExceptions, such as 5xx or no response, raise the "not available" notice
+                // and are logged.
                 if (ex is WebException exa)
                 {
                     var resp = exa.Response;
@@ -96,6 +96,7 @@ namespace QuareTix.MeteoSyn
                             return null;
                         }
                     }
+                    DomainEvents.Raise(new Notice() { Message = Api.Properties.Resources.RS_WebserviceNotAvailable });
                 }
                 else
                 {
