@@ -103,6 +103,10 @@ namespace QuareTix.MeteoSyn
             }
 
             var extracted = ExtractData(contentTmy2, ref radiationDb);
+            if (extracted == null)
+            {
+                return Maybe<LocationWithHourlyValues>.None;
+            }
 
             var contentHourly = DownloadData(point, UrlHourly, radiationDb);
             // Offset in hours = zone offset of the point plus the clock offset of the first hourly
