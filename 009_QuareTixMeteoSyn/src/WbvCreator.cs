@@ -261,9 +261,12 @@ namespace QuareTix.MeteoSyn
                 {
                     nameCount++;
                     // A counter is added before "_GStart", for example "X_2010_2018.wbv" becomes
-                    // "X(1)_2010_2018.wbv". If the name has no "_GStart", Replace changes nothing
-                    // and the loop never ends while the file exists.
-                    normalizedWbvFilename = Path.GetFileName(loc.FileName).Replace("\\", "-").Replace("/", "-").Replace($"_{loc.GStart}", $"({nameCount})_{loc.GStart}");
+                    // "X(1)_2010_2018.wbv". If the name has no "_GStart", the counter goes
+                    // before the extension, for example "X(1).wbv".
+                    string baseWbvFilename = Path.GetFileName(loc.FileName).Replace("\\", "-").Replace("/", "-");
+                    normalizedWbvFilename = baseWbvFilename.Contains($"_{loc.GStart}")
+                        ? baseWbvFilename.Replace($"_{loc.GStart}", $"({nameCount})_{loc.GStart}")
+                        : $"{Path.GetFileNameWithoutExtension(baseWbvFilename)}({nameCount}){Path.GetExtension(baseWbvFilename)}";
                     checkFilename = Path.Combine(Path.GetDirectoryName(loc.FileName) ?? string.Empty, normalizedWbvFilename);
                 }
                 else
