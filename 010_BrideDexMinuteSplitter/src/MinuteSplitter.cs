@@ -24,8 +24,9 @@ namespace BrideDex.MinuteSplitter
         private LocationInfo _locationInfo;
         public bool SetLocationInfo(LocationInfo li)
         {
-            Error += li.AllValuesSetAndGood();
-            if (!Error.Equals(""))
+            string locationError = li.AllValuesSetAndGood();
+            Error += locationError;
+            if (!locationError.Equals(""))
             {
                 Console.WriteLine(Error);
                 return false;
@@ -118,12 +119,13 @@ namespace BrideDex.MinuteSplitter
 
             SyncChecker checker = new SyncChecker();
             var checking = checker.CheckForAsyncAndTryToShift(ListOfHourValues, clearSkyHourly);
-            ListOfHourValues = checking.Item1;
-            if (ListOfHourValues == null)
+            if (checking.Item1 == null)
             {
                 Error += "MinuteSplitter: Input data and Clear Sky data are not in sync.\n";
                 return false;
             }
+            ListOfHourValues = checking.Item1;
+            ShiftOfInputData = checking.Item2;
             return true;
         }
         private static int RandomIndex = 0;
