@@ -21,7 +21,7 @@ namespace BrideDex.MinuteSplitter
 
             int result = ((int)(t / secondsPerYear) - YearsBefore0);
 
-            rest = t - ((result + YearsBefore0) * secondsPerYear);
+            rest = t - ((double)(result + YearsBefore0) * secondsPerYear);
 
             return result;
         }
