@@ -113,7 +113,7 @@ namespace BravoMex.Common
 
         public int ReadInt()
         {
-            short value = BitConverter.ToInt16(_bytestream, _position);
+            int value = BitConverter.ToInt32(_bytestream, _position);
 
             _position =_position+4;
 
