@@ -25,7 +25,7 @@ public class BinWriter
         {
             var start = WbvConstants.DelphiStartTime;
 
-            var delphiDate = dateTime.Subtract(start).Days;
+            var delphiDate = dateTime.Subtract(start).TotalDays;
 
             return delphiDate;
         }
