@@ -16,7 +16,7 @@ namespace BravoMex.Common
         {
             _br = binReader;
 
-            GetHeader(file);
+            ReadWithCurrentReader(file);
         }
 
         public WbvHeaderReader(string file)
@@ -30,13 +30,18 @@ namespace BravoMex.Common
         {
             _br = br;
 
-            return GetHeader(file);
+            return ReadWithCurrentReader(file);
         }
 
         public static WbvHeader GetHeader(string file)
         {
             _br = new BinReader(new byte[WbvConstants.HeaderSize]);
 
+            return ReadWithCurrentReader(file);
+        }
+
+        private static WbvHeader ReadWithCurrentReader(string file)
+        {
             var header = new WbvHeader();
 
             if (!File.Exists(file))
@@ -116,6 +121,8 @@ namespace BravoMex.Common
             catch (UnauthorizedAccessException ex)
             {
                 LastMessage = ex.ToString();
+
+                throw;
             }
 
             return header;
