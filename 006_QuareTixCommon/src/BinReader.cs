@@ -137,12 +137,11 @@ namespace QuareTix.Common
         }
 
         /// <summary>
-        /// Reads only two bytes as Int16 but moves the cursor past four, so the field occupies four
-        /// bytes in the file.
+        /// Reads the four-byte Int32 that BinWriter.Write(int) writes.
         /// </summary>
         public int ReadInt()
         {
-            int d = BitConverter.ToInt16(_bytestream, _position);
+            int d = BitConverter.ToInt32(_bytestream, _position);
             _position += 4;
             return d;
         }

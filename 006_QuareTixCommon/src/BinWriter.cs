@@ -25,12 +25,12 @@ namespace QuareTix.Common
         }
 
         /// <summary>
-        /// Only whole days are kept (TimeSpan.Days), so any time of day is dropped when writing.
+        /// Fractional days keep the time of day, as ReadDate restores it.
         /// </summary>
         public static double GetDelphiDate(DateTime dateTime)
         {
             DateTime start = WbvConstants.DelphiStartTime;
-            return dateTime.Subtract(start).Days;
+            return dateTime.Subtract(start).TotalDays;
         }
 
         /// <summary>
@@ -132,8 +132,7 @@ namespace QuareTix.Common
         /// <returns>BinWriter for chaining</returns>
         public BinWriter Write(int i)
         {
-            // Writes four bytes; ReadInt reads back only the low two, so values outside the Int16
-            // range do not round-trip.
+            // Writes four bytes, which ReadInt reads back.
             byte[] bytes = BitConverter.GetBytes(i);
             WriteToByteStream(bytes);
             return this;

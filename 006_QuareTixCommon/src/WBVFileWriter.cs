@@ -114,7 +114,7 @@ namespace QuareTix.Common
 
             WriteFullContentToStream(content);
 
-            using (var fs = new BinaryWriter(new FileStream(file, FileMode.OpenOrCreate)))
+            using (var fs = new BinaryWriter(new FileStream(file, FileMode.Create)))
             {
                 fs.Write(_longbytestream);
             }

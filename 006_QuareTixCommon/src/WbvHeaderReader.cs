@@ -43,8 +43,8 @@ namespace QuareTix.Common
         }
 
         /// <summary>
-        /// Reads the fixed-size header in stored field order; only UnauthorizedAccessException is
-        /// caught, and a partly filled header is then returned.
+        /// Reads the fixed-size header in stored field order; an UnauthorizedAccessException is
+        /// kept in LastMessage and passed on to the caller.
         /// </summary>
         public static WbvHeader GetHeader(string file)
         {
@@ -122,6 +122,8 @@ namespace QuareTix.Common
             catch (UnauthorizedAccessException e)
             {
                 LastMessage = e.ToString();
+
+                throw;
             }
 
             return headerFile;
