@@ -94,15 +94,13 @@ namespace BravoMex.Common
 
             _position++;
 
-            while (_position < l2)
+            while (_position <= l2)
             {
                 str = str + Convert.ToChar(_bytestream[_position])
                                    .ToString();
 
                 _position++;
             }
-
-            _position++;
 
             str = str.Substring(0, l1)
                      .Replace("\"", "")
