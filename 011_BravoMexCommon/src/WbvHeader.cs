@@ -72,6 +72,11 @@ namespace BravoMex.Common
 		    return false;
 		}
 
+	    public override bool Equals(object obj)
+	    {
+	        return obj is WbvHeader && Equals((WbvHeader)obj);
+	    }
+
 	    public override int GetHashCode()
 	    {
 	        return Convert.ToInt32(this.Gm+
