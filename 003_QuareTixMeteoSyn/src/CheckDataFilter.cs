@@ -13,6 +13,7 @@ namespace QuareTix.MeteoSyn
                 // doubles throw and fall to the catch.
                 if((int)conversionArgs.Value < 1950)
                 {
+                    conversionArgs.Handled = true;
                     return string.Empty;
                 }
             }
