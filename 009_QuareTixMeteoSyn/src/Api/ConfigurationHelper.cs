@@ -53,10 +53,10 @@ namespace QuareTix.MeteoSyn.Api
         public static string GetLanguageOption()
         {
             var lang = GetLang();
-            if (FeatureToggle.IsOn("lang"))
+            if (FeatureToggle.IsOn("lang") && Environment.CommandLine.IndexOf("lang") >= 0)
             {
                 // Takes 7 characters starting at "lang" on the command line, e.g. "lang=de" gives
-                // "de". It throws if "lang" is absent or fewer than 7 characters follow it.
+                // "de". It throws if fewer than 7 characters follow it.
                 var parts = Environment.CommandLine.Substring(Environment.CommandLine.IndexOf("lang"), "lang".Length + 3).Split('=');
                 if (parts.Length == 2)
                 {
