@@ -111,8 +111,8 @@ namespace QuareTix.MeteoSyn
             catch (Exception ex)
             {
                 // A WebException with a status other than 404 or 429, or with no HTTP response,
-                // raises no notice and is only logged. Any other exception, including a JSON parse
-                // failure, is reported as service not available.
+                // and any other exception, including a JSON parse failure, are reported as service
+                // not available.
                 if (ex is WebException)
                 {
                     WebResponse hsr = ((WebException)ex).Response;
@@ -137,7 +137,6 @@ namespace QuareTix.MeteoSyn
                         }
                     }
                 }
-                else
                 {
                     DomainEvents.Raise(new Notice
                     {
