@@ -97,7 +97,7 @@ namespace QuareTix.MeteoSyn.Api
                 // A null result from the insert query counts as zero inserted, not as an error.
                 if (countInserted != null)
                 {
-                    sum = countInserted.Count();
+                    sum = countInserted.Count(r => !(r is string s && s.StartsWith("Import error")));
                 }
             }
             catch (Exception exception)
