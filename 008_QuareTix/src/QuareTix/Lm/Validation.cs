@@ -70,7 +70,8 @@ namespace QuareTix.Lm
             {
                 new MailAddress(email);
                 var domain = email.Split('@')[1];
-                return domain.Split('.')[1].Length >= 2;
+                var labels = domain.Split('.');
+                return labels[Math.Max(1, labels.Length - 1)].Length >= 2;
             }
             catch (Exception)
             {
