@@ -179,12 +179,13 @@ namespace MinuteSplitter
             //Third, checksync, and why not shift
             var checker = new SyncChecker();
             //Method works with lists, in case of shifting, no variables are reassigned. Only list content changed. So that the reference stays the same.
-            ListOfHourValues = checker.CheckForAsyncAndTryToShift(ListOfHourValues, clearSkyHourValues);
-            if (ListOfHourValues == null)
+            var shiftedHourValues = checker.CheckForAsyncAndTryToShift(ListOfHourValues, clearSkyHourValues);
+            if (shiftedHourValues == null)
             {
                 Error += "MinuteSplitter: Input data and Clear Sky data are not in sync.\n";
                 return false;
             }
+            ListOfHourValues = shiftedHourValues;
             //If we are here, the sync seems to be good
             return true;
         }
