@@ -290,8 +290,8 @@ namespace QuareTix.MeteoSyn.Models
 
                 try
                 {
-                    // Unlike the database pass, "Imported" sources are not excluded here.
-                    if ((!loc.DSource.Contains("SAP") && !loc.DSource.Contains("UNE_EN") && loc.GEnd <= 1985) || (loc.Country == "DEU" && loc.GStart == 1981 && loc.GEnd == 2010))
+                    // As in the database pass, "Imported" sources are excluded here.
+                    if ((!loc.DSource.Contains("SAP") && !loc.DSource.Contains("Imported") && !loc.DSource.Contains("UNE_EN") && loc.GEnd <= 1985) || (loc.Country == "DEU" && loc.GStart == 1981 && loc.GEnd == 2010))
                     {
                         // Matches findings by the location file name; Location?. avoids a failure
                         // on findings that have no location.
