@@ -628,6 +628,10 @@ namespace QuareTix.MeteoSyn.Models
 
             foreach (var dbLoc in AllLocationsInCurrentDb)
             {
+                if (IsCancelled)        //for cancelation use
+                {
+                    return false;
+                }
                 RaiseProgress(item, maxpercentage, maxpercentage - 10, itemMax, "Processing Locations");
                 item++;
                 // Database entries already covered by a finding from the first pass are skipped,
