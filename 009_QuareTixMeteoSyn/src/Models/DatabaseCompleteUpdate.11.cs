@@ -186,8 +186,8 @@ namespace QuareTix.MeteoSyn.Models
                                 check.MeteoNormAVersion = versionA.Item1;
                                 check.SrcAIsNewest = versionA.Item2;
                             }
-                            // Only A is checked for DWD. For DWD sources, only a source containing
-                            // "dwd tmy3" counts as newest.
+                            // For DWD sources, only a source containing "dwd tmy3" counts as
+                            // newest.
                             if (srcA.ToLower().Contains("dwd"))
                             {
                                 check.SrcAIsNewest = srcA.ToLower().Contains("dwd tmy3");
@@ -198,6 +198,10 @@ namespace QuareTix.MeteoSyn.Models
                             var versionB = GetMeteoNormVersion(ObjB);
                             check.MeteoNormBVersion = versionB.Item1;
                             check.SrcBIsNewest = versionB.Item2;
+                        }
+                        if (!string.IsNullOrEmpty(srcB) && srcB.ToLower().Contains("dwd"))
+                        {
+                            check.SrcBIsNewest = srcB.ToLower().Contains("dwd tmy3");
                         }
 
                         // The two versions are compared only when both are known (non-zero).
@@ -455,7 +459,7 @@ namespace QuareTix.MeteoSyn.Models
             // expanded to full paths.
             if (ObjA.ID == Guid.Empty && ObjB.ID == Guid.Empty)
             {
-                if (ObjA.FileName != ObjB.FileName)
+                if (Path.GetFileName(ObjA.FileName) != Path.GetFileName(ObjB.FileName))
                 {
                     check.differences.Add(("-- Mappinginfo:[Filename: '" + Path.GetFileName(ObjA.FileName) + "' as '(A)'] --", 0));
                     check.differences.Add(("-- Mappinginfo:[Filename: '" + Path.GetFileName(ObjB.FileName) + "' as '(B)'] --", 0));
