@@ -265,7 +265,14 @@ namespace QuareTix.MeteoSyn.Models
             }
 
             // 4. Delete old backup and backup info file now
-            DeleteBackUp(backuppath, false);
+            try
+            {
+                DeleteBackUp(backuppath, false);
+            }
+            catch (Exception)
+            {
+                // A folder left in place is reported below with code 7.
+            }
 
             if (System.IO.Directory.Exists(backuppath))
             {
@@ -346,6 +353,10 @@ namespace QuareTix.MeteoSyn.Models
 
             var origFilename = file.FullName;
             var destFilename = FullPathBackup + "\\" + Path.GetFileName(file.FullName);
+            for (int n = 1; File.Exists(destFilename); n++)
+            {
+                destFilename = FullPathBackup + "\\" + Path.GetFileNameWithoutExtension(file.FullName) + "_" + n + Path.GetExtension(file.FullName);
+            }
 
             try
             {
@@ -637,7 +648,7 @@ namespace QuareTix.MeteoSyn.Models
             {
                 origin = $"[Confidence: {finding.Confidence}]";
             }
-            else if (finding.ChangeCandidates.Count > 0)
+            else if (finding.ChangeCandidates.Any(f => f.Action != 0))
             {
                 var biggestAction = finding.ChangeCandidates.Where(f => f.Action != 0).Select(f => f.Action).Max();
                 var smallestAction = finding.ChangeCandidates.Where(f => f.Action != 0).Select(f => f.Action).Min();
