@@ -156,7 +156,7 @@ namespace QuareTix.MeteoSyn.Models
             {
                 // Only true after Initialize ran without any logged error; the other two checks
                 // alone do not make the instance usable.
-                return (AllLocationsQuery != null && !String.IsNullOrEmpty(WbvDirectory.FullName)) && successFullInitialization;
+                return (AllLocationsQuery != null && !String.IsNullOrEmpty(WbvDirectory?.FullName)) && successFullInitialization;
             }
         }
 
@@ -309,8 +309,8 @@ namespace QuareTix.MeteoSyn.Models
                     }
                     if (additionalFiles.Count() > 1)
                     {
-                        // Orders by creation time and takes the earliest file.
-                        var firstFi = additionalFiles.Select(s => new FileInfo(s)).OrderBy(fi=>fi.CreationTime).FirstOrDefault();
+                        // Orders by creation time and takes the newest file.
+                        var firstFi = additionalFiles.Select(s => new FileInfo(s)).OrderByDescending(fi=>fi.CreationTime).FirstOrDefault();
                         DbPath = firstFi.FullName;
                         AddLog($"Multiple matching databases in directory with name 'Meteosyn5'. Taking the newest {firstFi.FullName} w. creationTime {firstFi.CreationTime}", "buildup", AssistColor.Warning);
                     }
