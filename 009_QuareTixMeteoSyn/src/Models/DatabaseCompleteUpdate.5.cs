@@ -470,10 +470,9 @@ namespace QuareTix.MeteoSyn.Models
                 {
                     if (Information.AllActions > 0)
                     {
-                        // This is integer division, so the percentage is truncated. For example, 3
-                        // deleted WBVs out of 7 actions gives 42, not 42.86. When AllActions is 0,
-                        // percentage keeps its previous value, which is 0 on the first series.
-                        percentage = Information.DeletedWbvs * 100 / Information.AllActions;
+                        // When AllActions is 0, percentage keeps its previous value, which is 0 on
+                        // the first series.
+                        percentage = Information.DeletedWbvs * 100.0 / Information.AllActions;
                     }
                     chart.series.Add(new SeriesData()
                     {
@@ -484,7 +483,7 @@ namespace QuareTix.MeteoSyn.Models
 
                     if (Information.AllActions > 0)
                     {
-                        percentage = Information.DeletedDbEntries * 100 / Information.AllActions;
+                        percentage = Information.DeletedDbEntries * 100.0 / Information.AllActions;
                     }
                     chart.series.Add(new SeriesData()
                     {
@@ -495,7 +494,7 @@ namespace QuareTix.MeteoSyn.Models
 
                     if (Information.AllActions > 0)
                     {
-                        percentage = Information.UpdatedDbEntries * 100 / Information.AllActions;
+                        percentage = Information.UpdatedDbEntries * 100.0 / Information.AllActions;
                     }
                     chart.series.Add(new SeriesData()
                     {
@@ -506,7 +505,7 @@ namespace QuareTix.MeteoSyn.Models
 
                     if (Information.AllActions > 0)
                     {
-                        percentage = Information.ImportedWbvs * 100 / Information.AllActions;
+                        percentage = Information.ImportedWbvs * 100.0 / Information.AllActions;
                     }
                     chart.series.Add(new SeriesData()
                     {
@@ -517,7 +516,7 @@ namespace QuareTix.MeteoSyn.Models
 
                     if (Information.AllActions > 0)
                     {
-                        percentage = ErrorCount() * 100 / Information.AllActions;
+                        percentage = ErrorCount() * 100.0 / Information.AllActions;
                     }
                     chart.series.Add(new SeriesData()
                     {
@@ -528,7 +527,7 @@ namespace QuareTix.MeteoSyn.Models
 
                     if (Information.AllActions > 0)
                     {
-                        percentage = WarningCount() * 100 / Information.AllActions;
+                        percentage = WarningCount() * 100.0 / Information.AllActions;
                     }
                     chart.series.Add(new SeriesData()
                     {
