@@ -241,7 +241,11 @@ namespace MeteoSyn.Tests
                 Assert.Equal(new[] { "Berlin", "Hamburg", "München" }, overlay.Markers.Select(m => m.ToolTipText).OrderBy(n => n));
 
                 var hamburg = overlay.Markers.First(m => m.ToolTipText == "Hamburg");
+                presenter.MarkSelectedCity(overlay.Markers.First(m => m.ToolTipText == "Berlin"));
                 presenter.MarkSelectedCity(hamburg);
+                // the marker turned back to red keeps Berlin's station
+                var berlin = root.Resolve<ICitiesModel>().Cities.First(c => c.Name == "Berlin");
+                Assert.Equal(berlin.ID, overlay.Markers.Single(m => m.ToolTipText == "Berlin").Tag);
                 Assert.Equal("Hamburg", root.Resolve<ICitiesModel>().SelectedLocationHolder.Name);
                 Application.DoEvents();
                 Assert.True(Get<Button>(shell, "btnOk").Enabled);
