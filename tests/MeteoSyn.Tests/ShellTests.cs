@@ -125,6 +125,12 @@ namespace MeteoSyn.Tests
                 Assert.Contains(countries, c => c.wmo3 == "AUT");
                 Assert.Equal("DEU", ((Country)Get<ComboBox>(view, "cbCountries").SelectedItem).wmo3);
                 Assert.Equal(new[] { "Berlin", "Hamburg", "München" }, Rows(view));
+                // with no station selected, a refresh of the country fills the list again
+                root.Resolve<ICitiesModel>().SelectedLocationHolder = null;
+                view.SetCities(new List<Location>());
+                root.Resolve<ListPresenter>().RefreshSelectedCountryInView();
+                Application.DoEvents();
+                Assert.Equal(new[] { "Berlin", "Hamburg", "München" }, Rows(view));
                 Assert.Equal(new[] { "Liste", "Karte", "Import" }, Get<TabControl>(shell, "TabControl").TabPages.Cast<TabPage>().Select(p => p.Text));
                 Assert.False(Get<Button>(shell, "btnOk").Enabled);
 
