@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using BravoMex.Common;
 using QuareTix.MeteoSyn;
 using QuareTix.MeteoSyn.Api;
@@ -137,6 +138,15 @@ namespace MeteoSyn.Tests
             int noon = Enumerable.Range(167 * 24, 24).OrderByDescending(i => values.G[i]).First() % 24;
             Assert.InRange(noon, 12, 13);
             Assert.Equal("PVGIS-SARAH3/ERA5", WriteAndReadBack(values).Header.DSource);
+
+            // without period years the name has no "_GStart": a second file of it gets a counter
+            values.location.GStart = values.location.GEnd = 0;
+            string second = null;
+            Assert.True(Task.Run(() =>
+            {
+                for (int i = 0; i < 2; i++) second = new WbvCreator(new WbvContent(), new WBVFileWriter()).CreateWbv(values);
+            }).Wait(TimeSpan.FromSeconds(30)));
+            Assert.EndsWith("Testort(1).wbv", second);
         }
 
         [Fact]
