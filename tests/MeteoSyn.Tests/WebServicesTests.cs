@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using BravoMex.Common;
 using QuareTix.MeteoSyn;
@@ -147,6 +148,37 @@ namespace MeteoSyn.Tests
                 for (int i = 0; i < 2; i++) second = new WbvCreator(new WbvContent(), new WBVFileWriter()).CreateWbv(values);
             }).Wait(TimeSpan.FromSeconds(30)));
             Assert.EndsWith("Testort(1).wbv", second);
+        }
+
+        [Fact]
+        public void PvgisReplyWithoutTheTypicalYearGivesNoData()
+        {
+            var port = Loopback.FreePort();
+            var host = Pvgis2.Host;
+            using (var listener = new HttpListener())
+            try
+            {
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                listener.Start();
+                Task.Run(() =>
+                {
+                    while (listener.IsListening)
+                    {
+                        var context = listener.GetContext();
+                        var body = Encoding.UTF8.GetBytes("{\"inputs\":{}}");
+                        context.Response.ContentType = "application/json";
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                });
+                Pvgis2.Host = "http://127.0.0.1:" + port;
+
+                Assert.False(new Pvgis2().GetData(Munich).HasValue);
+            }
+            finally
+            {
+                Pvgis2.Host = host;
+            }
         }
 
         [Fact]
