@@ -199,7 +199,7 @@ namespace MeteoSyn.Tests
         [Fact]
         public void VendorTmyIsCheckedThenDownloadedAsWbv()
         {
-            var vienna = new Location { Name = "Wien", FileName = "Wien_1995-2012.wbv", Country = "AUT", Lat = 48.21, Lon = 16.37 };
+            var vienna = new Location { Name = "Wien & Umgebung", FileName = "Wien_1995-2012.wbv", Country = "AUT", Lat = 48.21, Lon = 16.37 };
             var tmy = new GardazoTmy();
 
             Assert.True(tmy.VsTmyDataAvailable(vienna).Item1);
@@ -209,7 +209,7 @@ namespace MeteoSyn.Tests
             Assert.True(ok);
             var wbv = WbvFileReader.GetFileContent(file);
             Assert.False(wbv.Error, wbv.ErrorMessage);
-            Assert.Equal("Wien", wbv.Header.Name);
+            Assert.Equal("Wien & Umgebung", wbv.Header.Name);
             Assert.Equal(1995, wbv.Header.ZeitraumVon.Year);
             Assert.Contains(wbv.Content.TimeSteps, t => t.G > 0);
         }
