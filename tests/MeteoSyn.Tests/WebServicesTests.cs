@@ -307,6 +307,13 @@ namespace MeteoSyn.Tests
             Assert.Equal("München", nearest[0].Item1.Name);
             Assert.True(nearest.Select(n => n.Item2).SequenceEqual(nearest.Select(n => n.Item2).OrderBy(d => d)));
             Assert.InRange(nearest.Count, 2, 10);
+
+            // a point nearly opposite the target, whose distance does not converge, sorts after a near one
+            var comparer = new NearestCities.DistanceComparer(new Location { Lat = -41.29, Lon = 174.78 });
+            var opposite = new Location { Lat = 41.29, Lon = -5.22 };
+            var near = new Location { Lat = -41.0, Lon = 175.0 };
+            Assert.True(comparer.Compare(opposite, near) > 0);
+            Assert.True(comparer.Compare(near, opposite) < 0);
         }
 
         [Fact]
