@@ -99,9 +99,16 @@ namespace MeteoSyn.Tests
             StopServer();
             var geo = new GeoWebServices();
             var point = new GeoPoint { Lat = 52.51, Lon = 13.39 };
+            var notAvailable = new System.Resources.ResourceManager("QuareTix.MeteoSyn.Api.Properties.Resources", typeof(GeoWebServices).Assembly).GetString("RS_WebserviceNotAvailable");
 
             Assert.False(geo.SearchLocationFor("DE", "Berlin").HasValue);
+            Assert.Equal(notAvailable, _notices.LastOrDefault());
+            _notices.Clear();
             Assert.False(geo.PostalCodeSearch(new Country { wmo2 = "DE" }, "10115").HasValue);
+            Assert.Equal(notAvailable, _notices.LastOrDefault());
+            _notices.Clear();
+            Assert.Null(new PostalCodeSearcher().SearchLocationFor("DE", "10115"));
+            Assert.Equal(notAvailable, _notices.LastOrDefault());
             Assert.Null(geo.ReverseSearch(52.51, 13.39));
             Assert.Equal("", geo.GetCountryCode(point));
             Assert.Equal(0, geo.GetTimeZone(point, false));
