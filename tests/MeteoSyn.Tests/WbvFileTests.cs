@@ -46,6 +46,11 @@ namespace MeteoSyn.Tests
                     Assert.Equal(content.TimeSteps[i].G, wbv.Content.TimeSteps[i].G);
                     Assert.Equal(content.TimeSteps[i].F, wbv.Content.TimeSteps[i].F);
                 }
+
+                // a name of the full 255 characters
+                header.Name = new string('a', 255);
+                new WBVFileWriter().Write(file, header, content);
+                Assert.Equal(header.Name, WbvHeaderReader.GetHeader(file).Name);
             }
             finally
             {
