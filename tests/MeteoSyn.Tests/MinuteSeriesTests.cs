@@ -86,11 +86,21 @@ namespace MeteoSyn.Tests
             tooLate.SetInputData(Shift(hours, 180));
             Assert.False(tooLate.CheckForSync());
             Assert.Contains("not in sync", tooLate.Error);
+            Assert.NotNull(tooLate.ListOfHourValues);
             // Run hands out the hourly clear sky instead, and no minutes
             tooLate = GoldenSplitter(false);
             tooLate.SetInputData(Shift(hours, 180));
             Assert.Equal(8760, tooLate.Run().Count());
             Assert.Contains("not in sync", tooLate.Error);
+        }
+
+        [Fact]
+        public void SplitterTakesAValidLocationAfterRefusingInputOfTheWrongLength()
+        {
+            var splitter = new MinuteSplitter();
+
+            Assert.False(splitter.SetInputData(new List<double> { 1, 2, 3 }));
+            Assert.True(splitter.SetLocationInfo(new LocationInfo(39.742476, -105.1786, -7, 1830.14)));
         }
 
         private static MinuteSplitter GoldenSplitter(bool nrelSpa)
