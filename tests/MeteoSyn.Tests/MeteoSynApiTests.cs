@@ -127,6 +127,19 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
+        public void MonthlyValuesWithAMissingMonthGiveAnInvalidMeteonormResult()
+        {
+            new MeteoSynApi(_cfg);
+            var values = new LocationWithMonthlyValues { G = new double[] { -999, 1000, 2000, 3000, 4000, 5000, 5000, 4000, 3000, 2000, 1000, 1000 } };
+            values.location.Lat = 48.14;
+            values.location.Lon = 11.58;
+
+            var result = MN9Wrapper.SingletonInstance.GetHourlyClimateDataForMeasuredData(ref values, true);
+
+            Assert.False(result.HasValidResults);
+        }
+
+        [Fact]
         public void SelectionForTheHostIsKeptInTheIniFileOfTheDataFolder()
         {
             var api = new MeteoSynApi(_cfg);
