@@ -95,6 +95,26 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
+        public void DataSeriesOfMaximaWithoutValuesAndThePlottingRangeOfPositiveValues()
+        {
+            var empty = new DataSeries("T", Quantity.Temperatur, DataSeriesAggregation.Max);
+            empty.Prepare(1, 24, TimeHelper.SecondsPerHour);
+            empty.Finish();
+            Assert.Equal(empty.NullValue, empty.YearlyValue);
+
+            // hour h holds 10 + h °C: the range starts at the lowest value
+            var series = new DataSeries("T", Quantity.Temperatur, DataSeriesAggregation.Max);
+            series.Prepare(1, 24, TimeHelper.SecondsPerHour);
+            for (int h = 0; h < 24; h++)
+            {
+                series.Log(UnitConvert.ToSIvalue(10.0 + h, Unit.Celsius), TimeHelper.SecondsPerHour);
+                series.Write();
+            }
+            series.PreparePlotting(0, TimeHelper.SecondsPerDay, TimeHelper.SecondsPerHour);
+            Assert.Equal(10.0, series.MinPlottingValue, 9);
+        }
+
+        [Fact]
         public void DataSeriesPlottingGoesOnPastADayWithoutValue()
         {
             // Sum per hour; hour 0 adds +inf and -inf, which makes day 0 NaN
