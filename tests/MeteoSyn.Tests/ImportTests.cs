@@ -164,6 +164,12 @@ namespace MeteoSyn.Tests
             Assert.Equal(48.137, second.Lat, 2);
             Assert.Equal(11.575, second.Lon, 2);
             Assert.Equal(1995, second.GStart);
+
+            // a toggle is a whole word of the toggles, or one with a value
+            FeatureToggle.Toggles = "country";
+            Assert.False(FeatureToggle.IsOn("try"));
+            FeatureToggle.Toggles = "lang=de";
+            Assert.True(FeatureToggle.IsOn("lang"));
         });
 
         [Fact]
