@@ -117,6 +117,18 @@ namespace MeteoSyn.Tests
         });
 
         [Fact]
+        public void ReferenceYearBlockWithoutPostcodeIsLeftOutAndTheNextOneRead()
+        {
+            List<string> Block(string name) => new[] { "Zeitraum 1995-2012", "-", "Jan" }.Concat(Enumerable.Repeat("-", 15)).Append(name)
+                .Concat(Monthly.Select(F)).Concat(new[] { "-", "48,1375 / 11,575" }).Concat(Enumerable.Repeat("-", 6)).ToList();
+            var converter = new BezugsJahrFormat();
+
+            Assert.True(converter.ConvertList(new[] { "Bezugsjahr" }.Concat(Block("Ohnedorf")).Concat(Block("Bezugsdorf: PLZ 80331")).ToList()));
+
+            Assert.Equal("Bezugsdorf", Assert.Single(converter.ConvertedLocations).location.Name);
+        }
+
+        [Fact]
         public void SeveralWbvFilesAtOnce() => UiThread.Run(() =>
         {
             Open();
