@@ -180,6 +180,26 @@ namespace MeteoSyn.Tests
         });
 
         [Fact]
+        public void CheckUpCorrectsTheTimeZoneOfAStationAndWritesItWithTheFilesSignIntoItsHeader() => UiThread.Run(() =>
+        {
+            var api = new MeteoSynApi(_cfg);
+            var kept = api.GetLocation(api.ImportWbv(WriteWbv("Testhausen", "DEU")));
+            // file and database agree on UTC-1 (the header keeps the time zone with the opposite sign)
+            var header = WbvFileReader.GetFileContent(kept.FileName).Header;
+            header.TZone = 1;
+            header.Ztznint = 1;
+            header.DSource = "DWD";
+            new WBVFileWriter().Write(kept.FileName, header);
+            UserDb().Execute("UPDATE Locations SET TZone = -1, DSource = 'DWD' WHERE ID = @0", kept.ID);
+            var asked = new List<string>();
+
+            RunToTheEnd(new DatabaseCheck("", false, false, false), asked, () => { });
+
+            Assert.Equal(1, api.GetLocation(kept.ID).TZone);
+            Assert.Equal(-1, WbvFileReader.GetFileContent(kept.FileName).Header.TZone);
+        });
+
+        [Fact]
         public void FactoryResetFromTheDialogPutsTheDeliveredDatabaseBackAndImportsTheUsersFiles() => UiThread.Run(() =>
         {
             var api = new MeteoSynApi(_cfg);
