@@ -200,6 +200,18 @@ namespace MeteoSyn.Tests
         });
 
         [Fact]
+        public void ComparisonPrefersTheSideThatHasClimateData()
+        {
+            Location Station(double gm) => new Location { Name = "Testhausen", FileName = "Testhausen.wbv", Gm = gm };
+            var update = (DatabaseCompleteUpdate)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(DatabaseCompleteUpdate));
+            var compare = typeof(DatabaseCompleteUpdate).GetMethod("CheckAndCompareLocations", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+            var check = (DatabaseCompleteUpdate.LocationCheck)compare.Invoke(update, new object[] { Station(0), Station(1100), true });
+
+            Assert.True(check.preferBclimateData > 0);
+        }
+
+        [Fact]
         public void FactoryResetFromTheDialogPutsTheDeliveredDatabaseBackAndImportsTheUsersFiles() => UiThread.Run(() =>
         {
             var api = new MeteoSynApi(_cfg);
