@@ -212,6 +212,21 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
+        public void IntegrityCheckFindsNoEarlyPeakOnDaysWithoutSun()
+        {
+            var file = WriteWbv("Testhausen", "DEU");
+            var wbv = WbvFileReader.GetFileContent(file);
+            // 40 days without sun, then days with the sun from 7 to 17 h
+            for (int i = 0; i < WbvConstants.HoursInYear; i++)
+                wbv.Content.TimeSteps[i].G = i < 40 * 24 ? 0 : (float)Math.Max(0, 500 * Math.Sin(Math.PI * (i % 24 - 7) / 10));
+            new WBVFileWriter().Write(file, wbv.Header, wbv.Content);
+
+            var status = DatabaseCompleteUpdate.CheckForIntegrityOfClimateData(new Location { FileName = file, Lat = 48.25, Lon = 11.5, TZone = 1, P10 = 1050, P90 = 1050 });
+
+            Assert.DoesNotContain(status.Logs, l => l.Contains("early peak"));
+        }
+
+        [Fact]
         public void FactoryResetFromTheDialogPutsTheDeliveredDatabaseBackAndImportsTheUsersFiles() => UiThread.Run(() =>
         {
             var api = new MeteoSynApi(_cfg);
