@@ -317,6 +317,18 @@ namespace MeteoSyn.Tests
             Assert.False(File.Exists(_cfg.Database));
         });
 
+        [Fact]
+        public void CheckUpOnADataFolderWithoutWbvFolderIsNotInitialized()
+        {
+            new MeteoSynApi(_cfg);
+            Assert.False(Directory.Exists(ConfigObj.WbvPath));
+
+            var update = new DatabaseCompleteUpdate(_cfg.DataDir, null, new AllLocationsQuery(UserDb()), null, null, null, null);
+
+            Assert.False(update.Initialize());
+            Assert.False(update.IsInitialzed);
+        }
+
         /// <summary>
         /// Shows the dialog, starts the check as its Start button does, answers its message boxes
         /// with Yes (No to opening files), and when it is finished runs <paramref name="atTheEnd"/>
