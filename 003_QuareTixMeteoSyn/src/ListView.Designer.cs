@@ -208,7 +208,7 @@ namespace QuareTix.MeteoSyn {
             this.showInFolder.Name = "showInFolder";
             resources.ApplyResources(this.showInFolder, "showInFolder");
             // 
-            // ListView2
+            // ListView
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.Controls.Add(this.groupBox5);
