@@ -302,7 +302,7 @@ namespace QuareTix.MeteoSyn
       resources.ApplyResources(this.lbCoordinates, "lbCoordinates");
       this.lbCoordinates.Name = "lbCoordinates";
       // 
-      // InterpolationView
+      // GMapInterpolationView
       // 
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
       this.Controls.Add(this.lbCoordinates);
