@@ -37,7 +37,7 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using Theming2;
+using Theming;
 using UserValidation;
 using Validation;
 

@@ -11,7 +11,7 @@ using Dialogs;
 using QuareTix.Lm;
 using QuareTix.Lm.Commands;
 using QuareTix.Lm.Properties;
-using Theming2;
+using Theming;
 using QuareTix.Lm.UserDataView;
 
 namespace SetupDialogs

@@ -11,7 +11,7 @@ using QuareTix.Lm.Forms;
 using QuareTix.Lm.Helpers;
 using QuareTix.Lm.Properties;
 using QuareTix.Lm.Views;
-using Theming2;
+using Theming;
 using IMessageView = Messages.IMessageView;
 using IProgressView = Progress.IProgressView;
 using IShell = Dialogs.IDialogView;

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 #region MyRegion
-namespace Theming2
+namespace Theming
 {
     class ThemeManager
     {
