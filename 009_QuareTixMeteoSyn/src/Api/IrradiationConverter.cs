@@ -16,7 +16,7 @@ namespace QuareTix.MeteoSyn.Api
         {
             BaseUnit = IrradiationUnit.Wh_m2;
             {
-                RegisterConversion(IrradiationUnit.MJ_m2, MJ_m2ToBase, BasetoMJ_m2);
+                RegisterConversion(IrradiationUnit.MJ_m2, MJ_m2ToBase, BaseToMJ_m2);
                 RegisterConversion(IrradiationUnit.Whd_m2, Whd_m2ToBase, BaseToWhd_m2);
                 RegisterConversion(IrradiationUnit.kJd_m2, kJd_m2ToBase, BaseTokJd_m2);
                 RegisterConversion(IrradiationUnit.kWhd_m2, kWhd_m2ToBase, BaseTokWhd_m2);
@@ -59,7 +59,7 @@ namespace QuareTix.MeteoSyn.Api
             return input*24/1000;
         }
 
-        private static double BasetoMJ_m2(double input)
+        private static double BaseToMJ_m2(double input)
         {
             // 277.77778 Wh is 1 MJ, then the result is scaled by 24 for a day, so 277.78 gives 24.
             return input / 277.77778 * 24 ;

@@ -16,7 +16,7 @@ namespace QuareTix.MeteoSyn.Api
         static IrradiationImportConverter()
         {
             BaseUnit = IrradiationImportUnit.W_m2;
-            RegisterConversion(IrradiationImportUnit.MJ_m2, MJ_m2ToBase, BasetoMJ_m2);
+            RegisterConversion(IrradiationImportUnit.MJ_m2, MJ_m2ToBase, BaseToMJ_m2);
             RegisterConversion(IrradiationImportUnit.Whd_m2, Whd_m2ToBase, BaseToWhd_m2);
             RegisterConversion(IrradiationImportUnit.kWhm_m2, kWhm_m2ToBase, BaseTokWhm_m2);
             RegisterConversion(IrradiationImportUnit.kWhd_m2, kWhd_m2ToBase, BaseTokWhd_m2);
@@ -67,7 +67,7 @@ namespace QuareTix.MeteoSyn.Api
         /// 277.777778 is Wh per MJ, so 200 W/m2 over 30 days gives 200 / 277.777778 * 24 * 30 =
         /// 518.4 MJ/m2.
         /// </summary>
-        private static double BasetoMJ_m2(double input, int daysInMonth)
+        private static double BaseToMJ_m2(double input, int daysInMonth)
         {
             return input / 277.777778 * 24 * daysInMonth;
         }
@@ -82,7 +82,7 @@ namespace QuareTix.MeteoSyn.Api
         }
 
         /// <summary>
-        /// Inverse of BasetoMJ_m2. A daysInMonth of zero divides by zero and yields infinity rather
+        /// Inverse of BaseToMJ_m2. A daysInMonth of zero divides by zero and yields infinity rather
         /// than an exception.
         /// </summary>
         private static double MJ_m2ToBase(double input, int daysInMonth)

@@ -26,10 +26,10 @@ namespace QuareTix.MeteoSyn.Api
         /// <summary>
         /// Registers conversions
         /// </summary>
-        /// <param name="convertToUnit">unit to convert to</param>
-        /// <param name="conversionTo">conversion from base unit to new unit</param>
-        /// <param name="conversionFrom">conversion from new unit to base unit</param>
-        public static void RegisterConversion(TUnitType convertToUnit, Delegate conversionTo, Delegate conversionFrom)
+        /// <param name="unit">unit the conversions are for</param>
+        /// <param name="conversionFrom">conversion from the unit to the base unit</param>
+        /// <param name="conversionTo">conversion from the base unit to the unit</param>
+        public static void RegisterConversion(TUnitType unit, Delegate conversionFrom, Delegate conversionTo)
         {
             // Created on first registration, so Convert before any registration throws on a
             // non-base unit.
@@ -38,8 +38,8 @@ namespace QuareTix.MeteoSyn.Api
             if (ConversionTo == null)
                 ConversionTo = new Dictionary<TUnitType, Delegate>();
             // Dictionary.Add throws on a duplicate unit, so each unit can be registered only once.
-            ConversionFrom.Add(convertToUnit, conversionTo);
-            ConversionTo.Add(convertToUnit, conversionFrom);
+            ConversionFrom.Add(unit, conversionFrom);
+            ConversionTo.Add(unit, conversionTo);
         }
         /// <summary>
         /// Converts a value from a certain unit to another
