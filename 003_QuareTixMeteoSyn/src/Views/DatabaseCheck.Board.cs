@@ -87,7 +87,7 @@ namespace QuareTix.MeteoSyn.Views
             labelSlc1.Text = $"{_currentCompleteUpdate.SelectedLowConfidenceFindings}";
             labelSlc2.Text = $"{_currentCompleteUpdate.SelectedMediumConfidenceFindings}";
             labelSlc3.Text = $"{_currentCompleteUpdate.SelectedHighConfidenceFindings}";
-            se.Text =
+            labelSlc4.Text =
                 $"{_currentCompleteUpdate.SelectedLowConfidenceFindings + _currentCompleteUpdate.SelectedMediumConfidenceFindings + _currentCompleteUpdate.SelectedHighConfidenceFindings}";
         }
 

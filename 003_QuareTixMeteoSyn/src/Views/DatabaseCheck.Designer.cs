@@ -29,7 +29,7 @@ namespace QuareTix.MeteoSyn.Views
             this.btnHelpExpert = new System.Windows.Forms.Button();
             this.labelSummaryHeadline = new System.Windows.Forms.Label();
             this.panelOverview = new System.Windows.Forms.Panel();
-            this.se = new System.Windows.Forms.Label();
+            this.labelSlc4 = new System.Windows.Forms.Label();
             this.labelSlc3 = new System.Windows.Forms.Label();
             this.labelSlc2 = new System.Windows.Forms.Label();
             this.labelSlc1 = new System.Windows.Forms.Label();
@@ -202,7 +202,7 @@ namespace QuareTix.MeteoSyn.Views
             // 
             // panelOverview
             // 
-            this.panelOverview.Controls.Add(this.se);
+            this.panelOverview.Controls.Add(this.labelSlc4);
             this.panelOverview.Controls.Add(this.labelSlc3);
             this.panelOverview.Controls.Add(this.labelSlc2);
             this.panelOverview.Controls.Add(this.labelSlc1);
@@ -230,12 +230,12 @@ namespace QuareTix.MeteoSyn.Views
             // 
             // se
             // 
-            this.se.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-            this.se.Location = new System.Drawing.Point(363, 39);
-            this.se.Name = "se";
-            this.se.Size = new System.Drawing.Size(35, 13);
-            this.se.TabIndex = 20;
-            this.se.Text = "label1";
+            this.labelSlc4.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+            this.labelSlc4.Location = new System.Drawing.Point(363, 39);
+            this.labelSlc4.Name = "se";
+            this.labelSlc4.Size = new System.Drawing.Size(35, 13);
+            this.labelSlc4.TabIndex = 20;
+            this.labelSlc4.Text = "label1";
             // 
             // labelSlc3
             // 

@@ -104,7 +104,7 @@ namespace QuareTix.MeteoSyn.Views
         private System.Windows.Forms.ListBox summaryListBox;
         private System.Windows.Forms.Button exportLog;
         private System.Windows.Forms.Panel panelOverview;
-        private System.Windows.Forms.Label se;
+        private System.Windows.Forms.Label labelSlc4;
         private System.Windows.Forms.Label labelSlc3;
         private System.Windows.Forms.Label labelSlc2;
         private System.Windows.Forms.Label labelSlc1;
