@@ -15,13 +15,13 @@ namespace QuareTix.MeteoSyn
         /// <summary>
         /// Shared instance, created on the first read of Instance.
         /// </summary>
-        private static GuiConfigurator cc;
+        private static GuiConfigurator instance;
         public static GuiConfigurator Instance
         {
             get
             {
-                if (cc == null) cc = new GuiConfigurator();
-                return cc;
+                if (instance == null) instance = new GuiConfigurator();
+                return instance;
             }
         }
 
@@ -41,7 +41,7 @@ namespace QuareTix.MeteoSyn
         /// <summary>
         /// Returns the shared field, which is null until Instance has been read once.
         /// </summary>
-        public QuareTix.Common.IGuiConfigurator GuiConfigInterface {get {return cc;}} 
+        public QuareTix.Common.IGuiConfigurator GuiConfigInterface {get {return instance;}} 
 
         public System.Drawing.Color LightGrey  { get { return  QuareTix.MeteoSyn.Properties.Settings.Default.LightGrey; } } 
         public System.Drawing.Font SmallFont { get {return  new System.Drawing.Font("Tahoma", 7); } }
