@@ -75,127 +75,127 @@ namespace Theming
             get { return this.baseFont; }
             private set { this.baseFont = value; }
         }
-        public static IEnumerable<Control> GetDescendants(Control c)
+        public static IEnumerable<Control> GetDescendants(Control control)
         {
-            if (c.Controls.Count == 0)
+            if (control.Controls.Count == 0)
             {
                 return new List<Control>();
             }
 
-            IEnumerable<Control> f = c.Controls.Cast<Control>().Select(C => C);
-            foreach (Control s in f)
+            IEnumerable<Control> descendants = control.Controls.Cast<Control>();
+            foreach (Control child in descendants)
             {
-                f = f.Union(ThemeManager.GetDescendants(s));
+                descendants = descendants.Union(ThemeManager.GetDescendants(child));
             }
-            return f;
+            return descendants;
         }
-        public static IEnumerable<Control> GetControlsOfType(Control c, Type f)
+        public static IEnumerable<Control> GetControlsOfType(Control control, Type type)
         {
-            return ThemeManager.GetDescendants(c).Where(x => x.GetType() == f).Select(C => C).ToList<Control>();
+            return ThemeManager.GetDescendants(control).Where(x => x.GetType() == type).ToList<Control>();
         }
-        private System.Drawing.Drawing2D.GraphicsPath CreateRoundedPath(Rectangle c, int f, int o)
+        private System.Drawing.Drawing2D.GraphicsPath CreateRoundedPath(Rectangle bounds, int radius, int inset)
         {
-            System.Drawing.Drawing2D.GraphicsPath s = new System.Drawing.Drawing2D.GraphicsPath();
-            s.AddArc((float)(c.X + o), (float)(c.Y + o), (float)(f * 2), (float)(f * 2), 180f, 90f);
-            s.AddArc((float)(c.X + c.Width - o - f * 2), (float)(c.Y + o), (float)(f * 2), (float)(f * 2), 270f, 90f);
-            s.AddArc((float)(c.X + c.Width - o - f * 2), (float)(c.Y + c.Height - o - f * 2), (float)(f * 2), (float)(f * 2), 0f, 90f);
-            s.AddArc((float)(c.X + o), (float)(c.Y + c.Height - o - f * 2), (float)(f * 2), (float)(f * 2), 90f, 90f);
-            s.CloseFigure();
-            return s;
+            System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
+            path.AddArc((float)(bounds.X + inset), (float)(bounds.Y + inset), (float)(radius * 2), (float)(radius * 2), 180f, 90f);
+            path.AddArc((float)(bounds.X + bounds.Width - inset - radius * 2), (float)(bounds.Y + inset), (float)(radius * 2), (float)(radius * 2), 270f, 90f);
+            path.AddArc((float)(bounds.X + bounds.Width - inset - radius * 2), (float)(bounds.Y + bounds.Height - inset - radius * 2), (float)(radius * 2), (float)(radius * 2), 0f, 90f);
+            path.AddArc((float)(bounds.X + inset), (float)(bounds.Y + bounds.Height - inset - radius * 2), (float)(radius * 2), (float)(radius * 2), 90f, 90f);
+            path.CloseFigure();
+            return path;
         }
-        private void OnButtonMouseEnter(object c, System.EventArgs f)
+        private void OnButtonMouseEnter(object sender, System.EventArgs e)
         {
-            (c as Button).Tag = 0;
+            (sender as Button).Tag = 0;
         }
-        protected void OnButtonPaint(Object c, PaintEventArgs f)
+        protected void OnButtonPaint(Object sender, PaintEventArgs e)
         {
-            Button o = c as Button;
-            Graphics s = f.Graphics;
-            using (SolidBrush d = new SolidBrush(o.BackColor))
+            Button button = sender as Button;
+            Graphics graphics = e.Graphics;
+            using (SolidBrush backBrush = new SolidBrush(button.BackColor))
             {
-                s.FillRectangle(d, o.ClientRectangle);
-            }
-
-            s.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-            Rectangle t = new Rectangle(o.ClientRectangle.X, o.ClientRectangle.Y, o.ClientRectangle.Width - 1, o.ClientRectangle.Height - 1);
-
-            bool ap = false;
-            if (o.Tag != null
-                && o.Tag.ToString() != string.Empty
-                && o.Tag.ToInt() == 0)
-            {
-                ap = true;
+                graphics.FillRectangle(backBrush, button.ClientRectangle);
             }
 
-            bool aq = o.Enabled == false;
+            graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+            Rectangle bounds = new Rectangle(button.ClientRectangle.X, button.ClientRectangle.Y, button.ClientRectangle.Width - 1, button.ClientRectangle.Height - 1);
 
-            Color ar = o.Capture == true ? System.Drawing.Color.FromArgb(100, 137, 198) :
-                        (ap == true ? System.Drawing.Color.FromArgb(115, 149, 203) :
-                            (aq == true ? System.Drawing.Color.FromArgb(200, 200, 200) :
+            bool hovered = false;
+            if (button.Tag != null
+                && button.Tag.ToString() != string.Empty
+                && button.Tag.ToInt() == 0)
+            {
+                hovered = true;
+            }
+
+            bool disabled = button.Enabled == false;
+
+            Color borderColor = button.Capture == true ? System.Drawing.Color.FromArgb(100, 137, 198) :
+                        (hovered == true ? System.Drawing.Color.FromArgb(115, 149, 203) :
+                            (disabled == true ? System.Drawing.Color.FromArgb(200, 200, 200) :
                                 this.Palette.LinkColor()));
 
-            Color @as = o.Capture == true ? System.Drawing.Color.FromArgb(152, 192, 216) :
-                         (ap == true ? System.Drawing.Color.FromArgb(171, 204, 223) :
-                             (aq == true ? System.Drawing.Color.FromArgb(230, 230, 230) :
+            Color gradientColor = button.Capture == true ? System.Drawing.Color.FromArgb(152, 192, 216) :
+                         (hovered == true ? System.Drawing.Color.FromArgb(171, 204, 223) :
+                             (disabled == true ? System.Drawing.Color.FromArgb(230, 230, 230) :
                                  this.Palette.PressedColor()));
 
-            using (System.Drawing.Drawing2D.GraphicsPath at = this.CreateRoundedPath(t, 3, 0))
+            using (System.Drawing.Drawing2D.GraphicsPath outline = this.CreateRoundedPath(bounds, 3, 0))
             {
-                using (System.Drawing.Drawing2D.LinearGradientBrush au = new System.Drawing.Drawing2D.LinearGradientBrush(t, System.Drawing.Color.White, @as, System.Drawing.Drawing2D.LinearGradientMode.Vertical))
+                using (System.Drawing.Drawing2D.LinearGradientBrush gradientBrush = new System.Drawing.Drawing2D.LinearGradientBrush(bounds, System.Drawing.Color.White, gradientColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical))
                 {
-                    s.FillPath(au, at);
+                    graphics.FillPath(gradientBrush, outline);
                 }
 
-                using (System.Drawing.Pen av = new System.Drawing.Pen(ar))
+                using (System.Drawing.Pen borderPen = new System.Drawing.Pen(borderColor))
                 {
-                    s.DrawPath(av, at);
+                    graphics.DrawPath(borderPen, outline);
                 }
             }
 
-            Rectangle aw = new Rectangle(o.ClientRectangle.X, o.ClientRectangle.Y, o.ClientRectangle.Width - 1, (o.ClientRectangle.Height / 2) - 1);
-            using (System.Drawing.Drawing2D.GraphicsPath ax = this.CreateRoundedPath(aw, 3, 1))
+            Rectangle upperHalf = new Rectangle(button.ClientRectangle.X, button.ClientRectangle.Y, button.ClientRectangle.Width - 1, (button.ClientRectangle.Height / 2) - 1);
+            using (System.Drawing.Drawing2D.GraphicsPath glossPath = this.CreateRoundedPath(upperHalf, 3, 1))
             {
-                using (System.Drawing.Drawing2D.LinearGradientBrush ay = new System.Drawing.Drawing2D.LinearGradientBrush(aw, Color.FromArgb(255, Color.White), Color.FromArgb(0, Color.White), System.Drawing.Drawing2D.LinearGradientMode.Vertical))
+                using (System.Drawing.Drawing2D.LinearGradientBrush glossBrush = new System.Drawing.Drawing2D.LinearGradientBrush(upperHalf, Color.FromArgb(255, Color.White), Color.FromArgb(0, Color.White), System.Drawing.Drawing2D.LinearGradientMode.Vertical))
                 {
-                    s.FillPath(ay, ax);
+                    graphics.FillPath(glossBrush, glossPath);
                 }
             }
 
-            bool az = o.Image != null;
-            bool ba = !o.Text.IsEmpty();
-            Color bb = o.Enabled == true ? o.ForeColor : System.Drawing.SystemColors.ControlDarkDark;
+            bool hasImage = button.Image != null;
+            bool hasText = !button.Text.IsEmpty();
+            Color textForeColor = button.Enabled == true ? button.ForeColor : System.Drawing.SystemColors.ControlDarkDark;
             
-            if (ba == true)
+            if (hasText == true)
             {
-                if (az == true)
+                if (hasImage == true)
                 {
-                    t.X = t.X + 20;
-                    t.Width = t.Width - 20;
+                    bounds.X = bounds.X + 20;
+                    bounds.Width = bounds.Width - 20;
                 }
-                TextRenderer.DrawText(s, o.Text, o.Font, t, bb, System.Drawing.Color.Transparent, TextFormatFlags.VerticalCenter | TextFormatFlags.HorizontalCenter | TextFormatFlags.EndEllipsis);
+                TextRenderer.DrawText(graphics, button.Text, button.Font, bounds, textForeColor, System.Drawing.Color.Transparent, TextFormatFlags.VerticalCenter | TextFormatFlags.HorizontalCenter | TextFormatFlags.EndEllipsis);
             }
 
-            if (az == true)
+            if (hasImage == true)
             {
-                int bc = ba == false ? (o.Width - 16) / 2 : 4;
+                int imageX = hasText == false ? (button.Width - 16) / 2 : 4;
 
-                if (o.Enabled == false)
+                if (button.Enabled == false)
                 {
-                    ControlPaint.DrawImageDisabled(s, o.Image, bc, 4, this.Palette.BackColor());
+                    ControlPaint.DrawImageDisabled(graphics, button.Image, imageX, 4, this.Palette.BackColor());
                     return;
                 }
-                s.DrawImage(o.Image, bc, 4, 16, 16);
+                graphics.DrawImage(button.Image, imageX, 4, 16, 16);
             }
         }
-        private void OnButtonMouseLeave(object c, System.EventArgs f)
+        private void OnButtonMouseLeave(object sender, System.EventArgs e)
         {
-            (c as Button).Tag = null;
+            (sender as Button).Tag = null;
         }
-        public void ApplyTheme(Control c)
+        public void ApplyTheme(Control control)
         {
-            if (c is Button)
+            if (control is Button)
             {
-                Button button = (Button)c;
+                Button button = (Button)control;
 
                 button.FlatStyle = FlatStyle.Flat;
                 button.ForeColor = this.textColor;
@@ -206,248 +206,248 @@ namespace Theming
                 button.Font = this.BaseFont;
                 button.Height = 25;
             }
-            if (c is CheckBox)
+            if (control is CheckBox)
             {
-                (c as CheckBox).Font = this.BaseFont;
-                (c as CheckBox).ForeColor = this.textColor;
+                (control as CheckBox).Font = this.BaseFont;
+                (control as CheckBox).ForeColor = this.textColor;
             }
-            if (c is ComboBox)
+            if (control is ComboBox)
             {
-                ComboBox f = c as ComboBox;
-                f.DropDownStyle = ComboBoxStyle.DropDownList;
-                f.Font = this.BaseFont;
-                f.ForeColor = this.textColor;
+                ComboBox comboBox = control as ComboBox;
+                comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+                comboBox.Font = this.BaseFont;
+                comboBox.ForeColor = this.textColor;
 
-                if (f.Tag != null && f.Tag.Equals("gl_hders_services"))
+                if (comboBox.Tag != null && comboBox.Tag.Equals("gl_hders_services"))
                 {
-                    f.DropDownStyle = ComboBoxStyle.DropDown;
-                    f.AutoCompleteMode = AutoCompleteMode.Suggest;
-                    f.AutoCompleteSource = AutoCompleteSource.ListItems;
-                    f.DropDown += new System.EventHandler(this.OnComboDropDown);
+                    comboBox.DropDownStyle = ComboBoxStyle.DropDown;
+                    comboBox.AutoCompleteMode = AutoCompleteMode.Suggest;
+                    comboBox.AutoCompleteSource = AutoCompleteSource.ListItems;
+                    comboBox.DropDown += new System.EventHandler(this.OnComboDropDown);
                 }
             }
-            if (c is Infragistics.Win.UltraWinProgressBar.UltraProgressBar)
+            if (control is Infragistics.Win.UltraWinProgressBar.UltraProgressBar)
             {
-                Infragistics.Win.UltraWinProgressBar.UltraProgressBar c2 = c as Infragistics.Win.UltraWinProgressBar.UltraProgressBar;
-                Color d = AccentColor;
-                if (d.ToArgb() == Color.Black.ToArgb()) { d = Color.FromArgb(1, 99, 164); }
-                Color d3 = Color.FromArgb(Math.Min(d.R + 90, 255), Math.Min(d.G + 90, 255), Math.Min(d.B + 90, 255));
+                Infragistics.Win.UltraWinProgressBar.UltraProgressBar progressBar = control as Infragistics.Win.UltraWinProgressBar.UltraProgressBar;
+                Color fillColor = AccentColor;
+                if (fillColor.ToArgb() == Color.Black.ToArgb()) { fillColor = Color.FromArgb(1, 99, 164); }
+                Color lightFillColor = Color.FromArgb(Math.Min(fillColor.R + 90, 255), Math.Min(fillColor.G + 90, 255), Math.Min(fillColor.B + 90, 255));
 
-                c2.FillAppearance.BackColor = d;
-                c2.FillAppearance.ForeColor = System.Drawing.Color.White;
-                c2.FillAppearance.BackColor2 = d3;
-                c2.Appearance.BackColor =  ProgressBackColor;
-                c2.Appearance.BorderColor = d3;
-                c2.Appearance.ForeColor = d;
+                progressBar.FillAppearance.BackColor = fillColor;
+                progressBar.FillAppearance.ForeColor = System.Drawing.Color.White;
+                progressBar.FillAppearance.BackColor2 = lightFillColor;
+                progressBar.Appearance.BackColor =  ProgressBackColor;
+                progressBar.Appearance.BorderColor = lightFillColor;
+                progressBar.Appearance.ForeColor = fillColor;
             }
-            if (c is ContextMenuStrip)
+            if (control is ContextMenuStrip)
             {
-                (c as ContextMenuStrip).Font = this.BaseFont;
+                (control as ContextMenuStrip).Font = this.BaseFont;
             }
-            if (c is MenuStrip)
+            if (control is MenuStrip)
             {
-                (c as MenuStrip).ForeColor = this.Palette.HoverColor();
+                (control as MenuStrip).ForeColor = this.Palette.HoverColor();
             }
-            if (c is DataGridView)
+            if (control is DataGridView)
             {
-                (c as DataGridView).BackgroundColor = this.Palette.BackColor();
-                (c as DataGridView).BorderStyle = System.Windows.Forms.BorderStyle.None;
-                DataGridView d2 = c as DataGridView;
-                d2.AlternatingRowsDefaultCellStyle.SelectionBackColor = this.Palette.PressedColor();
-                d2.AlternatingRowsDefaultCellStyle.SelectionForeColor = System.Drawing.Color.Black;
-                d2.ColumnHeadersDefaultCellStyle.SelectionBackColor = this.Palette.ButtonColor();
-                d2.ColumnHeadersDefaultCellStyle.BackColor = this.Palette.ButtonColor();
-                d2.ColumnHeadersDefaultCellStyle.ForeColor = this.Palette.BorderColor();
-                d2.ColumnHeadersDefaultCellStyle.SelectionForeColor = this.Palette.BorderColor();
-                d2.RowHeadersDefaultCellStyle.SelectionBackColor = this.Palette.ButtonColor();
-                d2.RowHeadersDefaultCellStyle.BackColor = this.Palette.ButtonColor();
-                d2.RowHeadersDefaultCellStyle.ForeColor = this.Palette.BorderColor();
-                d2.RowHeadersDefaultCellStyle.SelectionForeColor = this.Palette.BorderColor();
-                d2.EnableHeadersVisualStyles = false;
-                d2.Font = this.BaseFont;
-                d2.DefaultCellStyle.SelectionBackColor = this.Palette.PressedColor();
-                d2.DefaultCellStyle.SelectionForeColor = System.Drawing.Color.Black;
-                d2.CellBorderStyle = DataGridViewCellBorderStyle.None;
-                d2.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.None;
-                d2.RowHeadersBorderStyle = DataGridViewHeaderBorderStyle.None;
+                (control as DataGridView).BackgroundColor = this.Palette.BackColor();
+                (control as DataGridView).BorderStyle = System.Windows.Forms.BorderStyle.None;
+                DataGridView grid = control as DataGridView;
+                grid.AlternatingRowsDefaultCellStyle.SelectionBackColor = this.Palette.PressedColor();
+                grid.AlternatingRowsDefaultCellStyle.SelectionForeColor = System.Drawing.Color.Black;
+                grid.ColumnHeadersDefaultCellStyle.SelectionBackColor = this.Palette.ButtonColor();
+                grid.ColumnHeadersDefaultCellStyle.BackColor = this.Palette.ButtonColor();
+                grid.ColumnHeadersDefaultCellStyle.ForeColor = this.Palette.BorderColor();
+                grid.ColumnHeadersDefaultCellStyle.SelectionForeColor = this.Palette.BorderColor();
+                grid.RowHeadersDefaultCellStyle.SelectionBackColor = this.Palette.ButtonColor();
+                grid.RowHeadersDefaultCellStyle.BackColor = this.Palette.ButtonColor();
+                grid.RowHeadersDefaultCellStyle.ForeColor = this.Palette.BorderColor();
+                grid.RowHeadersDefaultCellStyle.SelectionForeColor = this.Palette.BorderColor();
+                grid.EnableHeadersVisualStyles = false;
+                grid.Font = this.BaseFont;
+                grid.DefaultCellStyle.SelectionBackColor = this.Palette.PressedColor();
+                grid.DefaultCellStyle.SelectionForeColor = System.Drawing.Color.Black;
+                grid.CellBorderStyle = DataGridViewCellBorderStyle.None;
+                grid.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.None;
+                grid.RowHeadersBorderStyle = DataGridViewHeaderBorderStyle.None;
             }
-            if (c is GroupBox)
+            if (control is GroupBox)
             {
             }
-            if (c is Label && !(c is LinkLabel))
+            if (control is Label && !(control is LinkLabel))
             {
-                Label d = (Label)c;
-                d.ForeColor = this.textColor;
+                Label label = (Label)control;
+                label.ForeColor = this.textColor;
                 
 
-                if (d.Name == "TitlePrinciple")
+                if (label.Name == "TitlePrinciple")
                 {
-                    d.ForeColor = this.Palette.BorderColor();
-                    d.Font = this.TitleFont;
+                    label.ForeColor = this.Palette.BorderColor();
+                    label.Font = this.TitleFont;
                     return;
                 }
-                if (d.Name.StartsWith("LabelBold"))
+                if (label.Name.StartsWith("LabelBold"))
                 {
-                    d.ForeColor = this.Palette.BorderColor();
-                    d.Font = this.HeaderFont;
+                    label.ForeColor = this.Palette.BorderColor();
+                    label.Font = this.HeaderFont;
                     return;
                 }
-                if (d.Name.StartsWith("LabelRow"))
+                if (label.Name.StartsWith("LabelRow"))
                 {
-                    d.Font = this.SubHeaderFont;
-                    d.ForeColor = this.Palette.BorderColor();
+                    label.Font = this.SubHeaderFont;
+                    label.ForeColor = this.Palette.BorderColor();
                     return;
                 }
-                if (d.Name.StartsWith("LabelSmall"))
+                if (label.Name.StartsWith("LabelSmall"))
                 {
-                    d.Font = this.SmallFont;
+                    label.Font = this.SmallFont;
                     return;
                 }
-                if (d.Name.Contains("Copyright"))
+                if (label.Name.Contains("Copyright"))
                 {
-                    d.ForeColor = this.Palette.DisabledColor();
-                    d.Font = this.SmallFont;
+                    label.ForeColor = this.Palette.DisabledColor();
+                    label.Font = this.SmallFont;
                     return;
                 }
-                if (!d.Font.Equals(this.BaseFont))
+                if (!label.Font.Equals(this.BaseFont))
                 {
-                    d.Font = this.BaseFont;
+                    label.Font = this.BaseFont;
                 }
             }
-            if (c is UltraTextEditor)
+            if (control is UltraTextEditor)
             {
-                (c as UltraTextEditor).Font = this.BaseFont;
-                (c as UltraTextEditor).UseOsThemes = Infragistics.Win.DefaultableBoolean.False;
-                (c as UltraTextEditor).BorderStyle = Infragistics.Win.UIElementBorderStyle.Rounded4;
-                UltraTextEditor b = c as UltraTextEditor;
-                b.Appearance.BorderColor = this.Palette.LinkColor();
-                b.NullTextAppearance.ForeColor = this.Palette.ForeColor();
-                b.TextRenderingMode = Infragistics.Win.TextRenderingMode.GDIPlus;
-                b.ForeColor = this.textColor;
+                (control as UltraTextEditor).Font = this.BaseFont;
+                (control as UltraTextEditor).UseOsThemes = Infragistics.Win.DefaultableBoolean.False;
+                (control as UltraTextEditor).BorderStyle = Infragistics.Win.UIElementBorderStyle.Rounded4;
+                UltraTextEditor textEditor = control as UltraTextEditor;
+                textEditor.Appearance.BorderColor = this.Palette.LinkColor();
+                textEditor.NullTextAppearance.ForeColor = this.Palette.ForeColor();
+                textEditor.TextRenderingMode = Infragistics.Win.TextRenderingMode.GDIPlus;
+                textEditor.ForeColor = this.textColor;
 
 
             }
-            if (c is System.Windows.Forms.LinkLabel)
+            if (control is System.Windows.Forms.LinkLabel)
             {
-                System.Windows.Forms.LinkLabel a = (System.Windows.Forms.LinkLabel)c;
-                a.Font = this.SmallFont;
-                a.LinkColor = this.Palette.BorderColor();
+                System.Windows.Forms.LinkLabel linkLabel = (System.Windows.Forms.LinkLabel)control;
+                linkLabel.Font = this.SmallFont;
+                linkLabel.LinkColor = this.Palette.BorderColor();
             }
-            if (c is NumericUpDown)
+            if (control is NumericUpDown)
             {
             }
-            if (c is Panel)
+            if (control is Panel)
             {
-                Panel a = (Panel)c;
-                if (a.Name == "Componen")
+                Panel panel = (Panel)control;
+                if (panel.Name == "Componen")
                 {
-                    a.BackColor = this.Palette.ButtonColor();
+                    panel.BackColor = this.Palette.ButtonColor();
                     return;
                 }
-                if (a.Name.StartsWith("Panel"))
+                if (panel.Name.StartsWith("Panel"))
                 {
-                    a.BackColor = this.Palette.BackColor();
+                    panel.BackColor = this.Palette.BackColor();
                 }
             }
-            if (c is RadioButton)
+            if (control is RadioButton)
             {
-                (c as RadioButton).Font = this.BaseFont;
+                (control as RadioButton).Font = this.BaseFont;
             }
-            if (c is TabPage)
+            if (control is TabPage)
             {
-                (c as TabPage).UseVisualStyleBackColor = false;
-                (c as TabPage).BackColor = this.Palette.BackColor();
-                (c as TabPage).Font = this.BaseFont;
+                (control as TabPage).UseVisualStyleBackColor = false;
+                (control as TabPage).BackColor = this.Palette.BackColor();
+                (control as TabPage).Font = this.BaseFont;
             }
-            if (c is System.Windows.Forms.ListBox)
+            if (control is System.Windows.Forms.ListBox)
             {
-                (c as System.Windows.Forms.ListBox).Font = this.BaseFont;
+                (control as System.Windows.Forms.ListBox).Font = this.BaseFont;
             }
-            if (c is TextBox)
+            if (control is TextBox)
             {
-                (c as TextBox).Font = this.BaseFont;
-                (c as TextBox).ForeColor = this.textColor;
+                (control as TextBox).Font = this.BaseFont;
+                (control as TextBox).ForeColor = this.textColor;
             }
-            if (c is Infragistics.Win.FormattedLinkLabel.UltraFormattedLinkLabel)
+            if (control is Infragistics.Win.FormattedLinkLabel.UltraFormattedLinkLabel)
             {
-                (c as Infragistics.Win.FormattedLinkLabel.UltraFormattedLinkLabel).Font = this.BaseFont;
-                (c as Infragistics.Win.FormattedLinkLabel.UltraFormattedLinkLabel).ForeColor = this.textColor;
+                (control as Infragistics.Win.FormattedLinkLabel.UltraFormattedLinkLabel).Font = this.BaseFont;
+                (control as Infragistics.Win.FormattedLinkLabel.UltraFormattedLinkLabel).ForeColor = this.textColor;
             }
-            if (c is TreeView)
+            if (control is TreeView)
             {
-                (c as TreeView).Font = this.BaseFont;
-                (c as TreeView).BackColor = this.Palette.BackColor();
-                (c as TreeView).BorderStyle = System.Windows.Forms.BorderStyle.None;
+                (control as TreeView).Font = this.BaseFont;
+                (control as TreeView).BackColor = this.Palette.BackColor();
+                (control as TreeView).BorderStyle = System.Windows.Forms.BorderStyle.None;
             }
-            if (c is ToolStrip)
+            if (control is ToolStrip)
             {
-                (c as System.Windows.Forms.ToolStrip).Font = this.BaseFont;
-                (c as System.Windows.Forms.ToolStrip).BackColor = this.Palette.ButtonColor();
+                (control as System.Windows.Forms.ToolStrip).Font = this.BaseFont;
+                (control as System.Windows.Forms.ToolStrip).BackColor = this.Palette.ButtonColor();
             }
-            if (c is System.Windows.Forms.MenuStrip)
+            if (control is System.Windows.Forms.MenuStrip)
             {
-                (c as System.Windows.Forms.MenuStrip).BackColor = this.Palette.AccentColor();
-                (c as System.Windows.Forms.MenuStrip).Font = this.BaseFont;
+                (control as System.Windows.Forms.MenuStrip).BackColor = this.Palette.AccentColor();
+                (control as System.Windows.Forms.MenuStrip).Font = this.BaseFont;
             }
-            if (c is RichTextBox)
+            if (control is RichTextBox)
             {
-                (c as RichTextBox).Font = this.BaseFont;
-                (c as RichTextBox).ForeColor = this.textColor;
-                (c as RichTextBox).BorderStyle = System.Windows.Forms.BorderStyle.None;
-                (c as RichTextBox).BackColor = this.Palette.BackColor();
+                (control as RichTextBox).Font = this.BaseFont;
+                (control as RichTextBox).ForeColor = this.textColor;
+                (control as RichTextBox).BorderStyle = System.Windows.Forms.BorderStyle.None;
+                (control as RichTextBox).BackColor = this.Palette.BackColor();
             }
-            if (c is TableLayoutPanel)
+            if (control is TableLayoutPanel)
             {
-                TableLayoutPanel a = (TableLayoutPanel)c;
-                if (a.Name.StartsWith("tableLayoutPanel"))
+                TableLayoutPanel tableLayout = (TableLayoutPanel)control;
+                if (tableLayout.Name.StartsWith("tableLayoutPanel"))
                 {
-                    a.BackColor = this.Palette.BackColor();
+                    tableLayout.BackColor = this.Palette.BackColor();
                 }
             }
         }
-        public void ShowGridBorders(DataGridView c)
+        public void ShowGridBorders(DataGridView grid)
         {
-            c.ColumnHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.Single;
-            c.CellBorderStyle = System.Windows.Forms.DataGridViewCellBorderStyle.Single;
+            grid.ColumnHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.Single;
+            grid.CellBorderStyle = System.Windows.Forms.DataGridViewCellBorderStyle.Single;
         }
-        public void ApplyThemeToTree(Control c)
+        public void ApplyThemeToTree(Control control)
         {
-            if (c == null)
+            if (control == null)
             {
                 return;
             }
-            if (c is Form)
+            if (control is Form)
             {
-                Form a = (Form)c;
-                a.BackColor = this.Palette.ButtonColor();
-                a.ShowIcon = true;
-                a.ShowInTaskbar = true;
-                a.StartPosition = FormStartPosition.CenterScreen;
-                a.FormBorderStyle = FormBorderStyle.Sizable;
-                a.MaximizeBox = true;
+                Form form = (Form)control;
+                form.BackColor = this.Palette.ButtonColor();
+                form.ShowIcon = true;
+                form.ShowInTaskbar = true;
+                form.StartPosition = FormStartPosition.CenterScreen;
+                form.FormBorderStyle = FormBorderStyle.Sizable;
+                form.MaximizeBox = true;
             }
-            if (c is UserControl)
+            if (control is UserControl)
             {
-                UserControl a = (UserControl)c;
-                a.BackColor = this.Palette.ButtonColor();
+                UserControl userControl = (UserControl)control;
+                userControl.BackColor = this.Palette.ButtonColor();
             }
-            foreach (Control d in ThemeManager.GetDescendants(c))
+            foreach (Control child in ThemeManager.GetDescendants(control))
             {
-                this.ApplyTheme(d);
+                this.ApplyTheme(child);
             }
         }
-        private void OnComboDropDown(object c, System.EventArgs f)
+        private void OnComboDropDown(object sender, System.EventArgs e)
         {
-            ((ComboBox)c).PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(OnComboPreviewKeyDown);
+            ((ComboBox)sender).PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(OnComboPreviewKeyDown);
         }
-        private void OnComboPreviewKeyDown(object c, System.Windows.Forms.PreviewKeyDownEventArgs f)
+        private void OnComboPreviewKeyDown(object sender, System.Windows.Forms.PreviewKeyDownEventArgs e)
         {
-            ComboBox o = (ComboBox)c;
-            o.PreviewKeyDown -= new System.Windows.Forms.PreviewKeyDownEventHandler(this.OnComboPreviewKeyDown);
+            ComboBox comboBox = (ComboBox)sender;
+            comboBox.PreviewKeyDown -= new System.Windows.Forms.PreviewKeyDownEventHandler(this.OnComboPreviewKeyDown);
 
-            if (o.DroppedDown)
+            if (comboBox.DroppedDown)
             {
-                o.Focus();
+                comboBox.Focus();
             }
         }
         
