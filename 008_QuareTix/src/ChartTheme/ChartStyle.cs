@@ -46,216 +46,216 @@ namespace ChartTheme {
   	    	return primaryColor;
   	    }
 
-        public void SetPrimaryColor(Color c) {
-        	primaryColor = c;
+        public void SetPrimaryColor(Color color) {
+        	primaryColor = color;
         }
 
   	    public Color AccentColor() {
   	    	return secondaryColor;
   	    }
 
-        public void SetSecondaryColor(Color c) {
-        	secondaryColor = c;
+        public void SetSecondaryColor(Color color) {
+        	secondaryColor = color;
         }
 
   	    public Color GetTertiaryColor() {
   	    	return tertiaryColor;
   	    }
 
-        public void SetTertiaryColor(Color c) {
-        	tertiaryColor = c;
+        public void SetTertiaryColor(Color color) {
+        	tertiaryColor = color;
         }
 
   	    public Color ShadowColor() {
   	    	return accentColor;
   	    }
 
-        public void SetAccentColor(Color c) {
-        	accentColor = c;
+        public void SetAccentColor(Color color) {
+        	accentColor = color;
         }
 
   	    public Color BorderColor() {
   	    	return highlightColor;
   	    }
 
-        public void SetHighlightColor(Color c) {
-        	highlightColor = c;
+        public void SetHighlightColor(Color color) {
+        	highlightColor = color;
         }
 
   	    public Color GetShadowColor() {
   	    	return shadowColor;
   	    }
 
-        public void SetShadowColor(Color c) {
-        	shadowColor = c;
+        public void SetShadowColor(Color color) {
+        	shadowColor = color;
         }
 
   	    public Color BackColor() {
   	    	return backgroundColor;
   	    }
 
-        public void SetBackgroundColor(Color c) {
-        	backgroundColor = c;
+        public void SetBackgroundColor(Color color) {
+        	backgroundColor = color;
         }
 
   	    public Color PressedColor() {
   	    	return labelColor;
   	    }
 
-        public void SetLabelColor(Color c) {
-        	labelColor = c;
+        public void SetLabelColor(Color color) {
+        	labelColor = color;
         }
 
   	    public Color GetFirstSeriesColor() {
   	    	return firstSeriesColor;
   	    }
 
-        public void SetFirstSeriesColor(Color c) {
-        	firstSeriesColor = c;
+        public void SetFirstSeriesColor(Color color) {
+        	firstSeriesColor = color;
         }
 
   	    public Color HeaderColor() {
   	    	return secondSeriesColor;
   	    }
 
-        public void SetSecondSeriesColor(Color c) {
-        	secondSeriesColor = c;
+        public void SetSecondSeriesColor(Color color) {
+        	secondSeriesColor = color;
         }
 
   	    public Color GetThirdSeriesColor() {
   	    	return thirdSeriesColor;
   	    }
 
-        public void SetThirdSeriesColor(Color c) {
-        	thirdSeriesColor = c;
+        public void SetThirdSeriesColor(Color color) {
+        	thirdSeriesColor = color;
         }
 
   	    public Color GetFourthSeriesColor() {
   	    	return fourthSeriesColor;
   	    }
 
-        public void SetFourthSeriesColor(Color c) {
-        	fourthSeriesColor = c;
+        public void SetFourthSeriesColor(Color color) {
+        	fourthSeriesColor = color;
         }
 
   	    public Color GetFifthSeriesColor() {
   	    	return fifthSeriesColor;
   	    }
 
-        public void SetFifthSeriesColor(Color c) {
-        	fifthSeriesColor = c;
+        public void SetFifthSeriesColor(Color color) {
+        	fifthSeriesColor = color;
         }
 
   	    public Color GetSixthSeriesColor() {
   	    	return sixthSeriesColor;
   	    }
 
-        public void SetSixthSeriesColor(Color c) {
-        	sixthSeriesColor = c;
+        public void SetSixthSeriesColor(Color color) {
+        	sixthSeriesColor = color;
         }
 
   	    public Color DisabledColor() {
   	    	return seventhSeriesColor;
   	    }
 
-        public void SetSeventhSeriesColor(Color c) {
-        	seventhSeriesColor = c;
+        public void SetSeventhSeriesColor(Color color) {
+        	seventhSeriesColor = color;
         }
 
   	    public Color ButtonColor() {
   	    	return eighthSeriesColor;
   	    }
 
-        public void SetEighthSeriesColor(Color c) {
-        	eighthSeriesColor = c;
+        public void SetEighthSeriesColor(Color color) {
+        	eighthSeriesColor = color;
         }
 
   	    public Color HoverColor() {
   	    	return ninthSeriesColor;
   	    }
 
-        public void SetNinthSeriesColor(Color c) {
-        	ninthSeriesColor = c;
+        public void SetNinthSeriesColor(Color color) {
+        	ninthSeriesColor = color;
         }
 
   	    public Color LinkColor() {
   	    	return tenthSeriesColor;
   	    }
 
-        public void SetTenthSeriesColor(Color c) {
-        	tenthSeriesColor = c;
+        public void SetTenthSeriesColor(Color color) {
+        	tenthSeriesColor = color;
         }
 
   	    public Color GetGaugeStartColor() {
   	    	return gaugeStartColor;
   	    }
 
-        public void SetGaugeStartColor(Color c) {
-        	gaugeStartColor = c;
+        public void SetGaugeStartColor(Color color) {
+        	gaugeStartColor = color;
         }
 
   	    public Color GetGaugeEndColor() {
   	    	return gaugeEndColor;
   	    }
 
-        public void SetGaugeEndColor(Color c) {
-        	gaugeEndColor = c;
+        public void SetGaugeEndColor(Color color) {
+        	gaugeEndColor = color;
         }
 
   	    public Color GetGaugeMidColor() {
   	    	return gaugeMidColor;
   	    }
 
-        public void SetGaugeMidColor(Color c) {
-        	gaugeMidColor = c;
+        public void SetGaugeMidColor(Color color) {
+        	gaugeMidColor = color;
         }
 
   	    public Color GetOutlineColor() {
   	    	return outlineColor;
   	    }
 
-        public void SetOutlineColor(Color c) {
-        	outlineColor = c;
+        public void SetOutlineColor(Color color) {
+        	outlineColor = color;
         }
 
         public Color[] BuildChartPalette(bool c, bool f, bool o, bool s) {
-            List<Color> t = new List<Color>();
+            List<Color> colors = new List<Color>();
 
-            t.Add(Color.FromArgb(255, 200, 0));
+            colors.Add(Color.FromArgb(255, 200, 0));
             if (o && s) {
-                t.Add(Color.FromArgb(255, 162, 0));
+                colors.Add(Color.FromArgb(255, 162, 0));
             }
             if (c) {
-                t.Add(Color.FromArgb(165, 165, 165));
-                t.Add(Color.FromArgb(120, 120, 120));
+                colors.Add(Color.FromArgb(165, 165, 165));
+                colors.Add(Color.FromArgb(120, 120, 120));
                 if (f) {
-                    t.Add(Color.FromArgb(112, 183,  71));
-                    t.Add(Color.FromArgb( 90, 143,  51));
-                    t.Add(Color.FromArgb( 63,  99,  37));
+                    colors.Add(Color.FromArgb(112, 183,  71));
+                    colors.Add(Color.FromArgb( 90, 143,  51));
+                    colors.Add(Color.FromArgb( 63,  99,  37));
                 }
-                t.Add(Color.FromArgb(120, 188, 250));
+                colors.Add(Color.FromArgb(120, 188, 250));
             }
-            t.Add(Color.FromArgb( 91, 155, 213));
+            colors.Add(Color.FromArgb( 91, 155, 213));
             if (o) {
-                t.Add(Color.FromArgb(242,  94,  15));
+                colors.Add(Color.FromArgb(242,  94,  15));
             }
 
-            return t.ToArray();
+            return colors.ToArray();
         }
 
         public Color[] BuildLegendPalette(bool c) {
-            List<Color> f = new List<Color>();
+            List<Color> colors = new List<Color>();
 
-            f.Add(Color.FromArgb(255, 200, 000));
-            f.Add(Color.FromArgb(165, 165, 165));
-            f.Add(Color.FromArgb( 91, 155, 213));
-            f.Add(Color.FromArgb(112, 173,  71));
+            colors.Add(Color.FromArgb(255, 200, 000));
+            colors.Add(Color.FromArgb(165, 165, 165));
+            colors.Add(Color.FromArgb( 91, 155, 213));
+            colors.Add(Color.FromArgb(112, 173,  71));
             if (c) {
-                f.Add(Color.FromArgb(237, 125,  49));
+                colors.Add(Color.FromArgb(237, 125,  49));
             }
-            f.Add(Color.FromArgb(120, 120, 120));
+            colors.Add(Color.FromArgb(120, 120, 120));
 
-            return f.ToArray();
+            return colors.ToArray();
         }
 
   	    public Color[] GetGaugeColors() {
@@ -270,56 +270,56 @@ namespace ChartTheme {
   	    	return hoverCursor;
   	    }
 
-        void SetHoverCursor(Cursor c) {
-        	hoverCursor = c;
+        void SetHoverCursor(Cursor cursor) {
+        	hoverCursor = cursor;
         }
 
   	    public Pen GetPrimaryPen() {
   	    	return primaryPen;
   	    }
 
-        public void SetPrimaryPen(Pen c) {
-        	primaryPen = c;
+        public void SetPrimaryPen(Pen pen) {
+        	primaryPen = pen;
         }
 
   	    public Pen GetSecondaryPen() {
   	    	return secondaryPen;
   	    }
 
-        public void SetSecondaryPen(Pen c) {
-        	secondaryPen = c;
+        public void SetSecondaryPen(Pen pen) {
+        	secondaryPen = pen;
         }
 
   	    public Brush GetPrimaryBrush() {
   	    	return primaryBrush;
   	    }
 
-        public void SetPrimaryBrush(Brush c) {
-        	primaryBrush = c;
+        public void SetPrimaryBrush(Brush brush) {
+        	primaryBrush = brush;
         }
 
   	    public Brush GetSecondaryBrush() {
   	    	return secondaryBrush;
   	    }
 
-        public void SetSecondaryBrush(Brush c) {
-        	secondaryBrush = c;
+        public void SetSecondaryBrush(Brush brush) {
+        	secondaryBrush = brush;
         }
 
   	    public Brush GetTertiaryBrush() {
   	    	return tertiaryBrush;
   	    }
 
-        public void SetTertiaryBrush(Brush c) {
-        	tertiaryBrush = c;
+        public void SetTertiaryBrush(Brush brush) {
+        	tertiaryBrush = brush;
         }
 
   	    public Pen GetAccentPen() {
   	    	return accentPen;
   	    }
 
-        public void SetAccentPen(Pen c) {
-        	accentPen = c;
+        public void SetAccentPen(Pen pen) {
+        	accentPen = pen;
         }
 
   	    public void InitializeStyles() {
