@@ -13,7 +13,7 @@ namespace QuareTix.Common
         double ReadReal();
         bool ReadBool();
         byte ReadByte();
-        string ReadString(int l);
+        string ReadString(int length);
         string ReadString();
         int ReadInt();
         double ReadSingle();
@@ -83,15 +83,15 @@ namespace QuareTix.Common
         }
 
         /// <summary>
-        /// Fixed-width string: one length byte, then l bytes of space. The cursor always ends l + 1
+        /// Fixed-width string: one length byte, then <paramref name="length"/> bytes of space. The cursor always ends length + 1
         /// bytes after the start, whatever the length byte says.
         /// </summary>
-        public string ReadString(int l)
+        public string ReadString(int length)
         {
             string str = "";
 
-            // Example: starting at 100 with l = 15, the next field starts at 116.
-            int off = _position + l + 1;
+            // Example: starting at 100 with length = 15, the next field starts at 116.
+            int off = _position + length + 1;
             int size = Convert.ToUInt16(_bytestream[_position]);
             int max = _position + size;
 

@@ -57,18 +57,18 @@ namespace BravoMex.Common
             return value;
         }
 
-        public string ReadString(int l)
+        public string ReadString(int length)
         {
             string str = "";
 
-            int maxPositionForReturn = _position + l + 1;
+            int maxPositionForReturn = _position + length + 1;
 
-            int l1 = Convert.ToUInt16(_bytestream[_position]);
-            int l2 = _position + l1;
+            int storedLength = Convert.ToUInt16(_bytestream[_position]);
+            int lastPosition = _position + storedLength;
 
             _position++;
 
-            while (_position <= l2)
+            while (_position <= lastPosition)
             {
                 str = str + Convert.ToChar(_bytestream[_position])
                                    .ToString();
@@ -87,14 +87,14 @@ namespace BravoMex.Common
         public string ReadString()
         {
             string str       = "";
-            int    l2        = _position + 255;
+            int    lastPosition = _position + WbvConstants.ShortString;
 
             // reads a string with a buffer size of 255 byte
-            var l1 = Convert.ToUInt16(_bytestream[_position]);
+            var storedLength = Convert.ToUInt16(_bytestream[_position]);
 
             _position++;
 
-            while (_position <= l2)
+            while (_position <= lastPosition)
             {
                 str = str + Convert.ToChar(_bytestream[_position])
                                    .ToString();
@@ -102,7 +102,7 @@ namespace BravoMex.Common
                 _position++;
             }
 
-            str = str.Substring(0, l1)
+            str = str.Substring(0, storedLength)
                      .Replace("\"", "")
                      .Trim();
 

@@ -59,7 +59,7 @@ public class BinWriter
 
         public BinWriter Write(string str)
         {
-            Write(str, 255);
+            Write(str, WbvConstants.ShortString);
 
             return this;
         }

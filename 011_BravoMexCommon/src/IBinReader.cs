@@ -8,7 +8,7 @@ namespace BravoMex.Common
         double ReadReal();
         bool ReadBool();
         byte ReadByte();
-        string ReadString(int l);
+        string ReadString(int length);
         string ReadString();
         int ReadInt();
         double ReadSingle();
