@@ -5,17 +5,17 @@ using Infragistics.Win;
 namespace EditorDataFilters {
 	internal class MinimumYearFilter : IEditorDataFilter {
 		/// <inheritdoc />
-		public object Convert(EditorDataFilterConvertArgs a) {
+		public object Convert(EditorDataFilterConvertArgs conversionArgs) {
 			try {
-				if ((int)a.Value < 1950) {
-					a.Handled = true;
+				if ((int)conversionArgs.Value < 1950) {
+					conversionArgs.Handled = true;
 					return string.Empty;
 				}
 			} catch (Exception) {
 				return string.Empty;
 			}
 
-			return a.Value.ToString();
+			return conversionArgs.Value.ToString();
 		}
 	}
 }
