@@ -478,8 +478,7 @@ namespace QuareTix.MeteoSyn
             this.Map.RetryLoadTile = 0;
             this.Map.RoutesEnabled = true;
             this.Map.ScaleMode = GMap.NET.WindowsForms.ScaleModes.Integer;
-            this.Map.SelectedAreaFillColor = System.Drawing.Color.FromArgb(((int)(((byte)(33)))), ((int)(((byte)(65)))),
-                ((int)(((byte)(105)))), ((int)(((byte)(225)))));
+            this.Map.SelectedAreaFillColor = System.Drawing.Color.FromArgb(33, 65, 105, 225);
             this.Map.ShowTileGridLines = false;
             this.Map.Zoom = 0D;
             // 

@@ -40,7 +40,7 @@ namespace QuareTix.MeteoSyn {
 						HttpUtility.UrlEncode(q, System.Text.Encoding.UTF8),
 						country
 					);
-				string successorCountry = new string(country.ToUpperInvariant().ToArray());
+				string successorCountry = country.ToUpperInvariant();
 				string customUiLanguage = System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName.ToUpperInvariant();
 				// German results are requested only for DE, AT or CH and only when the UI language
 				// is German.

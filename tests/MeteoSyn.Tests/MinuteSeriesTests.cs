@@ -122,7 +122,7 @@ namespace MeteoSyn.Tests
 
         private static List<double> HourlyIrradiance(string wbv)
         {
-            return WbvFileReader.GetFileContent(wbv).Content.TimeSteps.Take(8760).Select(t => (double)t.G).ToList();
+            return WbvFileReader.GetFileContent(wbv).Content.TimeSteps.Take(8760).Select(t => t.G).ToList();
         }
 
         /// <summary>The weather file of NREL's site in Golden, Colorado, made by the API through Meteonorm.</summary>
