@@ -340,8 +340,7 @@ namespace QuareTix.MeteoSyn
         private Location SearchLocation(Country country, string plz)
         {
             var a = _geoservice.PostalCodeSearch(country, plz);
-            var b = a.ValueOrDefault(new Location());
-            return b;
+            return a.ValueOrDefault(new Location());
         }
 
         /// <summary>

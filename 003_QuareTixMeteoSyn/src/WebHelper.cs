@@ -22,9 +22,7 @@ namespace QuareTix.MeteoSyn
 
                          // The server counts as reachable only when the returned text has four
                          // dot-separated parts, e.g. 1.2.3.4. A download failure gives false.
-                         var ret = latest.Split('.').Length == 4;
-
-                         return ret;
+                         return latest.Split('.').Length == 4;
                      }
                      catch (Exception)
                      {

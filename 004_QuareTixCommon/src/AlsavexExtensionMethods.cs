@@ -222,8 +222,7 @@ namespace QuareTix.Common
             var dateTime = Convert.ToDateTime(timeToConvert);
             // Both parts are zero-padded, so 09:05 becomes "09:05". Parsing uses the current
             // culture.
-            var time = dateTime.ToString("HH:mm", CultureInfo.InvariantCulture);
-            return time;
+            return dateTime.ToString("HH:mm", CultureInfo.InvariantCulture);
         }
 
         public static DateTime ToInvariantDate(this Object timeToConvert)

@@ -62,8 +62,7 @@ namespace QuareTix.Common
         {
             get 
             {
-                Font new_font = new Font("Segoe UI", 12, FontStyle.Bold, GraphicsUnit.Pixel);
-                return new_font;
+                return new Font("Segoe UI", 12, FontStyle.Bold, GraphicsUnit.Pixel);
             }
         }
 
@@ -82,8 +81,7 @@ namespace QuareTix.Common
         {
             get 
             { 
-                Font new_font = new Font("Segoe UI", 7);
-                return new_font;
+                return new Font("Segoe UI", 7);
             }
         }
 

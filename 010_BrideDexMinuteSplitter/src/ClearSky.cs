@@ -42,8 +42,7 @@ namespace BrideDex.MinuteSplitter
 
         private double CalculateClearSky(double gamma, double extra, double gammaMax)
         {
-            double cs = AFaktor * Math.Pow(Math.Sin(gamma), GammaExponent) * extra;
-            return cs;
+            return AFaktor * Math.Pow(Math.Sin(gamma), GammaExponent) * extra;
         }
     }
 }

@@ -25,9 +25,7 @@ public class BinWriter
         {
             var start = WbvConstants.DelphiStartTime;
 
-            var delphiDate = dateTime.Subtract(start).TotalDays;
-
-            return delphiDate;
+            return dateTime.Subtract(start).TotalDays;
         }
 
         public BinWriter WriteToByteStream(byte[] bytes)

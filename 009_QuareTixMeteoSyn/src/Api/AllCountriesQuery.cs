@@ -30,8 +30,7 @@ namespace QuareTix.MeteoSyn.Api
 
           var sql = "SELECT * FROM countries ORDER BY "+SortLang+" ASC";
 
-            var list=_db.Fetch<Country>(sql,new object[0]);
-            return list;
+            return _db.Fetch<Country>(sql,new object[0]);
         }
     }
 }

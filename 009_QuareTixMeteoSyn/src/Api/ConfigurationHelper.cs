@@ -46,8 +46,7 @@ namespace QuareTix.MeteoSyn.Api
         {
             var configFile = ConfigObj.AlsavexConfigFile;
             var config = new IniFileHelper(configFile);
-            var lang = config.ReadValue("MeteoSyn", "lang", "en");
-            return lang;
+            return config.ReadValue("MeteoSyn", "lang", "en");
         }
 
         public static string GetLanguageOption()
@@ -116,8 +115,7 @@ namespace QuareTix.MeteoSyn.Api
         {
             var path = ConfigurationHelper.GetDbPath();
             var dir = Path.GetDirectoryName(path);
-            var newInd = Path.Combine(dir, "_new");
-            return newInd;
+            return Path.Combine(dir, "_new");
         }
 
         /// <summary>

@@ -36,8 +36,7 @@ namespace QuareTix.MeteoSyn.Api
             // DISTINCT drops repeats.
             var sql = $"SELECT  DISTINCT countries.* From countries,locations  where locations.Country=countries.wmo3  ORDER BY countries.{SortLang} ASC";
 
-            var list=_db.Fetch<Country>(sql,new object[0]);
-            return list;
+            return _db.Fetch<Country>(sql,new object[0]);
         }
     }
 }

@@ -361,15 +361,13 @@ namespace QuareTix.MeteoSyn.Api
         {
             LocationGetQuery locationGetQuery = new LocationGetQuery(db);
             locationGetQuery.ID = id;
-            Location l = locationGetQuery.Execute();
-            return l;
+            return locationGetQuery.Execute();
         }
 
         public Location GetLocationByNameAndCountry(string name, string countryCode)
         {
             LocationGetQuery locationGetQuery = new LocationGetQuery(db);
-            Location l = locationGetQuery.ExecuteWithNameAndCountry(name, countryCode);
-            return l;
+            return locationGetQuery.ExecuteWithNameAndCountry(name, countryCode);
         }
 
         /// <summary>
