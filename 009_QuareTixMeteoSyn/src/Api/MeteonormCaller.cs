@@ -32,7 +32,7 @@ namespace QuareTix.MeteoSyn.Api {
 
             SetLocationValues(climateData.Location, climateData.MeteonormHours);
 
-            // Issue#51 set Error flag when weather data is not available
+            // set Error flag when weather data is not available
             if (climateData.MeteonormHours.ErrorCode > 0 || climateData.MeteonormHours.GMean <= 0) Error = true;
 
             return climateData;
