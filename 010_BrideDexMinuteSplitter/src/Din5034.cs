@@ -103,7 +103,7 @@ namespace BrideDex.MinuteSplitter
         }
         private double Stundenwinkel(double MOZ, double ZGL)
         {
-            return ((12 - (MOZ + ZGL)) * 2 * Math.PI / 24);
+            return ((12 - (MOZ + ZGL)) * 2 * Math.PI / SunPositionConstant.HoursInDay);
         }
         private double Hoehenwinkel(double cosBreitenGrad, double cosDeklination, double sinBreitenGrad, double sinDeklination)
         {
@@ -131,7 +131,7 @@ namespace BrideDex.MinuteSplitter
             double sinBreitenGrad = Math.Sin(breitenGrad);
             double cosDeklination = Math.Cos(deklination);
             double sinDeklination = Math.Sin(deklination);
-            for (double time = 0; time <= 24; time += 0.05)
+            for (double time = 0; time <= SunPositionConstant.HoursInDay; time += 0.05)
             {
                 double[] numbers = new double[2];
                 numbers[1] = Hoehenwinkel(time, zgl, cosBreitenGrad, cosDeklination, sinBreitenGrad, sinDeklination);

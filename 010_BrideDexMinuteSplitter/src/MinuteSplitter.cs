@@ -188,7 +188,7 @@ namespace BrideDex.MinuteSplitter
             {
                 List<double> valuesSWD3600 = new List<double>();
                 List<double> valuesClearSky3600 = new List<double>();
-                for (int hour = day * 24; hour < (day + 1) * 24; hour++)
+                for (int hour = day * SunPositionConstant.HoursInDay; hour < (day + 1) * SunPositionConstant.HoursInDay; hour++)
                 {
                     valuesSWD3600.Add(ListOfHourValues[hour]);
                     valuesClearSky3600.Add(clearSkyHourly[hour]);
@@ -199,7 +199,7 @@ namespace BrideDex.MinuteSplitter
                 double ktVarAlt = GetKtVarAlt(kt3600);
                 WeatherClass weatherClassAlt = DetectWeatherClass(ktQuer, ktVarAlt, true);
 
-                double[,] synthKti = new double[24, 60];
+                double[,] synthKti = new double[SunPositionConstant.HoursInDay, SunPositionConstant.MinutesInHour];
 
                 List<double> synthMinutes = new List<double>();
 
@@ -212,7 +212,7 @@ namespace BrideDex.MinuteSplitter
                     double ktiI = 0;
                     if (valuesSWD3600[hour] <= 1.5)
                     {
-                        for (int i = 0; i < 60; i++)
+                        for (int i = 0; i < SunPositionConstant.MinutesInHour; i++)
                         {
                             synthKti[hour, i] = 0;
                             synthWd60.Add(0);
@@ -237,7 +237,7 @@ namespace BrideDex.MinuteSplitter
                             {
                                 weatherClass = WeatherClass.BrokenClouds;
                             }
-                            for (int minute = 0; minute < 60; minute++)
+                            for (int minute = 0; minute < SunPositionConstant.MinutesInHour; minute++)
                             {
                                 if (Math.Abs(currentKti) < 0.000001)
                                 {
@@ -282,9 +282,9 @@ namespace BrideDex.MinuteSplitter
                             double ktHour = 0;
                             bool pvLarger14Derated = false;
                             bool applyEnergySmoothing = hour < 23 && valuesSWD3600[hour + 1] > 0;
-                            for (int i = 0; i < 60; i++)
+                            for (int i = 0; i < SunPositionConstant.MinutesInHour; i++)
                             {
-                                double emin = ClearSkyMinuteValues[(day * 24 + hour) * 60 + i];
+                                double emin = ClearSkyMinuteValues[(day * SunPositionConstant.HoursInDay + hour) * SunPositionConstant.MinutesInHour + i];
                                 if (applyEnergySmoothing && emin <= 0) emin = 1;
                                 double pv = synthKti[hour, i] * emin;
                                 if (pv > maxHourValue * 1.4)
@@ -293,7 +293,7 @@ namespace BrideDex.MinuteSplitter
                                     break;
                                 }
                                 synthWd60.Add(pv);
-                                ktHour += pv / 60;
+                                ktHour += pv / SunPositionConstant.MinutesInHour;
                             }
                             if (!pvLarger14Derated)
                             {
@@ -308,18 +308,18 @@ namespace BrideDex.MinuteSplitter
                             {
                                 ktHour = 0;
                                 List<double> synthValues = new List<double>();
-                                for (int i = 0; i < 60; i++)
+                                for (int i = 0; i < SunPositionConstant.MinutesInHour; i++)
                                 {
-                                    synthValues.Add(synthKti[hour, i] * (59 - i) / 60);
+                                    synthValues.Add(synthKti[hour, i] * (59 - i) / SunPositionConstant.MinutesInHour);
                                 }
                                 double avg34 = synthValues.Average();
                                 double eps = swd / avg34;
                                 synthWd60 = new List<double>();
-                                for (int i = 0; i < 60; i++)
+                                for (int i = 0; i < SunPositionConstant.MinutesInHour; i++)
                                 {
                                     double val = eps * synthValues[i];
                                     synthWd60.Add(val);
-                                    ktHour += val / 60;
+                                    ktHour += val / SunPositionConstant.MinutesInHour;
                                 }
                                 ktHour = swd;
                             }
@@ -374,11 +374,11 @@ namespace BrideDex.MinuteSplitter
                         synthWd60[i] = synthWd60[i] * ktiI;
                     }
                     synthMinutes.AddRange(synthWd60);
-                    for (int minute = 0; minute < 60; minute++)
+                    for (int minute = 0; minute < SunPositionConstant.MinutesInHour; minute++)
                     {
-                        yield return synthMinutes[hour * 60 + minute];
+                        yield return synthMinutes[hour * SunPositionConstant.MinutesInHour + minute];
                     }
-                    ktiStart = ClearSkyMinuteValues[(day * 24 + hour) * 60 + 59] > 0 ? synthMinutes[hour * 60 + 59] / ClearSkyMinuteValues[(day * 24 + hour) * 60 + 59] : ktiStart;
+                    ktiStart = ClearSkyMinuteValues[(day * SunPositionConstant.HoursInDay + hour) * SunPositionConstant.MinutesInHour + 59] > 0 ? synthMinutes[hour * SunPositionConstant.MinutesInHour + 59] / ClearSkyMinuteValues[(day * SunPositionConstant.HoursInDay + hour) * SunPositionConstant.MinutesInHour + 59] : ktiStart;
                 }
                 Progress = day;
                 UpdateProgress(Progress);
@@ -422,7 +422,7 @@ namespace BrideDex.MinuteSplitter
             {
                 double value = PredefinedRandomChain.Values[RandomIndex];
                 RandomIndex++;
-                if (RandomIndex == 8760) RandomIndex = 0;
+                if (RandomIndex == SunPositionConstant.HoursInYear) RandomIndex = 0;
                 return value;
             }
             else
@@ -434,7 +434,7 @@ namespace BrideDex.MinuteSplitter
         public static List<double> GetKt3600(List<double> valuesSwd3600, List<double> valuesClearSky3600)
         {
             List<double> kt3600 = new List<double>();
-            for (int i = 0; i < 24; i++)
+            for (int i = 0; i < SunPositionConstant.HoursInDay; i++)
             {
                 double cs = valuesClearSky3600[i];
                 if (valuesSwd3600[i] <= 0 || cs <= 0 || double.IsNaN(cs))
@@ -468,7 +468,7 @@ namespace BrideDex.MinuteSplitter
         {
             double sum = 0;
             double count = 0;
-            for (int i = 1; i < 24; i++)
+            for (int i = 1; i < SunPositionConstant.HoursInDay; i++)
             {
                 if (kt3600[i] > 0 && kt3600[i - 1] > 0)
                 {
@@ -483,7 +483,7 @@ namespace BrideDex.MinuteSplitter
             double sum = 0;
             double count = 0;
 
-            for (int i = 1; i < 24; i++)
+            for (int i = 1; i < SunPositionConstant.HoursInDay; i++)
             {
                 if (kt3600[i] > 0 && kt3600[i - 1] > 0)
                 {

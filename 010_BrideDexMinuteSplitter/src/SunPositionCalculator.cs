@@ -16,7 +16,7 @@ protected abstract SunPosition SimulateTimeStep(double simulationTime, double st
 
         // whole year iteration
         const double stepSize = 3600.0; // seconds in 1 h
-        for (int i = 0; i < 8760; i++) // hours in a non-leap-year
+        for (int i = 0; i < SunPositionConstant.HoursInYear; i++) // hours in a non-leap-year
         {
             // simulate wholy year with hourly time steps
             double simulationTime = i*stepSize;
@@ -38,7 +38,7 @@ protected abstract SunPosition SimulateTimeStep(double simulationTime, double st
         // whole year iteration
         double simulationTime = 0.0;
         double stepSize = 60.0; // seconds in 1 min
-        for (int i = 0; i < 8760 * 60; i++) // minutes in a non-leap-year
+        for (int i = 0; i < SunPositionConstant.MinutesInYear; i++) // minutes in a non-leap-year
         {
             // simulate wholy year with 1-minute time steps
             simulationTime = i * stepSize;
