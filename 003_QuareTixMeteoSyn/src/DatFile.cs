@@ -6,6 +6,7 @@ namespace QuareTix.MeteoSyn
     using System.Text;
     using System.Text.RegularExpressions;
     using QuareTix.MeteoSyn.Api;
+    using BravoMex.Common;
 
     /// <summary>
     /// Meteonorm dat file.
@@ -88,7 +89,7 @@ namespace QuareTix.MeteoSyn
         {
             CreateHeader(location);
 
-            for (int i = 0; i < 8760; i++)
+            for (int i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 this.Content.Add("todo 123");
             }

@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Infrastructure;
 using log4net;
+using BravoMex.Common;
 
 namespace QuareTix.MeteoSyn {
   public class NRELMeteosat {
@@ -268,7 +269,7 @@ namespace QuareTix.MeteoSyn {
         var maxYear = 0;
         // 8760 = 365 days * 24 hours; the request sets leap_day=false, so exactly one non-leap
         // year of rows is read. A shorter body throws and ends in the catch, returning null.
-        for (int i = 0; i < 8760; i++) {
+        for (int i = 0; i < WbvConstants.HoursInYear; i++) {
           var data = lines[i + 3].Split(',');
           var minStr = data[3];
           if (minStr.Length == 1) {

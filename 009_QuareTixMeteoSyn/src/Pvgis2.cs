@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Infrastructure;
 using Newtonsoft.Json;
+using BravoMex.Common;
 
 namespace QuareTix.MeteoSyn
 {
@@ -126,7 +127,7 @@ namespace QuareTix.MeteoSyn
 
                 // Rotates the four series by whole hours; local hour i takes the value from hour i
                 // - timeShift, so a shift of +1 moves each value one slot later.
-                for (int i = 0; i < 8760; i++)
+                for (int i = 0; i < WbvConstants.HoursInYear; i++)
                 {
                     var loc = i - timeShift;
 
@@ -134,8 +135,8 @@ namespace QuareTix.MeteoSyn
                     // Wraps past either end of the year, so the last hours of the year fill its
                     // start and the reverse; this only holds while the shift stays within one
                     // year.
-                    if (index > 8759) index -= 8760;
-                    if (index < 0) index += 8760;
+                    if (index >= WbvConstants.HoursInYear) index -= WbvConstants.HoursInYear;
+                    if (index < 0) index += WbvConstants.HoursInYear;
 
                     gList.Add(extracted.G[index]);
                     tList.Add(extracted.T[index]);
@@ -253,7 +254,7 @@ namespace QuareTix.MeteoSyn
                 // request that follows asks the same database.
                 radiationDb = input.inputs.meteo_data.radiation_db.ToString();
 
-                for (int i = 0; i < 8760; i++)
+                for (int i = 0; i < WbvConstants.HoursInYear; i++)
                 {
                     var outputs = input.outputs.tmy_hourly[i];
                     returner.G[i] = Double.Parse(outputs["G(h)"].ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);

@@ -6,6 +6,7 @@ using System.Net;
 using QuareTix.MeteoSyn.Api;
 using QuareTix.MeteoSyn.Api.Infrastructure;
 using log4net;
+using BravoMex.Common;
 
 namespace QuareTix.MeteoSyn
 {
@@ -55,7 +56,7 @@ namespace QuareTix.MeteoSyn
                     DSource = site[0], Lat = Number(site[1]), Lon = Number(site[2]), Alt = Number(site[3]), TZone = location.TZone, Country = location.Country,
                     GStart = (int)Number(site[5]), GEnd = (int)Number(site[6]), ShareOfSatelliteData = 1, FileName = ""
                 };
-                for (int i = 0; i < 8760; i++)
+                for (int i = 0; i < WbvConstants.HoursInYear; i++)
                 {
                     var row = lines[i + 2];
                     values.G[i] = Number(row[g]);

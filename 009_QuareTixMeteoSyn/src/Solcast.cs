@@ -9,6 +9,7 @@ using QuareTix.MeteoSyn.Api.Infrastructure;
 using QuareTix.MeteoSyn.Models;
 using log4net;
 using Newtonsoft.Json;
+using BravoMex.Common;
 
 namespace QuareTix.MeteoSyn
 {
@@ -60,7 +61,7 @@ namespace QuareTix.MeteoSyn
             {
                 var model = JsonConvert.DeserializeObject<SolcastModel>(Download(url));
                 var p = model?.output_parameters;
-                if (p?.ghi == null || p.ghi.Count < 8760 || p.air_temp?.Count < 8760 || p.relative_humidity?.Count < 8760 || p.wind_speed_10m?.Count < 8760)
+                if (p?.ghi == null || p.ghi.Count < WbvConstants.HoursInYear || p.air_temp?.Count < WbvConstants.HoursInYear || p.relative_humidity?.Count < WbvConstants.HoursInYear || p.wind_speed_10m?.Count < WbvConstants.HoursInYear)
                 {
                     return Maybe<LocationWithHourlyValues>.None;
                 }
@@ -71,7 +72,7 @@ namespace QuareTix.MeteoSyn
                     Lat = model.latitude, Lon = model.longitude, Alt = model.elevation, TZone = location.TZone, Country = location.Country,
                     DSource = "Solcast", GStart = years?.Min() ?? 0, GEnd = years?.Max() ?? 0, ShareOfSatelliteData = 1, FileName = ""
                 };
-                for (int i = 0; i < 8760; i++)
+                for (int i = 0; i < WbvConstants.HoursInYear; i++)
                 {
                     values.G[i] = p.ghi[i];
                     values.T[i] = p.air_temp[i];

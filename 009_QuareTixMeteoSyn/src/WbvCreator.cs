@@ -186,7 +186,7 @@ namespace QuareTix.MeteoSyn
         {
             // Assumes a non-leap year of 8760 hourly values in both the source arrays and
             // TimeSteps; shorter arrays throw.
-            for (int hour = 0; hour < 8760; hour++)
+            for (int hour = 0; hour < WbvConstants.HoursInYear; hour++)
             {
                 _wbvContent.TimeSteps[hour].G = data.G[hour];
                 _wbvContent.TimeSteps[hour].T = data.T[hour];
@@ -205,7 +205,7 @@ namespace QuareTix.MeteoSyn
 
             wbvHeader.Normaussentemp = normaussenTemperaturDaten.GetNormaussentemp(loc.T, loc.location);
 
-            for (int hour = 0; hour < 8760; hour++)
+            for (int hour = 0; hour < WbvConstants.HoursInYear; hour++)
             {
                 _wbvContent.TimeSteps[hour].G = loc.G[hour];
                 _wbvContent.TimeSteps[hour].T = loc.T[hour];

@@ -1,4 +1,5 @@
 using System;
+using BravoMex.Common;
 using static MN9.SelraTor.OriginalMethodsAndClasses;
 
 namespace QuareTix.MeteoSyn.Api
@@ -44,7 +45,7 @@ namespace QuareTix.MeteoSyn.Api
 
         public void MoveDataToWbvContent()
         {
-            for (int i = 0; i < 8760; i++)
+            for (int i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 _climateData.WbvContent.TimeSteps[i].G = _climateData.MeteonormPersistentData.G[i];
                 _climateData.WbvContent.TimeSteps[i].T = _climateData.MeteonormPersistentData.T[i];
@@ -55,7 +56,7 @@ namespace QuareTix.MeteoSyn.Api
 
         public void CalcMeanTandG(MeteonormPersistentData data, ref double t, ref double g)
         {
-            for (int i = 0; i < 8760; i++)
+            for (int i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 t += data.T[i];
                 g += data.G[i];
@@ -63,7 +64,7 @@ namespace QuareTix.MeteoSyn.Api
 
             // Only T is divided, so Tm is the yearly mean while Gm stays the sum of 8760 hourly
             // values.
-            t /= 8760;
+            t /= WbvConstants.HoursInYear;
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Text;
 using QuareTix.MeteoSyn.Api.Helper;
 using QuareTix.MeteoSyn.Api.Properties;
 using log4net;
+using BravoMex.Common;
 
 namespace QuareTix.MeteoSyn.Api
 {
@@ -54,7 +55,7 @@ namespace QuareTix.MeteoSyn.Api
                 locationWhdm2.location = _loc;
                 Log.Debug("convert to climatedatarow");
                 var noRows = new List<int>();
-                for (var i = 0; i < 8760; i++)
+                for (var i = 0; i < WbvConstants.HoursInYear; i++)
                 {
                     var x = GetClimateDataForHour(i);
                     if (x == null)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BravoMex.Common;
 
 namespace QuareTix.MeteoSyn.Api
 {
@@ -43,7 +44,7 @@ namespace QuareTix.MeteoSyn.Api
                 header.Tm = 0;
                 Hours = new List<ClimateDataRow>();
 
-                for (int i = 0; i < 8760; i++)
+                for (int i = 0; i < WbvConstants.HoursInYear; i++)
                 {
                     // Columns used: 0 year, 1 hour, 6 temperature, 8 humidity, 13 global
                     // irradiation, 21 wind.
@@ -64,14 +65,14 @@ namespace QuareTix.MeteoSyn.Api
                     header.Tm += dataRow.T;
                 }
                 // Tm becomes an hourly mean, while Gm stays the annual sum.
-                header.Tm = header.Tm / 8760;
+                header.Tm = header.Tm / WbvConstants.HoursInYear;
                 header.GStart = GStart;
                 header.GEnd = GEnd;
                 ConvertedLocations = new List<LocationWithMonthlyValues>();
                 var lwv = new LocationWithMonthlyValues();
                 lwv.location = header;
                 ConvertedLocations.Add(lwv);
-                return Hours.Count == 8760;
+                return Hours.Count == WbvConstants.HoursInYear;
             }
             catch (Exception)
             {

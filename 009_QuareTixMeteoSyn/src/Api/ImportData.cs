@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using BravoMex.Common;
 
 namespace QuareTix.MeteoSyn.Api
 {
@@ -7,10 +8,10 @@ namespace QuareTix.MeteoSyn.Api
     /// </summary>
     public class ImportData
     {
-        public double[] F = new double[8760];
-        public double[] G = new double[8760];
-        public double[] H = new double[8760];
-        public List<ClimateDataRow> Hours = new List<ClimateDataRow>(8760);
-        public double[] T = new double[8760];
+        public double[] F = new double[WbvConstants.HoursInYear];
+        public double[] G = new double[WbvConstants.HoursInYear];
+        public double[] H = new double[WbvConstants.HoursInYear];
+        public List<ClimateDataRow> Hours = new List<ClimateDataRow>(WbvConstants.HoursInYear);
+        public double[] T = new double[WbvConstants.HoursInYear];
     }
 }

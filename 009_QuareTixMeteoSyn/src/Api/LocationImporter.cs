@@ -37,7 +37,7 @@ namespace QuareTix.MeteoSyn.Api
             get
             {
                 var hours = new List<ClimateDataRow>();
-                for (var i = 0; i < 8760; i++)
+                for (var i = 0; i < WbvConstants.HoursInYear; i++)
                 {
                     var x = new ClimateDataRow();
                     x.G = _meteonormData.G[i];
@@ -80,12 +80,12 @@ namespace QuareTix.MeteoSyn.Api
         /// </summary>
         public static void CalcMeanTandG(WbvContent data, ref double t, ref double g)
         {
-            for (var i = 0; i < 8760; i++)
+            for (var i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 t = t + data.TimeSteps[i].T;
                 g = g + data.TimeSteps[i].G;
             }
-            t = t / 8760;
+            t = t / WbvConstants.HoursInYear;
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace QuareTix.MeteoSyn.Api
                 loc.ID = Guid.NewGuid();
             }
             var wbv = new WbvContent();
-            for (var i = 0; i < 8760; i++)
+            for (var i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 wbv.TimeSteps[i].G = hours[i].G;
                 wbv.TimeSteps[i].T = hours[i].T;
@@ -241,7 +241,7 @@ namespace QuareTix.MeteoSyn.Api
                 loc.ID = Guid.NewGuid();
             }
             var wbv = new WbvContent();
-            for (var i = 0; i < 8760; i++)
+            for (var i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 wbv.TimeSteps[i].G = hours[i].G;
                 wbv.TimeSteps[i].T = hours[i].T;

@@ -1,4 +1,5 @@
 using System;
+using BravoMex.Common;
 
 namespace QuareTix.MeteoSyn.Api
 {
@@ -18,10 +19,10 @@ namespace QuareTix.MeteoSyn.Api
         public LocationWithHourlyValues()
         {
             location = new Location();
-            G = new double[8760];
-            T = new double[8760];
-            F = new double[8760];
-            H = new double[8760];
+            G = new double[WbvConstants.HoursInYear];
+            T = new double[WbvConstants.HoursInYear];
+            F = new double[WbvConstants.HoursInYear];
+            H = new double[WbvConstants.HoursInYear];
             IrradiationUnit = IrradiationUnit.Whd_m2;
             TemperatureUnit = TemperatureUnit.Celsius;
         }

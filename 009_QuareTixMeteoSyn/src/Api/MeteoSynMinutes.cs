@@ -182,7 +182,7 @@ namespace QuareTix.MeteoSyn.Api
             //set minute data 
             var inputData = new List<double>();
             // Expects at least 8760 hourly time steps; only the first 8760 are used.
-            for(int y = 0; y < 8760; y++)
+            for(int y = 0; y < WbvConstants.HoursInYear; y++)
             {
                 inputData.Add(wbvContent.Content.TimeSteps[y].G);
             }

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using log4net;
+using BravoMex.Common;
 
 namespace QuareTix.MeteoSyn.Api
 {
@@ -61,7 +62,7 @@ namespace QuareTix.MeteoSyn.Api
             var columns = lines[start].Split(';').Select(c => c.Trim().ToUpper()).ToList();
             int g = columns.IndexOf("GHI"), t = columns.IndexOf("TEMP"), f = columns.IndexOf("WS"), h = columns.IndexOf("RH");
             var hours = new List<ClimateDataRow>();
-            for (var i = 0; i < 8760; i++)
+            for (var i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 var row = lines[start + 1 + i].Split(';');
                 hours.Add(new ClimateDataRow { G = Number(row[g]), T = Number(row[t]), F = Number(row[f]), H = Number(row[h]) });

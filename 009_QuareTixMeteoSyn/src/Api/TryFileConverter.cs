@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using log4net;
+using BravoMex.Common;
 
 namespace QuareTix.MeteoSyn.Api
 {
@@ -54,7 +55,7 @@ namespace QuareTix.MeteoSyn.Api
             int rw = columns.IndexOf("RW"), hw = columns.IndexOf("HW"), t = columns.IndexOf("t"), f = columns.IndexOf("WG"),
                 h = columns.IndexOf("RF"), b = columns.IndexOf("B"), d = columns.IndexOf("D");
             var hours = new List<ClimateDataRow>();
-            for (var i = 0; i < 8760; i++)
+            for (var i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 var row = Fields(lines[start + 1 + i]);
                 hours.Add(new ClimateDataRow { G = Number(row[b]) + Number(row[d]), T = Number(row[t]), F = Number(row[f]), H = Number(row[h]) });

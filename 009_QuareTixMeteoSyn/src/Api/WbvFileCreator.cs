@@ -26,7 +26,7 @@ namespace QuareTix.MeteoSyn.Api
         {
             // 8760 is the hours of a non-leap year. Every data array must hold at least that many
             // values.
-            for (int i = 0; i < 8760; i++)
+            for (int i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 _wbvContent.TimeSteps[i].G = data.G[i];
                 _wbvContent.TimeSteps[i].T = data.T[i];
@@ -79,12 +79,12 @@ namespace QuareTix.MeteoSyn.Api
         /// </summary>
         private void CalcMeanTandG(MeteonormPersistentData data, ref double t, ref double g)
         {
-            for (int i = 0; i < 8760; i++)
+            for (int i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 t += data.T[i];
                 g += data.G[i];
             }
-            t /= 8760.0;
+            t /= WbvConstants.HoursInYear;
         }
     }
 }

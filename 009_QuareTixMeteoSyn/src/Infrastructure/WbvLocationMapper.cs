@@ -75,7 +75,7 @@ namespace QuareTix.MeteoSyn.Api
 
             // Convert.ToInt32 rounds half to even, so 2.5 becomes 2.
             headerContent.Ztznint = Convert.ToInt32(tz);
-            headerContent.NMax = 8760;
+            headerContent.NMax = WbvConstants.HoursInYear;
             headerContent.Tm = loc.Tm;
             headerContent.Gm = loc.Gm;
 
@@ -89,8 +89,8 @@ namespace QuareTix.MeteoSyn.Api
             catch (Exception)
             {
                 //Set default value to older datetime if zeitraumVon == 2000, as Zeitraum start given from MN, will otherwise exception with: Invalid date 1899.12.30 00:00:00
-                headerContent.ZeitraumVon = new DateTime(1899, 12, 30);
-                headerContent.ZeitraumBis = new DateTime(1899, 12, 30);
+                headerContent.ZeitraumVon = WbvConstants.DelphiStartTime;
+                headerContent.ZeitraumBis = WbvConstants.DelphiStartTime;
             }
 
             if (!String.IsNullOrEmpty(loc.WmoId))
@@ -128,7 +128,7 @@ namespace QuareTix.MeteoSyn.Api
             double ssum_G = 0;
             // Samples every 12th hourly step from 12 to 8748, which gives 729 samples. TimeSteps
             // must hold at least 8749 entries.
-            for (int i = 12; i < 8760; i += 12)
+            for (int i = 12; i < WbvConstants.HoursInYear; i += 12)
             {
                 psum_G += content.Content.TimeSteps[i].G;
                 ssum_G += content.Content.TimeSteps[i].T; ;

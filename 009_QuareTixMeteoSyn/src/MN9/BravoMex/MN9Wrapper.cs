@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using BravoMex.Common;
 
 namespace MN9.BravoMex
 {
@@ -448,7 +449,7 @@ namespace MN9.BravoMex
             // sum and expressed as a percentage of the GHI sum. Example: a mean of 114.2 W/m²
             // gives 1,000,392; divided by a sum of 1,000,000 that is about 100.04. A zero sum
             // yields infinity or NaN, not an exception.
-            return ((pValueHourlyMean * 8760) * 100) / ghiAnnualSumP50;
+            return ((pValueHourlyMean * WbvConstants.HoursInYear) * 100) / ghiAnnualSumP50;
         }
 
         private void LogMessage(LogLevel level, string message)
