@@ -1,5 +1,7 @@
 using static MN9.SelraTor.OriginalMethodsAndClasses;
 using System.Linq;
+using BravoMex.Common;
+using BrideDex.MinuteSplitter;
 
 namespace QuareTix.MeteoSyn.Api
 {
@@ -54,10 +56,10 @@ namespace QuareTix.MeteoSyn.Api
             // 525600 values means minute data (8760 hours × 60). Each hour is reduced to its mean
             // so the sum stays on an hourly scale. For example, 60 minutes at 300 add 300, not
             // 18000.
-            if (G.Length == 525600)
+            if (G.Length == SunPositionConstant.MinutesInYear)
             {                
                 double sum = 0;
-                for(int y = 0; y < 8760; y++)
+                for(int y = 0; y < WbvConstants.HoursInYear; y++)
                 {
                     var temp = new System.Collections.Generic.List<float>();
 
