@@ -30,7 +30,7 @@ namespace HostProgram
                 Console.WriteLine("No minute series: " + station.FileName);
                 return 1;
             }
-            var hours = WbvFileReader.GetFileContent(station.FileName).Content.TimeSteps.Take(8760).Sum(t => t.G);
+            var hours = WbvFileReader.GetFileContent(station.FileName).Content.TimeSteps.Take(WbvConstants.HoursInYear).Sum(t => t.G);
             Console.WriteLine($"Minute series of {station.Name} ({station.FileName}): {minutes.Count} values, " +
                 $"max {minutes.Max():0} W/m², year {minutes.Sum() / 60 / 1000:0.0} kWh/m² (hours of the file: {hours / 1000:0.0} kWh/m²)");
 

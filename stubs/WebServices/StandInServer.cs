@@ -362,7 +362,7 @@ namespace WebServices
                 Math.Abs((int)(lat * 1000) ^ (int)(lon * 1000)), place?.CountryName ?? "-", lat, lon, tz, alt));
             csv.Append("Year,Month,Day,Hour,Minute," + string.Join(",", columns.Select(a => a.column)) + "\n");
             var hours = Weather.Year(lat, lon, alt, tz);
-            for (int i = 0; i < 8760; i++)
+            for (int i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 var t = new DateTime(2019, 1, 1).AddHours(i);
                 var h = hours[i];
@@ -392,7 +392,7 @@ namespace WebServices
             double alt = Places.Altitude(lat, lon), tz = Places.TimeZone(lat, lon);
             var hours = Weather.Year(lat, lon, alt, tz);
             var content = new WbvContent();
-            for (int i = 0; i < 8760; i++)
+            for (int i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 content.TimeSteps[i].G = hours[i].Ghi;
                 content.TimeSteps[i].T = hours[i].Temperature;
@@ -402,7 +402,7 @@ namespace WebServices
             var header = new WbvHeader
             {
                 Version = 3, Name = name, Lat = lat, Lon = -lon, Alt = alt, TZone = -tz, Ztznint = (int)Math.Round(-tz),
-                Country = place?.Iso3 ?? "", Bundesland = place?.State ?? "", PCode = "", DSource = "TMY3", Inhalt = "T;G;WGS", Kennung = "TMY API", NMin = 1, NMax = 8760,
+                Country = place?.Iso3 ?? "", Bundesland = place?.State ?? "", PCode = "", DSource = "TMY3", Inhalt = "T;G;WGS", Kennung = "TMY API", NMin = 1, NMax = WbvConstants.HoursInYear,
                 ZeitraumVon = new DateTime(1995, 1, 1), ZeitraumBis = new DateTime(2012, 12, 31), Wmo = "", P10 = "0", P90 = "0",
                 Gm = hours.Sum(h => h.Ghi), Tm = hours.Average(h => h.Temperature), Mittelwindgeschwindigkeit = hours.Average(h => h.Wind), ShareOfSatelliteData = 1,
             };
@@ -463,7 +463,7 @@ namespace WebServices
             var csv = new StringBuilder();
             csv.Append(string.Format(CultureInfo.InvariantCulture, "SolarAnywhere TMY,{0},{1},{2},{3},1998,2022\n", lat, lon, alt, timeZone));
             csv.Append("ObservationTime,GHI,AirTemp,WindSpeed,RelativeHumidity\n");
-            for (int i = 0; i < 8760; i++)
+            for (int i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 var h = hours[i];
                 csv.Append(string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-ddTHH:mm},{1},{2},{3},{4}\n", new DateTime(2023, 1, 1).AddHours(i + 1), h.Ghi, h.Temperature, h.Wind, h.Humidity));

@@ -2,6 +2,7 @@
 // and date: global horizontal irradiance from the sun's height and a daily cloudiness, temperature
 // from latitude, altitude, season and hour, humidity and wind from the same day's weather.
 using System;
+using BravoMex.Common;
 
 namespace WebServices
 {
@@ -18,8 +19,8 @@ namespace WebServices
         /// </summary>
         public static Hour[] Year(double lat, double lon, double alt, double timeZone)
         {
-            var hours = new Hour[8760];
-            for (int i = 0; i < 8760; i++)
+            var hours = new Hour[WbvConstants.HoursInYear];
+            for (int i = 0; i < WbvConstants.HoursInYear; i++)
             {
                 int day = i / 24 + 1;
                 double solarTime = i % 24 + 0.5 - timeZone + lon / 15;
