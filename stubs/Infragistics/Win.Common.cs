@@ -1,5 +1,5 @@
 // Stand-in for the Infragistics WinForms controls (Infragistics.Win and its control namespaces):
-// the types and members that 004_QuareTixCommon (GuiConfigurator, UrlHelper) uses, on plain WinForms.
+// the types and members that QuareTix.Common (GuiConfigurator, UrlHelper) uses, on plain WinForms.
 using System.Drawing;
 using System.Windows.Forms;
 

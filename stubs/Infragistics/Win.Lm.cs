@@ -1,6 +1,6 @@
-// Stand-in for the Infragistics WinForms controls that the licence manager (008_QuareTix) uses:
+// Stand-in for the Infragistics WinForms controls that the licence manager (QuareTix.Lm) uses:
 // UltraMessageBox, UltraProgressBar, UltraFormattedLinkLabel, UltraTextEditor, on plain WinForms.
-// Only the members that 008 calls.
+// Only the members that QuareTix.Lm calls.
 using System;
 using System.Drawing;
 using System.Linq;

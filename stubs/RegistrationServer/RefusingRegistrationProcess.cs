@@ -1,5 +1,5 @@
 // Stand-in for the licence registration server (CpConfiguration.RegistrationServer), which can't be had here.
-// It is compiled into QuareTix.Lm (linked by 008_QuareTix/QuareTix.Lm.csproj) as the IRegistrationProcess.
+// It is compiled into QuareTix.Lm (linked by QuareTix.Lm/QuareTix.Lm.csproj) as the IRegistrationProcess.
 // It always refuses: a registration ends in NotOnlineEvent, a release of the serial number in
 // DeregistrationErrorEvent, and a licence update gets no answer, so the stored licence stays as it is.
 // It never sends RegisteredEvent, UnRegisteredEvent or UpdateLicenseEvent.

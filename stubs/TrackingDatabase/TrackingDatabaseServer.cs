@@ -1,5 +1,5 @@
 // Stand-in for the SQL Server that holds the usage-tracking database of QuareTix.Tracking.StatisticsTracker
-// (001_QuareTix). It listens on 127.0.0.1 and speaks the part of SQL Server's TDS protocol (MS-TDS) that
+// (QuareTix.Tracking). It listens on 127.0.0.1 and speaks the part of SQL Server's TDS protocol (MS-TDS) that
 // System.Data.SqlClient sends to open a connection and run a parameterised INSERT: PRELOGIN (answered without
 // encryption), LOGIN7 (any user is let in), RPC sp_executesql and SQL batches. Each row that an INSERT sends is
 // stored with its database, table, column names and values: in memory (Rows) and as one line of rows.txt in the

@@ -1,4 +1,4 @@
-// Stand-in for the external unit converter (UnitConverter) that 004's UnitExtension creates with
+// Stand-in for the external unit converter (UnitConverter) that QuareTix.Common's UnitExtension creates with
 // Plugins\UnitConversionConfiguration.xml and Plugins\UnitConversion.xml: the called members only.
 // UnitConversion.xml holds the units of each quantity, each as internal value = value * Factor + Offset.
 // UnitConversionConfiguration.xml holds, per unit system, the units shown for a quantity, each from

@@ -10,7 +10,7 @@ using Xunit;
 namespace MeteoSyn.Tests
 {
     /// <summary>
-    /// The minute series of a weather file (MeteoSynMinutes and the minute splitter of 010), on a
+    /// The minute series of a weather file (MeteoSynMinutes and the minute splitter of BrideDex.MinuteSplitter), on a
     /// temporary data folder, with the weather file of NREL's site in Golden made through the API.
     /// </summary>
     public class MinuteSeriesTests : DataFolderTests
