@@ -1,5 +1,5 @@
 /* Stand-in for the native Meteonorm 9 library (meteonorm.dll, its mn_* C API), answering the calls
-   that MN9Wrapper (009_QuareTixMeteoSyn/src/MN9) makes. It holds no climate data base: it computes
+   that MN9Wrapper (QuareTix.MeteoSyn/MN9) makes. It holds no climate data base: it computes
    one year of hourly values (8760, local standard time) from the position it is given:
    - global horizontal irradiance: clear-sky irradiance from the sun's position (Haurwitz), times a
      clear-sky index per month from the latitude and a day-to-day variation; when monthly values are

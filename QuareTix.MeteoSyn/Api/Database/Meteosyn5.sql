@@ -1,5 +1,5 @@
 -- The master database Meteosyn5.sdf, as the SQL Server Compact stand-in (stubs/SqlServerCe) reads
--- it: an SQLite file that the build makes from this script (009_QuareTixMeteoSyn/MasterDatabase.targets).
+-- it: an SQLite file that the build makes from this script (QuareTix.MeteoSyn/MasterDatabase.targets).
 -- Columns are those the queries and the POCOs (Location, Country, Bounding, DbVersion) use; text
 -- columns compare as SQL Server Compact's nvarchar does (COLLATE NOCASE, see the stand-in).
 -- The locations carry no weather file: GetLocation(LocationName) makes it through Meteonorm on first use.
