@@ -28,11 +28,16 @@ namespace QuareTix.MeteoSyn
         public System.Drawing.Color BackColor {get {return  QuareTix.MeteoSyn.Properties.Settings.Default.BackColor;}} 
             
         /// <summary>
-        /// Each read creates a new Font object, and the other font getters below do the same.
+        /// Each font getter returns one shared Font object, so configuring controls makes no new ones.
         /// </summary>
-        public System.Drawing.Font BigFont {get { return  new System.Drawing.Font("Tahoma", 12, System.Drawing.FontStyle.Bold);}} 
+        public System.Drawing.Font BigFont {get { return  bigFont;}} 
 
-        public System.Drawing.Font BoldFont { get { return  new System.Drawing.Font("Tahoma", 8, System.Drawing.FontStyle.Bold); } } 
+        public System.Drawing.Font BoldFont { get { return  boldFont; } } 
+
+        private static readonly System.Drawing.Font bigFont = new System.Drawing.Font("Tahoma", 12, System.Drawing.FontStyle.Bold);
+        private static readonly System.Drawing.Font boldFont = new System.Drawing.Font("Tahoma", 8, System.Drawing.FontStyle.Bold);
+        private static readonly System.Drawing.Font smallFont = new System.Drawing.Font("Tahoma", 7);
+        private static readonly System.Drawing.Font alsavexFont = new System.Drawing.Font("Tahoma", 8);
 
         public System.Globalization.CultureInfo CurrentCulture {get;set;}
 
@@ -44,9 +49,9 @@ namespace QuareTix.MeteoSyn
         public QuareTix.Common.IGuiConfigurator GuiConfigInterface {get {return instance;}} 
 
         public System.Drawing.Color LightGrey  { get { return  QuareTix.MeteoSyn.Properties.Settings.Default.LightGrey; } } 
-        public System.Drawing.Font SmallFont { get {return  new System.Drawing.Font("Tahoma", 7); } }
+        public System.Drawing.Font SmallFont { get {return  smallFont; } }
 
-        public System.Drawing.Font ALSAVEXFont { get { return  new System.Drawing.Font("Tahoma", 8); } }
+        public System.Drawing.Font ALSAVEXFont { get { return  alsavexFont; } }
 
         /// <summary>
         /// Every check is a separate if, so a control matching several types runs each matching

@@ -62,17 +62,21 @@ namespace QuareTix.Common
         {
             get 
             {
-                return new Font("Segoe UI", 12, FontStyle.Bold, GraphicsUnit.Pixel);
+                return boldFont;
             }
         }
+
+        private static readonly Font boldFont = new Font("Segoe UI", 12, FontStyle.Bold, GraphicsUnit.Pixel);
 
         /// <summary>
         /// Gets the application's big font.
         /// </summary>
         public static Font BigFont
         {
-            get { return new Font("Segoe UI", 20, GraphicsUnit.Pixel); }
+            get { return bigFont; }
         }
+
+        private static readonly Font bigFont = new Font("Segoe UI", 20, GraphicsUnit.Pixel);
 
         /// <summary>
         /// Gets the application's small font.
@@ -81,9 +85,11 @@ namespace QuareTix.Common
         {
             get 
             { 
-                return new Font("Segoe UI", 7);
+                return smallFont;
             }
         }
+
+        private static readonly Font smallFont = new Font("Segoe UI", 7);
 
         /// <summary>
         /// Configures a new form according to the application's design guidelines.
