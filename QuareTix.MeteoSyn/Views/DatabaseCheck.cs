@@ -511,178 +511,189 @@ namespace QuareTix.MeteoSyn.Views
 
         public async void Start()
         {
-            cancellationTokenSource = new CancellationTokenSource();
-            cancellationToken = cancellationTokenSource.Token;
-            buttonContinue.Enabled = false;
-            checkBoxBackup.Enabled = false;
-            checkBoxFactoryReset.Enabled = false;
-            checkBoxQuarantine.Enabled = false;
-            buttonAbortMain.Visible = true;
-            ShowSummary(false);
-            if (ExpertExpanded)
+            try
             {
-                CollapseExpertView();
-            }
-            comboBoxPhase1.Enabled = false;
-            comboBoxPhase2.Enabled = false;
-            comboBoxPhase3.Enabled = false;
-            comboBoxPhase4.Enabled = false;
-            if (_currentCompleteUpdate == null)
-            {
-                DatabaseCompleteUpdate.FactoryReset = checkBoxFactoryReset.Checked;
-                DatabaseCompleteUpdate.CreateUserBackup = checkBoxBackup.Checked;
-                DatabaseCompleteUpdate.QuarantineWbvsBeforeDelete = checkBoxQuarantine.Checked;
-                if (CreateReport())
+                cancellationTokenSource = new CancellationTokenSource();
+                cancellationToken = cancellationTokenSource.Token;
+                buttonContinue.Enabled = false;
+                checkBoxBackup.Enabled = false;
+                checkBoxFactoryReset.Enabled = false;
+                checkBoxQuarantine.Enabled = false;
+                buttonAbortMain.Visible = true;
+                ShowSummary(false);
+                if (ExpertExpanded)
                 {
-                    IsRunning(true);
-                    circularProgressBar1.Value = 0;
-                    circularProgressBar1.Minimum = 0;
-                    circularProgressBar1.Maximum = 100;
-                    chart1.Visible = false;
-                    summaryListBox.Visible = false;
-                    exportLog.Visible = false;
-                    buttonViewReport.Visible = false;
-                    labelSummaryHeadline.Visible = false;
+                    CollapseExpertView();
+                }
+                comboBoxPhase1.Enabled = false;
+                comboBoxPhase2.Enabled = false;
+                comboBoxPhase3.Enabled = false;
+                comboBoxPhase4.Enabled = false;
+                if (_currentCompleteUpdate == null)
+                {
+                    DatabaseCompleteUpdate.FactoryReset = checkBoxFactoryReset.Checked;
+                    DatabaseCompleteUpdate.CreateUserBackup = checkBoxBackup.Checked;
+                    DatabaseCompleteUpdate.QuarantineWbvsBeforeDelete = checkBoxQuarantine.Checked;
+                    if (CreateReport())
+                    {
+                        IsRunning(true);
+                        circularProgressBar1.Value = 0;
+                        circularProgressBar1.Minimum = 0;
+                        circularProgressBar1.Maximum = 100;
+                        chart1.Visible = false;
+                        summaryListBox.Visible = false;
+                        exportLog.Visible = false;
+                        buttonViewReport.Visible = false;
+                        labelSummaryHeadline.Visible = false;
 
-                    labelPhase.Visible = true;
-                    panelDatabaseList.Visible = true;
-                    labelApplyviewdescription.Visible = false;
-                    labelApplyactionsdescription.Visible = false;
-                    // The last entry in PhaseDescriptions is the finished state, so MaxPhases - 1
-                    // phases are shown to the user.
-                    labelPhase.Text = $"Phase {1}/{DatabaseCompleteUpdate.MaxPhases - 1} : {DatabaseCompleteUpdate.PhaseDescriptions[1]}";
-                    mainProgressBar.Value = 1;
-                    mainProgressBar.Text = Resources.RS_Backup;
-                    await Task.Run(() =>
-                    {
-                        _currentCompleteUpdate.InitBackup();
-
-                    }, cancellationToken);
-                    UpdateCountersAndOptions();
-                    (bool,string, int, string) backup;
-                    // With the backup box ticked, the user backup is reported. Otherwise the
-                    // automatic backup is reported.
-                    if(checkBoxBackup.Checked)
-                    {
-                        backup = DatabaseCompleteUpdate.CheckBackup("",false);
-                        labelBackup.Text = Properties.Resources.RS_NutzerBackup;
-                    }
-                    else
-                    {
-                        backup = DatabaseCompleteUpdate.CheckBackup("",true);
-                        labelBackup.Text = Properties.Resources.RS_AutoBackup;
-                    }
-                    if (backup.Item1)
-                    {
-                        BackupInfo.Text = Resources.RS_DB_CheckView_BackupInfo + " : " + backup.Item2;
-                    }
-                    else
-                    {
-                        BackupInfo.Text = Resources.RS_DB_CheckView_BackupInfo + " : " + Resources.RS_DB_ImportView_NoBackupAvailable;
-                    }
-                        
-                    
-                    // The form is disabled only once it is shown. During an autostart from the
-                    // constructor, Enabled is still set back to true afterwards.
-                    if (DatabaseCompleteUpdate.FactoryReset)
-                    {
-                        if (IsShown)
-                        {
-                            this.Enabled = false;
-                        }
-
-                        MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.IsResetting;
-                        mainProgressBar.Value = 2;
-                        mainProgressBar.Text = "Reset";
+                        labelPhase.Visible = true;
+                        panelDatabaseList.Visible = true;
+                        labelApplyviewdescription.Visible = false;
+                        labelApplyactionsdescription.Visible = false;
+                        // The last entry in PhaseDescriptions is the finished state, so MaxPhases - 1
+                        // phases are shown to the user.
+                        labelPhase.Text = $"Phase {1}/{DatabaseCompleteUpdate.MaxPhases - 1} : {DatabaseCompleteUpdate.PhaseDescriptions[1]}";
+                        mainProgressBar.Value = 1;
+                        mainProgressBar.Text = Resources.RS_Backup;
                         await Task.Run(() =>
                         {
-                            var resetInfo = DatabaseCompleteUpdate.InitDbReset(true, false);
-                            // The reset counts as successful only if all three flags are true. Any
-                            // other result marks the health status as Error, and the repair still
-                            // goes on.
-                            if (resetInfo.Item1 == true && resetInfo.Item2 == true && resetInfo.Item3 == true)
+                            _currentCompleteUpdate.InitBackup();
+
+                        }, cancellationToken);
+                        UpdateCountersAndOptions();
+                        (bool,string, int, string) backup;
+                        // With the backup box ticked, the user backup is reported. Otherwise the
+                        // automatic backup is reported.
+                        if(checkBoxBackup.Checked)
+                        {
+                            backup = DatabaseCompleteUpdate.CheckBackup("",false);
+                            labelBackup.Text = Properties.Resources.RS_NutzerBackup;
+                        }
+                        else
+                        {
+                            backup = DatabaseCompleteUpdate.CheckBackup("",true);
+                            labelBackup.Text = Properties.Resources.RS_AutoBackup;
+                        }
+                        if (backup.Item1)
+                        {
+                            BackupInfo.Text = Resources.RS_DB_CheckView_BackupInfo + " : " + backup.Item2;
+                        }
+                        else
+                        {
+                            BackupInfo.Text = Resources.RS_DB_CheckView_BackupInfo + " : " + Resources.RS_DB_ImportView_NoBackupAvailable;
+                        }
+                        
+                    
+                        // The form is disabled only once it is shown. During an autostart from the
+                        // constructor, Enabled is still set back to true afterwards.
+                        if (DatabaseCompleteUpdate.FactoryReset)
+                        {
+                            if (IsShown)
                             {
-                                if (_currentCompleteUpdate != null)
+                                this.Enabled = false;
+                            }
+
+                            MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.IsResetting;
+                            mainProgressBar.Value = 2;
+                            mainProgressBar.Text = "Reset";
+                            await Task.Run(() =>
+                            {
+                                var resetInfo = DatabaseCompleteUpdate.InitDbReset(true, false);
+                                // The reset counts as successful only if all three flags are true. Any
+                                // other result marks the health status as Error, and the repair still
+                                // goes on.
+                                if (resetInfo.Item1 == true && resetInfo.Item2 == true && resetInfo.Item3 == true)
                                 {
-                                    _currentCompleteUpdate.AddLog(resetInfo.Item4, "Start", "Action");
-                                    _currentCompleteUpdate.FactoryResetDone = true;
+                                    if (_currentCompleteUpdate != null)
+                                    {
+                                        _currentCompleteUpdate.AddLog(resetInfo.Item4, "Start", "Action");
+                                        _currentCompleteUpdate.FactoryResetDone = true;
+                                    }
+                                    MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.ResetSuccess;
                                 }
-                                MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.ResetSuccess;
+                                else
+                                {
+                                    if (_currentCompleteUpdate != null)
+                                    {
+                                        _currentCompleteUpdate.AddLog(resetInfo.Item4, "Start", "Error");
+                                    }
+                                    MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.ResetFail;
+                                }
+                            } , cancellationToken);
+                            this.Enabled = true;
+                            UpdateCountersAndOptions();
+                        }
+
+                        buttonAbortMain.Enabled = true;
+                        await Task.Run(() =>
+                        {
+                            // Run is awaited on a worker thread with the cancellation token. When the
+                            // token is already cancelled the task never starts, and awaiting it
+                            // throws, so the code after this line is skipped for the catch below.
+                            return _currentCompleteUpdate.Run();
+
+                        }, cancellationToken);
+                        // Cancelling through the static flag ends Start here without touching the UI.
+                        // This leaves the dialog in its running state for the abort path to handle.
+                        if (_currentCompleteUpdate == null || DatabaseCompleteUpdate.IsCancelled)
+                        {
+                            return;
+                        }
+
+                        if (_currentCompleteUpdate.IsInitialzed)
+                        {
+                            // Mode index 4 is the one mode that stops for the user: the findings grid
+                            // and expert view open, and the user applies the actions. Every other mode
+                            // moves straight on to ContinueDbRepair.
+                            if (_currentCompleteUpdate.CurrentMode.Index == 4)
+                            {
+                                UpdateDbView();
+                                ExpandExpertView();
+                                if (DatabaseCompleteUpdate.ShowPopup)
+                                {
+                                    ShowPopup();
+                                }
                             }
                             else
                             {
-                                if (_currentCompleteUpdate != null)
-                                {
-                                    _currentCompleteUpdate.AddLog(resetInfo.Item4, "Start", "Error");
-                                }
-                                MeteoSynApi.HealthStatus.ResetStatus = HealthStatus.DbResetStatus.ResetFail;
-                            }
-                        } , cancellationToken);
-                        this.Enabled = true;
-                        UpdateCountersAndOptions();
-                    }
-
-                    buttonAbortMain.Enabled = true;
-                    await Task.Run(() =>
-                    {
-                        // Run is awaited on a worker thread with the cancellation token. When the
-                        // token is already cancelled the task never starts, and awaiting it
-                        // throws, so the code after this line is skipped.
-                        return _currentCompleteUpdate.Run();
-
-                    }, cancellationToken);
-                    // Cancelling through the static flag ends Start here without touching the UI.
-                    // This leaves the dialog in its running state for the abort path to handle.
-                    if (_currentCompleteUpdate == null || DatabaseCompleteUpdate.IsCancelled)
-                    {
-                        return;
-                    }
-
-                    if (_currentCompleteUpdate.IsInitialzed)
-                    {
-                        // Mode index 4 is the one mode that stops for the user: the findings grid
-                        // and expert view open, and the user applies the actions. Every other mode
-                        // moves straight on to ContinueDbRepair.
-                        if (_currentCompleteUpdate.CurrentMode.Index == 4)
-                        {
-                            UpdateDbView();
-                            ExpandExpertView();
-                            if (DatabaseCompleteUpdate.ShowPopup)
-                            {
-                                ShowPopup();
+                                UpdateDbView();
+                                ContinueDbRepair();
                             }
                         }
                         else
                         {
-                            UpdateDbView();
-                            ContinueDbRepair();
+                            // Only log lines that contain the exact "[error]" marker reach the message
+                            // box. Lines that have the word error in another form are not shown.
+                            string errors = string.Concat(_currentCompleteUpdate.Log.Where((l) => l.Contains("[error]")).ToArray());
+                            MessageBoxHelper.ShowErrorMessageBox(Resources.RS_DB_CheckView_MiscError + Environment.NewLine + errors, "", DatabaseCompleteUpdate.GetDatabaseCheckAsOwner());
                         }
                     }
                     else
                     {
-                        // Only log lines that contain the exact "[error]" marker reach the message
-                        // box. Lines that have the word error in another form are not shown.
-                        string errors = string.Concat(_currentCompleteUpdate.Log.Where((l) => l.Contains("[error]")).ToArray());
-                        MessageBoxHelper.ShowErrorMessageBox(Resources.RS_DB_CheckView_MiscError + Environment.NewLine + errors, "", DatabaseCompleteUpdate.GetDatabaseCheckAsOwner());
+                        MessageBoxHelper.ShowErrorMessageBox(Resources.RS_DB_CheckView_MiscError, "", DatabaseCompleteUpdate.GetDatabaseCheckAsOwner());
+                        FormClosedInValidWay = true;
+                        _currentCompleteUpdate?.SetTaskbarProgress(0, 100);
+                        Close();
                     }
+                }
+                else if (_currentCompleteUpdate.IsFinished)
+                {
+                    FormClosedInValidWay = true;
+                    _currentCompleteUpdate.SetTaskbarProgress(0, 100);
+                    Close();
                 }
                 else
                 {
-                    MessageBoxHelper.ShowErrorMessageBox(Resources.RS_DB_CheckView_MiscError, "", DatabaseCompleteUpdate.GetDatabaseCheckAsOwner());
-                    FormClosedInValidWay = true;
-                    _currentCompleteUpdate?.SetTaskbarProgress(0, 100);
-                    Close();
+                    ContinueDbRepair();
                 }
             }
-            else if (_currentCompleteUpdate.IsFinished)
+            catch (OperationCanceledException)
             {
-                FormClosedInValidWay = true;
-                _currentCompleteUpdate.SetTaskbarProgress(0, 100);
-                Close();
+                // Closing or aborting cancels the token: a task that had not started yet ends here.
             }
-            else
+            catch (Exception e)
             {
-                ContinueDbRepair();
+                MessageBoxHelper.ShowErrorMessageBox(Resources.RS_DB_CheckView_MiscError + Environment.NewLine + e.Message, "", DatabaseCompleteUpdate.GetDatabaseCheckAsOwner());
             }
         }
 
@@ -692,12 +703,12 @@ namespace QuareTix.MeteoSyn.Views
             {
                 currentCompleteUpdate.Process();
             }, cancellationToken);
-            await taskProc;
-            // A faulted task is logged and counted as an error for the current phase. A cancelled
-            // task has a null Exception, so this message would throw NullReferenceException.
+            await Task.WhenAny(taskProc);
+            // A faulted or cancelled task is logged and counted as an error for the current phase.
+            // A cancelled task has a null Exception, so its count is left empty.
             if (taskProc.Status != TaskStatus.RanToCompletion)
             {
-                currentCompleteUpdate.AddLog($"Task status {taskProc.Status} : Exc.Count: {taskProc.Exception.InnerExceptions.Count}", "ContinueCurrentReport", "Info");
+                currentCompleteUpdate.AddLog($"Task status {taskProc.Status} : Exc.Count: {taskProc.Exception?.InnerExceptions.Count}", "ContinueCurrentReport", "Info");
                 currentCompleteUpdate.Information.PhaseErrors[currentCompleteUpdate.Phase]++;
             }
             // This check runs only after the first await. currentCompleteUpdate is a parameter and
@@ -714,10 +725,10 @@ namespace QuareTix.MeteoSyn.Views
                 return currentCompleteUpdate.Run();
 
             }, cancellationToken);
-            await task;
+            await Task.WhenAny(task);
             if (task.Status != TaskStatus.RanToCompletion)
             {
-                currentCompleteUpdate.AddLog($"Task status {task.Status} : Exc.Count: {task.Exception.InnerExceptions.Count}", "ContinueCurrentReport", "Info");
+                currentCompleteUpdate.AddLog($"Task status {task.Status} : Exc.Count: {task.Exception?.InnerExceptions.Count}", "ContinueCurrentReport", "Info");
                 currentCompleteUpdate.Information.PhaseErrors[currentCompleteUpdate.Phase]++;
             }
 
