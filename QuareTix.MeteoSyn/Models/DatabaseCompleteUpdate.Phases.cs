@@ -93,12 +93,12 @@ namespace QuareTix.MeteoSyn.Models
 
                             var n = listEntry.Location.FileName;
 
-                            // Appends a counter before ".wbv" until the name is free. With n =
-                            // "a.wbv", the tries are "a0.wbv", "a1.wbv" and so on. Each try is
+                            // Appends a counter before the extension until the name is free. With
+                            // n = "a.wbv", the tries are "a0.wbv", "a1.wbv" and so on. Each try is
                             // built from n, so the counters never stack.
                             while (File.Exists(listEntry.Location.FileName))
                             {
-                                listEntry.Location.FileName = n.Replace(".wbv", $"{p}.wbv");
+                                listEntry.Location.FileName = Path.Combine(Path.GetDirectoryName(n), Path.GetFileNameWithoutExtension(n) + p + Path.GetExtension(n));
                                 p++;
                             }
 

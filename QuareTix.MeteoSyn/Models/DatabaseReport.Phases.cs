@@ -232,7 +232,7 @@ namespace QuareTix.MeteoSyn.Models
                                     string oldLocationFileName = listEntry.Location.FileName;
                                     while (File.Exists(listEntry.Location.FileName))
                                     {
-                                        listEntry.Location.FileName = oldLocationFileName.Replace(".wbv", $"{i}.wbv");
+                                        listEntry.Location.FileName = Path.Combine(Path.GetDirectoryName(oldLocationFileName), Path.GetFileNameWithoutExtension(oldLocationFileName) + i + Path.GetExtension(oldLocationFileName));
                                         i += 1;
                                     }
 
