@@ -264,17 +264,18 @@ namespace QuareTix.MeteoSyn.Models
                 errorMessages.Add($"Could not restore database file from {dbFullBackupFilename} to {dbFullDestFilename} [ERR {lastError}] : {exc.Message}");
             }
 
-            // 4. Delete old backup and backup info file now
+            // 4. Delete old backup and backup info file now, unless something could not be restored from it
             try
             {
-                DeleteBackUp(backuppath, false);
+                if (numErrors == 0)
+                    DeleteBackUp(backuppath, false);
             }
             catch (Exception)
             {
                 // A folder left in place is reported below with code 7.
             }
 
-            if (System.IO.Directory.Exists(backuppath))
+            if (numErrors == 0 && System.IO.Directory.Exists(backuppath))
             {
                 numErrors++;
                 lastError = 7;

@@ -177,6 +177,11 @@ namespace MeteoSyn.Tests
             Assert.StartsWith("The log was written to", exported.Substring(exported.IndexOf(':') + 2));
             var saved = Directory.GetFiles(Path.Combine(_cfg.DataDir, DatabaseCompleteUpdate.AutoLogsFoldername, "SavedByUser"));
             Assert.Equal(string.Join(Environment.NewLine, update.Information.ReportSummary) + Environment.NewLine, File.ReadAllText(Assert.Single(saved)));
+
+            // a restore that misses a file keeps the backup for another try
+            File.Delete(Path.Combine(backup, "Broken.wbv"));
+            Assert.Equal(5, DatabaseCompleteUpdate.RestoreFiles(backup, _cfg.DataDir).firstError);
+            Assert.True(Directory.Exists(backup));
         });
 
         [Fact]
