@@ -98,7 +98,7 @@ namespace BrideDex.MinuteSplitter
                 if (Math.Abs(listOfHourValues[i]) < 0.000001 && clearSkyHourly[i] > 15)
                 {
                     suspiciousClearSkyValueCount++;
-                    suspiciousClearSkyTotal += listOfHourValues[i];
+                    suspiciousClearSkyTotal += clearSkyHourly[i];
                 }
             }
 

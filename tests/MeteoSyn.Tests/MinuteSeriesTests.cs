@@ -82,6 +82,13 @@ namespace MeteoSyn.Tests
             splitter.Run().First();
             Assert.Equal(-15, splitter.ShiftOfInputData);
 
+            // a fortnight without measurements in summer leaves too much of the clear sky's energy unmatched
+            var gap = hours.ToList();
+            for (int h = 180 * 24; h < 194 * 24; h++) gap[h] = 0;
+            var withGap = GoldenSplitter(false);
+            withGap.SetInputData(gap);
+            Assert.False(withGap.CheckForSync());
+
             var tooLate = GoldenSplitter(false);
             tooLate.SetInputData(Shift(hours, 180));
             Assert.False(tooLate.CheckForSync());
