@@ -169,9 +169,6 @@ namespace QuareTix.MeteoSyn.Api
                     }
 
                     dataset.location = location;
-                    // The dataset is added before its monthly values are parsed, so a parse error
-                    // leaves it in the list with some values unset.
-                    locationsWithMonthlyValues.Add(dataset);
 
                     for (int j = 0; j < 12; j++)
                     {
@@ -183,6 +180,9 @@ namespace QuareTix.MeteoSyn.Api
                             CultureInfo.InvariantCulture
                         );
                     }
+                    // The dataset is added only after all its monthly values are parsed, so a parse
+                    // error leaves it out of the list.
+                    locationsWithMonthlyValues.Add(dataset);
 
 
                 }

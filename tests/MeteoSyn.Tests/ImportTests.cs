@@ -101,6 +101,11 @@ namespace MeteoSyn.Tests
             Assert.All(rows, r => AssertImported(r, "DEU"));
             Assert.All(rows, r => Assert.Equal("80331", r.PCode));
             Assert.Equal(rows[1].ID, _selected.ID);
+
+            // a period with a month that is no number is left out
+            var gap = Write("dwdgap.xlm", Dwd("Luckenhausen", "80331", "48,14 / 11,58", "1981-2010", "2010").Replace(">600<", ">-<"));
+            Assert.True(Manager("DWD").Convert(gap), string.Join("|", _splash));
+            Assert.Equal(new[] { 2010 }, _api.GetAllLocations().Where(l => l.Name == "Luckenhausen").Select(l => l.GStart));
         });
 
         [Fact]
