@@ -108,8 +108,8 @@ namespace QuareTix.MeteoSyn.Api
                 catch (Exception) { }
                 if (coordinates.Length > 1)
                 {
-                    Maybe<double> lat = double.Parse(coordinates[0], CultureInfo.InvariantCulture);
-                    Maybe<double> lon = double.Parse(coordinates[1], CultureInfo.InvariantCulture);
+                    Maybe<double> lat = double.TryParse(coordinates[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var latValue) ? latValue : Maybe<double>.None;
+                    Maybe<double> lon = double.TryParse(coordinates[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var lonValue) ? lonValue : Maybe<double>.None;
                     if (lat.HasValue && lon.HasValue)
                     {
                         GeoWebServices geoByCoords = new GeoWebServices();
