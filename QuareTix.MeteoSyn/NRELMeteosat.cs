@@ -192,6 +192,7 @@ namespace QuareTix.MeteoSyn {
       var req = new NRELRequest();
       req.User = user;
       req.RequestedLocation = point;
+      req.PrefereedDatasets = PreferredTypes;
       // Blocks on the async download until it completes.
       var result = DownloadData(req).Result;
       if (string.IsNullOrEmpty(result.Response)) {
@@ -203,6 +204,9 @@ namespace QuareTix.MeteoSyn {
         return Maybe<LocationWithHourlyValues>.None;
       }
       var lv = ExtractData(result);
+      if (lv == null) {
+        return Maybe<LocationWithHourlyValues>.None;
+      }
       var geoService = new GeoWebServices();
       // Replaces the time zone parsed from the CSV with the one from the geo service.
       var timezone = geoService.GetTimeZone(point, true);
