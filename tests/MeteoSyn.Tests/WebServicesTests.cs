@@ -158,10 +158,11 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
-        public void PvgisReplyWithoutTheTypicalYearGivesNoData()
+        public void RepliesWithoutTheTypicalYearGiveNoData()
         {
             var port = Loopback.FreePort();
             var host = Pvgis2.Host;
+            var nrelHost = NRELMeteosat.BaseUrl;
             using (var listener = new HttpListener())
             try
             {
@@ -179,12 +180,15 @@ namespace MeteoSyn.Tests
                     }
                 });
                 Pvgis2.Host = "http://127.0.0.1:" + port;
+                NRELMeteosat.BaseUrl = "http://127.0.0.1:" + port;
 
                 Assert.False(new Pvgis2().GetData(Munich).HasValue);
+                Assert.False(new NRELMeteosat().GetData(Munich, new NRELMeteosat.NRELUser { ApiKey = new string('k', 40), Email = "user@example.org" }).HasValue);
             }
             finally
             {
                 Pvgis2.Host = host;
+                NRELMeteosat.BaseUrl = nrelHost;
             }
         }
 
@@ -200,6 +204,8 @@ namespace MeteoSyn.Tests
             Assert.True(values.H.Max() > 0);
             WriteAndReadBack(values);
             Assert.Equal("NSRDB PSM3-TMY", new NRELMeteosat().GetData(new GeoPoint { Lat = 39.74, Lon = -104.99 }, user).ValueOrDefault(null).location.DSource);
+            // the caller's preference comes before the default order
+            Assert.Equal("NSRDB TMY", new NRELMeteosat().GetData(Munich, user, new List<NRELMeteosat.DatasetType> { NRELMeteosat.DatasetType.tmy }).ValueOrDefault(null).location.DSource);
             Assert.False(new NRELMeteosat().GetData(Munich, new NRELMeteosat.NRELUser { ApiKey = "YOUR_NREL_API_KEY", Email = "user@example.org" }).HasValue);
         }
 
@@ -275,6 +281,7 @@ namespace MeteoSyn.Tests
             Assert.Equal(("New York", "US", "10001", 40.71), (newYork.Name, newYork.Country, newYork.PCode, newYork.Lat));
             Assert.Equal("UTC-5 (America/New_York)", byCoordinate[0].Timezone);
             Assert.False(api.GetLocationDataFromGeoService("Atlantis", "DE").HasValue);
+            Assert.False(api.GetLocationDataFromGeoService("40,71;", "US", true).HasValue);
         }
 
         [Fact]
