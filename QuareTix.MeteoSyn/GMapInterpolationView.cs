@@ -622,6 +622,7 @@ namespace QuareTix.MeteoSyn
       btnOk.Enabled = false;
       if (InputsAreMissing())
       {
+        btnOk.Enabled = true;
         return;
       }
 

@@ -216,6 +216,11 @@ namespace MeteoSyn.Tests
                 Assert.Equal("Bayern", Field(view, "tbState"));
                 Assert.Equal("90402", Field(view, "tbPCode"));
                 Assert.True(Get<Button>(view, "btnOk").Enabled);
+
+                // OK without a name asks for one and stays there for the corrected input
+                Get<TextBox>(view, "tbSelectedLocation").Text = "";
+                Get<Button>(view, "btnOk").PerformClick();
+                Assert.True(Get<Button>(view, "btnOk").Enabled);
             });
             // closing the program disposed the dialog's map on this thread, not left to its finalizer
             Assert.True(map.IsDisposed);
