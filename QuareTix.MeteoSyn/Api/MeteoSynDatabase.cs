@@ -122,20 +122,21 @@ namespace QuareTix.MeteoSyn.Api
         /// </summary>
         private List<Location> RemoveOldMeteonormfiles(IEnumerable<Location> distinctLocations)
         {
-            // Default when the source text cannot be parsed; TryParse leaves zero in the variable
-            // on failure, so an unparsable source text makes every Meteonorm location look
-            // outdated.
+            // Default when the source text cannot be parsed; only a parsed version replaces it.
             decimal currentMVersion = 8.2M;
 
             try
             {
                 // Keeps only digits and dots, so "Meteonorm 8.2" becomes "8.2" before parsing with
                 // the invariant culture.
-                decimal.TryParse(
+                if (decimal.TryParse(
                new string(MN9Wrapper.SingletonInstance.DSource.Where(x => Char.IsNumber(x) || x == '.').ToArray()),
                NumberStyles.Float,
                CultureInfo.InvariantCulture,
-               out currentMVersion);
+               out var parsedMVersion))
+                {
+                    currentMVersion = parsedMVersion;
+                }
             }
             catch (Exception)
             {
