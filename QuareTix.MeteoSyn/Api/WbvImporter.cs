@@ -26,11 +26,12 @@ namespace QuareTix.MeteoSyn.Api
         /// </summary>
         public Guid Import(string importWBV)
         {
+            // A file that cannot be read throws to the caller; only the lookup below may fail.
+            wbv = importWBV;
+            WbvFile content = WbvFileReader.GetFileContent(importWBV);
+            location = WbvLocationMapper.WbvToLocation(content.Header);
             try
             {
-                wbv = importWBV;
-                WbvFile content = WbvFileReader.GetFileContent(importWBV);
-                location = WbvLocationMapper.WbvToLocation(content.Header);
                 Guid ID = new LocationIsInDb(db) { Location = location }.Execute();
                 if (ID != Guid.Empty)
                 {
@@ -69,8 +70,8 @@ namespace QuareTix.MeteoSyn.Api
             {
             }
 
-            // Existing files are never overwritten, and copy errors are ignored, so FileName may
-            // point to a missing file.
+            // Existing files are never overwritten. A copy error throws to the caller before the
+            // database is written, so FileName never points to a missing file.
             if (!File.Exists(location.FileName))
             {
                 try
@@ -79,7 +80,7 @@ namespace QuareTix.MeteoSyn.Api
                 }
                 catch (Exception)
                 {
-                    
+                    throw;
                 }
 
             }
