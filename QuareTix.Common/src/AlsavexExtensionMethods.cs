@@ -40,10 +40,11 @@ namespace QuareTix.Common
             if (path == null) {
                 throw new ArgumentNullException("path must not be null");
             }
-            var me = path.Body as MemberExpression;
+            // Value-type members are wrapped in a Convert node by the object return type, so the
+            // member access is the operand of that node.
+            var me = (path.Body is UnaryExpression convert ? convert.Operand : path.Body) as MemberExpression;
             // Rejects nested paths like x => x.A.B, because their inner expression is a member
-            // access, not the lambda parameter. Value-type members are wrapped in a Convert node
-            // by the object return type, so they fail this test too.
+            // access, not the lambda parameter.
             if (me == null || !me.Member.DeclaringType.IsAssignableFrom(typeof(T)) || me.Expression.NodeType != ExpressionType.Parameter) {
                 throw new ArgumentException("Expression is not a field of the type");
             }

@@ -174,6 +174,13 @@ namespace MeteoSyn.Tests
         }
 
         [Fact]
+        public void RefNameGivesTheNameOfAMemberOfAnyType()
+        {
+            Assert.Equal("Name", AlsavexExtensionMethods.RefName<FileInfo>(f => f.Name));
+            Assert.Equal("Length", AlsavexExtensionMethods.RefName<FileInfo>(f => f.Length));
+        }
+
+        [Fact]
         public void GuiConfiguratorStylesAFormAndItsControls()
         {
             using (var form = new Form())
