@@ -268,7 +268,7 @@ namespace QuareTix.MeteoSyn.Api
                 countries.TryGetValue(loc.Country, out locations);
                 if (locations == null)
                 {
-                    locations = completeUpdate.AllLocationsInCurrentDb.Where(c => c.Country.Equals(loc.Country));
+                    locations = completeUpdate.AllLocationsInCurrentDb.Where(c => loc.Country.Equals(c.Country));
                     countries.Add(loc.Country, locations);
                 }
 
